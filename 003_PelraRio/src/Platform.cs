@@ -1,0 +1,11 @@
+namespace PelraRio
+{
+    /// <summary>
+    /// Supported mobile platforms.
+    /// </summary>
+    public enum Platform
+    {
+        Ios,
+        Android
+    }
+}

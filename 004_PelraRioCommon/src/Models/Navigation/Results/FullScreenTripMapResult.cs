@@ -1,0 +1,13 @@
+namespace PelraRio.Common.Models.Navigation.Results
+{
+    /// <summary>
+    /// Has no data; only the fact that it was returned carries meaning.
+    /// </summary>
+    public class FullScreenTripMapResult
+    {
+        public FullScreenTripMapResult()
+        {
+            
+        }
+    }
+}

@@ -1,0 +1,13 @@
+using MvvmCross;
+using PelraRio.Common.Client.Interfaces;
+
+namespace PelraRio.Common.Providers
+{
+    public abstract class PreferencesProvider
+    {
+        /// <summary>
+        /// Resolved from the IoC container on every access, not cached.
+        /// </summary>
+        public static IPreferencesProvider Instance => Mvx.IoCProvider.Resolve<IPreferencesProvider>();
+    }
+}

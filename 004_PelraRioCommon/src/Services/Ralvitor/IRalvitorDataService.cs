@@ -1,0 +1,16 @@
+using PelraRio.Common.Services.CloudKit;
+using PelraRio.Common.Services.LocalStorage;
+
+namespace PelraRio.Common.Services.Ralvitor
+{
+    /// <summary>
+    /// Saves and loads the remembered Ralvitor device between sessions.
+    /// </summary>
+    public interface IRalvitorDataService
+    {
+        RalvitorDeviceDetails LoadRalvitor();
+
+        void SaveRalvitor(RalvitorDeviceDetails details);
+        void ClearRalvitor();
+    }
+}

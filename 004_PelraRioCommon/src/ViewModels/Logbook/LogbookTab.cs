@@ -1,0 +1,11 @@
+namespace PelraRio.Common.ViewModels.Logbook
+{
+    /// <summary>
+    /// Tabs shown in the logbook.
+    /// </summary>
+    public enum LogbookTab
+    {
+        Water,
+        Trips
+    }
+}

@@ -1,0 +1,131 @@
+using PelraRio.Common.Services.Data.Gear;
+using PelraRio.Common.ViewModels.Gear.Vessels.Kayaks;
+using PelraRio.Common.ViewModels.ProductOnboarding.Base;
+using PelraRio.Common.ViewModels.Products;
+using System.Drawing;
+using System.Linq;
+using System.Threading.Tasks;
+using JalvoTro.Shared.Enums;
+using PelraRio.Common.Models.Interaction;
+using PelraRio.Common.Navigation.Facades;
+using PelraRio.Common.Services.Sync.Helpers.Tackle;
+using PelraRio.Common.ViewModels.Settings;
+using PelraRio.Domain.Gear;
+using PelraRio.Domain.UserGear;
+
+namespace PelraRio.Common.ViewModels.ProductOnboarding.FenreNia
+{
+    /// <summary>
+    /// Carousel for FenreNia kayak owners. The sender type decides whether the kayak still has to
+    /// be added.
+    /// </summary>
+    public class FenreNiaCarouselViewModel : BaseCarouselViewModel
+    {
+        public override Color NextCommandTextColor => Color.Black;
+
+        public FenreNiaCarouselViewModel(BrandDataService brandDataService) : base(brandDataService)
+        {
+        }
+
+        public override Task Initialize()
+        {
+            // Pages are set before base.Initialize so the carousel starts filled.
+            SetupPageItems();
+
+            return base.Initialize();
+        }
+
+        private void SetupPageItems()
+        {
+            // Opened from the onboarding facade or Settings, the kayak is not logged yet, so the
+            // add-kayak pages are shown.
+            if (BrandOnboardingData.SenderType == typeof(ProductOnboardingNavigationFacade) || BrandOnboardingData.SenderType == typeof(SettingsViewModel))
+            {
+                CarouselItems.ReplaceWith(
+                    new CarouselItemViewModel("Hey there, FenreNia Kayak owner!",
+                        "Welcome to ZALDEVAN, your personal automated logbook that captures insights to help you become a <b>better angler</b>."),
+                    new CarouselItemViewModel("Record, Relive and Improve",
+                        "ZALDEVAN allows you to record and analyze your time in the water with the ability to drop waypoints, log catches and gear and see real time weather and water conditions.",
+                        imageName: "vibe_onboarding_waypoints"),
+                    new CarouselItemViewModel("Log Your FenreNia Kayak — Get Rewarded",
+                        "Help us learn and improve our products by entering your kayak into your gear. Hit next to add your kayak to your gear and claim your reward!",
+                        imageName: "fenrenia_product_image"));
+            }
+            else
+            {
+                // Any other sender is treated as already logged, so only the welcome and reward
+                // pages are shown.
+                CarouselItems.ReplaceWith(
+                    new CarouselItemViewModel("Hey there, FenreNia Kayak owner!",
+                        "FenreNia & Zaldevan have teamed up to make your fishing adventures <b>the best</b> they possibly can be."),
+                    new CarouselItemViewModel("You've logged your FenreNia Kayak", "Hit next to claim your reward!",
+                        imageName: "fenrenia_product_image"));
+            }
+        }
+
+        /// <summary>
+        /// Must use the same sender test as SetupPageItems.
+        /// </summary>
+        protected override async Task NavigateToNextPage()
+        {
+            if (!(BrandOnboardingData.SenderType == typeof(ProductOnboardingNavigationFacade)
+                || BrandOnboardingData.SenderType == typeof(SettingsViewModel)))
+            {
+                await base.NavigateToNextPage();
+
+                return;
+            }
+
+            try
+            {
+                InvokeShowProgress("Loading Kayak Data");
+                // Sync gear first so the add screen works on the current gear.
+                await GearSyncStausHelper.EnsureAllGearSynced();
+                // Must match the kayak manufacturer record name. A failed lookup leads to the
+                // error dialog.
+                var manufacturerRequest = _brandDataService.GetVesselManufacturerByTypeAndName(VesselType.Kayak, "FenreNia");
+
+                InvokeHideProgress();
+
+                if (manufacturerRequest.Success)
+                {
+                    var kayakResult = await this.ShowViewModelForResult<AddKayakViewModel,
+                        Brand, System.Collections.Generic.IEnumerable<UserGear>>(manufacturerRequest.Payload);
+
+                    await Task.Delay(100); // Give model time to close completely otherwise gear item syncing breaks
+
+                    // Null or empty means nothing was added, so the flow closes without the
+                    // reward.
+                    if (kayakResult != null && kayakResult.Any())
+                        await base.NavigateToNextPage();
+                    else
+                        await CloseAsync();
+                }
+                else
+                {
+                    HandleGearLoadingError();
+                }
+            }
+            catch (System.OperationCanceledException)
+            {
+                // Keep empty - Intentional
+            }
+            catch (System.Exception e)
+            {
+                LoggingService.LogException(e);
+                HandleGearLoadingError();
+            }
+        }
+
+        /// <summary>
+        /// The flow closes only after the user acknowledges the message.
+        /// </summary>
+        private void HandleGearLoadingError()
+        {
+            _acknowledgeInteraction.Raise(
+                new AcknowledgeAction("Error",
+                    "There was an unexpected problem initializing Kayak data. Please try again later.",
+                    () => CloseAsync()));
+        }
+    }
+}

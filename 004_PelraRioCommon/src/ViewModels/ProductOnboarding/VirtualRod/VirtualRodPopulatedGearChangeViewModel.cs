@@ -1,0 +1,17 @@
+using System.Drawing;
+using PelraRio.Common.ViewModels.ProductOnboarding.Base;
+
+namespace PelraRio.Common.ViewModels.ProductOnboarding.VirtualRod
+{
+    public class VirtualRodPopulatedGearChangeViewModel : BasePopulatedGearChangeViewModel
+    {
+        #region Overrides
+
+        /// <summary>
+        /// Only the call-to-action text color differs from the base page.
+        /// </summary>
+        public override Color CallToActionButtonTextColor => Color.White;
+
+        #endregion
+    }
+}

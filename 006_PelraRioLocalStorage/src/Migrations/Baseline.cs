@@ -1,0 +1,25 @@
+using FluentMigrator;
+using System;
+
+namespace PelraRio.LocalStorage.Migrations
+{
+    /// <summary>
+    /// First migration; builds the schema from an embedded SQL script.
+    /// </summary>
+    [Migration(1, TransactionBehavior.Default)]
+    public class Baseline : Migration
+    {
+        public override void Down()
+        {
+            // Rolling back is not supported.
+            throw new NotImplementedException();
+        }
+
+        public override void Up()
+        {
+            // The resource name must match the embedded file, or the migration fails.
+            string content = typeof(Baseline).Assembly.GetEmbeddedResourceString("Migrations.001_Baseline.sql");
+            Execute.Sql(content);
+        }
+    }
+}

@@ -1,0 +1,13 @@
+using PelraRio.Common.ViewModels.ProductOnboarding.Alrevia;
+using LorveNex.Droid.UI.ProductOnboarding.Base;
+
+namespace LorveNex.Droid.UI.ProductOnboarding.Alrevia
+{
+    /// <summary>
+    /// All behaviour comes from the base video fragment.
+    /// </summary>
+    public class AlreviaIntroVideoFragment : BaseVideoFragment<AlreviaIntroVideoViewModel>
+    {
+
+    }
+}

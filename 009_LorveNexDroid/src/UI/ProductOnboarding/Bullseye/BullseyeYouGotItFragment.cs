@@ -1,0 +1,10 @@
+using PelraRio.Common.ViewModels.ProductOnboarding.Bullseye;
+using LorveNex.Droid.UI.ProductOnboarding.Base;
+
+namespace LorveNex.Droid.UI.ProductOnboarding.Bullseye
+{
+    /// <summary>
+    /// Final confirmation screen; all behaviour comes from the base class.
+    /// </summary>
+    public class BullseyeYouGotItFragment : BaseYouGotItFragment<BullseyeYouGotItViewModel> { }
+}

@@ -1,0 +1,10 @@
+using PelraRio.Common.ViewModels.ProductOnboarding.VibeKayak;
+using LorveNex.Droid.UI.ProductOnboarding.Base;
+
+namespace LorveNex.Droid.UI.ProductOnboarding.VibeKayak
+{
+    /// <summary>
+    /// Carousel screen; all behaviour comes from the base class.
+    /// </summary>
+    public class VibeKayakCarouselFragment : BaseCarouselFragment<VibeKayakCarouselViewModel> { }
+}

@@ -1,0 +1,21 @@
+using PelraRio.Common.ViewModels;
+using PelraRio.Common.ViewModels.Logbook;
+using PelraRio.Forms.Views.Logbook;
+using MvvmCross.Platforms.Android.Presenters.Attributes;
+
+namespace LorveNex.Droid.Views.FormsFragments.Logbook
+{
+	/// <summary>
+	/// Hosted in MainViewModel's frame_container and added to the back stack; the base class binds
+	/// the page to its view model.
+	/// </summary>
+	[MvxFragmentPresentation(typeof(MainViewModel), Resource.Id.frame_container, true,
+        int.MinValue, int.MinValue,
+        int.MinValue,
+        int.MinValue,
+        int.MinValue, null,
+        false, null, "", MvxPopBackStack.LastFragment, false)]
+	public class LogbookFragment : FormsFragmentBase<LogbookPage, LogbookViewModel>
+	{
+	}
+}

@@ -1,0 +1,16 @@
+using PelraRio.Common.ViewModels;
+using PelraRio.Common.ViewModels.Profile;
+using PelraRio.Common.ViewModels.Profile.Badges;
+using PelraRio.Forms.Views.Profile;
+using MvvmCross.Platforms.Android.Presenters.Attributes;
+
+namespace LorveNex.Droid.Views.FormsFragments.Profile
+{
+    /// <summary>
+    /// Brand badges earned fragment.
+    /// </summary>
+    [MvxFragmentPresentation(typeof(MainViewModel), Resource.Id.home_fragment_content, true, PopBackStack = MvxPopBackStack.PopThis)]
+    public class BrandBadgesEarnedFragment : FormsFragmentBase<BrandBadgesEarnedPage, BrandBadgesEarnedViewModel>
+    {
+    }
+}

@@ -1,0 +1,14 @@
+using PelraRio.Common.ViewModels;
+using PelraRio.Common.ViewModels.Challenges;
+using MvvmCross.Platforms.Android.Presenters.Attributes;
+
+namespace LorveNex.Droid.Views.Fragments.Challenges
+{
+    /// <summary>
+    /// Same presentation as the "my" variant; only the view model type differs.
+    /// </summary>
+    [MvxFragmentPresentation(typeof(MainViewModel), Resource.Id.home_fragment_content, true, PopBackStack = MvxPopBackStack.PopThis)]
+    public class FriendChallengeDetailsFragment : ChallengeDetailsFragment<FriendChallengeDetailsViewModel>
+    {
+    }
+}
