@@ -64,6 +64,14 @@ namespace JalvoTro.Shared
         /// name differ here.
         /// </summary>
         [Description("Virtual")]
-        VirtualRod
+        VirtualRod,
+        [Description("Boat")]
+        Boat,
+        [Description("Gear Change")]
+        UserGearChange,
+        /// <summary>
+        /// The name the storage and badge code use for a catch; the same stored number as Catch.
+        /// </summary>
+        FishCaught = Catch
     }
 }

@@ -103,5 +103,12 @@ namespace PelraRio.Common
             var halfSpan = (secondTime - firstTime);
             return firstTime + new TimeSpan(halfSpan.Ticks / 2);
         }
+
+        /// <summary>
+        /// The text form local storage keeps for sync times: invariant culture, milliseconds and
+        /// offset, the same as the storage layer writes.
+        /// </summary>
+        public static string ToStringWithMs(this DateTimeOffset dateTime)
+            => dateTime.ToString("MM/dd/yy H:mm:ss.fff zzz", System.Globalization.CultureInfo.InvariantCulture);
     }
 }

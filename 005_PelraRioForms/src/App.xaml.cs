@@ -4,7 +4,6 @@ using Xamarin.Forms.Xaml;
 
 namespace PelraRio.Forms
 {
-	[XamlFilePath("App.xaml")]
 	public partial class App : Application
 	{
 		public App()

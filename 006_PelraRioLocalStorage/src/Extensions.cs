@@ -1,5 +1,7 @@
 using System;
 using System.Globalization;
+using System.IO;
+using System.Reflection;
 
 namespace PelraRio.LocalStorage
 {
@@ -30,6 +32,19 @@ namespace PelraRio.LocalStorage
             // Throws if the offset is not whole minutes, is outside ±14 hours, or moves the time
             // out of range.
             return new DateTimeOffset(ticks, offset);
+        }
+
+        /// <summary>
+        /// Reads a text file embedded in the assembly; the name is relative to the assembly name,
+        /// e.g. "Migrations.001_Baseline.sql".
+        /// </summary>
+        public static string GetEmbeddedResourceString(this Assembly assembly, string resourceName)
+        {
+            using (var stream = assembly.GetManifestResourceStream($"{assembly.GetName().Name}.{resourceName}"))
+            using (var reader = new StreamReader(stream))
+            {
+                return reader.ReadToEnd();
+            }
         }
     }
 }

@@ -3,7 +3,6 @@ using PelraRio.LocalStorage.Models.Gear;
 using PelraRio.LocalStorage.Models.Trips;
 using PelraRio.LocalStorage.Models.UserGear;
 using PelraRio.LocalStorage.Repository;
-using PelraRio.Models;
 using SQLite;
 using System;
 using System.Collections.Generic;

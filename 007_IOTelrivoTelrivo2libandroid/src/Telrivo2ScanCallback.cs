@@ -1,7 +1,7 @@
 using System;
 using Android.Runtime;
 
-namespace IO.Telrivo.Telrivo2libandroid
+namespace IO.Telrivo.Flic2libandroid
 {
 	// Metadata.xml XPath class reference: path="/api/package[@name='io.telrivo.telrivo2libandroid']/class[@name='Telrivo2ScanCallback']"
 	[global::Android.Runtime.Register ("io/telrivo/telrivo2libandroid/Telrivo2ScanCallback", DoNotGenerateAcw=true)]
@@ -48,7 +48,7 @@ namespace IO.Telrivo.Telrivo2libandroid
 	/// </summary>
 	[global::Android.Runtime.Register ("io/telrivo/telrivo2libandroid/Telrivo2ScanCallback", DoNotGenerateAcw=true)]
 	[global::System.Obsolete ("Use the 'Telrivo2ScanCallback' type. This type will be removed in a future release.", true)]
-	public abstract class Telrivo2ScanCallbackConsts : global::IO.Telrivo.Telrivo2libandroid.Telrivo2ScanCallback {
+	public abstract class Telrivo2ScanCallbackConsts : global::IO.Telrivo.Flic2libandroid.Telrivo2ScanCallback {
 
 		/// <summary>
 		/// With a private constructor and an abstract class, no instance or subclass can exist; the

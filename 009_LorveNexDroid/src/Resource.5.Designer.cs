@@ -26,7 +26,7 @@ namespace LorveNex.Droid
 			}
 		}
 
-		public class Integer
+		public partial class Integer
 		{
 			// aapt resource value: 0x7f090000
 			public const int abc_config_activityDefaultDur = 2131296256;
@@ -170,7 +170,7 @@ namespace LorveNex.Droid
 			}
 		}
 
-		public class Interpolator
+		public partial class Interpolator
 		{
 			// aapt resource value: 0x7f0a0000
 			public const int btn_checkbox_checked_mtrl_animation_interpolator_0 = 2131361792;
@@ -221,7 +221,7 @@ namespace LorveNex.Droid
 			}
 		}
 
-		public class Layout
+		public partial class Layout
 		{
 			// aapt resource value: 0x7f0b0000
 			public const int abc_action_bar_title_item = 2131427328;
@@ -1502,7 +1502,7 @@ namespace LorveNex.Droid
 			}
 		}
 
-		public class Menu
+		public partial class Menu
 		{
 			// aapt resource value: 0x7f0c0000
 			public const int crop_image_menu = 2131492864;
@@ -1517,7 +1517,7 @@ namespace LorveNex.Droid
 			}
 		}
 
-		public class Mipmap
+		public partial class Mipmap
 		{
 			// aapt resource value: 0x7f0d0000
 			public const int Icon = 2131558400;
@@ -1532,7 +1532,7 @@ namespace LorveNex.Droid
 			}
 		}
 
-		public class Raw
+		public partial class Raw
 		{
 			// aapt resource value: 0x7f0f0000
 			public const int alarm = 2131689472;
@@ -1550,7 +1550,7 @@ namespace LorveNex.Droid
 			}
 		}
 
-		public class Plurals
+		public partial class Plurals
 		{
 			// aapt resource value: 0x7f0e0000
 			public const int mtrl_badge_content_description = 2131623936;

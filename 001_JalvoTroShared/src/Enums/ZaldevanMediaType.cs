@@ -11,6 +11,57 @@ namespace JalvoTro.Shared.Enums
         Gear,
 
         [Description("BodyOfWaterThumbnail")]
-        BodyOfWaterThumbnail
+        BodyOfWaterThumbnail,
+
+        [Description("Unknown")]
+        Unknown,
+
+        [Description("None")]
+        None,
+
+        [Description("Main")]
+        Main,
+
+        [Description("Image")]
+        Image,
+
+        [Description("Thumb")]
+        Thumb,
+
+        [Description("Thumbnail")]
+        Thumbnail,
+
+        [Description("Uncompressed")]
+        Uncompressed,
+
+        [Description("Shared")]
+        Shared,
+
+        [Description("GearItem")]
+        GearItem,
+
+        [Description("GearRoot")]
+        GearRoot,
+
+        [Description("Manufacturer")]
+        Manufacturer,
+
+        [Description("BodyOfWater")]
+        BodyOfWater,
+
+        [Description("BodyOfWaterImage")]
+        BodyOfWaterImage,
+
+        [Description("ChallengeImage")]
+        ChallengeImage,
+
+        [Description("ChallegeLogo")]
+        ChallegeLogo,
+
+        [Description("HubGroupHeaderImage")]
+        HubGroupHeaderImage,
+
+        [Description("ProfilePicture")]
+        ProfilePicture
     }
 }

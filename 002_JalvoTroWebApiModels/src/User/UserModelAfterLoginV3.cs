@@ -16,7 +16,7 @@ namespace JalvoTro.Web.Api.Models.User
         /// not compute it.
         /// </summary>
         public bool HasMinimumProfileData { get; set; }
-        public Collection<Models.User.UserSubscriptionModel> ActiveSubscriptions { get; set; }
+        public Collection<Models.UserSubscriptionModel> ActiveSubscriptions { get; set; }
 
         public Collection<string> UserRoles { get; set; }
     }

@@ -20,7 +20,7 @@ namespace PelraRio.Domain
 				{
 					case BadgeType.TotalCatches:
 						return "badge_total_catches";
-					case BadgeType.TotalGear:
+					case BadgeType.TotalGearUsed:
 						return "badge_total_gear";
 					case BadgeType.TotalSharedCatches:
 						return "badge_total_shared_catches";
@@ -30,15 +30,15 @@ namespace PelraRio.Domain
 						return "badge_total_shared_trips";
 					case BadgeType.TotalSharedWaypoints:
 						return "badge_total_shared_waypoints";
-					case BadgeType.TotalSpecies:
+					case BadgeType.TotalSpeciesCaught:
 						return "badge_total_species";
 					case BadgeType.TotalTrips:
 						return "badge_total_trips";
-					case BadgeType.TotalTripsMotor:
+					case BadgeType.TotalTripsByMotor:
 						return "badge_total_trips_motor";
-					case BadgeType.TotalTripsPaddle:
+					case BadgeType.TotalTripsByPaddle:
 						return "badge_total_trips_paddle";
-					case BadgeType.TotalTripsWading:
+					case BadgeType.TotalTripsOnFoot:
 						// The wading trips badge uses the "foot" icon name.
 						return "badge_total_trips_foot";
 					default:

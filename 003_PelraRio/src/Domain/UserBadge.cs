@@ -35,32 +35,32 @@ namespace PelraRio.Domain
             {
                 switch (Type)
                 {
-                    case BadgeType.GearUsage:
+                    case BadgeType.TotalCatches:
                         return $"Logged {Level} {Nouns.@catch(Level)} with {BrandName}!";
-                    case BadgeType.GearTimeUse:
+                    case BadgeType.TotalGearUsed:
                         return $"Used gear {Level} {Nouns.time(Level)} with {BrandName}!";
-                    case BadgeType.GearShared:
+                    case BadgeType.TotalSharedCatches:
                         return $"Shared {Level} {Nouns.@catch(Level)} with {BrandName}!";
-                    case BadgeType.GearSharedTime:
+                    case BadgeType.TotalSharedGear:
                         // Brands whose name contains "zaldevan", in any case, get wording that
                         // names ZALDEVAN directly.
                         return
                             ManufacturerOrZaldevanText(
                                 $"Shared gear {Level} {Nouns.time(Level)} with ZALDEVAN",
                                 $"Shared {BrandName} gear {Level} {Nouns.time(Level)}");
-                    case BadgeType.WaypointSharedViaTrip:
+                    case BadgeType.TotalSharedTrips:
                         return $"Shared {Level} {Nouns.trip(Level)} with {BrandName}!";
-                    case BadgeType.WaypointSharedViaWaypoint:
+                    case BadgeType.TotalSharedWaypoints:
                         return $"Shared {Level} {Nouns.waypoint(Level)} with {BrandName}!";
-                    case BadgeType.Catches:
+                    case BadgeType.TotalSpeciesCaught:
                         return $"Caught {Level} {Nouns.species(Level)} with {BrandName}!";
-                    case BadgeType.TripsLogged:
+                    case BadgeType.TotalTrips:
                         return $"Tracked {Level} {Nouns.trip(Level)} with {BrandName}!";
-                    case BadgeType.TripsTrollingMotorLogged:
+                    case BadgeType.TotalTripsByMotor:
                         return $"Tracked {Level} motor {Nouns.trip(Level)} with {BrandName}!";
-                    case BadgeType.TripsKayakLogged:
+                    case BadgeType.TotalTripsByPaddle:
                         return $"Tracked {Level} kayak {Nouns.trip(Level)} with {BrandName}!";
-                    case BadgeType.TripsShoreLogged:
+                    case BadgeType.TotalTripsOnFoot:
                         return $"Tracked {Level} {Nouns.trip(Level)} on foot with {BrandName}!";
                 }
 

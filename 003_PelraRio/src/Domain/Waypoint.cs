@@ -43,7 +43,7 @@ namespace PelraRio.Domain
         {
             switch (waypointType)
             {
-                case WaypointType.None:
+                case 0:
                     throw new NotImplementedException("Image missing for waypoint type");
                 case WaypointType.HoneyHole:
                     return "honey_hole_icon.png";
@@ -67,7 +67,7 @@ namespace PelraRio.Domain
                     return "photo_icon.png";
                 case WaypointType.Bullseye:
                     return "bullseye_icon.png";
-                case WaypointType.SmartWaypoint:
+                case WaypointType.Smart:
                     return "smart_icon.png";
                 case WaypointType.Hookset:
                     return "hookset_icon.png";
@@ -85,11 +85,11 @@ namespace PelraRio.Domain
                     return "sighting_icon.png";
                 case WaypointType.Imported:
                     return "imported_icon.png";
-                case WaypointType.Equipment:
+                case WaypointType.GearChange:
                     return "gear_icon.png";
                 case WaypointType.Ralvitor:
                     return "ralvitor_icon.png";
-                case WaypointType.Abu:
+                case WaypointType.VirtualRod:
                     return "abu_icon.png";
                 default:
                     throw new NotImplementedException("Image missing for waypoint type");
@@ -104,7 +104,7 @@ namespace PelraRio.Domain
         {
             switch (waypointType)
             {
-                case WaypointType.None:
+                case 0:
                     throw new NotImplementedException("Image missing for waypoint type");
                 case WaypointType.HoneyHole:
                     return "waypoint_honey_hole_map.png";
@@ -128,7 +128,7 @@ namespace PelraRio.Domain
                     return "waypoint_photo_map.png";
                 case WaypointType.Bullseye:
                     return "waypoint_bullseye_map.png";
-                case WaypointType.SmartWaypoint:
+                case WaypointType.Smart:
                     return "waypoint_smart_map.png";
                 case WaypointType.Hookset:
                     return "waypoint_hookset_map.png";
@@ -146,11 +146,11 @@ namespace PelraRio.Domain
                     return "waypoint_sighting_map.png";
                 case WaypointType.Imported:
                     return "waypoint_imported_map.png";
-                case WaypointType.Equipment:
+                case WaypointType.GearChange:
                     return "waypoint_gear_change_map.png";
                 case WaypointType.Ralvitor:
                     return "waypoint_ralvitor_map.png";
-                case WaypointType.Abu:
+                case WaypointType.VirtualRod:
                     return "waypoint_vr_map.png";
                 default:
                     throw new NotImplementedException("Image missing for waypoint type");

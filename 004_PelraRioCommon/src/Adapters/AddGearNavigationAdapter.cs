@@ -63,11 +63,11 @@ namespace PelraRio.Common.Adapters
                         case GearType.Kayaks:
                             return await AddGear(Models.Enums.GearType.Kayak, senderType, item);
                         case GearType.Rods:
-                            return await AddGear(Models.Enums.GearType.RodCombos, senderType, new Line(item));
+                            return await AddGear(Models.Enums.GearType.RodCombos, senderType, new Rod(item));
                         case GearType.Reels:
                             return await AddGear(Models.Enums.GearType.RodCombos, senderType, new Reel(item));
                         case GearType.Lines:
-                            return await AddGear(Models.Enums.GearType.RodCombos, senderType, new Rod(item));
+                            return await AddGear(Models.Enums.GearType.RodCombos, senderType, new Line(item));
                         default:
                             throw new NotImplementedException($"Can't figure out how to add gear with GearType.Name [{item.GearType.Name}] with GearType.ID [{item.GearType.Id}] in AddGearNavigationAdapter AddGear<T>(BrowsableGearType, Type, T)");
                     }

@@ -23,9 +23,7 @@ using System.Threading.Tasks;
 using Nito.AsyncEx;
 using PelraRio.Common.Extensions;
 using PelraRio.Common.Models.Domain.ThemedExperiences;
-using PelraRio.Common.Models.Messages.ThemedExperiences;
 using PelraRio.Common.Models.Navigation.PresentationHints;
-using PelraRio.Common.ViewModels.Session;
 using PelraRio.Domain;
 using PelraRio.Domain.Tournaments;
 

@@ -1,5 +1,4 @@
 using MvvmCross;
-using PelraRio.Common.Client.Interfaces;
 
 namespace PelraRio.Common.Providers
 {

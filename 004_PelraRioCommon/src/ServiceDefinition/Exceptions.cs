@@ -1,4 +1,3 @@
-using PelraRio.Common.DomainModels;
 using System;
 using System.Net;
 

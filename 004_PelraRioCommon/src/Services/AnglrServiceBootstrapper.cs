@@ -9,7 +9,7 @@ using MvvmCross;
 
 namespace PelraRio.Common.Services
 {
-    public class AnglrServiceBootstrapper : IAnglrServiceBootstrapper
+    public class ZaldevanServiceBootstrapper : IZaldevanServiceBootstrapper
     {
         public bool IsStarted { get; private set; }
 

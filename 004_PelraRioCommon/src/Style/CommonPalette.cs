@@ -56,7 +56,7 @@ namespace PelraRio.Common.Style
             // END - IPageColorPalette
 
             public Color LiveColor => Color.FromArgb(51, 207, 82);
-            public Color AnglrProColor => AnglrBlue;
+            public Color ZaldevanProColor => AnglrBlue;
         }
         
         public class PrimaryTextPalette : ITextColorPalette

@@ -33,7 +33,7 @@ namespace PelraRio.Common.Style
             public IButtonColorPalette PrimaryButtonPalette  => LightBluePalette.PrimaryButtonPalette.Instance;
             public IButtonColorPalette SecondaryButtonPalette => LightBluePalette.SecondaryButtonPalette.Instance;
             public Color LiveColor    => Color.FromArgb(51, 207, 82);
-            public Color AnglrProColor => AnglrBlue;
+            public Color ZaldevanProColor => AnglrBlue;
         }
 
         public class PrimaryTextPalette : ITextColorPalette

@@ -1,5 +1,6 @@
 using System.Threading.Tasks;
 using PelraRio.Common.ViewModels.Feed;
+using PelraRio.Common.ViewModels.Profile;
 using MvvmCross.ViewModels;
 using Xamarin.Essentials;
 

@@ -1,7 +1,6 @@
 using JalvoTro.Shared.Enums;
 using PelraRio.Common.Services.Media;
 using PelraRio.Common.ViewModels.ListItems;
-using PelraRio.Extensions;
 using MvvmCross.Commands;
 using MvvmCross.ViewModels;
 using System;
@@ -64,7 +63,7 @@ namespace PelraRio.Common.ViewModels {
 				HeaderImagePath = FileManager.GetUserDataPath() + "/" + headerImageName;
 			} else {
 				var mediaService = Mvx.IoCProvider.Resolve<MediaService>();
-				await mediaService.GetZaldevanPhotoData(headerImageName, ZaldevanMediaType.Thumbnail);
+				await mediaService.GetAnglrPhotoData(headerImageName, ZaldevanMediaType.Thumbnail);
 				HeaderImagePath = FileManager.GetZaldevanDataPath() + "/" + headerImageName;
 			}
 			await RaisePropertyChanged(nameof(HasImageHeader));

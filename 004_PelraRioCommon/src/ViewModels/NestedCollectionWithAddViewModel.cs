@@ -1,5 +1,4 @@
 using JalvoTro.Shared.Enums;
-using PelraRio.Common.Services.Data.FileManagement;
 using PelraRio.Common.Services.Media;
 using PelraRio.Common.ViewModels.ListItems;
 using MvvmCross;
@@ -102,7 +101,7 @@ namespace PelraRio.Common.ViewModels
 				// the file may exist by the time HasImageHeader is checked.
 				var mediaService = Mvx.IoCProvider.Resolve<MediaService>();
 
-				await mediaService.GetAnglrPhotoData(headerImageName, AnglrMediaType.HubGroupHeaderImage);
+				await mediaService.GetAnglrPhotoData(headerImageName, ZaldevanMediaType.HubGroupHeaderImage);
 
 				HeaderImagePath = FileManager.GetAnglrDataPath() + "/" + headerImageName;
 			}

@@ -1,7 +1,6 @@
 using MvvmCross.ViewModels;
 using Xamarin.Forms;
 using Nito.AsyncEx;
-using PelraRio.Common.Services.Data.FileManagement;
 using JalvoTro.Shared.Enums;
 
 namespace PelraRio.Common.ViewModels

@@ -1,5 +1,4 @@
 using PelraRio.Common.Services.Data;
-using PelraRio.Common.Services.Data.FileManagement;
 using PelraRio.Common.Services.Media;
 using PelraRio.Common.ViewModels.Friends;
 using MvvmCross.Commands;

@@ -1,9 +1,7 @@
 using JalvoTro.Shared.Enums;
 using PelraRio.Common.Models;
 using PelraRio.Common.Services.Data;
-using PelraRio.Common.Services.Data.FileManagement;
 using PelraRio.Common.ViewModels.FishMode.Toolkit;
-using PelraRio.Common.ViewModels.General;
 using MvvmCross.Commands;
 using MvvmCross.ViewModels;
 using Plugin.Geolocator.Abstractions;

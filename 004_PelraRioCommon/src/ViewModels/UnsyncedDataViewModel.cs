@@ -1,12 +1,12 @@
 using PelraRio.Common.AppStart.Config;
 using PelraRio.Common.Models.Messages;
 using PelraRio.Common.Services.Data;
-using PelraRio.Common.Services.Data.FileManagement;
 using PelraRio.Common.Services.Media;
 using PelraRio.Common.Services.Sync;
 using PelraRio.Common.ViewModels.ListItems;
 using PelraRio.LocalStorage;
 using MvvmCross;
+using MvvmCross.Commands;
 using MvvmCross.ViewModels;
 using System;
 using System.Collections.Generic;

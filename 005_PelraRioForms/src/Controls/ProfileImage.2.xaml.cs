@@ -11,6 +11,14 @@ namespace PelraRio.Forms.Controls
 {
     public partial class ProfileImage : ContentView
     {
+        ImageButton ZaldevanProButton;
+        StackLayout ProLabel;
+        Label P, R, O;
+        Grid thisLayout;
+        global::Xamarin.Forms.PancakeView.PancakeView liveSection;
+        Label labelLiveSection;
+        ProfileImage @this;
+
         /// <summary>
         /// Builds the view tree in code. Children added later draw on top, so the rings sit over
         /// the photo and the live tag over the rings; reordering changes what covers what.

@@ -1,4 +1,3 @@
-using Zaldevan.Shared.Helpers;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using Xamarin.CommunityToolkit.Converters;

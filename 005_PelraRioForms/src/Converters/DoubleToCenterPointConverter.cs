@@ -1,5 +1,4 @@
 using System;
-using MvvmCross.Forms.Converters;
 using Xamarin.Forms;
 using Point = Xamarin.Forms.Point;
 

@@ -6,7 +6,7 @@ namespace PelraRio.LocalStorage.Models
     /// Records that only come down from the server, so Id is a plain primary key with no
     /// auto-increment.
     /// </summary>
-    public abstract class BaseSupportsSyncDown : BaseSupportsSync
+    public abstract class BaseSupportsSyncDown : BaseSupportsSync, ISupportsSyncDown
     {
         [PrimaryKey]
         public int Id { get; set; }
@@ -23,7 +23,7 @@ namespace PelraRio.LocalStorage.Models
         /// A null value means the row is live; queries filter on "Deleted is null".
         /// </summary>
         [Indexed]
-        public long? Deleted { get; set; }
+        public virtual long? Deleted { get; set; }
 
         public string DeletedDto { get; set; }
     }

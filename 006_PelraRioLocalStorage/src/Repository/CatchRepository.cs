@@ -104,7 +104,7 @@ namespace PelraRio.LocalStorage.Repository
         {
             // The ids are joined straight into the SQL; unlike the private overload there is no
             // batching, and an empty sequence gives "IN ()".
-            var query = "SELECT * FROM Catches WHERE Catches.WaypointId IN (" + string.Join(',', waypointIds) + ")";
+            var query = "SELECT * FROM Catches WHERE Catches.WaypointId IN (" + string.Join(",", waypointIds) + ")";
             return Query(db => db.Query<Models.Catch>(query).SafeToArray());
         }
 
@@ -164,7 +164,7 @@ where b.Timestamp is null
                 $"Timestamp >= { startTicks } and " +
                 $"Timestamp <= { endTicks }";
 
-            return GenericQuery(db => db.Query<Models.Waypoint>(query));
+            return GenericQuery<IEnumerable<Models.Waypoint>>(db => db.Query<Models.Waypoint>(query));
         }
     }
 }

@@ -3,11 +3,6 @@ using System.Linq;
 
 namespace PelraRio.LocalStorage.Repository
 {
-    public interface ISyncDownRepository<T> : IRepositoryBase<T>
-    {
-        ServiceResult<T[]> Get(IReadOnlyCollection<int> ids);
-    }
-
     public abstract class SyncDownRepository<T> : RepositoryBase<T>, ISyncDownRepository<T>
         where T : ISupportsSyncDown, new()
     {
@@ -41,7 +36,7 @@ namespace PelraRio.LocalStorage.Repository
         {
             // The ids are joined into the IN list, so an empty collection yields "IN ()".
             return Query(db =>
-                db.Query<T>($"SELECT * from {TableName} WHERE Id in ({string.Join(',', ids)})").SafeToArray());
+                db.Query<T>($"SELECT * from {TableName} WHERE Id in ({string.Join(",", ids)})").SafeToArray());
         }
     }
 }

@@ -4,12 +4,6 @@ using System.Linq;
 
 namespace PelraRio.LocalStorage.Repository
 {
-    public interface ISyncRepository<T, TId> : IRepositoryBase<T>
-    {
-        ServiceResult<T[]> Get(IEnumerable<TId> ids);
-        ServiceResult<T[]> GetByServerIds(IReadOnlyCollection<TId> serverIds);
-    }
-
     public abstract class SyncRepository<T, TServerId> : RepositoryBase<T>, ISyncRepository<T, TServerId>
         where T : ISupportsSync<TServerId>, new() where TServerId : struct
     {
@@ -44,7 +38,7 @@ namespace PelraRio.LocalStorage.Repository
         public ServiceResult<T[]> Get(IEnumerable<TServerId> ids)
         {
             return Query(db =>
-                db.Query<T>($"SELECT * from {TableName} WHERE Id in ({string.Join(',', ids)})").SafeToArray());
+                db.Query<T>($"SELECT * from {TableName} WHERE Id in ({string.Join(",", ids)})").SafeToArray());
         }
 
         public virtual ServiceResult<T[]> GetByServerIds(IReadOnlyCollection<TServerId> serverIds)

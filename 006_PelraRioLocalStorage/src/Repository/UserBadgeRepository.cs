@@ -27,7 +27,7 @@ namespace PelraRio.LocalStorage.Repository
             // The table name is written literally here instead of coming from TableName; an empty
             // id list gives "IN ()".
             return Query(db => 
-                db.Query<UserBadge>("SELECT * FROM UserBadges WHERE Id IN (" + string.Join(',', ids) + ")")
+                db.Query<UserBadge>("SELECT * FROM UserBadges WHERE Id IN (" + string.Join(",", ids) + ")")
                     .SafeToArray());
         }
     }

@@ -4,7 +4,6 @@ using System.Linq;
 using MoreLinq;
 using JalvoTro.Shared;
 using PelraRio.LocalStorage.Models;
-using PelraRio.LocalStorage.Models.Conversion;
 using PelraRio.LocalStorage.Models.Trips;
 using Nito.AsyncEx;
 using SQLite;
@@ -25,7 +24,7 @@ namespace PelraRio.LocalStorage.Repository
         private const string _waypointForDrawingColumnsForJoin = "Waypoints.Id, Waypoints.TripId, Waypoints.Latitude, Waypoints.Longitude, Waypoints.Pinned, Waypoints.WaypointTypeId, Waypoints.Deleted, Waypoints.PhotoFileName, Waypoints.TimestampDto, Waypoints.OwnerId";
         public ServiceResult<Waypoint[]> GetWaypoints(IEnumerable<int> waypointIds)
         {
-            var query = $"select * from waypoints where id in ({String.Join(',', waypointIds)})";
+            var query = $"select * from waypoints where id in ({String.Join(",", waypointIds)})";
             return Query(db => db.Query<Waypoint>(query).SafeToArray());
         }
 
@@ -65,7 +64,7 @@ namespace PelraRio.LocalStorage.Repository
                                 .Query<Waypoint>(query, userId)
                                 .ToArray();
                     })
-                    .Cast<IWaypointForDrawing[]>();
+                    .Cast<Waypoint[], IWaypointForDrawing[]>();
         }
 
         public ServiceResult<IWaypointForDrawing[]> GetWaypointForDrawing(long tripId)
@@ -76,14 +75,14 @@ namespace PelraRio.LocalStorage.Repository
                              // text as a number.
                              var query = $"SELECT {_waypointForDrawingColumns} FROM Waypoints WHERE TripId={tripId} AND Deleted IS NULL";
                              return db.Query<Waypoint>(query).SafeToArray();
-                         }).Cast<IWaypointForDrawing[]>();
+                         }).Cast<Waypoint[], IWaypointForDrawing[]>();
         }
 
         public ServiceResult<IWaypointForDrawing[]> GetWaypointsForPack(int packId)
         {
             // Returns only the Waypoints columns of each joined row.
             var query = $"SELECT {_waypointForDrawingColumnsForJoin} FROM Waypoints INNER JOIN PackWaypoints ON Waypoints.Id = PackWaypoints.WaypointId WHERE PackWaypoints.PackId={packId}";
-            return Query(db => db.Query<Waypoint>(query).SafeToArray()).Cast<IWaypointForDrawing[]>();
+            return Query(db => db.Query<Waypoint>(query).SafeToArray()).Cast<Waypoint[], IWaypointForDrawing[]>();
         }
 
         public ServiceResult<IWaypointForDrawing[]> GetWaypointsForPacks(IEnumerable<int> packIds)
@@ -94,8 +93,8 @@ namespace PelraRio.LocalStorage.Repository
                 return ServiceResult<IWaypointForDrawing[]>.IsSuccess(Array.Empty<IWaypointForDrawing>() );
             }
 
-            var query = $"SELECT {_waypointForDrawingColumnsForJoin} FROM Waypoints INNER JOIN PackWaypoints ON Waypoints.Id = PackWaypoints.WaypointId WHERE PackWaypoints.PackId in ({String.Join(',', packIds)})";
-            return Query(db => db.Query<Waypoint>(query).SafeToArray()).Cast<IWaypointForDrawing[]>();
+            var query = $"SELECT {_waypointForDrawingColumnsForJoin} FROM Waypoints INNER JOIN PackWaypoints ON Waypoints.Id = PackWaypoints.WaypointId WHERE PackWaypoints.PackId in ({String.Join(",", packIds)})";
+            return Query(db => db.Query<Waypoint>(query).SafeToArray()).Cast<Waypoint[], IWaypointForDrawing[]>();
         }
 
         public ServiceResult<IWaypointForDrawing[]> GetFilteredWaypoints(long? excludeTripId, IEnumerable<WaypointType> filter, string userId)
@@ -140,7 +139,7 @@ namespace PelraRio.LocalStorage.Repository
                           }
                           return db.Query<Waypoint>(query, args.ToArray()).SafeToArray();
                       });
-            return serviceResult.Cast<IWaypointForDrawing[]>();
+            return serviceResult.Cast<Waypoint[], IWaypointForDrawing[]>();
         }
 
         public ServiceResult<Waypoint[]> GetWaypointsByType(WaypointType type)
@@ -247,7 +246,7 @@ namespace PelraRio.LocalStorage.Repository
             // the same order, each prefixed with "User".
             var gearRestrictions = String.Join(" OR ",
                                                userGear.Select(i =>
-                                                                   $"Type=? AND Id IN ({String.Join(',',i.ids)})"));
+                                                                   $"Type=? AND Id IN ({String.Join(",",i.ids)})"));
             var gearTypes = userGear.Select(i => (object)$"User{i.type}").ToArray();
             var usgQuery = $"SELECT UserGearSnapshotId FROM UserGearReferences WHERE {gearRestrictions}";
             var waypointQuery = $"SELECT Waypoints.* FROM Waypoints WHERE Waypoints.Deleted IS NULL AND Waypoints.UserGearSnapshotId IN ({usgQuery}) ORDER BY Timestamp";

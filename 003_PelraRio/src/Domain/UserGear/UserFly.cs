@@ -1,5 +1,6 @@
 using JalvoTro.Shared.Enums;
 using PelraRio.Domain.Gear;
+using GearType = JalvoTro.Shared.Enums.GearType;
 
 namespace PelraRio.Domain.UserGear
 {

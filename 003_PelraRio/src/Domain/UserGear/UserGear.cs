@@ -1,6 +1,7 @@
 using System;
 using JalvoTro.Shared.Enums;
 using PelraRio.Domain.Gear;
+using GearType = JalvoTro.Shared.Enums.GearType;
 
 namespace PelraRio.Domain.UserGear
 {

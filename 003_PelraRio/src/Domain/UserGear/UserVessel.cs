@@ -1,6 +1,7 @@
 using JalvoTro.Shared;
 using JalvoTro.Shared.Enums;
 using PelraRio.Domain.Gear;
+using GearType = JalvoTro.Shared.Enums.GearType;
 using System;
 
 namespace PelraRio.Domain.UserGear

@@ -1,5 +1,3 @@
-using PelraRio.Common.Models.Dialogs;
-using MvvmCross.Localization;
 
 namespace PelraRio.Common.Models.Enums
 {

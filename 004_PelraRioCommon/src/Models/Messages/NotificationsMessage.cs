@@ -1,6 +1,5 @@
 using JalvoTro.Web.Api.Models.Heartbeat;
 using MvvmCross.ViewModels;
-using PelraRio.Common.ViewModels.Pages.Shared;
 using MvvmCross.Plugin.Messenger;
 
 namespace PelraRio.Common.Models.Messages

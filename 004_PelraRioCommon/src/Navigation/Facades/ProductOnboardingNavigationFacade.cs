@@ -25,7 +25,7 @@ namespace PelraRio.Common.Navigation.Facades
         {
             // A trailing slash makes the last piece empty; that value matches no case and falls
             // through to the base request.
-            var urlPieces = url.Split("/");
+            var urlPieces = url.Split('/');
             var productName = urlPieces.Last();
             
             // The first arm carries an explicit delegate cast so the switch has a type that the

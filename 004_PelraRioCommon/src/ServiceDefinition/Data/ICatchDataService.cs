@@ -2,7 +2,6 @@ using System.Threading.Tasks;
 using PelraRio.Common.Models.Navigation;
 using PelraRio.Common.Services.Api;
 using PelraRio.Domain;
-using PelraRio.Domain.Database;
 using PelraRio.Domain.UserGear;
 
 namespace PelraRio.Common.ServiceDefinition.Data

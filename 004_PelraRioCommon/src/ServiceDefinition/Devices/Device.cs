@@ -1,10 +1,7 @@
 using PelraRio.Common.Models.Messages;
 using PelraRio.Common.Services.Data.Gear.UserGear;
-using PelraRio.Domain.Attributes;
-using PelraRio.Domain.Attributes.Enums;
 using PelraRio.Domain.UserGear;
 using MvvmCross;
-using PelraRio.Common.Extensions.DateTime;
 using JalvoTro.Shared;
 using JalvoTro.Shared.Enums;
 

@@ -16,7 +16,7 @@ namespace PelraRio.Common.ServiceDefinition.Devices
         /// <summary>
         /// Missing values are logged as "Unknown" so both keys are always present.
         /// </summary>
-        public IEnumerable<(string key, string value)> LoggableProperties
+        public IEnumerable<(string, string)> LoggableProperties
         {
             get
             {

@@ -1,4 +1,3 @@
-using PelraRio.Common.Models.Domain.DeviceSettings;
 using PelraRio.Common.Models.EventArgs;
 using PelraRio.Common.Providers;
 using MvvmCross.Plugin.Location;

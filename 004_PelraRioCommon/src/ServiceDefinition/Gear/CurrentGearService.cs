@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
-using PelraRio.Common.Exceptions;
 using PelraRio.Common.Services.Data.Gear.UserGear;
 using PelraRio.Common.ServiceDefinition.Devices;
 using PelraRio.Domain.UserGear;

@@ -15,7 +15,6 @@ using JalvoTro.Shared.Enums;
 using JalvoTro.Web.Api.Models;
 using JalvoTro.Web.Api.Models.Account;
 using JalvoTro.Web.Api.Models.AppVersion;
-using JalvoTro.Web.Api.Models.Badge;
 using JalvoTro.Web.Api.Models.BodiesOfWater;
 using JalvoTro.Web.Api.Models.Catch;
 using JalvoTro.Web.Api.Models.ConnectedDevices;
@@ -28,14 +27,11 @@ using JalvoTro.Web.Api.Models.Pack.V2;
 using JalvoTro.Web.Api.Models.Profile;
 using JalvoTro.Web.Api.Models.Social;
 using JalvoTro.Web.Api.Models.Species;
-using JalvoTro.Web.Api.Models.Subscription;
 using JalvoTro.Web.Api.Models.Tournaments;
 using JalvoTro.Web.Api.Models.Trip;
 using JalvoTro.Web.Api.Models.User;
 using JalvoTro.Web.Api.Models.UserGear;
 using JalvoTro.Web.Api.Models.UserGear.Shared;
-using JalvoTro.Web.Api.Models.UserMedia;
-using JalvoTro.Web.Api.Models.Utilities;
 using JalvoTro.Web.Api.Models.Waypoint;
 using JalvoTro.Web.Api.Models.Water;
 using JalvoTro.Web.Api.Models.Weather;
@@ -47,12 +43,6 @@ using PelraRio.LocalStorage.Models.UserGear;
 using PelraRio.OldModels;
 using PelraRio.Common.AppStart.Config;
 using PelraRio.Common.Managers;
-using PelraRio.Common.Models.Activity;
-using PelraRio.Common.Models.Badge;
-using PelraRio.Common.Models.Config.ServerEnums;
-using PelraRio.Common.Security;
-using PelraRio.Common.Services.Diagnostics;
-using PelraRio.Common.Services.Profile;
 using PelraRio.Common.Services.Sync;
 using PelraRio.Common.Services.Trips;
 using PelraRio.Common.ViewModels;
@@ -70,6 +60,9 @@ using Wellaro.Xamarin.Images;
 namespace PelraRio.Common.Services.Api
 {
     using DevicePlatform = Platform;
+using SpeciesModel = JalvoTro.Web.Api.Models.Species.SpeciesModel;
+using SubSpeciesModel = JalvoTro.Web.Api.Models.Species.SubSpeciesModel;
+using UserGearReference = JalvoTro.Web.Api.Models.UserGear.UserGearReference;
 
     public class ApiService
     {
@@ -808,6 +801,31 @@ namespace PelraRio.Common.Services.Api
 
                 return ApiServiceResult<byte[]>.IsFailure(content, response.StatusCode);
             }            
+        }
+
+        /// <summary>
+        /// Downloads a database backup uploaded earlier, by its file name.
+        /// </summary>
+        public async Task<ApiServiceResult<byte[]>> GetDataForDatabaseBackup(string fileName, CancellationToken cancelToken = default)
+        {
+            var url = $"{_appConfig.ServerUrlApiV1}{Urls.DevTools.DownloadDatabaseBackup}{Uri.EscapeDataString(fileName ?? string.Empty)}";
+
+            var result = await GetContent(url, cancelToken);
+            if (result.Failure) return ApiServiceResult<byte[]>.IsFailure(result);
+
+            using (var response = result.Payload)
+            {
+                if (response.IsSuccessStatusCode)
+                {
+                    byte[] data = await response.Content.ReadAsByteArrayAsync();
+
+                    return ApiServiceResult<byte[]>.IsSuccess(data, response.StatusCode);
+                }
+
+                string content = await response.Content.ReadAsStringAsync();
+
+                return ApiServiceResult<byte[]>.IsFailure(content, response.StatusCode);
+            }
         }
 
         /// <summary>

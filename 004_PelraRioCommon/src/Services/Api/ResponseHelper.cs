@@ -5,7 +5,6 @@ using System.Net;
 using System.Net.Http;
 using System.Threading.Tasks;
 using JalvoTro.Shared.Enums;
-using JalvoTro.Web.Api.EncapModels;
 using JalvoTro.Web.Api.Models.Feed;
 using JalvoTro.Web.Api.Models.Profile;
 using PelraRio.Common.ServiceDefinition;

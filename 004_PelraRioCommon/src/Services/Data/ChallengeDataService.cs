@@ -9,12 +9,12 @@ using PelraRio.Common.Extensions;
 using PelraRio.Common.Services.Sync;
 using PelraRio.Domain;
 using PelraRio.Domain.Tournaments;
-using PelraRio.LocalStorage.Models;
 using PelraRio.LocalStorage.Models.Tournaments;
 using PelraRio.LocalStorage.Repository;
 using PelraRio.LocalStorage.Repository.Tournaments;
 using MvvmCross.Plugin.Messenger;
 using Nito.AsyncEx;
+using Tournament = PelraRio.LocalStorage.Models.Tournaments.Tournament;
 
 namespace PelraRio.Common.Services.Data
 {

@@ -2,24 +2,16 @@ using System;
 using System.Linq;
 using PelraRio.Domain;
 using DataCatch = PelraRio.LocalStorage.Models.Catch;
-using DataPhotoCapture = PelraRio.LocalStorage.Models.PhotoCapture;
-using DataTrip = PelraRio.LocalStorage.Models.Trip;
 using DataWaypoint = PelraRio.LocalStorage.Models.Waypoint;
-using DataGpsTrackingPoint = PelraRio.LocalStorage.Models.GpsTrackingPoint;
 using Domain = PelraRio.Domain;
 using DataSpecies = PelraRio.LocalStorage.Models.Species;
 using DataSubSpecies = PelraRio.LocalStorage.Models.SubSpecies;
-using DataUserProfile = PelraRio.LocalStorage.Models.UserProfile;
 using System.Globalization;
 using PelraRio.LocalStorage.Models;
 using PelraRio.LocalStorage.Models.UserGear;
 using PelraRio.Domain.UserGear;
 using Newtonsoft.Json;
 using PelraRio.Common.Extensions;
-using DataWeatherCondition = PelraRio.LocalStorage.Models.WeatherCondition;
-using DataWaterConditions = PelraRio.LocalStorage.Models.WaterConditions;
-using WeatherCondition = PelraRio.Domain.WeatherCondition;
-using WaterConditions = PelraRio.Domain.WaterConditions;
 
 namespace PelraRio.Common.Services.Data
 {

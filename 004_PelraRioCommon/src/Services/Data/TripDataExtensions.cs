@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using PelraRio.Common.Extensions;
-using PelraRio.LocalStorage.Extensions;
 using PelraRio.LocalStorage.Models;
 using PelraRio.LocalStorage.Models.Geography;
 using PelraRio.LocalStorage.Models.Trips;

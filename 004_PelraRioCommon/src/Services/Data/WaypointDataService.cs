@@ -7,7 +7,6 @@ using PelraRio.Common.Services.Data.Gear.UserGear;
 using PelraRio.Common.Services.Sync;
 using PelraRio.Domain;
 using PelraRio.Domain.UserGear;
-using PelraRio.Extensions;
 using PelraRio.LocalStorage.Repository;
 using MvvmCross;
 using MvvmCross.Plugin.Messenger;

@@ -13,7 +13,6 @@ using Nito.AsyncEx;
 namespace PelraRio.Common.Services.Media
 {
   using Api;
-  using Anglr;
   using Sync;
   using Models.Enums;
 
@@ -75,8 +74,8 @@ namespace PelraRio.Common.Services.Media
       // same name map to one cache entry.
       var photoPath = urlType switch
       {
-        ImageUrlType.Anglr => System.IO.Path.Combine(FileManager.GetAnglrDataPath(), filename),
-        ImageUrlType.AnglrBodyOfWater => System.IO.Path.Combine(FileManager.GetAnglrDataPath(), filename),
+        ImageUrlType.Zaldevan => System.IO.Path.Combine(FileManager.GetAnglrDataPath(), filename),
+        ImageUrlType.ZaldevanBodyOfWater => System.IO.Path.Combine(FileManager.GetAnglrDataPath(), filename),
         ImageUrlType.OtherUser => System.IO.Path.Combine(FileManager.GetOtherUserDataPath(ownerId), filename),
         ImageUrlType.User => System.IO.Path.Combine(FileManager.GetUserDataPath(), filename),
         _ => null
@@ -91,8 +90,8 @@ namespace PelraRio.Common.Services.Media
 
       var downloadResult = urlType switch
       {
-        ImageUrlType.Anglr => await _apiService.DownloadAnglrMediaFile(filename, AnglrMediaType.Main, cancelToken),
-        ImageUrlType.AnglrBodyOfWater => await _apiService.DownloadAnglrMediaFile(filename, AnglrMediaType.BodyOfWater, cancelToken),
+        ImageUrlType.Zaldevan => await _apiService.DownloadZaldevanMediaFile(filename, ZaldevanMediaType.Main, cancelToken),
+        ImageUrlType.ZaldevanBodyOfWater => await _apiService.DownloadZaldevanMediaFile(filename, ZaldevanMediaType.BodyOfWater, cancelToken),
         ImageUrlType.OtherUser => await _apiService.DownloadThirdPartyMediaFile(new System.Guid(ownerId), filename, cancelToken),
         ImageUrlType.User => await _apiService.DownloadUserMediaFile(filename, cancelToken),
         _ => null
@@ -115,7 +114,7 @@ namespace PelraRio.Common.Services.Media
       // here and falls to the failure arm.
       return urlType switch
       {
-        ImageUrlType.Anglr => await GetAnglrPhotoData(filename, cancelToken: cancelToken).ConfigureAwait(false),
+        ImageUrlType.Zaldevan => await GetAnglrPhotoData(filename, cancelToken: cancelToken).ConfigureAwait(false),
         ImageUrlType.User => await GetUserPhotoData(filename, cancelToken).ConfigureAwait(false),
         ImageUrlType.Absolute => await _apiService.GetImageDataForUrl(filename, cancelToken).ConfigureAwait(false),
         ImageUrlType.OtherUser => await GetOtherUserPhotoData(filename, ownerId, cancelToken).ConfigureAwait(false),
@@ -240,10 +239,10 @@ namespace PelraRio.Common.Services.Media
       if (string.IsNullOrWhiteSpace(filename))
         return ServiceResult<string>.IsFailure("filename cannot be null");
 
-      return await FetchFile(ImageUrlType.Anglr, filename, null, cancelToken);
+      return await FetchFile(ImageUrlType.Zaldevan, filename, null, cancelToken);
     }
 
-    public async Task<ServiceResult<byte[]>> GetAnglrPhotoData(string fileName, AnglrMediaType anglrMediaType = AnglrMediaType.Main, CancellationToken cancelToken = default)
+    public async Task<ServiceResult<byte[]>> GetAnglrPhotoData(string fileName, ZaldevanMediaType anglrMediaType = ZaldevanMediaType.Main, CancellationToken cancelToken = default)
     {
       if (string.IsNullOrWhiteSpace(fileName))
         return ServiceResult<byte[]>.IsFailure("fileName cannot be null");
@@ -263,7 +262,7 @@ namespace PelraRio.Common.Services.Media
           return ServiceResult<byte[]>.IsSuccess(data);
         }
 
-        var downloadResult = await _apiService.DownloadAnglrMediaFile(fileName, anglrMediaType, cancelToken).ConfigureAwait(false);
+        var downloadResult = await _apiService.DownloadZaldevanMediaFile(fileName, anglrMediaType, cancelToken).ConfigureAwait(false);
 
         if (downloadResult.Success)
         {

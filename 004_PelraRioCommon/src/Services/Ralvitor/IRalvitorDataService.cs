@@ -1,5 +1,3 @@
-using PelraRio.Common.Services.CloudKit;
-using PelraRio.Common.Services.LocalStorage;
 
 namespace PelraRio.Common.Services.Ralvitor
 {

@@ -1,6 +1,5 @@
 using JalvoTro.Shared;
 using PelraRio.Common.Models.Messages;
-using PelraRio.Common.Models.Trips;
 using PelraRio.Common.ServiceDefinition;
 using PelraRio.Common.ServiceDefinition.Devices;
 using PelraRio.Common.Services.Trips;
@@ -14,7 +13,6 @@ using System.Net;
 using System.Net.Sockets;
 using System.Threading.Tasks;
 using Websocket.Client;
-using Websocket.Client.Models;
 
 namespace PelraRio.Common.Services.Ralvitor;
 

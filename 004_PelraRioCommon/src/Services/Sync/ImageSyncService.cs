@@ -543,7 +543,7 @@ namespace PelraRio.Common.Services.Sync
 
             try
             {
-                result = await _apiService.DownloadAnglrMediaFile(file, AnglrMediaType.Uncompressed, cancelToken).ConfigureAwait(false);
+                result = await _apiService.DownloadZaldevanMediaFile(file, ZaldevanMediaType.Uncompressed, cancelToken).ConfigureAwait(false);
             }
             catch (Exception e)
             {

@@ -27,7 +27,6 @@ using PelraRio.Domain;
 using PelraRio.Domain.Geography;
 using PelraRio.Domain.UserGear;
 using PelraRio.LocalStorage.Repository.Geography;
-using Esri.ArcGISRuntime.Location;
 using Esri.ArcGISRuntime.Mapping;
 using MvvmCross;
 using MvvmCross.Plugin.Location;
@@ -223,7 +222,7 @@ namespace PelraRio.Common.Services.Trips
         /// Trip.Distance in miles and saves the trip. Example: points 0.01 degrees of latitude
         /// apart add about 0.69 miles.
         /// </summary>
-        private ServiceResult AddToTripPathAndSaveTrip(decimal latitude, decimal longitude, TripPathPointType? pathType = TripPathPointType.Tracking)
+        private ServiceResult AddToTripPathAndSaveTrip(decimal latitude, decimal longitude, TripPathPointType? pathType = TripPathPointType.INPROGRESS)
         {
             var newPathPoint = new PathPoint
             {
@@ -290,7 +289,7 @@ namespace PelraRio.Common.Services.Trips
                 Trip.ActiveTime = GetCurrentTripRunningTime();
                 Trip.PhotoFileName = photoFileName;
                 Trip.TripEnd = DateTimeOffset.Now;
-                var result = AddToTripPathAndSaveTrip(latitude, longitude, TripPathPointType.End);
+                var result = AddToTripPathAndSaveTrip(latitude, longitude, TripPathPointType.END);
                 if (result.Success)
                 {
                     _lastTripPosition = null;
@@ -452,7 +451,7 @@ namespace PelraRio.Common.Services.Trips
                 // The start waypoint carries the gear snapshot that HandleDeviceStatusMessage
                 // later adds to.
                 MarkWaypoint(lat, lon, WaypointType.TripStart, currentGear: currentGear);
-                AddToTripPathAndSaveTrip(lat,lon, TripPathPointType.Start);
+                AddToTripPathAndSaveTrip(lat,lon, TripPathPointType.START);
                 LogStartTripEvent(locationName, lat, lon);
                 return ServiceResult.IsSuccess();
             }
@@ -957,10 +956,10 @@ namespace PelraRio.Common.Services.Trips
                     // Reference equality against the first and last catch marks the path's Start
                     // and End; a single catch trip gets Start only.
                     var pointType = visionCatch == startGeo
-                        ? TripPathPointType.Start
+                        ? TripPathPointType.START
                         : visionCatch == endGeo
-                            ? TripPathPointType.End
-                            : TripPathPointType.Tracking;
+                            ? TripPathPointType.END
+                            : TripPathPointType.INPROGRESS;
                     var pathPoint = new PathPoint
                     {
                         Latitude = (decimal)visionCatch.GeoLocation.Latitude,

@@ -18,19 +18,19 @@ namespace PelraRio.Common.ViewModels.AnglrVision
     /// Groups scanned catches into one trip per calendar day and lets the user edit, delete or save
     /// them.
     /// </summary>
-    public class AnglrVisionDetectedTripsViewModel : BaseAnglrVisionViewModel, IMvxViewModel<AnglrVisionDetectedTripsBundle>
+    public class AnglrVisionDetectedTripsViewModel : BaseAnglrVisionViewModel, IMvxViewModel<ZaldevanVisionDetectedTripsBundle>
     {
         private MediaService _mediaService = MvvmCross.Mvx.IoCProvider.Resolve<MediaService>();
         
-        private List<AnglrVisionTrip> _visionTrips;
+        private List<ZaldevanVisionTrip> _visionTrips;
         private MvxObservableCollection<TripItemViewModel> _tripItemViewModels = new MvxObservableCollection<TripItemViewModel>();
-        private AnglrVisionDetectedTripsBundle _bundle;
+        private ZaldevanVisionDetectedTripsBundle _bundle;
         private bool _isSavingTrips;
         private string _headerText;
         
         public string Title => "Detected Trips";
 
-        public void Prepare(AnglrVisionDetectedTripsBundle bundle)
+        public void Prepare(ZaldevanVisionDetectedTripsBundle bundle)
         {
             if(bundle != null)
                 _bundle = bundle;
@@ -42,10 +42,10 @@ namespace PelraRio.Common.ViewModels.AnglrVision
             {
                 // Catches are grouped on the date part of their timestamp, so two photos a minute
                 // either side of midnight make two trips.
-                _visionTrips = (from c in _bundle.AnglrVisionCatches
+                _visionTrips = (from c in _bundle.ZaldevanVisionCatches
                                group c by c.TimeStamp.Date
                                into g
-                               select new AnglrVisionTrip(g.Key, g)).OrderBy(c => c.Date).ToList();
+                               select new ZaldevanVisionTrip(g.Key, g)).OrderBy(c => c.Date).ToList();
                 
                 // Each row uses its first catch's image, with an empty path if that is null.
                 TripItemViewModels = new MvxObservableCollection<TripItemViewModel>(_visionTrips
@@ -77,9 +77,9 @@ namespace PelraRio.Common.ViewModels.AnglrVision
             var visionTripSelected = _visionTrips.First(t => t.Date == selectedItem.Date);
             var correspondingTripItemViewModel = TripItemViewModels.First(v => v.Date == selectedItem.Date);
 
-            var bundle = new EditAnglrVisionTripBundle(visionTripSelected);
+            var bundle = new EditZaldevanVisionTripBundle(visionTripSelected);
             
-            var result = await ShowViewModelForResult<EditAnglrVisionTripViewModel, EditAnglrVisionTripBundle, EditAnglrVisionTripNavigationResult>(bundle);
+            var result = await ShowViewModelForResult<EditAnglrVisionTripViewModel, EditZaldevanVisionTripBundle, EditZaldevanVisionTripNavigationResult>(bundle);
 
             if (result != null)
             {

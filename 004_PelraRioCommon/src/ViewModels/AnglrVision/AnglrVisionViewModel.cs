@@ -185,7 +185,7 @@ namespace PelraRio.Common.ViewModels.AnglrVision
                         }
                     }
                     
-                    return new AnglrVisionCatch(
+                    return new ZaldevanVisionCatch(
                         p.CreationDate,
                         p.ImageLocation,
                         System.IO.Path.Combine(FileManager.GetTempDataPath(), photoPath)
@@ -206,8 +206,8 @@ namespace PelraRio.Common.ViewModels.AnglrVision
                     {"DetectedPhotosCount", FishPhotos.Count.ToString()}
                 });
 
-                await ShowViewModelAsync<AnglrVisionDetectedTripsViewModel, AnglrVisionDetectedTripsBundle>(
-                    new AnglrVisionDetectedTripsBundle(visionCatches)
+                await ShowViewModelAsync<AnglrVisionDetectedTripsViewModel, ZaldevanVisionDetectedTripsBundle>(
+                    new ZaldevanVisionDetectedTripsBundle(visionCatches)
                 );
             }, null, false);
         }

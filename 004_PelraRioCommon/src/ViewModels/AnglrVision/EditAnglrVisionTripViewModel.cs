@@ -19,11 +19,11 @@ namespace PelraRio.Common.ViewModels.AnglrVision
     /// Edits one detected trip; closing returns the trip plus a flag saying whether it should be
     /// deleted.
     /// </summary>
-    public class EditAnglrVisionTripViewModel : BaseTripDetailsViewModel, IMvxViewModel<EditAnglrVisionTripBundle, EditAnglrVisionTripNavigationResult>
+    public class EditAnglrVisionTripViewModel : BaseTripDetailsViewModel, IMvxViewModel<EditZaldevanVisionTripBundle, EditZaldevanVisionTripNavigationResult>
     {
         public TaskCompletionSource<object> CloseCompletionSource { get; set; }
         public string Title => "Edit BackTrak Trip";
-        private AnglrVisionTrip _trip;
+        private ZaldevanVisionTrip _trip;
         /// <summary>
         /// Falls back to 0,0 when the trip or its first catch has no location.
         /// </summary>
@@ -33,17 +33,17 @@ namespace PelraRio.Common.ViewModels.AnglrVision
             Longitude = _trip?.FirstCatch?.GeoLocation?.Longitude ?? 0
         };
         
-        private MvxObservableCollection<AnglrVisionCatch> _visionCatches = new MvxObservableCollection<AnglrVisionCatch>();
+        private MvxObservableCollection<ZaldevanVisionCatch> _visionCatches = new MvxObservableCollection<ZaldevanVisionCatch>();
         
         public EditAnglrVisionTripViewModel(IMapService mapService) : base(mapService) { }
         
-        public void Prepare(EditAnglrVisionTripBundle bundle)
+        public void Prepare(EditZaldevanVisionTripBundle bundle)
         {
             // With a null bundle, _trip stays null and later edits or deletes dereference it.
             if (bundle == null) return;
             
             _trip = bundle.Trip;
-            VisionCatches = new MvxObservableCollection<AnglrVisionCatch>(_trip.Catches);
+            VisionCatches = new MvxObservableCollection<ZaldevanVisionCatch>(_trip.Catches);
             TripName = _trip.Name;
         }
         
@@ -59,15 +59,15 @@ namespace PelraRio.Common.ViewModels.AnglrVision
             base.ViewDestroy(viewFinishing);
         }
         
-        public MvxObservableCollection<AnglrVisionCatch> VisionCatches
+        public MvxObservableCollection<ZaldevanVisionCatch> VisionCatches
         {
             get => _visionCatches;
             set => SetProperty(ref _visionCatches, value);
         }
         
-        public IMvxAsyncCommand<AnglrVisionCatch> CatchPhotoSelectedCommand
+        public IMvxAsyncCommand<ZaldevanVisionCatch> CatchPhotoSelectedCommand
         {
-            get => new MvxAsyncCommand<AnglrVisionCatch>(async item =>
+            get => new MvxAsyncCommand<ZaldevanVisionCatch>(async item =>
             {
                 // null means dismissed, true means delete; only true goes on to the delete prompt.
                 var tcs = new TaskCompletionSource<bool?>();
@@ -115,10 +115,10 @@ namespace PelraRio.Common.ViewModels.AnglrVision
 
         protected override async void DeleteTrip()
         {
-            await NavigationService.Close(this, new EditAnglrVisionTripNavigationResult(_trip, true));
+            await NavigationService.Close(this, new EditZaldevanVisionTripNavigationResult(_trip, true));
         }
         
-        private async Task DeleteCatch(AnglrVisionCatch @catch)
+        private async Task DeleteCatch(ZaldevanVisionCatch @catch)
         {
             var choice = await ShowPrompt(
                 "Are you sure?",
@@ -138,6 +138,6 @@ namespace PelraRio.Common.ViewModels.AnglrVision
                 PromptTripDelete();
         }
 
-        protected override Task CloseAsync() => NavigationService.Close(this, new EditAnglrVisionTripNavigationResult(_trip, false));
+        protected override Task CloseAsync() => NavigationService.Close(this, new EditZaldevanVisionTripNavigationResult(_trip, false));
     }
 }

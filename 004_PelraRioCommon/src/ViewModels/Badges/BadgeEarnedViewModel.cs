@@ -4,8 +4,6 @@ using System.Drawing;
 using System.Linq;
 using System.Threading.Tasks;
 using JalvoTro.Shared.Badges;
-using JalvoTro.Shared.Constants;
-using PelraRio.Common.CustomExceptions;
 using PelraRio.Common.Models.Domain.ThemedExperiences;
 using PelraRio.Common.Models.Navigation.Bundles;
 using PelraRio.Common.Models.Navigation.PresentationHints;

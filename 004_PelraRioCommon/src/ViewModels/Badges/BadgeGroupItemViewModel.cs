@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using JalvoTro.Shared;
-using PelraRio.Common.Models.Analytics;
 using PelraRio.Common.Models.Domain;
 using PelraRio.Common.Models.Domain.ThemedExperiences;
 using PelraRio.Common.ViewModels.Common;

@@ -94,7 +94,7 @@ namespace PelraRio.Common.ViewModels.BodyOfWater
                 _imageUrl = value;
                 // Every assignment starts a fetch, and the image properties are raised from the
                 // continuation, which may not run on the UI thread.
-                _mediaService.GetZaldevanPhotoData(ImageUrl, ZaldevanMediaType.BodyOfWaterImage)
+                _mediaService.GetAnglrPhotoData(ImageUrl, ZaldevanMediaType.BodyOfWaterImage)
                 .ContinueWith(t =>
                 {
                     ImageData = t.Result.Payload;

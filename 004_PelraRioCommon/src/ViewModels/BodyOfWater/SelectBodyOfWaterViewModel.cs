@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using System.Windows.Input;
-using PelraRio.Common.Exceptions;
 using PelraRio.Common.Models.Interaction;
 using PelraRio.Common.Models.Navigation.Results;
 using PelraRio.Common.ServiceDefinition;

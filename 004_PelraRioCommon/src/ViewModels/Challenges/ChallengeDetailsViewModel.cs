@@ -45,7 +45,7 @@ public string ImageUrl{get;set;}
 /// "profile" placeholder is used, so ImagePath is always set.
 /// </summary>
 async Task LoadHeaderImage(){if(string.IsNullOrWhiteSpace(ImageUrl)){ImagePath=PlaceholderImage;return;}
-try{var mediaService=MvvmCross.Mvx.IoCProvider.Resolve<MediaService>();var anglrMedia=await mediaService.GetAnglrPhotoData(ImageUrl,JalvoTro.Shared.Enums.AnglrMediaType.ProfilePicture);var filePath=FileManager.GetAnglrDataPath()+"/"+ImageUrl;if(System.IO.File.Exists(filePath)){ImagePath=filePath;}
+try{var mediaService=MvvmCross.Mvx.IoCProvider.Resolve<MediaService>();var anglrMedia=await mediaService.GetAnglrPhotoData(ImageUrl,JalvoTro.Shared.Enums.ZaldevanMediaType.ProfilePicture);var filePath=FileManager.GetAnglrDataPath()+"/"+ImageUrl;if(System.IO.File.Exists(filePath)){ImagePath=filePath;}
 else{ImagePath=PlaceholderImage;}}
 catch(Exception){ImagePath=PlaceholderImage;}}
 public int TargetCatchCount{get;set;}

@@ -1,9 +1,7 @@
 using System;
 using System.Threading.Tasks;
 using PelraRio.Common.Services.Media;
-using PelraRio.Common.Services.Media.Models;
 using PelraRio.Domain.Tournaments;
-using Files;
 using static PelraRio.Common.Services.Media.MediaService;
 using JalvoTro.Shared.Enums;
 using Nito.AsyncEx;
@@ -60,7 +58,7 @@ namespace PelraRio.Common.ViewModels.Challenges
             {
                 var mediaService = Mvx.IoCProvider.Resolve<MediaService>();
 
-                var result = await mediaService.GetAnglrPhotoData(ImageUrl, AnglrMediaType.ChallegeLogo);
+                var result = await mediaService.GetAnglrPhotoData(ImageUrl, ZaldevanMediaType.ChallegeLogo);
 
                 // The image is taken from disk by URL, not from the call's result, so it shows
                 // only if the file exists once the call returns.

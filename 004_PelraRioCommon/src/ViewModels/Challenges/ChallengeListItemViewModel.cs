@@ -2,9 +2,7 @@ using System;
 using System.Threading;
 using System.Threading.Tasks;
 using PelraRio.Common.Services.Media;
-using PelraRio.Common.Services.Media.Models;
 using PelraRio.Domain.Tournaments;
-using Files;
 using MvvmCross;
 using MvvmCross.Commands;
 using Nito.AsyncEx;
@@ -84,7 +82,7 @@ namespace PelraRio.Common.ViewModels.Challenges
             {
                 var mediaService = Mvx.IoCProvider.Resolve<MediaService>();
 
-                var result = await mediaService.GetAnglrPhotoData(imagePath, AnglrMediaType.ChallegeLogo);
+                var result = await mediaService.GetAnglrPhotoData(imagePath, ZaldevanMediaType.ChallegeLogo);
 
                 // The image must end up in the data path under its URL as file name, or the
                 // placeholder is shown.

@@ -1,26 +1,18 @@
 using System;
 using JalvoTro.Web.Api.Models.Tournaments;
-using PelraRio.Common.Services.Challenge;
 using PelraRio.Common.Services.Media;
-using PelraRio.Common.Services.Media.Models;
 using PelraRio.Common.ViewModels.Trips;
 using PelraRio.Domain.Tournaments;
 using MvvmCross.Commands;
 using MvvmCross.ViewModels;
 using Esri.ArcGISRuntime.Geometry;
 using PelraRio.Domain;
-using PelraRio.Domain.Trip;
-using MvvmCross.Localization;
 using MvvmCross;
 using static PelraRio.Common.Services.Media.MediaService;
 using MvvmCross.Plugin.Location;
-using ServiceResult = PelraRio.Domain.ServiceResult;
-using JalvoTro.Shared.Notification.Models.NotificationContentModels.UserNotificationContentModels;
 using JalvoTro.Shared.Enums;
 using System.Drawing;
-using PelraRio.Domain.Fishy;
 using PelraRio.Common.Services.Data;
-using PelraRio.Domain.User;
 
 namespace PelraRio.Common.ViewModels.Challenges
 {

@@ -1,7 +1,6 @@
 using System;
 using System.Threading.Tasks;
 using PelraRio.Common.AppStart.Config;
-using PelraRio.Common.Messaging;
 using PelraRio.Common.Services.Api;
 using PelraRio.Common.Services.Data;
 using MvvmCross.ViewModels;

@@ -16,6 +16,7 @@ using MvvmCross;
 using MvvmCross.Commands;
 using MvvmCross.Navigation;
 using MvvmCross.ViewModels;
+using ChallengeParticipationModel = JalvoTro.Web.Api.Models.Tournaments.ChallengeParticipationModel;
 
 namespace PelraRio.Common.ViewModels.Challenges
 {

@@ -1,10 +1,8 @@
 using System;
 using System.Threading.Tasks;
 using PelraRio.Common.AppStart.Config;
-using PelraRio.Common.Messaging;
 using PelraRio.Common.Services.Api;
 using PelraRio.Common.Services.Data;
-using PelraRio.Domain.Friends;
 using MvvmCross.ViewModels;
 using Wellaro.LogicCommand;
 

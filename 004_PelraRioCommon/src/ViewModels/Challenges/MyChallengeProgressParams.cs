@@ -1,5 +1,4 @@
 using JalvoTro.Web.Api.Models.Tournaments;
-using PelraRio.Common.Domain.Tournaments;
 using PelraRio.Common.Extensions;
 using PelraRio.Common.Services.Api;
 using PelraRio.Common.Style;
@@ -7,7 +6,6 @@ using PelraRio.Domain;
 using PelraRio.Domain.Tournaments;
 using MvvmCross;
 using MvvmCross.ViewModels;
-using PelraRio.Common.Services.ConfigurationService;
 
 namespace PelraRio.Common.ViewModels.Challenges
 {

@@ -64,7 +64,7 @@ namespace PelraRio.Common.ViewModels.Challenges
             {
                 var mediaService = Mvx.IoCProvider.Resolve<MediaService>();
 
-                var mediaResult = await mediaService.GetZaldevanPhotoData(ImageUrl, ZaldevanMediaType.ChallengeImage);
+                var mediaResult = await mediaService.GetAnglrPhotoData(ImageUrl, ZaldevanMediaType.ChallengeImage);
 
                 // Construct the photo path
                 string photoPath = FileManager.GetZaldevanDataPath() + '/' + ImageUrl;

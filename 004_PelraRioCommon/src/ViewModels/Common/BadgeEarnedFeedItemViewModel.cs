@@ -10,8 +10,8 @@ using PelraRio.Common.ViewModels.Discussion;
 using PelraRio.Common.ViewModels.Profile;
 using PelraRio.Domain;
 using PelraRio.Domain.Gear;
-using PelraRio.Extensions;
 using MvvmCross.Commands;
+using Color = System.Drawing.Color;
 
 namespace PelraRio.Common.ViewModels.Common
 {

@@ -1,4 +1,3 @@
-using PelraRio.Common.Exceptions;
 using PelraRio.Common.Extensions;
 using PelraRio.Common.ServiceDefinition;
 using PelraRio.Common.Services.Api;
@@ -11,7 +10,6 @@ using MvvmCross.ViewModels;
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
-using Xamarin.CommunityToolkit.UI.Views.Options;
 
 namespace PelraRio.Common.ViewModels.Common
 {

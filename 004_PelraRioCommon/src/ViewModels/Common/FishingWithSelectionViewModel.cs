@@ -1,4 +1,3 @@
-using PelraRio.Common.Exceptions;
 using PelraRio.Common.Extensions;
 using PelraRio.Common.ViewModels.Base;
 using PelraRio.Common.ViewModels.Profile;
@@ -12,6 +11,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using static PelraRio.Common.ViewModels.Profile.ProfileImageViewModel;
+using MoreLinq;
 
 namespace PelraRio.Common.ViewModels.Common
 {

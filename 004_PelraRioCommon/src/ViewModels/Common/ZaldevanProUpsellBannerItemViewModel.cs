@@ -16,5 +16,11 @@ namespace PelraRio.Common.ViewModels.Common
         {
             await NavigationService.Navigate<UpsellWebViewViewModel>();
         }
+
+        /// <summary>
+        /// The banner is no post, so it has no discussion to open.
+        /// </summary>
+        protected override Discussion.DiscussionParams CreateDiscussionParams() =>
+            throw new System.NotSupportedException("The upsell banner has no discussion.");
     }
 }

@@ -4,6 +4,7 @@ using PelraRio.Domain.Gear;
 using PelraRio.Domain.Tournaments;
 using PelraRio.Common.ViewModels.Profile;
 using Xamarin.Forms;
+using Color = Xamarin.Forms.Color;
 
 namespace PelraRio.Common.ViewModels.Discussion
 {

@@ -17,6 +17,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using Xamarin.Essentials;
 using Xamarin.Forms;
+using Color = Xamarin.Forms.Color;
 
 namespace PelraRio.Common.ViewModels.Discussion
 {

@@ -1,14 +1,9 @@
-using JalvoTro.Web.Api.Models.User.Flic;
 using PelraRio.Common.Models.Domain;
 using PelraRio.Common.Models.Interaction;
 using PelraRio.Common.Services.Data;
-using PelraRio.Common.Services.Data.DomainAccess;
-using PelraRio.Common.ViewModels.Activities;
 using PelraRio.Common.ViewModels.Friends;
-using PelraRio.Common.ViewModels.Popups.Common;
 using PelraRio.Common.ViewModels.Profile;
 using PelraRio.Common.ViewModels.Profile.Badges;
-using PelraRio.Domain.Activities;
 using MvvmCross.Commands;
 using MvvmCross.ViewModels;
 using Nito.AsyncEx;

@@ -4,7 +4,6 @@ using PelraRio.Common.ServiceDefinition;
 using PelraRio.Common.Services.Api;
 using PelraRio.Common.Style;
 using PelraRio.Common.ViewModels.Profile;
-using PelraRio.Localization;
 using MvvmCross;
 using MvvmCross.Commands;
 using MvvmCross.ViewModels;

@@ -5,7 +5,6 @@ using MvvmCross.Commands;
 using MvvmCross.ViewModels;
 using Newtonsoft.Json;
 using JalvoTro.Shared.Enums;
-using PelraRio.Common.ViewModels.FishMode.LogManagement;
 using PelraRio.Common.ViewModels.BodyOfWater;
 using PelraRio.Common.Services.Data;
 using PelraRio.Common.ViewModels.Common;

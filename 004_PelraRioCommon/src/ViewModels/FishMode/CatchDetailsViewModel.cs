@@ -6,7 +6,6 @@ using PelraRio.Domain.UserGear;
 using PelraRio.Common;
 using PelraRio.Common.Models.Navigation;
 using PelraRio.Common.Models.Navigation.Results;
-using PelraRio.Common.Models.ApiRequests;
 using PelraRio.Common.Services.Data.Gear.UserGear;
 using PelraRio.Common.ServiceDefinition;
 using PelraRio.Common.ViewModels.ListItems;

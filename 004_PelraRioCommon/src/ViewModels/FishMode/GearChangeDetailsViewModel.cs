@@ -1,5 +1,4 @@
 using System;
-using JalvoTro.Web.Api.Models.Enums;
 using PelraRio.Common.Models.Navigation;
 using PelraRio.Common.Models.Navigation.Bundles;
 using PelraRio.Common.Models.Navigation.Results;

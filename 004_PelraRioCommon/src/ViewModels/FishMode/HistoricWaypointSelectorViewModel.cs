@@ -13,20 +13,12 @@ using MvvmCross;
 using PelraRio.Common.Services.Data;
 using PelraRio.Common.Models.Enums;
 using PelraRio.Common.Extensions;
-using PelraRio.Common.Models.Concrete.Results;
 using PelraRio.Common.Attributes;
 using PelraRio.Common.ViewModels.FishMode.ListItems.MapLayers;
-using PelraRio.Common.Interfaces.Services;
 using OxyPlot.Axes;
-using PelraRio.Common.Resources.Strings;
 using JalvoTro.Web.Api.Models;
-using PelraRio.Common.Models.Concrete.ListItems;
-using PelraRio.Common.Interfaces;
-using PelraRio.Common.Extensions.Enums;
-using PelraRio.Common.Models.StaticData;
 using PelraRio.Common.Models.Navigation.PresentationHints;
 using PelraRio.Common.ViewModels.Purchasing;
-using PelraRio.Common.Exceptions;
 using PelraRio.Common.Models.Navigation.Results;
 
 namespace PelraRio.Common.ViewModels.FishMode

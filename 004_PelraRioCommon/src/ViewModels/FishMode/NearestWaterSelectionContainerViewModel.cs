@@ -1,4 +1,3 @@
-using PelraRio.Common.ViewModels.Trips.Bases;
 
 namespace PelraRio.Common.ViewModels.FishMode
 {

@@ -1,4 +1,3 @@
-using JalvoTro.Web.Api.ApiRoutes;
 using PelraRio.Common.Extensions;
 using PelraRio.Common.Models.Navigation.Results;
 using PelraRio.Common.ViewModels.FishMode.ListItems;

@@ -7,7 +7,6 @@ using PelraRio.Common.Extensions;
 using PelraRio.Common.Models.Interaction;
 using PelraRio.Common.Models.Navigation.Bundles;
 using PelraRio.Common.Models.Navigation.Results;
-using PelraRio.Common.ViewModels.PopulationViewModels;
 using MvvmCross.Commands;
 using MvvmCross.ViewModels;
 

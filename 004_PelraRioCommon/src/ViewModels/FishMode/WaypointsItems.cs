@@ -1,6 +1,5 @@
 using JalvoTro.Shared;
 using PelraRio.Common.Extensions;
-using PelraRio.Common.Models.Mapping.FilterItems;
 
 namespace PelraRio.Common.ViewModels.FishMode
 {

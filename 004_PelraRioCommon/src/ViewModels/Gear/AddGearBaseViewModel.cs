@@ -8,7 +8,6 @@ using PelraRio.Common.Services;
 using PelraRio.Common.ViewModels.Photos;
 using PelraRio.Common.Models.Navigation.Bundles;
 using PelraRio.Common.Models.Navigation.Results;
-using PelraRio.Common.Services.IoC;
 using PelraRio.Common.Services.Media;
 using MvvmCross;
 using PelraRio.Common.Models.Enums;
@@ -146,7 +145,7 @@ namespace PelraRio.Common.ViewModels.Gear
                         _imageDownloadCts = new CancellationTokenSource();
 
                         var imageDataRequest =
-                            await _mediaService.GetAnglrPhotoData(imageUrl, AnglrMediaType.GearItem, _imageDownloadCts.Token);
+                            await _mediaService.GetAnglrPhotoData(imageUrl, ZaldevanMediaType.GearItem, _imageDownloadCts.Token);
                         if (imageDataRequest.Success)
                         {
                             imageData = imageDataRequest.Payload;

@@ -22,10 +22,7 @@ using PelraRio.Common.Models.Navigation.Results;
 using System.Linq.Expressions;
 using MvvmCross.Navigation.EventArguments;
 using MvvmCross.ViewModels;
-using PelraRio.Domain.Trip;
-using PelraRio.Domain.Web;
 using PelraRio.Common.Adapters;
-using PelraRio.Common.Workflows.Gear.Wizards;
 using Xamarin.Forms;
 
 namespace PelraRio.Common.ViewModels.Gear

@@ -1,7 +1,6 @@
 using PelraRio.Common.Models.Navigation.Bundles;
 using PelraRio.Common.Models.Navigation.Results;
 using PelraRio.Common.Services.Data.Gear.UserGear;
-using PelraRio.Common.Utilities;
 using PelraRio.Domain.UserGear;
 using MvvmCross;
 using System;

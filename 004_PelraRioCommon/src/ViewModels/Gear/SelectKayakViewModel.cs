@@ -4,7 +4,6 @@ using MvvmCross.ViewModels;
 using System;
 using System.Threading.Tasks;
 using System.Linq;
-using PelraRio.Common.Interfaces.Services;
 
 namespace PelraRio.Common.ViewModels.Gear
 {

@@ -57,7 +57,7 @@ namespace PelraRio.Common.ViewModels.ListItems
                         ImageData = imageDataRequest.Payload;
                     }
                 }
-                else if (imageUrlType == ImageUrlType.Anglr)
+                else if (imageUrlType == ImageUrlType.Zaldevan)
                 {
                     // Cancels and replaces any earlier download so only the newest request can set
                     // ImageData.
@@ -67,7 +67,7 @@ namespace PelraRio.Common.ViewModels.ListItems
                     try
                     {
                         var imageDataRequest =
-                            await _mediaService.GetAnglrPhotoData(imageUrl, AnglrMediaType.Thumb, _imageDownloadCts.Token);
+                            await _mediaService.GetAnglrPhotoData(imageUrl, ZaldevanMediaType.Thumb, _imageDownloadCts.Token);
                         if (imageDataRequest.Success)
                         {
                             ImageData = imageDataRequest.Payload;

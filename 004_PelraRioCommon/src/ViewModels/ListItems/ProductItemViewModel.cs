@@ -76,7 +76,7 @@ namespace PelraRio.Common.ViewModels.ListItems
             // change is raised from a worker thread.
             Task.Run(async () =>
             {
-                await _mediaService.GetAnglrPhotoData(imageName, JalvoTro.Shared.Enums.AnglrMediaType.Thumb, CancellationToken.None);
+                await _mediaService.GetAnglrPhotoData(imageName, JalvoTro.Shared.Enums.ZaldevanMediaType.Thumb, CancellationToken.None);
                 var dataPath = FileManager.GetAnglrDataPath();
                  
                 // Assumes the download writes the file under the Anglr data path with the same

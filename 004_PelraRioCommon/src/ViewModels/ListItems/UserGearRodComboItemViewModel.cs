@@ -77,7 +77,7 @@ namespace PelraRio.Common.ViewModels.ListItems
                 {
                     var imageDataRequest = isUserImage 
                         ? _mediaService.GetUserPhotoData(image)
-                        : await _mediaService.GetAnglrPhotoData(image, JalvoTro.Shared.Enums.AnglrMediaType.Thumb,CancellationToken.None);
+                        : await _mediaService.GetAnglrPhotoData(image, JalvoTro.Shared.Enums.ZaldevanMediaType.Thumb,CancellationToken.None);
                     if (imageDataRequest.Success)
                     {
                         ImageData = imageDataRequest.Payload;

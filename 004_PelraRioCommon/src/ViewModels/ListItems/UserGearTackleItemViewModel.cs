@@ -10,6 +10,7 @@ using PelraRio.Domain.Gear;
 using PelraRio.Domain.UserGear;
 using MvvmCross;
 using MvvmCross.ViewModels;
+using GearType = PelraRio.Common.Models.Enums.GearType;
 
 namespace PelraRio.Common.ViewModels.ListItems
 {
@@ -99,7 +100,7 @@ namespace PelraRio.Common.ViewModels.ListItems
                 _imageDownloadCts = new CancellationTokenSource();
                 // This stores a deferred stream factory rather than bytes; the view decides when
                 // to download, passing its own token.
-                ImageData = _mediaService.GetPhotoStream(isUserImage ? ImageUrlType.UserGenerated : ImageUrlType.Anglr, imageUrl);
+                ImageData = _mediaService.GetPhotoStream(isUserImage ? ImageUrlType.User : ImageUrlType.Zaldevan, imageUrl);
             }
         }
 

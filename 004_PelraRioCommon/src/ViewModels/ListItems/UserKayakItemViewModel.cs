@@ -2,7 +2,6 @@ using System;
 using System.Threading;
 using System.Threading.Tasks;
 using JalvoTro.Shared.Enums;
-using PelraRio.Common.Models.Entities;
 using PelraRio.Common.Models.Enums;
 using PelraRio.Common.Services;
 using PelraRio.Common.Services.Media;
@@ -118,7 +117,7 @@ namespace PelraRio.Common.ViewModels.ListItems
                     try
                     {
                         var imageDataRequest =
-                            await _mediaService.GetAnglrPhotoData(imageUrl, AnglrMediaType.GearItem, _imageDownloadCts.Token);
+                            await _mediaService.GetAnglrPhotoData(imageUrl, ZaldevanMediaType.GearItem, _imageDownloadCts.Token);
                         if (imageDataRequest.Success)
                         {
                             ImageData = imageDataRequest.Payload;

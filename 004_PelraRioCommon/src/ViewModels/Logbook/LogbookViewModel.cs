@@ -1,34 +1,23 @@
 using System.Threading.Tasks;
-using PelraRio.Common.Messages;
-using PelraRio.Common.Models.Validation;
 using PelraRio.Common.Services;
 using MvvmCross;
 using MvvmCross.Commands;
 using MvvmCross.ViewModels;
 using Task = System.Threading.Tasks.Task;
 
-using MvvmCross.ViewModels.Result;
 using MvvmCross.Navigation;
 using System;
-using PelraRio.Common.CloudService.AWS;
-using PelraRio.Common.AppLogger;
 using MvvmCross.Plugin.Messenger;
 using PelraRio.Common.Services.Data;
-using PelraRio.Common.Services.CloudClient;
 using JalvoTro.Web.Api.Models.Catch;
-using PelraRio.Common.Messages;
 using PelraRio.Common.Services;
 using PelraRio.Common.Style;
-using PelraRio.Common.AppLogger;
-using static JalvoTro.Shared.Enums;
+using JalvoTro.Shared.Enums;
 using MvvmCross.Commands;
 using MvvmCross.ViewModels;
 using static PelraRio.Common.ViewModels.ViewModelBase;
-using PelraRio.Common.Config;
 using PelraRio.Common.Models.Messages;
-using JalvoTro.Web.Api.Models.Friend;
 using PelraRio.Common.Services.Adjust;
-using PelraRio.Common.Helpers;
 using PelraRio.Common.Managers;
 using PelraRio.Common.ViewModels.BodyOfWater;
 using PelraRio.Common.ViewModels.Filters;
@@ -54,7 +43,7 @@ namespace PelraRio.Common.ViewModels.Logbook
 
 		public IMvxAsyncCommand BackTrackCommand
 		{
-			get => new MvxAsyncCommand(ShowViewModelAsync<PelraRio.Common.ViewModels.ZaldevanVision.ZaldevanVisionIntroViewModel>);
+			get => new MvxAsyncCommand(ShowViewModelAsync<PelraRio.Common.ViewModels.AnglrVision.AnglrVisionIntroViewModel>);
 		} // Nav back to 1st screen in flow
 
 		private readonly MessageListener<TripEndedMessage> _tripEndedMessageListener = new MessageListener<TripEndedMessage>();

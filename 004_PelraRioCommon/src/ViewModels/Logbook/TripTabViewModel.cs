@@ -12,11 +12,12 @@ using PelraRio.LocalStorage.Models.Trips;
 using PelraRio.Common.Models.Navigation.Results;
 using PelraRio.Common.ViewModels.Trips;
 using PelraRio.Common.ViewModels.Filters;
-using PelraRio.Common.ViewModels.ZaldevanVision;
+using PelraRio.Common.ViewModels.AnglrVision;
 using JalvoTro.Shared.Enums;
 using MvvmCross.Commands;
 using MvvmCross.Navigation;
 using MvvmCross.ViewModels;
+using Trip = PelraRio.LocalStorage.Models.Trips.Trip;
 
 namespace PelraRio.Common.ViewModels.Logbook
 {
@@ -42,7 +43,7 @@ namespace PelraRio.Common.ViewModels.Logbook
 
         private bool HasLoadedData { get; set; }
 
-        public IMvxAsyncCommand StartZaldevanVisionCommand => new MvxAsyncCommand(ShowViewModelAsync<ZaldevanVisionIntroViewModel>);
+        public IMvxAsyncCommand StartZaldevanVisionCommand => new MvxAsyncCommand(ShowViewModelAsync<AnglrVisionIntroViewModel>);
 
         public IMvxAsyncCommand FilterTripsCommand =>
             new MvxAsyncCommand(async () =>

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using PelraRio.Common.Models.Interaction;
-using PelraRio.Common.Removables;
 using PelraRio.Common.ServiceDefinition;
 using PelraRio.Common.ViewModels.BodyOfWater;
 using MvvmCross.Commands;

@@ -1,8 +1,6 @@
 using PelraRio.Common.Managers;
 using PelraRio.Common.Models.Interaction;
 using PelraRio.Common.Providers;
-using PelraRio.Common.Services.DI;
-using PelraRio.Common.Services.Logging;
 using PelraRio.Common.Services.Sync;
 using PelraRio.Common.ViewModels.Profile;
 using PelraRio.OldModels;
@@ -335,7 +333,7 @@ namespace PelraRio.Common.ViewModels.Login
 				_imageSyncService.AddExpectedUserMediaFile(result.Payload.ProfilePhoto);
 			}
 			
-			Mvx.IoCProvider.Resolve<IAnglrServiceBootstrapper>().StartServices();
+			Mvx.IoCProvider.Resolve<IZaldevanServiceBootstrapper>().StartServices();
 			LoggingService.LogEvent("Login");
 			InvokeHideProgress();
 

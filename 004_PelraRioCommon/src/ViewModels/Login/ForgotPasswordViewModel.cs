@@ -4,7 +4,7 @@ using PelraRio.Common.Services.Api;
 using MvvmCross.Commands;
 using System;
 using System.Threading.Tasks;
-using ServiceResult = PelraRio.Common.ServiceDefinition.ServiceResult;
+using ServiceResult = PelraRio.ServiceResult;
 
 namespace PelraRio.Common.ViewModels.Login
 {

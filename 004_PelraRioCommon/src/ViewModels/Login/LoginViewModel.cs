@@ -1,13 +1,8 @@
 using JalvoTro.Web.Api.Models;
-using JalvoTro.Web.Api.Models.NoaaData;
-using JalvoTro.Web.Api.Models.Subscriptions;
 using JalvoTro.Web.Api.Models.User;
-using PelraRio.Common.AppLogger;
 using PelraRio.Common.Managers;
 using PelraRio.Common.Models.Interaction;
 using PelraRio.Common.Services;
-using PelraRio.Common.Services.Analytics;
-using PelraRio.Common.Services.Notifications;
 using PelraRio.Common.Style;
 using MvvmCross;
 using MvvmCross.Commands;

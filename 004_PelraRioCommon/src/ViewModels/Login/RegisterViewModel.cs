@@ -1,10 +1,6 @@
 using System;
-using JalvoTro.Shared.Models;
 using JalvoTro.Web.Api.Models;
-using JalvoTro.Web.Api.Models.Messaging;
-using JalvoTro.Web.Api.Models.misc;
 using JalvoTro.Web.Api.Models.User;
-using PelraRio.Common.AppLogger;
 using PelraRio.Common.Managers;
 using PelraRio.Common.Services;
 using PelraRio.Common.Services.Adjust;
@@ -12,7 +8,6 @@ using PelraRio.Common.Style;
 using MvvmCross;
 using MvvmCross.Commands;
 using MvvmCross.ViewModels;
-using MvvmCross.ViewModels.Result;
 using Newtonsoft.Json.Linq;
 using static PelraRio.Common.ViewModels.ViewModelBase;
 using Task = System.Threading.Tasks.Task;

@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using System.Threading;
 using System.Threading.Tasks;
-using PelraRio.Common.Localization;
 using PelraRio.Common.Services.Media;
 using MvvmCross.ViewModels;
 

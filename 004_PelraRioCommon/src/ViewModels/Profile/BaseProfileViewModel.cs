@@ -12,7 +12,6 @@ using PelraRio.Common.Services.Sync;
 using PelraRio.Common.ViewModels.AnglrVision;
 using PelraRio.Common.ViewModels.Badges;
 using PelraRio.Common.ViewModels.Feed;
-using PelraRio.Common.ViewModels.Feed.Item;
 using PelraRio.Common.ViewModels.Friends;
 using PelraRio.Common.ViewModels.Profile.Badges;
 using PelraRio.Common.ViewModels.Profile.Challenges;

@@ -1,13 +1,10 @@
-using PelraRio.Common.DataManager;
 using PelraRio.Common.Extensions;
 using PelraRio.Common.Managers;
 using PelraRio.Common.Models.Enums;
 using PelraRio.Common.Models.Interaction;
 using PelraRio.Common.Services;
 using PelraRio.Common.Services.Device;
-using PelraRio.Common.Services.Interfaces;
 using PelraRio.Common.Services.Media;
-using PelraRio.Common.Services.Navigation;
 using PelraRio.Common.Services.Sync;
 using PelraRio.Common.ViewModels;
 using PelraRio.Common.ViewModels.Login;

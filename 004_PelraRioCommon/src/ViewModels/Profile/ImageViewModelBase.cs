@@ -1,5 +1,3 @@
-using JalvoTro.Shared.Models.Media;
-using PelraRio.Common.DataManager;
 using PelraRio.Common.Models.Enums;
 using PelraRio.Common.Models.Interaction;
 using PelraRio.Common.Services;
@@ -14,6 +12,7 @@ using System;
 using System.IO;
 using System.Threading.Tasks;
 using Xamarin.Forms;
+using PelraRio.Common.Extensions;
 
 namespace PelraRio.Common.ViewModels.Profile
 {

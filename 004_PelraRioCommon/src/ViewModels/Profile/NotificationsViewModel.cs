@@ -5,24 +5,19 @@ using System.Threading;
 using System.Threading.Tasks;
 using JalvoTro.Shared.Enums;
 using JalvoTro.Web.Api.Models.Notifications;
-using PelraRio.Common.Models.App;
 using PelraRio.Common.Models.Navigation.Bundles;
 using PelraRio.Common.ServiceDefinition;
 using PelraRio.Common.Services.Api;
 using PelraRio.Common.Services.Data;
 using PelraRio.Common.Style;
-using PelraRio.Common.ViewModels.CameraRollCrop;
 using PelraRio.Common.ViewModels.Common;
-using PelraRio.Common.ViewModels.Feed.FeedAddComment;
 using MvvmCross;
 using MvvmCross.Base;
 using MvvmCross.Commands;
-using MvvmCross.Localization;
 using MvvmCross.ViewModels;
 using MvvmCross.Views;
 using Newtonsoft.Json;
 using Xamarin.Essentials;
-using NavigationService = PelraRio.Common.Services.Navigation.NavigationService;
 
 namespace PelraRio.Common.ViewModels.Profile
 {

@@ -5,12 +5,11 @@ using System.Reactive.Disposables;
 using JalvoTro.Web.Api.Models.Account;
 using PelraRio.Common.AppStart.Config;
 using PelraRio.Common.Adapters;
-using PelraRio.Common.Controls;
 using PelraRio.Common.Models;
 using PelraRio.Common.Models.Interaction;
 using PelraRio.Common.ServiceDefinition.Devices;
 using PelraRio.Common.Services.Data;
-using PelraRio.Common.ViewModels.ZaldevanVision;
+using PelraRio.Common.ViewModels.AnglrVision;
 using PelraRio.Common.ViewModels.ListItems;
 using PelraRio.Common.ViewModels.Login;
 using PelraRio.Common.ViewModels.Profile;
@@ -22,7 +21,6 @@ using MvvmCross.ViewModels;
 using System.Threading.Tasks;
 using PelraRio.Common.Models.Domain.ThemedExperiences;
 using PelraRio.LocalStorage.Repository;
-using JalvoTro.Shared.Models;
 using PelraRio.Common.ServiceDefinition;
 using PelraRio.Common.Providers;
 
@@ -252,7 +250,7 @@ namespace PelraRio.Common.ViewModels.Settings
 
         public IMvxAsyncCommand EditUserProfileCommand => new MvxAsyncCommand(ShowViewModelAsync<EditUserProfileViewModel>);
 
-        public IMvxAsyncCommand ZaldevanVisionCommand => new MvxAsyncCommand(ShowViewModelAsync<ZaldevanVisionIntroViewModel>);
+        public IMvxAsyncCommand ZaldevanVisionCommand => new MvxAsyncCommand(ShowViewModelAsync<AnglrVisionIntroViewModel>);
 
         public IMvxAsyncCommand ProductOnboardingDemoCommand<T>(ThemedExperienceNavigationSource source) where T : ThemedExperienceData, new() => new MvxAsyncCommand(async @async => await Mvx.IoCProvider.Resolve<BrandedOnboardingNavigationAdapter>().StartOnboardingNavigation<T>(source, GetType(), null));
 

@@ -3,18 +3,12 @@ using System.Collections.Generic;
 using System.Linq;
 using PelraRio.Common.Models.Interaction;
 using PelraRio.Common.ViewModels.ListItems;
-using JalvoTro.Domain;
-using JalvoTro.Domain.Local;
-using JalvoTro.Web.ApiModelMapping.Alerts;
 using PelraRio.Common.Adapters;
 using PelraRio.Common.Models.Domain.ThemedExperiences;
 using PelraRio.Common.Models.Messages;
-using PelraRio.Common.Models.Signal;
 using PelraRio.Common.Providers;
 using PelraRio.Common.ServiceDefinition;
 using PelraRio.Common.ServiceDefinition.Devices;
-using PelraRio.Common.ServiceDefinition.Processing;
-using PelraRio.Common.Services.Competition.Rules;
 using PelraRio.Common.Services.Data;
 using PelraRio.Common.Style;
 using MvvmCross;
@@ -26,7 +20,6 @@ using MoreLinq;
 using PelraRio.Common.Models;
 using Newtonsoft.Json;
 using Xamarin.Auth;
-using JalvoTro.Web.ApiModelMapping.Global;
 
 namespace PelraRio.Common.ViewModels.Settings
 {

@@ -8,8 +8,6 @@ using PelraRio.Common.Services.Mapping;
 using PelraRio.Common.Services.Media;
 using PelraRio.Common.ServiceDefinition.Data;
 using PelraRio.Common.ServiceDefinition.Gear;
-using PelraRio.Common.Utilities;
-using PelraRio.Common.ViewModels.Navigation;
 using PelraRio.Common.ViewModels.Photos;
 using PelraRio.Domain;
 using MvvmCross;

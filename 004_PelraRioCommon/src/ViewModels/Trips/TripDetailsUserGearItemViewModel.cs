@@ -1,7 +1,6 @@
 using PelraRio.Common.Services.Media;
 using PelraRio.Common.ServiceDefinition;
 using PelraRio.Common.ServiceDefinition.Data;
-using PelraRio.Common.Utilities;
 using JalvoTro.Shared.Enums;
 using MvvmCross;
 using Nito.AsyncEx;
@@ -81,7 +80,7 @@ namespace PelraRio.Common.ViewModels.Trips
                 return userImageRequest.Payload;
             }
 
-            var imageDataRequest = await _mediaService.GetZaldevanPhotoData(imageUrl, ZaldevanMediaType.GearRoot, _imageDownloadCts.Token);
+            var imageDataRequest = await _mediaService.GetAnglrPhotoData(imageUrl, ZaldevanMediaType.GearRoot, _imageDownloadCts.Token);
 
             if (imageDataRequest.Failure)
             {

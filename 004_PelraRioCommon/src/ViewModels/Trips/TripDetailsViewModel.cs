@@ -6,7 +6,6 @@ using JalvoTro.Web.Api.Models;
 using JalvoTro.Web.Api.Models.Social;
 using PelraRio.Common.Extensions;
 using PelraRio.Common.Models.CommandParameters;
-using PelraRio.Common.Models.Domain.FullScreenTripMap;
 using PelraRio.Common.Models.Domain.ThemedExperiences;
 using PelraRio.Common.Models.Messages;
 using PelraRio.Common.Models.Navigation.Bundles;

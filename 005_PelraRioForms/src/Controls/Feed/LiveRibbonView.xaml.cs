@@ -1,4 +1,3 @@
-using PelraRio.Common.ViewModels.Events;
 using PelraRio.Common.ViewModels.Feed;
 using PelraRio.Common.ViewModels.Profile;
 using Xamarin.Forms;

@@ -1,4 +1,3 @@
-using PelraRio.Interfaces.FormsNative.Bridges;
 using MvvmCross.ViewModels;
 using Xamarin.Forms;
 

@@ -3,7 +3,6 @@ using Xamarin.Forms.Xaml;
 using FontAwesome;
 using Xamarin.CommunityToolkit.Converters;
 using PelraRio.Common.ViewModels.Common;
-using Xamarin.CommunityToolkit.Extensions;
 
 namespace PelraRio.Forms.Views.Feed
 {

@@ -170,7 +170,7 @@ if (Xamarin.Forms.Xaml.Internals.XamlLoader.XamlFileProvider != null && Xamarin.
                 VerticalOptions = LayoutOptions.FillAndExpand,
                 Footer = "",
                 ItemsLayout = new LinearItemsLayout(ItemsLayoutOrientation.Vertical) { ItemSpacing = 3d },
-                ItemTemplate = new DataTemplate(LoadFriendItemTemplate)
+                ItemTemplate = new DataTemplate(new r().LoadDataTemplate)
             };
             friendsCollection.SetBinding(ItemsView.ItemsSourceProperty, "SortedFriends");
             friendsCollection.SetBinding(VisualElement.HeightRequestProperty, new Binding("Height", source: this));
@@ -213,5 +213,10 @@ if (Xamarin.Forms.Xaml.Internals.XamlLoader.XamlFileProvider != null && Xamarin.
 
             Content = rootLayout;
         }
+
+        /// <summary>
+        /// Used only when a XAML file for this page is supplied at run time.
+        /// </summary>
+        private void __InitComponentRuntime() => this.LoadFromXaml(typeof(FriendsPage));
     }
 }

@@ -1,5 +1,4 @@
 using PelraRio.Common.ViewModels.Profile.Friends;
-using Xamarin.CommunityToolkit.Extensions;
 using Xamarin.Forms;
 using Xamarin.Forms.PlatformConfiguration.iOSSpecific;
 using Xamarin.Forms.Xaml;

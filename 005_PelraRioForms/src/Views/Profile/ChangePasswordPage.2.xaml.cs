@@ -15,6 +15,11 @@ namespace PelraRio.Forms.Views.Profile
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class ChangePasswordPage : ContentPageBase<ChangePasswordViewModel>
     {
+        TextValidationBehavior CurrentPasswordValidator;
+        Entry NewPassword;
+        MultiValidationBehavior NewPasswordValidator;
+        RequiredStringValidationBehavior ConfirmNewPasswordValidator;
+
         /// <summary>
         /// Order matters: the theme is loaded before any GetStyle call, and each validator exists
         /// before the bindings that use it as a source, including the update button's enable rule.

@@ -1,5 +1,4 @@
 using PelraRio.Common.ViewModels.Profile;
-using PelraRio.Forms.Views.Shared;
 using Xamarin.Forms.Xaml;
 
 namespace PelraRio.Forms.Views.Profile

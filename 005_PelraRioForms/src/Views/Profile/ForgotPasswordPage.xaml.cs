@@ -1,6 +1,5 @@
 using PelraRio.Common.ViewModels.Login;
 using Xamarin.CommunityToolkit.Behaviors;
-using Xamarin.CommunityToolkit.Extensions;
 using Xamarin.Forms;
 using Xamarin.Forms.PlatformConfiguration;
 using Xamarin.Forms.PlatformConfiguration.iOSSpecific;

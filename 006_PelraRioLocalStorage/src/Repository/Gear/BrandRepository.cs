@@ -1,6 +1,7 @@
 using System.Linq;
 using JalvoTro.Shared.Enums;
 using PelraRio.LocalStorage.Models.Gear;
+using GearType = JalvoTro.Shared.Enums.GearType;
 
 namespace PelraRio.LocalStorage.Repository.Gear
 {

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using JalvoTro.Shared;
-using PelraRio.LocalStorage.Extensions;
 using PelraRio.LocalStorage.Models.Gear;
 using SQLite;
 
@@ -96,7 +95,7 @@ namespace PelraRio.LocalStorage.Repository.Gear
         public ServiceResult<GearFamily[]> GetCombosForRods(IEnumerable<int> rodGearItemIds)
         {
             // An empty id list yields "in ()"; with ids 12 and 40 the clause becomes "in (12,40)".
-            var prodCommaSeparated = string.Join(',', rodGearItemIds.Select(i => i.ToString()));
+            var prodCommaSeparated = string.Join(",", rodGearItemIds.Select(i => i.ToString()));
             var query =
                 $"select GearFamilies.* from GearFamilies " +
                 $"inner join {nameof(GearItem)}s on {nameof(GearItem)}s.{nameof(GearItem.GearFamilyId)} = GearFamilies.Id " +
@@ -156,7 +155,7 @@ namespace PelraRio.LocalStorage.Repository.Gear
         {
             // Deleted rows are not filtered here, and null comes back when nothing matches.
             return GetItem(db => db.Table<GearFamily>().FirstOrDefault(gf =>
-                gf.ConnectedDeviceType == (int?) connectedDeviceType));
+                (int?) gf.ConnectedDeviceType == (int?) connectedDeviceType));
         }
     }
 }

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using System.Linq.Expressions;
+using MoreLinq;
 using PelraRio.LocalStorage.Models.Tournaments;
 using SQLite;
 
@@ -24,7 +25,7 @@ namespace PelraRio.LocalStorage.Repository.Tournaments
             // The ids are joined into the SQL text. An empty collection gives "IN ()", so the
             // query result depends on how SQLite handles that.
             return Query(db =>
-                db.Query<Participant>($"SELECT * FROM Participants WHERE ServerId IN ({string.Join(',', allServerIds)})")
+                db.Query<Participant>($"SELECT * FROM Participants WHERE ServerId IN ({string.Join(",", allServerIds)})")
                     .ToArray());
         }
 

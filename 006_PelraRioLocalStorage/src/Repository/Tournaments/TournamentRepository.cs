@@ -16,7 +16,7 @@ namespace PelraRio.LocalStorage.Repository.Tournaments
         {
             // Matches on Tournaments.Id, not a separate ServerId column. An empty collection
             // produces "in ()".
-            var query = $"select * from Tournaments where Tournaments.Id in ({string.Join(',', allServerIds)})";
+            var query = $"select * from Tournaments where Tournaments.Id in ({string.Join(",", allServerIds)})";
 
             return Query(db => db.Query<Tournament>(query).SafeToArray());
         }
@@ -25,7 +25,7 @@ namespace PelraRio.LocalStorage.Repository.Tournaments
         {
             // The enum values are stored as ints, so they are cast to int to match the
             // TournamentType column.
-            var typesString = string.Join(',', types.Select(t => (int)t));
+            var typesString = string.Join(",", types.Select(t => (int)t));
             var query = $"select * from Tournaments where Tournaments.TournamentType in ({typesString})";
 
             return Query(db => db.Query<Tournament>(query).SafeToArray());

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using PelraRio.LocalStorage.Models;
-using LoggingStopwatch = PelraRio.LocalStorage.Shared.LoggingStopwatch;
+using LoggingStopwatch = PelraRio.LoggingStopwatch;
 
 namespace PelraRio.LocalStorage.Repository.Trips
 {

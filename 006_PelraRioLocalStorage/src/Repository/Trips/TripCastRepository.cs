@@ -1,8 +1,6 @@
 using System.Linq;
-using PelraRio.LocalStorage.Extensions;
 using PelraRio.LocalStorage.Models;
 using PelraRio.LocalStorage.Models.Trips;
-using PelraRio.LocalStorage.Repository.Photos;
 using PelraRio.LocalStorage.Repository.Trips;
 using MoreLinq;
 using TripCast = PelraRio.LocalStorage.Models.Trips.TripCast;

@@ -1,7 +1,7 @@
 using System;
 using System.Linq;
 using PelraRio.LocalStorage.Models.Trips;
-using LoggingStopwatch = PelraRio.LocalStorage.Shared.LoggingStopwatch;
+using LoggingStopwatch = PelraRio.LoggingStopwatch;
 
 namespace PelraRio.LocalStorage.Repository.Trips
 {

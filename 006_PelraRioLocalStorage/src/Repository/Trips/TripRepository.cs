@@ -1,12 +1,12 @@
-using JalvoTro.Shared.Dto;
 using JalvoTro.Shared.Enums;
 using PelraRio.Domain;
 using PelraRio.LocalStorage.Models;
 using PelraRio.LocalStorage.Models.Geography;
-using PelraRio.LocalStorage.Models.Method;
+using Method = PelraRio.Domain.Method;
+using Trip = PelraRio.LocalStorage.Models.Trips.Trip;
+using ITripForLogbook = PelraRio.LocalStorage.Models.Trips.ITripForLogbook;
+using Waypoint = PelraRio.LocalStorage.Models.Waypoint;
 using PelraRio.LocalStorage.Models.Trips;
-using PelraRio.LocalStorage.Models.Users;
-using PelraRio.LocalStorage.Repository.Interface;
 using SQLite;
 using System;
 using System.Collections.Generic;
@@ -28,7 +28,7 @@ namespace PelraRio.LocalStorage.Repository.Trips
 		/// The ids are joined straight into the SQL. An empty sequence gives "IN ()", which matches
 		/// nothing.
 		/// </summary>
-		public ServiceResult<Trip[]> GetTrips(IEnumerable<int> tripIds) => Query(db => db.Query<Trip>($"SELECT * FROM Trips WHERE Id IN ({string.Join(',', tripIds)}) ORDER BY TripStart").SafeToArray());
+		public ServiceResult<Trip[]> GetTrips(IEnumerable<int> tripIds) => Query(db => db.Query<Trip>($"SELECT * FROM Trips WHERE Id IN ({string.Join(",", tripIds)}) ORDER BY TripStart").SafeToArray());
 
 		/// <summary>
 		/// Gets the Trip Id of the Trip that is in progress
@@ -395,7 +395,7 @@ namespace PelraRio.LocalStorage.Repository.Trips
 
 		public ServiceResult<int[]> FilterOutIncompleteTrips(IEnumerable<int> tripIds)
 		{
-			var getResult = Query(db => db.Query<Trip>($"SELECT Id FROM Trips WHERE Deleted IS NULL AND TripEnd IS NOT NULL AND Id IN ({string.Join(',', tripIds)})").ToArray());
+			var getResult = Query(db => db.Query<Trip>($"SELECT Id FROM Trips WHERE Deleted IS NULL AND TripEnd IS NOT NULL AND Id IN ({string.Join(",", tripIds)})").ToArray());
 
 			if (getResult.Failure) return ServiceResult<int[]>.IsFailure(getResult.FailureMessage);
 

@@ -93,14 +93,14 @@ namespace LorveNex.Droid.UI.AnglrVision
         {
             base.OnCreate(bundle);
 
-            SetContentView(Resource.Layout.anglr_vision_activity);
+            SetContentView(Resource.Layout.anglr_vision_view);
 
-            _backButton = FindViewById<TextView>(Resource.Id.close_angler_vision_button);
-            _fromDateTextView = FindViewById<TextView>(Resource.Id.anglr_vision_scan_date);
-            _imageRecyclerView = FindViewById<MvxRecyclerView>(Resource.Id.anglr_vision_recycler);
-            _progressBar = FindViewById<ProgressBar>(Resource.Id.anglr_vision_scan_progress_bar);
-            _progressTextView = FindViewById<TextView>(Resource.Id.anglr_vision_scan_progress_text);
-            _anglingFactsTextView = FindViewById<TextView>(Resource.Id.anglr_vision_angling_facts);
+            _backButton = FindViewById<TextView>(Resource.Id.zaldevan_vision_cancel_textview);
+            _fromDateTextView = FindViewById<TextView>(Resource.Id.zaldevan_vision_from_date_textview);
+            _imageRecyclerView = FindViewById<MvxRecyclerView>(Resource.Id.zaldevan_vision_images_recyclerview);
+            _progressBar = FindViewById<ProgressBar>(Resource.Id.zaldevan_vision_progressbar);
+            _progressTextView = FindViewById<TextView>(Resource.Id.zaldevan_vision_percentage_textview);
+            _anglingFactsTextView = FindViewById<TextView>(Resource.Id.zaldevan_vision_angling_fact_textview);
 
             _recyclerAdapter = new AnglrRecyclerAdapter(MvxAndroidBindingContext,
                 (itemView, bindingContext) => new DetectedImageViewHolder(itemView, bindingContext));

@@ -18,7 +18,7 @@ namespace LorveNex.Droid.UI.AnglrVision
         protected override void OnCreate(Bundle bundle)
         {
             base.OnCreate(bundle);
-            SetContentView(Resource.Layout.activity_vision_detected_trips_container);
+            SetContentView(Resource.Layout.anglr_vision_detected_trips_container_activity);
         }
 
         /// <summary>

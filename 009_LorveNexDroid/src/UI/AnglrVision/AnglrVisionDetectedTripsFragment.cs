@@ -18,7 +18,7 @@ namespace LorveNex.Droid.UI.AnglrVision
     /// Shown in the container activity's frame and added to the back stack, so the edit fragment
     /// pushed over it can be popped back to this list.
     /// </summary>
-    [MvxFragmentPresentation(typeof(AnglrVisionDetectedTripsContainerViewModel), Resource.Id.container_frame_layout, addToBackStack: true)]
+    [MvxFragmentPresentation(typeof(AnglrVisionDetectedTripsContainerViewModel), Resource.Id.zaldevan_vision_detected_trips_container_activity_fragment_container, addToBackStack: true)]
     public class AnglrVisionDetectedTripsFragment : FragmentBase<AnglrVisionDetectedTripsViewModel>
     {
         private TextView _cancelButton;
@@ -33,12 +33,12 @@ namespace LorveNex.Droid.UI.AnglrVision
             base.OnCreateView(inflater, container, savedInstanceState);
             // Inflated with a null root because the fragment manager attaches the returned view to
             // the container itself.
-            var view = this.BindingInflate(Resource.Layout.fragment_anglr_vision_detected_trips, null);
-            _cancelButton = view.FindViewById<TextView>(Resource.Id.cancel_button);
-            _titleTextView = view.FindViewById<TextView>(Resource.Id.title_textview);
-            _headerTextView = view.FindViewById<TextView>(Resource.Id.header_textview);
-            _recyclerView = view.FindViewById<MvxRecyclerView>(Resource.Id.recycler_view);
-            _saveButton = view.FindViewById<Button>(Resource.Id.save_button);
+            var view = this.BindingInflate(Resource.Layout.anglr_vision_detected_trips_view, null);
+            _cancelButton = view.FindViewById<TextView>(Resource.Id.zaldevan_vision_detected_trips_cancel_textview);
+            _titleTextView = view.FindViewById<TextView>(Resource.Id.zaldevan_vision_detected_trips_title_textview);
+            _headerTextView = view.FindViewById<TextView>(Resource.Id.zaldevan_vision_detected_trips_header_textview);
+            _recyclerView = view.FindViewById<MvxRecyclerView>(Resource.Id.zaldevan_vision_detected_trips_recyclerview);
+            _saveButton = view.FindViewById<Button>(Resource.Id.zaldevan_vision_detected_trips_save_button);
 
             // The adapter shares the fragment's binding context, so each TripItemViewHolder row
             // binds to its own item view model.

@@ -35,18 +35,18 @@ namespace LorveNex.Droid.UI.AnglrVision
         {
             base.OnCreate(bundle);
 
-            SetContentView(Resource.Layout.anglr_vision_intro_activity);
+            SetContentView(Resource.Layout.anglr_vision_intro_view);
 
-            _cancelTextView = FindViewById<TextView>(Resource.Id.anglr_vision_intro_cancel);
-            _titleTextView = FindViewById<TextView>(Resource.Id.anglr_vision_intro_title);
-            _headerTextView = FindViewById<TextView>(Resource.Id.anglr_vision_intro_header);
-            _viewPager = FindViewById<ViewPager>(Resource.Id.anglr_vision_intro_pager);
-            _initialContentTextView = FindViewById<TextView>(Resource.Id.anglr_vision_intro_top);
-            _explanationTextView = FindViewById<TextView>(Resource.Id.anglr_vision_intro_bottom);
-            _lockTextView = FindViewById<TextView>(Resource.Id.anglr_vision_intro_lock);
-            _pageIndicator = FindViewById<CirclePagerIndicator>(Resource.Id.anglr_vision_intro_page_indicator);
-            _nextButton = FindViewById<Button>(Resource.Id.anglr_vision_intro_next_button);
-            _getStartedButton = FindViewById<Button>(Resource.Id.anglr_vision_intro_get_started_button);
+            _cancelTextView = FindViewById<TextView>(Resource.Id.zaldevan_vision_intro_cancel_textview);
+            _titleTextView = FindViewById<TextView>(Resource.Id.zaldevan_vision_intro_title_textview);
+            _headerTextView = FindViewById<TextView>(Resource.Id.zaldevan_vision_intro_header_textview);
+            _viewPager = FindViewById<ViewPager>(Resource.Id.zaldevan_vision_intro_view_pager);
+            _initialContentTextView = FindViewById<TextView>(Resource.Id.zaldevan_vision_intro_initial_content_textview);
+            _explanationTextView = FindViewById<TextView>(Resource.Id.zaldevan_vision_intro_explanation_textview);
+            _lockTextView = FindViewById<TextView>(Resource.Id.zaldevan_vision_intro_lock_textview);
+            _pageIndicator = FindViewById<CirclePagerIndicator>(Resource.Id.zaldevan_vision_intro_page_indicator);
+            _nextButton = FindViewById<Button>(Resource.Id.zaldevan_vision_intro_next_button);
+            _getStartedButton = FindViewById<Button>(Resource.Id.zaldevan_vision_intro_get_started_button);
 
             // The lock text view renders FontAwesome glyphs, so it needs this font from the
             // assets.

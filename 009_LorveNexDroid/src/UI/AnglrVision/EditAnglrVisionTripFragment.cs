@@ -22,7 +22,7 @@ namespace LorveNex.Droid.UI.AnglrVision
     /// Uses the same container frame as the trips list and is added to the back stack, so closing
     /// it returns to the list.
     /// </summary>
-    [MvxFragmentPresentation(typeof(AnglrVisionDetectedTripsContainerViewModel), Resource.Id.container_frame_layout, addToBackStack: true)]
+    [MvxFragmentPresentation(typeof(AnglrVisionDetectedTripsContainerViewModel), Resource.Id.zaldevan_vision_detected_trips_container_activity_fragment_container, addToBackStack: true)]
     public class EditAnglrVisionTripFragment : BaseTripDetailsFragment<EditAnglrVisionTripViewModel>
     {
         private TextView _backButton;
@@ -45,15 +45,15 @@ namespace LorveNex.Droid.UI.AnglrVision
         public override View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState)
         {
             base.OnCreateView(inflater, container, savedInstanceState);
-            var view = this.BindingInflate(Resource.Layout.fragment_edit_anglr_vision_trip, null);
-            _backButton = view.FindViewById<TextView>(Resource.Id.back_button_textview);
-            _titleTextView = view.FindViewById<TextView>(Resource.Id.title_label);
-            _optionsTextView = view.FindViewById<TextView>(Resource.Id.detail_options_textview);
-            _tripNameTextView = view.FindViewById<TextView>(Resource.Id.trip_name_label);
-            _tripLocationGlypthTextView = view.FindViewById<TextView>(Resource.Id.detail_location_image);
-            _tripLocationTextView = view.FindViewById<TextView>(Resource.Id.detail_location_prefix_textview);
-            _mapView = view.FindViewById<AnglrMapView>(Resource.Id.mapView);
-            _recyclerView = view.FindViewById<MvxRecyclerView>(Resource.Id.recycler_view);
+            var view = this.BindingInflate(Resource.Layout.edit_anglr_vision_trip_view, null);
+            _backButton = view.FindViewById<TextView>(Resource.Id.edit_zaldevan_vision_trip_back_textview);
+            _titleTextView = view.FindViewById<TextView>(Resource.Id.edit_zaldevan_vision_trip_title_textview);
+            _optionsTextView = view.FindViewById<TextView>(Resource.Id.edit_zaldevan_vision_trip_options_textview);
+            _tripNameTextView = view.FindViewById<TextView>(Resource.Id.edit_zaldevan_vision_trip_trip_name_textview);
+            _tripLocationGlypthTextView = view.FindViewById<TextView>(Resource.Id.edit_zaldevan_vision_trip_location_glyph_textview);
+            _tripLocationTextView = view.FindViewById<TextView>(Resource.Id.edit_zaldevan_vision_trip_location_name_textview);
+            _mapView = view.FindViewById<AnglrMapView>(Resource.Id.edit_zaldevan_vision_trip_mapview);
+            _recyclerView = view.FindViewById<MvxRecyclerView>(Resource.Id.edit_zaldevan_vision_trip_photo_recyclerview);
 
             // Catch photos use their own view holder and scroll as a single horizontal,
             // non-reversed strip.

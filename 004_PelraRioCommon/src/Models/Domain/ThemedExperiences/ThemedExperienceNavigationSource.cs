@@ -9,4 +9,5 @@ public enum ThemedExperienceNavigationSource
     DeepLink,
     ItemAdded,
     ItemConnected,
+    MySettings,
 }

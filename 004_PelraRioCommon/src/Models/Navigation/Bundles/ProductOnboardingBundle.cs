@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using PelraRio.Common.CommonResources;
 using PelraRio.Common.Models.Domain.ThemedExperiences;
 using MvvmCross;
 

@@ -1,6 +1,5 @@
 using System;
 using PelraRio.Common.Models.Enums;
-using PelraRio.Common.Models.ViewModels.Gear;
 
 namespace PelraRio.Common.Models.Navigation.Results
 {

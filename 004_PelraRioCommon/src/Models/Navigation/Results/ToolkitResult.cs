@@ -1,5 +1,3 @@
-using PelraRio.Common.ViewModels.Pages.Public.Home.Guest;
-using PelraRio.Common.ViewModels.Pages.Public.Login;
 using MvvmCross.ViewModels;
 using System;
 

@@ -1,6 +1,5 @@
 using JalvoTro.Shared.Badges;
 using PelraRio.Common.Models.Domain.ThemedExperiences;
-using PelraRio.Common.Models.Statistics;
 using Microsoft.Extensions.Logging;
 
 namespace PelraRio.Common.Services.Badges.Checks

@@ -26,7 +26,7 @@ namespace PelraRio.Common.Services.Badges.Checks
 
         public override BadgeType BadgeType => BadgeType.NumberOfSpecies;
 
-        protected override List<BadgeCheckResult> CheckForAnglrBadge(List<int> levels, Brand manufacturer, UserBadge[] earnedBadges)
+        protected override List<BadgeCheckResult> CheckForZaldevanBadge(List<int> levels, Brand manufacturer, UserBadge[] earnedBadges)
         {
             try
             {

@@ -24,7 +24,7 @@ namespace PelraRio.Common.Services.Badges.Checks
             _waypointRepository = waypointRepository;
         }
 
-        protected override List<BadgeCheckResult> CheckForAnglrBadge(List<int> levels, Brand manufacturer, UserBadge[] earnedBadges)
+        protected override List<BadgeCheckResult> CheckForZaldevanBadge(List<int> levels, Brand manufacturer, UserBadge[] earnedBadges)
         {
             var results = new List<BadgeCheckResult>();
 

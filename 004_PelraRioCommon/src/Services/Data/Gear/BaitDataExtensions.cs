@@ -3,6 +3,8 @@ using PelraRio.Domain.Gear;
 using PelraRio.LocalStorage.Models.Gear;
 
 using System.Linq;
+using GearFamily = PelraRio.LocalStorage.Models.Gear.GearFamily;
+using GearType = PelraRio.Domain.Gear.GearType;
 
 namespace PelraRio.Common.Services.Data.Gear
 {

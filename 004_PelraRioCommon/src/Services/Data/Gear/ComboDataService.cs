@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using MvvmCross;
 using MoreLinq;
-using PelraRio.Common.ServicesMap;
 using PelraRio.LocalStorage.Repository.Gear;
 using PelraRio.LocalStorage.Models.Gear;
 

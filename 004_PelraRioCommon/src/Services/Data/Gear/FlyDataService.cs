@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Linq;
 using JalvoTro.Shared.Enums;
 using PelraRio.Common.Extensions;
-using PelraRio.Common.ServicesMap;
 using PelraRio.LocalStorage.Models.Gear;
 
 namespace PelraRio.Common.Services.Data.Gear

@@ -1,5 +1,3 @@
-using JalvoTro.Shared.Extensions;
-using JalvoTro.Shared.Logging.Common;
 using PelraRio.Domain.Gear;
 using PelraRio.LocalStorage.Repository.Gear;
 using MoreLinq;

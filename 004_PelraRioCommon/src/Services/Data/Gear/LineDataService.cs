@@ -7,7 +7,6 @@ using PelraRio.LocalStorage.Models.Gear;
 using PelraRio.LocalStorage.Repository.Gear;
 using JalvoTro.Shared.Enums;
 using System.Collections.Generic;
-using PelraRio.LocalStorage.Models.Contract;
 using MvvmCross;
 using Brand = PelraRio.Domain.Gear.Brand;
 using GearCategory = PelraRio.Domain.Gear.GearCategory;

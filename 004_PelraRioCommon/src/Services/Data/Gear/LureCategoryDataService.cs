@@ -10,6 +10,6 @@ namespace PelraRio.Common.Services.Data.Gear
     public class LureCategoryDataService : GearCategoryDataServiceBase
     {
         /// <inheritdoc />
-        public override ServiceResult<GearCategory[]> GetAllNotDeleted() => GetAllNotDeleted(GearType.Lure);
+        public ServiceResult<GearCategory[]> GetAllNotDeleted() => GetAllNotDeleted(GearType.Lure);
     }
 }

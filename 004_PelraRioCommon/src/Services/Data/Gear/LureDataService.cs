@@ -5,7 +5,6 @@ using PelraRio.LocalStorage.Models;
 using System.Collections.Generic;
 using JalvoTro.Shared.Enums;
 using System.Linq;
-using PelraRio.LocalStorage.Models.Contract;
 using GearType = JalvoTro.Shared.Enums.GearType;
 
 namespace PelraRio.Common.Services.Data.Gear

@@ -10,6 +10,6 @@ namespace PelraRio.Common.Services.Data.Gear
     public class ReelCategoryDataService : GearCategoryDataServiceBase
     {
         /// <inheritdoc />
-        public override ServiceResult<GearCategory[]> GetAllNotDeleted() => GetAllNotDeleted(GearType.Reel);
+        public ServiceResult<GearCategory[]> GetAllNotDeleted() => GetAllNotDeleted(GearType.Reel);
     }
 }

@@ -1,7 +1,6 @@
 using JalvoTro.Web.Api.Models;
 using PelraRio.Common.ServiceDefinition;
 using PelraRio.Domain;
-using PelraRio.Extensions;
 using PelraRio.LocalStorage.Models;
 using PelraRio.LocalStorage.Models.Trips;
 using PelraRio.LocalStorage.Repository.Trips;
@@ -13,6 +12,7 @@ using System.Net;
 using System.Threading;
 using System.Threading.Tasks;
 using TripPathPoint = PelraRio.LocalStorage.Models.Trips.TripPathPoint;
+using Trip = PelraRio.LocalStorage.Models.Trips.Trip;
 
 namespace PelraRio.Common.Services.Sync.Helpers
 {

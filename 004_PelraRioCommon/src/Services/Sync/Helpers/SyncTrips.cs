@@ -3,7 +3,6 @@ using PelraRio.Common.Extensions;
 using PelraRio.Common.Models.Messages;
 using PelraRio.Common.ServiceDefinition;
 using PelraRio.Common.Services.Data;
-using PelraRio.Extensions;
 using PelraRio.LocalStorage.Models;
 using PelraRio.LocalStorage.Models.Trips;
 using PelraRio.LocalStorage.Repository;

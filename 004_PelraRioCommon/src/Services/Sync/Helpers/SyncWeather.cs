@@ -2,7 +2,6 @@ using JalvoTro.Web.Api.Models.WeatherConditions;
 using PelraRio.Common.ServiceDefinition;
 using PelraRio.Common.Services.Sync.Helpers;
 using PelraRio.Common.Extensions;
-using PelraRio.LocalStorage.ApiService;
 using PelraRio.LocalStorage.Models;
 using PelraRio.LocalStorage.Models.Trips;
 using PelraRio.LocalStorage.Repository;

@@ -1,4 +1,3 @@
-using PelraRio.Common.StringDefinition;
 using MvvmCross.ViewModels;
 
 namespace PelraRio.Common.ViewModels.FishMode.StartTrip

@@ -9,7 +9,6 @@ using PelraRio.Common.Managers;
 using PelraRio.Common.ServiceDefinition;
 using PelraRio.Common.ServiceDefinition.Data;
 using PelraRio.OldModels;
-using PelraRio.OldModels.Enums;
 using MvvmCross;
 using MvvmCross.Commands;
 using MvvmCross.Navigation.EventArguments;

@@ -26,9 +26,9 @@ namespace PelraRio.Common.ViewModels.FishMode.StartTrip
     /// </summary>
     public class KayakSelectionViewModel
     {
-        public ListItems.UserKayakItemViewModel UserKayakItemViewModel { get; set; }
+        public ViewModels.ListItems.UserKayakItemViewModel UserKayakItemViewModel { get; set; }
 
-        public KayakSelectionViewModel(ListItems.UserKayakItemViewModel userKayakItemViewModel)
+        public KayakSelectionViewModel(ViewModels.ListItems.UserKayakItemViewModel userKayakItemViewModel)
         {
             UserKayakItemViewModel = userKayakItemViewModel;
         }

@@ -65,7 +65,7 @@ namespace PelraRio.Common.ViewModels.FishMode.StartTrip
                     {
                         // ImageData is set without change notification, so a view that has already
                         // read it will not pick up the downloaded picture.
-                        var imageDataRequest = await _mediaService.GetZaldevanPhotoData(imageUrl, JalvoTro.Shared.Enums.ZaldevanMediaType.Unknown, _imageDownloadCts.Token);
+                        var imageDataRequest = await _mediaService.GetAnglrPhotoData(imageUrl, JalvoTro.Shared.Enums.ZaldevanMediaType.Unknown, _imageDownloadCts.Token);
 
                         if (imageDataRequest.Success)
                         {

@@ -3,7 +3,6 @@ using JalvoTro.Shared.Enums;
 using JalvoTro.Web.Api.Models;
 
 using PelraRio.Common.Extensions;
-using PelraRio.Common.Messaging;
 using PelraRio.Common.Models;
 using PelraRio.Common.Models.Interaction;
 using PelraRio.Common.Models.Messages;
@@ -13,31 +12,23 @@ using PelraRio.Common.Providers;
 using PelraRio.Common.ServiceDefinition;
 using PelraRio.Common.ServiceDefinition.Data;
 using PelraRio.Common.ServiceDefinition.Devices;
-using PelraRio.Common.ServiceDefinition.Domain;
 using PelraRio.Common.ServiceDefinition.Gear;
 using PelraRio.Common.Services.Data;
 using PelraRio.Common.Services.Data.Gear;
 using PelraRio.Common.Services.Data.Gear.UserGear;
 using PelraRio.Common.Services.Device;
-using PelraRio.Common.Services.Geography;
 using PelraRio.Common.Services.Ralvitor;
-using PelraRio.Common.Validation;
-using PelraRio.Common.Validation.FishLog;
 using PelraRio.Common.ViewModels.BodyOfWater;
 using PelraRio.Common.ViewModels.Common;
-using PelraRio.Common.ViewModels.FishMode.LiveRoom;
 using PelraRio.Common.ViewModels.FishMode.Toolkit;
 using PelraRio.Common.ViewModels.Gear;
 using PelraRio.Common.ViewModels.Gear.Vessels.Kayaks;
 using PelraRio.Common.ViewModels.ListItems;
 using PelraRio.Common.ViewModels.Profile;
-using PelraRio.Compatibility;
 using PelraRio.Domain;
 using PelraRio.Domain.Gear;
 using PelraRio.Domain.Geography;
-using PelraRio.Domain.Logbook.Catches;
 using PelraRio.Domain.UserGear;
-using PelraRio.Extensions;
 
 using Microsoft.AppCenter.Crashes;
 
@@ -59,6 +50,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
+using MoreLinq;
 
 namespace PelraRio.Common.ViewModels.FishMode.StartTrip
 {

@@ -6,12 +6,9 @@ using JalvoTro.Shared;
 using JalvoTro.Web.Api.Models.Extensions;
 using PelraRio.Common.Services.Ralvitor;
 using PelraRio.Common.Models.Interaction;
-using PelraRio.Common.Models.Location;
 using PelraRio.Common.Models.Messages;
-using PelraRio.Common.Models.Navigation.Arguments;
 using PelraRio.Common.Models.Navigation.Bundles;
 using PelraRio.Common.ServiceDefinition.Devices;
-using PelraRio.Common.ServiceDefinition.Water;
 using MvvmCross.Commands;
 using MvvmCross.Navigation;
 

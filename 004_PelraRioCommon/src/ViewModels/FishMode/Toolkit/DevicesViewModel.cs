@@ -10,12 +10,9 @@ using PelraRio.Common.Providers;
 using PelraRio.Common.Services.Device;
 using PelraRio.Common.Services.Ralvitor;
 using PelraRio.Common.Models.Interaction;
-using PelraRio.Common.Models.Location;
 using PelraRio.Common.Models.Messages;
-using PelraRio.Common.Models.Navigation.Arguments;
 using PelraRio.Common.Models.Navigation.Bundles;
 using PelraRio.Common.ServiceDefinition.Devices;
-using PelraRio.Common.ServiceDefinition.Water;
 using MvvmCross.ViewModels;
 
 namespace PelraRio.Common.ViewModels.FishMode.Toolkit

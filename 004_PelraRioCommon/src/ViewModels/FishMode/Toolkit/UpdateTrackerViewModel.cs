@@ -1,12 +1,9 @@
 using PelraRio.Common.Models.Interaction;
 using PelraRio.Common.Services.Api;
-using PelraRio.Common.Services.Background;
 using PelraRio.Common.Services.Data;
-using PelraRio.Common.Services.Data.Stats;
 using PelraRio.Common.Services.Device;
 using PelraRio.Common.ServiceDefinition;
 using PelraRio.Common.ServiceDefinition.Devices;
-using PelraRio.Common.ServiceDefinition.Web;
 using PelraRio.Domain;
 using Microsoft.Extensions.DependencyInjection;
 using MvvmCross.ViewModels;

@@ -1,8 +1,6 @@
 using PelraRio.Common.Services.Device;
 using PelraRio.Common.ServiceDefinition;
 using PelraRio.Common.ServiceDefinition.Data;
-using PelraRio.Common.ServiceDefinition.Ralvitor;
-using PelraRio.Common.ServiceDefinition.Web;
 using PelraRio.Common.ViewModels.FishMode.StartTrip;
 using Microsoft.Extensions.DependencyInjection;
 using MvvmCross;

@@ -2,7 +2,6 @@ using JalvoTro.Web.Api.Models.Weather;
 using PelraRio.Common.Services.Api;
 using PelraRio.Common.Services.Device;
 using PelraRio.Common.ServiceDefinition;
-using PelraRio.Common.ServiceDefinition.Web;
 using PelraRio.Common.ViewModels.Logbook;
 using Microsoft.Extensions.DependencyInjection;
 using MvvmCross;
@@ -12,7 +11,6 @@ using System;
 using System.Globalization;
 using System.Linq;
 using System.Threading.Tasks;
-using PelraRio.Common.Extensions.Linq;
 
 namespace PelraRio.Common.ViewModels.FishMode.Toolkit
 {

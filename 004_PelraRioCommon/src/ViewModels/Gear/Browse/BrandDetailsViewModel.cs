@@ -13,7 +13,6 @@ namespace PelraRio.Common.ViewModels.Gear.Browse
 	using PelraRio.Common.Models.Navigation.Bundles;
 	using PelraRio.Common.Services.Data.Gear;
 	using PelraRio.Common.Services.Media;
-	using PelraRio.Common.Services.Media.ManageGearImage;
 	using PelraRio.Common.ViewModels.ListItems;
 	using PelraRio.Domain.Gear;
 	using PelraRio.LocalStorage.Repository.Gear;
@@ -22,6 +21,7 @@ namespace PelraRio.Common.ViewModels.Gear.Browse
 	using MvvmCross.ViewModels;
 	using GearType = PelraRio.Domain.Gear.GearType;
 	using GearTypeEnum = JalvoTro.Shared.Enums.GearType;
+using Color = System.Drawing.Color;
 
 	public class BrandDetailsViewModel : ViewModelBase,
 		IMvxViewModel<BrandDetailsBundle>
@@ -80,7 +80,7 @@ namespace PelraRio.Common.ViewModels.Gear.Browse
 
 		public override async Task Initialize()
 		{
-			var mediaResult = await _mediaService.GetAnglrPhotoData(_brand?.ImageUrl, AnglrMediaType.Manufacturer);
+			var mediaResult = await _mediaService.GetAnglrPhotoData(_brand?.ImageUrl, ZaldevanMediaType.Manufacturer);
 			// The path is built from the brand's ImageUrl whatever mediaResult holds. With no
 			// brand or no ImageUrl it ends in a bare slash, and ShouldShowHeader then hides the
 			// header.

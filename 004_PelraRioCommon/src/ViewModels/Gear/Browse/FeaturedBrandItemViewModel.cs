@@ -23,7 +23,7 @@ namespace PelraRio.Common.ViewModels.Gear.Browse
             Task.Run(async () =>
             {
                 var photoDataRequest =
-                    await _mediaService.GetZaldevanPhotoData(Manufacturer.LogoUrlSquare, ZaldevanMediaType.Shared);
+                    await _mediaService.GetAnglrPhotoData(Manufacturer.LogoUrlSquare, ZaldevanMediaType.Shared);
 
                 if (photoDataRequest.Success)
                 {

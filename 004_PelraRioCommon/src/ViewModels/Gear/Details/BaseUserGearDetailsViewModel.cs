@@ -2,16 +2,12 @@ using JalvoTro.Shared.Enums;
 using JalvoTro.Web.Api.Models;
 using JalvoTro.Web.Api.Models.UserGear.Shared;
 using PelraRio.Common.Extensions;
-using PelraRio.Common.Models.Media;
 using PelraRio.Common.Models.Navigation;
 using PelraRio.Common.Models.Navigation.Bundles;
 using PelraRio.Common.Models.Navigation.Results;
-using PelraRio.Common.Mvx;
 using PelraRio.Common.Services.Api;
 using PelraRio.Common.Services.Data.Gear.UserGear;
-using PelraRio.Common.Services.Data.LogBook;
 using PelraRio.Common.Services.Media;
-using PelraRio.Common.Services.Query.LogBook;
 using PelraRio.Common.ServiceDefinition;
 using PelraRio.Common.ViewModels.ListItems;
 using PelraRio.Common.ViewModels.Photos;
@@ -266,7 +262,7 @@ namespace PelraRio.Common.ViewModels.Gear.Details
 
                     try
                     {
-                        ServiceResult<byte[]> imageDataRequest = await MediaService.GetZaldevanPhotoData(imageUrl, ZaldevanMediaType.Unknown, _imageDownloadCts.Token);
+                        ServiceResult<byte[]> imageDataRequest = await MediaService.GetAnglrPhotoData(imageUrl, ZaldevanMediaType.Unknown, _imageDownloadCts.Token);
 
                         if (imageDataRequest.Success)
                         {

@@ -1,10 +1,8 @@
 using JalvoTro.Shared.Enums;
-using PelraRio.Common.Models.Media;
 using PelraRio.Common.Models.Navigation.Results;
 using PelraRio.Common.Services.Data;
 using PelraRio.Common.Services.Data.Gear.UserGear;
 using PelraRio.Common.Services.Media;
-using PelraRio.Common.Services.Query.Gear;
 using PelraRio.Common.ServiceDefinition;
 using PelraRio.Common.ViewModels.Photos;
 using PelraRio.Domain.Gear;

@@ -1,16 +1,12 @@
 using JalvoTro.Shared.Enums;
-using PelraRio.Common.LocalStorage.Models.Gear;
-using PelraRio.Common.Models.Media;
 using PelraRio.Common.Models.Navigation.Results;
 using PelraRio.Common.Services.Data;
 using PelraRio.Common.Services.Data.Gear.UserGear;
 using PelraRio.Common.Services.Media;
 using PelraRio.Common.ServiceDefinition;
-using PelraRio.Common.ViewModels.Gear.Select;
 using PelraRio.Common.ViewModels.Gear.Tackle;
 using PelraRio.Common.ViewModels.Photos;
 using PelraRio.Domain.Gear;
-using PelraRio.Domain.Gear.Construction;
 using PelraRio.Domain.UserGear;
 using MvvmCross.Commands;
 using System.Collections.Generic;

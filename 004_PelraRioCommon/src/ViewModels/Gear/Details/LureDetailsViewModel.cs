@@ -1,6 +1,5 @@
 #nullable enable
 using System.Collections.Generic;
-using PelraRio.Common.Constants;
 using PelraRio.Common.Extensions;
 using PelraRio.Common.Services.Data.Gear.UserGear;
 using PelraRio.Common.Services.Media;

@@ -2,7 +2,6 @@
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
-using PelraRio.Common.Constants;
 using PelraRio.Common.Extensions;
 using PelraRio.Common.Models.Enums;
 using PelraRio.Common.Models.Navigation.Bundles;
@@ -111,7 +110,7 @@ namespace PelraRio.Common.ViewModels.Gear.Details
             static (string, ImageUrlType) GetDisplayImage(UserGear userGear)
             {
                 var (imageUri, isLocal) = userGear.GetPreferredDisplayImage();
-                return (imageUri, isLocal ? ImageUrlType.Local : ImageUrlType.Remote);
+                return (imageUri, isLocal ? ImageUrlType.User : ImageUrlType.Zaldevan);
             }
         }
 

@@ -6,7 +6,6 @@ using System.Timers;
 using JalvoTro.Shared.Enums;
 using PelraRio.Common.Extensions;
 using PelraRio.Common.Models.Interaction;
-using PelraRio.Common.Models.NotifyMessages;
 using PelraRio.Common.Services.Data.Gear;
 using PelraRio.Common.Services.Data.Gear.UserGear;
 using PelraRio.Common.ViewModels.Gear.Tackle;

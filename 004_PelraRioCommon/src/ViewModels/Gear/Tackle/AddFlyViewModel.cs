@@ -1,12 +1,6 @@
-using PelraRio.Common.LogicCommands.Gear.UserGear.UserFlies;
 using PelraRio.Common.Models.Interaction;
 using PelraRio.Common.Services.Data.Gear;
 using PelraRio.Common.Services.Data.Gear.UserGear;
-using PelraRio.Common.Services.Data.LocalSettings;
-using PelraRio.Common.Services.Data.Json.Gear;
-using PelraRio.Common.Services.Data.Server.Gear.UserGear;
-using PelraRio.Common.Services.Logging;
-using PelraRio.Common.Services.Server;
 using PelraRio.Domain.Gear;
 using PelraRio.Domain.UserGear;
 using MvvmCross.Commands;
@@ -14,8 +8,6 @@ using MvvmCross.Navigation;
 using MvvmCross.ViewModels;
 using System;
 using System.Threading.Tasks;
-using PelraRio.LocalStorage.Services.LocalData.Gear;
-using PelraRio.LocalStorage.Services.LocalData.Gear.UserGear;
 
 namespace PelraRio.Common.ViewModels.Gear.Tackle
 {

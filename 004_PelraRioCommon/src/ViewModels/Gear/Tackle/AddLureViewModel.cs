@@ -8,7 +8,6 @@ using PelraRio.Domain.Gear;
 using PelraRio.Domain.UserGear;
 using MvvmCross;
 using MvvmCross.Commands;
-using MvvmCross.Logging;
 using MvvmCross.ViewModels;
 using System;
 using System.Collections.Generic;

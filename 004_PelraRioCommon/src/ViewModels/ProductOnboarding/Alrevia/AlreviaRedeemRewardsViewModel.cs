@@ -1,7 +1,6 @@
 using System.Drawing;
 using System.Threading.Tasks;
 using PelraRio.Common.Models.Interaction;
-using PelraRio.Common.Models.Presentation;
 using PelraRio.Common.ViewModels.ProductOnboarding.Base;
 
 namespace PelraRio.Common.ViewModels.ProductOnboarding.Alrevia

@@ -2,10 +2,8 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Threading.Tasks;
 using JalvoTro.Shared;
-using PelraRio.Common.Localization;
 using PelraRio.Common.Models.Navigation;
 using PelraRio.Common.Services.Data.Gear;
-using PelraRio.Common.Services.Sharing;
 using MvvmCross.Commands;
 using MvvmCross.ViewModels;
 

@@ -3,7 +3,6 @@ using System.Threading.Tasks;
 using PelraRio.Common.Extensions;
 using PelraRio.Common.ServiceDefinition.Devices;
 using MvvmCross.Commands;
-using MvvmCross.Logging;
 using MvvmCross.Plugin.Messenger;
 
 namespace PelraRio.Common.ViewModels.ProductOnboarding.Base

@@ -1,7 +1,6 @@
 using System.Drawing;
 using System.Linq;
 using System.Threading.Tasks;
-using PelraRio.Common.Localization;
 using PelraRio.Common.Models.Navigation;
 using PelraRio.Common.Models.Navigation.Bundles;
 using PelraRio.Common.Models.Navigation.PresentationHints;

@@ -2,7 +2,6 @@ using PelraRio.Common.Models.Navigation.Bundles;
 using MvvmCross;
 using MvvmCross.ViewModels;
 using PelraRio.Common.ViewModels.ProductOnboarding.Base;
-using PelraRio.Common.ViewModels.Products;
 
 namespace PelraRio.Common.ViewModels.ProductOnboarding.Bullseye
 {

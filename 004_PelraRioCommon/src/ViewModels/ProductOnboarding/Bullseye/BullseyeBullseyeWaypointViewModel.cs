@@ -1,14 +1,7 @@
 using System.Drawing;
 using JalvoTro.Shared.Enums;
-using PelraRio.Common.Models.WaypointSettings;
-using PelraRio.Common.Models.WaypointSettings.Bindings;
-using PelraRio.Common.Models.WaypointSettings.CaptureItems;
-using PelraRio.Common.ViewModels.Gear.Vessels.HardwareItems;
 using PelraRio.Common.ViewModels.ProductOnboarding.Base;
-using PelraRio.Common.ViewModels.Settings.Catch;
 using PelraRio.Domain;
-using PelraRio.Domain.Gear;
-using PelraRio.Domain.Waypoints;
 using MvvmCross;
 using MvvmCross.Commands;
 using Newtonsoft.Json;

@@ -1,7 +1,6 @@
 using System;
 using System.Threading.Tasks;
 using JalvoTro.Shared;
-using PelraRio.Common.Localization;
 using PelraRio.Common.Models.Navigation;
 using PelraRio.Common.Models.Navigation.Results;
 using PelraRio.Common.ViewModels.FishMode;

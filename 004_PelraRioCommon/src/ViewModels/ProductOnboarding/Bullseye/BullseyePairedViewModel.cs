@@ -1,5 +1,4 @@
 using System.Drawing;
-using PelraRio.Common.Localization;
 using PelraRio.Common.ViewModels.ProductOnboarding.Base;
 
 namespace PelraRio.Common.ViewModels.ProductOnboarding.Bullseye

@@ -1,5 +1,4 @@
 using System.Drawing;
-using PelraRio.Common.Localization;
 using PelraRio.Common.ServiceDefinition.Devices;
 using PelraRio.Common.ViewModels.ProductOnboarding.Base;
 

@@ -1,5 +1,4 @@
 using System;
-using PelraRio.Common.Localization;
 using PelraRio.Common.Models.Navigation.Bundles;
 using PelraRio.Common.ServiceDefinition.Devices;
 using PelraRio.Common.ViewModels.ProductOnboarding.Base;

@@ -1,17 +1,16 @@
 using PelraRio.Common.Services.Data.Gear;
 using PelraRio.Common.ViewModels.Gear.Vessels.Kayaks;
 using PelraRio.Common.ViewModels.ProductOnboarding.Base;
-using PelraRio.Common.ViewModels.Products;
 using System.Drawing;
 using System.Linq;
 using System.Threading.Tasks;
 using JalvoTro.Shared.Enums;
 using PelraRio.Common.Models.Interaction;
 using PelraRio.Common.Navigation.Facades;
-using PelraRio.Common.Services.Sync.Helpers.Tackle;
 using PelraRio.Common.ViewModels.Settings;
 using PelraRio.Domain.Gear;
 using PelraRio.Domain.UserGear;
+using Color = System.Drawing.Color;
 
 namespace PelraRio.Common.ViewModels.ProductOnboarding.FenreNia
 {

@@ -1,4 +1,3 @@
-using PelraRio.Common.ViewModels.Gear.Tackle.Rods;
 using PelraRio.Common.ViewModels.ProductOnboarding.Base;
 using System.Drawing;
 using System.Linq;
@@ -7,10 +6,10 @@ using PelraRio.Common.Adapters;
 using PelraRio.Common.Models.Interaction;
 using PelraRio.Common.Navigation.Facades;
 using PelraRio.Common.Services.Data.Gear;
-using PelraRio.Common.Services.Sync.Helpers.Tackle;
 using PelraRio.Common.ViewModels.Settings;
 using PelraRio.Domain.Gear;
 using MvvmCross;
+using Color = System.Drawing.Color;
 
 namespace PelraRio.Common.ViewModels.ProductOnboarding.FenveTro
 {

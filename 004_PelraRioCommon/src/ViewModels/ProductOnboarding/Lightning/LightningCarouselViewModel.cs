@@ -1,10 +1,8 @@
 using PelraRio.Common.Models.Interaction;
 using PelraRio.Common.Navigation.Facades;
 using PelraRio.Common.Services.Data.Gear;
-using PelraRio.Common.Services.Sync.Helpers.Tackle;
 using PelraRio.Common.ViewModels.Gear.Vessels.Kayaks;
 using PelraRio.Common.ViewModels.ProductOnboarding.Base;
-using PelraRio.Common.ViewModels.Products;
 using PelraRio.Common.ViewModels.Settings;
 using PelraRio.Domain.Gear;
 using PelraRio.Domain.UserGear;
@@ -12,6 +10,7 @@ using System.Drawing;
 using System.Linq;
 using System.Threading.Tasks;
 using JalvoTro.Shared.Enums;
+using Color = System.Drawing.Color;
 
 namespace PelraRio.Common.ViewModels.ProductOnboarding.Lightning
 {

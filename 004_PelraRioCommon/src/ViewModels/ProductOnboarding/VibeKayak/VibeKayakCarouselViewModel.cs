@@ -1,5 +1,4 @@
 using PelraRio.Common.ViewModels.Gear.Vessels.Kayaks;
-using PelraRio.Common.ViewModels.Products;
 using PelraRio.Common.ViewModels.ProductOnboarding.Base;
 using System.Drawing;
 using System.Linq;
@@ -7,10 +6,10 @@ using System.Threading.Tasks;
 using JalvoTro.Shared.Enums;
 using PelraRio.Common.Models.Interaction;
 using PelraRio.Common.Navigation.Facades;
-using PelraRio.Common.Services.Sync.Helpers.Tackle;
 using PelraRio.Common.ViewModels.Settings;
 using PelraRio.Domain.Gear;
 using PelraRio.Domain.UserGear;
+using Color = System.Drawing.Color;
 
 namespace PelraRio.Common.ViewModels.ProductOnboarding.VibeKayak
 {

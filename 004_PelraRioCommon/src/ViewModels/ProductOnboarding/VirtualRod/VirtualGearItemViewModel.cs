@@ -1,6 +1,5 @@
 using System;
 using PelraRio.Common.Services;
-using PelraRio.Common.Services.Api.ApiCacheService;
 using PelraRio.Common.ViewModels.ProductOnboarding.Base;
 using PelraRio.Domain.Gear;
 using MvvmCross.ViewModels;

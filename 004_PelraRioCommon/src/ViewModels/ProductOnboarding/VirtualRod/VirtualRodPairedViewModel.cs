@@ -1,6 +1,5 @@
 using System.Drawing;
 using System.Threading.Tasks;
-using PelraRio.Common.Services.Sync.Helpers.Tackle;
 using PelraRio.Common.ViewModels.ProductOnboarding.Base;
 
 namespace PelraRio.Common.ViewModels.ProductOnboarding.VirtualRod

@@ -10,12 +10,12 @@ using PelraRio.Common.ServiceDefinition.Devices;
 using PelraRio.Common.Services.Data.Gear;
 using PelraRio.Common.Services.Data.Gear.UserGear;
 using PelraRio.Common.ViewModels.ProductOnboarding.Base;
-using PelraRio.Common.ViewModels.ProductOnboarding.Base.GearSelection;
 using PelraRio.Domain.Gear;
 using PelraRio.Domain.UserGear;
 using MvvmCross.Commands;
 using MvvmCross.ViewModels;
 using SpecificRod = PelraRio.Domain.Gear.SpecificRod;
+using Color = System.Drawing.Color;
 
 namespace PelraRio.Common.ViewModels.ProductOnboarding.VirtualRod
 {

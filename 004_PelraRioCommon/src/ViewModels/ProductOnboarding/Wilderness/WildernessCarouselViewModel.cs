@@ -1,7 +1,6 @@
 using PelraRio.Common.Models.Interaction;
 using PelraRio.Common.Navigation.Facades;
 using PelraRio.Common.Services.Data.Gear;
-using PelraRio.Common.Services.Sync.Helpers.Tackle;
 using PelraRio.Common.ViewModels.Gear.Vessels.Kayaks;
 using PelraRio.Common.ViewModels.ProductOnboarding.Base;
 using PelraRio.Common.ViewModels.Settings;
@@ -14,6 +13,7 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Threading.Tasks;
 using System.Linq;
+using Color = System.Drawing.Color;
 
 namespace PelraRio.Common.ViewModels.ProductOnboarding.Wilderness
 {

@@ -66,7 +66,7 @@ namespace PelraRio.Common.ViewModels.Profile.Badges
 
                 // The download result is ignored, and the header path is set whether or not the
                 // file arrived.
-                await mediaService.GetAnglrPhotoData(headerImageName, AnglrMediaType.None);
+                await mediaService.GetAnglrPhotoData(headerImageName, ZaldevanMediaType.None);
 
                 HeaderImagePath = FileManager.GetAnglrDataPath() + "/" + headerImageName;
             }

@@ -1,5 +1,4 @@
 using System.Linq;
-using PelraRio.Common.Contracts.Records;
 using PelraRio.Common.Extensions;
 using PelraRio.Common.ViewModels.Profile.Challenges;
 using MvvmCross.ViewModels;

@@ -87,7 +87,7 @@ namespace PelraRio.Common.ViewModels.Profile.Challenges
 
                 // The downloaded bytes are not used here. The result rests only on whether the
                 // file exists at the local path afterwards.
-                ServiceResult<byte[]> result = await mediaService.GetAnglrPhotoData(imageUrl, AnglrMediaType.None);
+                ServiceResult<byte[]> result = await mediaService.GetAnglrPhotoData(imageUrl, ZaldevanMediaType.None);
 
                 string filePath = $"{FileManager.GetAnglrDataPath()}/{imageUrl}";
                 if (File.Exists(filePath))

@@ -4,7 +4,6 @@ using System.Linq;
 using System.Threading.Tasks;
 using PelraRio.Common.Services.Data;
 using PelraRio.Domain.Tournaments;
-using PelraRio.Domain.Users;
 using MvvmCross;
 using MvvmCross.Plugin.Messenger;
 

@@ -1,7 +1,6 @@
 using System;
 using System.Threading.Tasks;
 using PelraRio.Common.ViewModels.Common;
-using PelraRio.Domain.Content;
 using MvvmCross;
 using Xamarin.Essentials;
 

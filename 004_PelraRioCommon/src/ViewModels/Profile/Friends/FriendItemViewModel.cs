@@ -1,8 +1,6 @@
 using JalvoTro.Web.Api.Models.Profile;
 using PelraRio.Common.Models.Navigation.Bundles;
 using PelraRio.Common.ViewModels.Friends;
-using PelraRio.Common.ViewModels.History;
-using LocalStorage.PalettesSQLite.Models;
 using MvvmCross.Commands;
 using System;
 

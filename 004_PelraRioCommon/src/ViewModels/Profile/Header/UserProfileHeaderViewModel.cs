@@ -5,7 +5,6 @@ using PelraRio.Common.Models.Navigation.Bundles;
 using PelraRio.Common.Services.Media;
 using PelraRio.Common.ViewModels.Friends;
 using PelraRio.Common.ViewModels.Profile.Friends;
-using LocalStorage.PalettesSQLite.Models;
 using MvvmCross;
 using MvvmCross.Commands;
 using MvvmCross.ViewModels;

@@ -3,14 +3,10 @@ using System.Collections.Generic;
 using MvvmCross;
 using MvvmCross.Commands;
 using MvvmCross.ViewModels;
-using ProfileModels = PelraRio.Common.Models.Google.Profile;
 using PelraRio.Common.Style;
 using PelraRio.Common.Models.Interaction;
 using MvvmCross.Navigation;
 using MvvmCross.Views;
-using PelraRio.Common.ViewModels.Serialization;
-using PelraRio.Common.ViewModels.Screen.AnyScreen;
-using PelraRio.Common.Communication.Services.ModalPopup;
 using System.Linq;
 
 namespace PelraRio.Common.ViewModels.Profile.Stats

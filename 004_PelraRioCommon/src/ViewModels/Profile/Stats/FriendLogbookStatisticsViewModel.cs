@@ -6,10 +6,7 @@ using MvvmCross.Commands;
 using MvvmCross.ViewModels;
 using OxyPlot;
 using OxyPlot.Series;
-using PelraRio.Common.Models.Google.Profile;
-using PelraRio.Common.Controls.ViewCells;
 using PelraRio.Common.ViewModels.ListItems;
-using ProfileModels = PelraRio.Common.Models.Google.Profile;
 using PelraRio.Common.Style;
 using PelraRio.Common.Models.Interaction;
 

@@ -1,7 +1,4 @@
 using PelraRio.Common.Models.Interaction;
-using PelraRio.Common.StyleManager;
-using PelraRio.Common.ViewModels.FadeState;
-using LocalStorage.PalettesSQLite.Models;
 using MvvmCross.Commands;
 using MvvmCross.ViewModels;
 using OxyPlot;
@@ -10,6 +7,7 @@ using OxyPlot.Series;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using MoreLinq;
 
 namespace PelraRio.Common.ViewModels.Profile.Stats
 {

@@ -1,4 +1,3 @@
-using PelraRio.Common.ViewModels.FadeState;
 using MvvmCross.ViewModels;
 
 namespace PelraRio.Common.ViewModels.Profile.Stats

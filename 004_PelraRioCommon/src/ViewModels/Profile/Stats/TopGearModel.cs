@@ -5,7 +5,6 @@ using PelraRio.Common.Services.Media;
 using PelraRio.Common.ViewModels.Gear.Details;
 using PelraRio.Common.ViewModels.Profile.Stats;
 using PelraRio.Domain.UserGear;
-using LocalStorage.PalettesSQLite.Models;
 using MvvmCross.Commands;
 using MvvmCross.ViewModels;
 using System;
@@ -36,7 +35,7 @@ namespace PelraRio.Common.ViewModels.Profile.Stats
         }
         public MvxAsyncCommand ViewGearCommand => new MvxAsyncCommand(ViewGear);
         public string Title { get; set; } = "Top Rod Combo";
-        public GearType GearType { get; set; } = GearType.RigCombo;
+        public GearType GearType { get; set; } = GearType.Rig;
         public string GearName
         {
             get => _gearName;
@@ -103,7 +102,7 @@ namespace PelraRio.Common.ViewModels.Profile.Stats
                 return;
             if (string.IsNullOrWhiteSpace(userId))
             {
-                var profilePhotoResult = await _mediaService.GetZaldevanPhotoData(imageUrl, ZaldevanMediaType.Image, cancelToken);
+                var profilePhotoResult = await _mediaService.GetAnglrPhotoData(imageUrl, ZaldevanMediaType.Image, cancelToken);
                 if (profilePhotoResult.Success)
                 {
                     ImageUrl = FileManager.GetZaldevanDataPath() + "/" + imageUrl;

@@ -1,4 +1,3 @@
-using PelraRio.Common.Models.Profile.Feed;
 using PelraRio.Common.ViewModels;
 using PelraRio.Common.ViewModels.Profile.Feed;
 using Xamarin.Forms;

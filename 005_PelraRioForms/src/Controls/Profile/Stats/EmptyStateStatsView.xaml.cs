@@ -1,7 +1,6 @@
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
-using PelraRio.Forms.Assets.Icons;
 
 using PancakeView = Xamarin.Forms.PancakeView.PancakeView;
 using Path = System.IO.Path;

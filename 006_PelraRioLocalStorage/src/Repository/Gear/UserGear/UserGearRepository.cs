@@ -28,7 +28,7 @@ namespace PelraRio.LocalStorage.Repository.Gear.UserGear
                     // in this method runs under it.
                     using (RepositoryBase.AccessLock.Lock())
                     {
-                        using (var conn = RepositoryBase.AnglrSQLiteConnection)
+                        using (var conn = RepositoryBase.ZaldevanSQLiteConnection)
                         {
                             using (speedLog.WorkingTime)
                             {
@@ -61,7 +61,7 @@ namespace PelraRio.LocalStorage.Repository.Gear.UserGear
                 {
                     using (RepositoryBase.AccessLock.Lock())
                     {
-                        using (var conn = RepositoryBase.AnglrSQLiteConnection)
+                        using (var conn = RepositoryBase.ZaldevanSQLiteConnection)
                         {
                             using (speedLog.WorkingTime)
                             {
@@ -102,7 +102,7 @@ namespace PelraRio.LocalStorage.Repository.Gear.UserGear
         {
             // The ids are joined straight into the SQL text, so an empty sequence produces "IN
             // ()".
-            return Query((db) => db.Query<Models.UserGear.UserGear>("SELECT * FROM UserGear WHERE Id IN (" + String.Join(',', ids) + ") AND Deleted is null").ToArray());
+            return Query((db) => db.Query<Models.UserGear.UserGear>("SELECT * FROM UserGear WHERE Id IN (" + String.Join(",", ids) + ") AND Deleted is null").ToArray());
         }
 
         public ServiceResult<Models.UserGear.UserGear> GetByServerId(long userGearServerId)
@@ -116,7 +116,7 @@ namespace PelraRio.LocalStorage.Repository.Gear.UserGear
         /// </summary>
         public ServiceResult<Models.UserGear.UserGear[]> GetByServerIds(IReadOnlyCollection<long> userGearServerIds)
         {
-            return Query((db) => db.Query<Models.UserGear.UserGear>("SELECT * FROM UserGear WHERE ServerId IN (" + String.Join(',', userGearServerIds) + ") AND Deleted is null").ToArray());
+            return Query((db) => db.Query<Models.UserGear.UserGear>("SELECT * FROM UserGear WHERE ServerId IN (" + String.Join(",", userGearServerIds) + ") AND Deleted is null").ToArray());
         }
 
         public ServiceResult<bool> UserHasItem(long gearFamilyId)

@@ -46,7 +46,7 @@ namespace PelraRio.LocalStorage.Repository.Gear.UserGear
 
             // Only Id is selected, and each row is mapped back to a UserRig with the other fields
             // left at their defaults.
-            var userRigIds = Query((db) => db.Query<UserRig>($"SELECT Id FROM UserRigs WHERE UserRodId IN ({String.Join(',', userRodIds)}) AND Deleted is null").ToArray());
+            var userRigIds = Query((db) => db.Query<UserRig>($"SELECT Id FROM UserRigs WHERE UserRodId IN ({String.Join(",", userRodIds)}) AND Deleted is null").ToArray());
             if (userRigIds.Failure) return ServiceResult<long[]>.IsFailure(userRigIds.FailureMessage, null);
 
             // Id is an int in the model and is widened to long for the result.
@@ -57,7 +57,7 @@ namespace PelraRio.LocalStorage.Repository.Gear.UserGear
         {
             if (!userReelIds.Any()) return ServiceResult<long[]>.IsSuccess(new long[] { });
 
-            var userRigIds = Query((db) => db.Query<UserRig>($"SELECT Id FROM UserRigs WHERE UserReelId IN ({String.Join(',', userReelIds)}) AND Deleted is null").ToArray());
+            var userRigIds = Query((db) => db.Query<UserRig>($"SELECT Id FROM UserRigs WHERE UserReelId IN ({String.Join(",", userReelIds)}) AND Deleted is null").ToArray());
             if (userRigIds.Failure) return ServiceResult<long[]>.IsFailure(userRigIds.FailureMessage, null);
 
             return ServiceResult<long[]>.IsSuccess(userRigIds.Payload.Select(i => (long)i.Id).ToArray());
@@ -67,7 +67,7 @@ namespace PelraRio.LocalStorage.Repository.Gear.UserGear
         {
             if (!userLineIds.Any()) return ServiceResult<long[]>.IsSuccess(new long[] { });
 
-            var userRigIds = Query((db) => db.Query<UserRig>($"SELECT Id FROM UserRigs WHERE UserLineId IN ({String.Join(',', userLineIds)}) AND Deleted is null").ToArray());
+            var userRigIds = Query((db) => db.Query<UserRig>($"SELECT Id FROM UserRigs WHERE UserLineId IN ({String.Join(",", userLineIds)}) AND Deleted is null").ToArray());
             if (userRigIds.Failure) return ServiceResult<long[]>.IsFailure(userRigIds.FailureMessage, null);
 
             return ServiceResult<long[]>.IsSuccess(userRigIds.Payload.Select(i => (long)i.Id).ToArray());

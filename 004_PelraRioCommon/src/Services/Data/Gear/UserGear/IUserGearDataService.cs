@@ -1,4 +1,3 @@
-using JalvoTro.Models.Data.User;
 using JalvoTro.Web.Api.Models.UserGear.Shared;
 using PelraRio.Domain.UserGear;
 using MvvmCross.Commands;

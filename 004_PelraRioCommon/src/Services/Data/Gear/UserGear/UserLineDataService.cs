@@ -7,6 +7,7 @@ using JalvoTro.Shared.Enums;
 using PelraRio.LocalStorage.Repository.Gear;
 using PelraRio.LocalStorage.Repository.Gear.UserGear;
 using MvvmCross;
+using GearType = JalvoTro.Shared.Enums.GearType;
 
 namespace PelraRio.Common.Services.Data.Gear.UserGear
 {

@@ -7,6 +7,7 @@ using System;
 namespace PelraRio.Common.Services.Data.Gear.UserGear
 {
     using UserGear = PelraRio.LocalStorage.Models.UserGear.UserGear;
+using GearType = JalvoTro.Shared.Enums.GearType;
 
     /// <summary>
     /// Reel entry stored as a generic user gear row plus named string properties; the reel-specific

@@ -4,13 +4,12 @@ using System.Linq;
 using JalvoTro.Shared.Enums;
 using PelraRio.Domain.Gear;
 using PelraRio.Domain.UserGear;
-using PelraRio.Extensions;
 using PelraRio.LocalStorage.Models.UserGear;
 using PelraRio.LocalStorage.Repository.Gear.UserGear;
 using MvvmCross;
 using Microsoft.AppCenter.Crashes;
-using PelraRio.AppServices.Utility;
 using Exception = System.Exception;
+using GearType = JalvoTro.Shared.Enums.GearType;
 
 namespace PelraRio.Common.Services.Data.Gear.UserGear
 {
@@ -62,7 +61,7 @@ namespace PelraRio.Common.Services.Data.Gear.UserGear
     
     public class UserRodDataService : BaseUserGearDataService<UserRod>, IUserGearDataService<UserRod>
     {
-        protected override GearType GearType => GearType.FlyRods;
+        protected override GearType GearType => GearType.Rod;
         
         /// <summary>
         /// Resolved once when the service is built, so MvvmCross must have RodDataService

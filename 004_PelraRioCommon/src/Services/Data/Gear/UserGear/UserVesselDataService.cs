@@ -3,14 +3,13 @@ using System.Collections.Generic;
 using System.Linq;
 using JalvoTro.Shared;
 using JalvoTro.Shared.Enums;
-using PelraRio.AppServices.Utility;
 using PelraRio.Domain.Gear;
 using PelraRio.Domain.UserGear;
-using PelraRio.Extensions;
 using PelraRio.LocalStorage.Repository;
 using PelraRio.LocalStorage.Repository.Gear.UserGear;
 using PelraRio.LocalStorage.Repository.Trips;
 using MvvmCross;
+using GearType = JalvoTro.Shared.Enums.GearType;
 
 namespace PelraRio.Common.Services.Data.Gear.UserGear
 {
@@ -48,7 +47,7 @@ namespace PelraRio.Common.Services.Data.Gear.UserGear
     
     public class UserVesselDataService : BaseUserGearDataService<UserVessel>, IUserGearDataService<UserVessel>
     {
-        protected override GearType GearType => GearType.Vessels;
+        protected override GearType GearType => GearType.Vessel;
         
         
         /// <summary>

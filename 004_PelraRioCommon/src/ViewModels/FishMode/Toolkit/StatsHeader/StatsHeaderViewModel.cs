@@ -3,7 +3,6 @@ using PelraRio.Common.Services.Ralvitor;
 using PelraRio.Common.ServiceDefinition;
 using PelraRio.Common.ServiceDefinition.Data;
 using PelraRio.Common.ServiceDefinition.Devices;
-using PelraRio.Common.ServiceDefinition.Errors;
 using PelraRio.Domain;
 using PelraRio.Domain.UserGear;
 using JalvoTro.Shared;

@@ -59,7 +59,7 @@ namespace PelraRio.Common.ViewModels.Gear.Vessels.Kayaks
         /// Image priority: the chosen colour's image first, then the saved vessel's image, then the
         /// selected model's image. Null if none has one.
         /// </summary>
-        protected override string ZaldevanImageForGear => SelectedManufacturerColor?.ImageUrl ?? ExistingGear?.Vessel?.ImageUrl ?? SelectedKayak?.ImageUrl;
+        protected override string AnglrImageForGear => SelectedManufacturerColor?.ImageUrl ?? ExistingGear?.Vessel?.ImageUrl ?? SelectedKayak?.ImageUrl;
 
         protected override UserVessel ExistingGear { get; set; }
 

@@ -21,7 +21,7 @@ namespace LorveNex.Droid.UI.Adapter.AnglrVision.ViewHolders
 
         public VisionTripCatchPhotoViewHolder(View itemView, IMvxAndroidBindingContext context) : base(itemView, context)
         {
-            _imageView = itemView.FindViewById<MvxCachedImageView>(Resource.Id.vision_trip_catch_photo_image);
+            _imageView = itemView.FindViewById<MvxCachedImageView>(Resource.Id.edit_vision_trip_catch_photo_cached_imageview);
             _imageView.DownsampleWidth = 100;
             _imageView.DownsampleHeight = 100;
 

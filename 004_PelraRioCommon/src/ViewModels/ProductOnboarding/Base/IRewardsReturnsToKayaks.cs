@@ -1,0 +1,9 @@
+namespace PelraRio.Common.ViewModels.ProductOnboarding.Base
+{
+    /// <summary>
+    /// Marks a reward screen whose closing opens the user's gear on the kayaks tab.
+    /// </summary>
+    public interface IRewardsReturnsToKayaks
+    {
+    }
+}

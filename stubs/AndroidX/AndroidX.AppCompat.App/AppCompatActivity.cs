@@ -1,0 +1,77 @@
+// Stand-in for AndroidX.AppCompat.App (AndroidX AppCompat): AppCompatActivity, AppCompatDialog,
+// AppCompatDialogFragment and the support action bar. They keep what the code sets (toolbar, title)
+// and hand it back.
+using System;
+using Android.Content;
+using Android.Runtime;
+
+namespace AndroidX.AppCompat.App
+{
+    [Register ("androidx/appcompat/app/AppCompatActivity", DoNotGenerateAcw = true)]
+    public class AppCompatActivity : AndroidX.Fragment.App.FragmentActivity
+    {
+        public AppCompatActivity ()
+        {
+        }
+
+        protected AppCompatActivity (IntPtr javaReference, JniHandleOwnership transfer)
+            : base (javaReference, transfer)
+        {
+        }
+
+        public virtual ActionBar SupportActionBar { get; private set; }
+
+        public virtual void SetSupportActionBar (AndroidX.AppCompat.Widget.Toolbar toolbar)
+        {
+            SupportActionBar = toolbar == null ? null : new ActionBar ();
+        }
+
+        public virtual bool OnSupportNavigateUp () => false;
+    }
+
+    [Register ("androidx/appcompat/app/ActionBar", DoNotGenerateAcw = true)]
+    public class ActionBar : Java.Lang.Object
+    {
+        public virtual string Title { get; set; }
+
+        public virtual bool IsShowing { get; private set; } = true;
+
+        public virtual void Show () => IsShowing = true;
+
+        public virtual void Hide () => IsShowing = false;
+
+        public virtual void SetDisplayHomeAsUpEnabled (bool showHomeAsUp)
+        {
+            DisplayHomeAsUp = showHomeAsUp;
+        }
+
+        internal bool DisplayHomeAsUp { get; private set; }
+    }
+
+    [Register ("androidx/appcompat/app/AppCompatDialog", DoNotGenerateAcw = true)]
+    public class AppCompatDialog : Android.App.Dialog
+    {
+        public AppCompatDialog (Context context)
+            : base (context)
+        {
+        }
+
+        public AppCompatDialog (Context context, int theme)
+            : base (context, theme)
+        {
+        }
+    }
+
+    [Register ("androidx/appcompat/app/AppCompatDialogFragment", DoNotGenerateAcw = true)]
+    public class AppCompatDialogFragment : AndroidX.Fragment.App.DialogFragment
+    {
+        public AppCompatDialogFragment ()
+        {
+        }
+
+        protected AppCompatDialogFragment (IntPtr javaReference, JniHandleOwnership transfer)
+            : base (javaReference, transfer)
+        {
+        }
+    }
+}

@@ -1,0 +1,39 @@
+// Stand-in for AndroidX.ConstraintLayout.Widget.ConstraintLayout (AndroidX ConstraintLayout): a layout
+// placing children by constraints. It keeps its children; nothing is laid out.
+using System;
+using Android.Content;
+using Android.Runtime;
+using Android.Util;
+using Android.Views;
+
+namespace AndroidX.ConstraintLayout.Widget
+{
+    [Register ("androidx/constraintlayout/widget/ConstraintLayout", DoNotGenerateAcw = true)]
+    public class ConstraintLayout : ViewGroup
+    {
+        public ConstraintLayout (Context context)
+            : base (context)
+        {
+        }
+
+        public ConstraintLayout (Context context, IAttributeSet attrs)
+            : base (context, attrs)
+        {
+        }
+
+        public ConstraintLayout (Context context, IAttributeSet attrs, int defStyleAttr)
+            : base (context, attrs, defStyleAttr)
+        {
+        }
+
+        public ConstraintLayout (Context context, IAttributeSet attrs, int defStyleAttr, int defStyleRes)
+            : base (context, attrs, defStyleAttr, defStyleRes)
+        {
+        }
+
+        protected ConstraintLayout (IntPtr javaReference, JniHandleOwnership transfer)
+            : base (javaReference, transfer)
+        {
+        }
+    }
+}

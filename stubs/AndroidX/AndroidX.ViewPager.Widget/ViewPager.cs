@@ -1,0 +1,125 @@
+// Stand-in for AndroidX.ViewPager.Widget (AndroidX ViewPager): ViewPager and PagerAdapter. The pager
+// keeps its adapter, current item, offscreen limit and page-change listeners; setting the current item
+// tells the listeners of the page selected, as a swipe or the code would. Nothing is drawn.
+using System;
+using System.Collections.Generic;
+using Android.Content;
+using Android.Runtime;
+using Android.Util;
+using Android.Views;
+
+namespace AndroidX.ViewPager.Widget
+{
+    [Register ("androidx/viewpager/widget/ViewPager", DoNotGenerateAcw = true)]
+    public class ViewPager : ViewGroup
+    {
+        readonly List<IOnPageChangeListener> listeners = new List<IOnPageChangeListener> ();
+        int currentItem;
+
+        public ViewPager (Context context)
+            : base (context)
+        {
+        }
+
+        public ViewPager (Context context, IAttributeSet attrs)
+            : base (context, attrs)
+        {
+        }
+
+        protected ViewPager (IntPtr javaReference, JniHandleOwnership transfer)
+            : base (javaReference, transfer)
+        {
+        }
+
+        public virtual PagerAdapter Adapter { get; set; }
+
+        public virtual int OffscreenPageLimit { get; set; } = 1;
+
+        public virtual int PageMargin { get; set; }
+
+        public virtual int CurrentItem
+        {
+            get => currentItem;
+            set => SetCurrentItem (value, true);
+        }
+
+        public virtual void SetCurrentItem (int item, bool smoothScroll)
+        {
+            var count = Adapter?.Count ?? 0;
+            if (count <= 0)
+                return;
+            item = Math.Max (0, Math.Min (item, count - 1));
+            var changed = item != currentItem;
+            currentItem = item;
+            if (changed)
+                foreach (var l in listeners.ToArray ())
+                    l.OnPageSelected (item);
+        }
+
+        public virtual void AddOnPageChangeListener (IOnPageChangeListener listener) => listeners.Add (listener);
+
+        public virtual void RemoveOnPageChangeListener (IOnPageChangeListener listener) => listeners.Remove (listener);
+
+        public virtual void ClearOnPageChangeListeners () => listeners.Clear ();
+
+        public const int ScrollStateIdle = 0;
+        public const int ScrollStateDragging = 1;
+        public const int ScrollStateSettling = 2;
+
+        [Register ("androidx/viewpager/widget/ViewPager$OnPageChangeListener", "", "AndroidX.ViewPager.Widget.ViewPager/IOnPageChangeListenerInvoker")]
+        public interface IOnPageChangeListener : IJavaObject
+        {
+            void OnPageScrollStateChanged (int state);
+
+            void OnPageScrolled (int position, float positionOffset, int positionOffsetPixels);
+
+            void OnPageSelected (int position);
+        }
+    }
+
+    [Register ("androidx/viewpager/widget/PagerAdapter", DoNotGenerateAcw = true)]
+    public abstract class PagerAdapter : Java.Lang.Object
+    {
+        public const int PositionUnchanged = -1;
+        public const int PositionNone = -2;
+
+        protected PagerAdapter ()
+        {
+        }
+
+        protected PagerAdapter (IntPtr javaReference, JniHandleOwnership transfer)
+            : base (javaReference, transfer)
+        {
+        }
+
+        public abstract int Count { get; }
+
+        public abstract bool IsViewFromObject (View view, Java.Lang.Object @object);
+
+        public virtual Java.Lang.Object InstantiateItem (ViewGroup container, int position) => throw new NotSupportedException ("Required method instantiateItem was not overridden");
+
+        public virtual void DestroyItem (ViewGroup container, int position, Java.Lang.Object @object) => throw new NotSupportedException ("Required method destroyItem was not overridden");
+
+        public virtual int GetItemPosition (Java.Lang.Object @object) => PositionUnchanged;
+
+        public virtual Java.Lang.ICharSequence GetPageTitleFormatted (int position) => null;
+
+        public virtual void SetPrimaryItem (ViewGroup container, int position, Java.Lang.Object @object)
+        {
+        }
+
+        public virtual void StartUpdate (ViewGroup container)
+        {
+        }
+
+        public virtual void FinishUpdate (ViewGroup container)
+        {
+        }
+
+        public virtual float GetPageWidth (int position) => 1f;
+
+        public virtual void NotifyDataSetChanged ()
+        {
+        }
+    }
+}

@@ -1,0 +1,83 @@
+// Stand-in for Esri ArcGIS Runtime (maps and layers): a map keeps what it is given. A web map cannot be
+// fetched here, so a map loaded from a URI holds no layers until the host adds some to AllLayers.
+using System;
+using System.Collections.Generic;
+using System.Threading.Tasks;
+using Esri.ArcGISRuntime.Geometry;
+using Esri.ArcGISRuntime.Symbology;
+
+namespace Esri.ArcGISRuntime.Mapping
+{
+    public enum BasemapStyle
+    {
+        ArcGISImagery,
+        ArcGISOceans
+    }
+
+    public class Basemap
+    {
+        public Basemap(BasemapStyle style) => Style = style;
+
+        public BasemapStyle Style { get; }
+    }
+
+    public class Viewpoint
+    {
+        public Viewpoint(double latitude, double longitude, double scale)
+        {
+            TargetGeometry = new MapPoint(longitude, latitude, SpatialReferences.Wgs84);
+            TargetScale = scale;
+        }
+
+        public Geometry.Geometry TargetGeometry { get; }
+        public double TargetScale { get; }
+    }
+
+    public class Layer
+    {
+        public string Id { get; set; }
+        public string Name { get; set; }
+        public bool IsVisible { get; set; } = true;
+        public LoadStatus LoadStatus { get; protected set; } = LoadStatus.NotLoaded;
+
+        public virtual Task LoadAsync()
+        {
+            LoadStatus = LoadStatus.Loaded;
+            return Task.CompletedTask;
+        }
+    }
+
+    public class ArcGISSublayer
+    {
+        public string Name { get; set; }
+        public Renderer Renderer { get; set; }
+        public LoadStatus LoadStatus { get; private set; } = LoadStatus.NotLoaded;
+
+        public Task LoadAsync()
+        {
+            LoadStatus = LoadStatus.Loaded;
+            return Task.CompletedTask;
+        }
+    }
+
+    public class ArcGISMapImageLayer : Layer
+    {
+        public IList<ArcGISSublayer> Sublayers { get; } = new List<ArcGISSublayer>();
+    }
+
+    public class Map
+    {
+        private Map(Uri uri) => Uri = uri;
+
+        public Uri Uri { get; }
+        public Viewpoint InitialViewpoint { get; set; }
+        public Basemap Basemap { get; set; }
+        public IList<Layer> AllLayers { get; } = new List<Layer>();
+
+        public event EventHandler<LoadStatusEventArgs> LoadStatusChanged;
+
+        public static Task<Map> LoadFromUriAsync(Uri uri) => Task.FromResult(new Map(uri));
+
+        public Task RetryLoadAsync() => Task.CompletedTask;
+    }
+}

@@ -1,0 +1,126 @@
+// Stand-in for Android.App.Activity (Mono.Android): one screen of the app. Android is not on these
+// machines: nothing drives the lifecycle but the host that creates the activity; what the code sets
+// (content view, intent, result, title) is kept and handed back.
+using System;
+using Android.Content;
+using Android.OS;
+using Android.Runtime;
+using Android.Views;
+
+namespace Android.App
+{
+    [Register ("android/app/Activity", DoNotGenerateAcw = true)]
+    public class Activity : ContextThemeWrapper
+    {
+        public Activity ()
+        {
+        }
+
+        protected Activity (IntPtr javaReference, JniHandleOwnership transfer)
+            : base (javaReference, transfer)
+        {
+        }
+
+        public virtual Intent Intent { get; set; }
+
+        public bool IsFinishing { get; private set; }
+
+        public virtual Result ResultCode { get; private set; }
+
+        public virtual Intent ResultData { get; private set; }
+
+        public virtual View ContentView { get; private set; }
+
+        public override Context ApplicationContext => Application.Context ?? this;
+
+        public Application Application => Application.Context as Application;
+
+        protected virtual void OnCreate (Bundle savedInstanceState)
+        {
+        }
+
+        protected virtual void OnStart ()
+        {
+        }
+
+        protected virtual void OnResume ()
+        {
+        }
+
+        protected virtual void OnPause ()
+        {
+        }
+
+        protected virtual void OnStop ()
+        {
+        }
+
+        protected virtual void OnDestroy ()
+        {
+        }
+
+        protected virtual void OnRestart ()
+        {
+        }
+
+        protected virtual void OnSaveInstanceState (Bundle outState)
+        {
+        }
+
+        protected virtual void OnNewIntent (Intent intent)
+        {
+        }
+
+        protected virtual void OnActivityResult (int requestCode, Result resultCode, Intent data)
+        {
+        }
+
+        public virtual void OnBackPressed ()
+        {
+            Finish ();
+        }
+
+        public virtual void SetContentView (int layoutResID)
+        {
+        }
+
+        public virtual void SetContentView (View view)
+        {
+            ContentView = view;
+        }
+
+        public void SetResult (Result resultCode)
+        {
+            ResultCode = resultCode;
+        }
+
+        public void SetResult (Result resultCode, Intent data)
+        {
+            ResultCode = resultCode;
+            ResultData = data;
+        }
+
+        public virtual void Finish ()
+        {
+            IsFinishing = true;
+        }
+
+        /// <summary>Android is not here to start anything: the request is dropped.</summary>
+        public virtual void StartActivityForResult (Intent intent, int requestCode)
+        {
+        }
+
+        public virtual View FindViewById (int id) => ContentView?.FindViewById (id);
+
+        public T FindViewById<T> (int id) where T : View => FindViewById (id) as T;
+
+        public void RunOnUiThread (Action action) => action ();
+    }
+
+    public enum Result
+    {
+        Canceled = 0,
+        FirstUser = 1,
+        Ok = -1,
+    }
+}

@@ -1,0 +1,96 @@
+// Stand-in for Android.App.Dialog (Mono.Android): a window over the screen. Nothing is shown on a
+// screen here; the dialog keeps whether it is showing, its content view and its cancelable flag, and
+// raises its dismiss/cancel events when the code dismisses or cancels it.
+using System;
+using Android.Content;
+using Android.Runtime;
+using Android.Views;
+
+namespace Android.App
+{
+    [Register ("android/app/Dialog", DoNotGenerateAcw = true)]
+    public class Dialog : Java.Lang.Object, IDialogInterface
+    {
+        public Dialog (Context context)
+        {
+            Context = context;
+        }
+
+        public Dialog (Context context, int themeResId)
+            : this (context)
+        {
+        }
+
+        protected Dialog (IntPtr javaReference, JniHandleOwnership transfer)
+            : base (javaReference, transfer)
+        {
+        }
+
+        public Context Context { get; }
+
+        public bool IsShowing { get; private set; }
+
+        internal View ContentView { get; private set; }
+
+        internal bool Cancelable { get; private set; } = true;
+
+        public event EventHandler DismissEvent;
+
+        public event EventHandler CancelEvent;
+
+        public event EventHandler ShowEvent;
+
+        public virtual void SetContentView (View view)
+        {
+            ContentView = view;
+        }
+
+        public virtual void SetContentView (int layoutResID)
+        {
+            ContentView = LayoutInflater.From (Context).Inflate (layoutResID, null);
+        }
+
+        public View FindViewById (int id) => ContentView?.FindViewById (id);
+
+        public T FindViewById<T> (int id) where T : View => FindViewById (id) as T;
+
+        public virtual void SetCancelable (bool flag)
+        {
+            Cancelable = flag;
+        }
+
+        public virtual void SetCanceledOnTouchOutside (bool cancel)
+        {
+        }
+
+        public virtual void Show ()
+        {
+            IsShowing = true;
+            ShowEvent?.Invoke (this, EventArgs.Empty);
+        }
+
+        public virtual void Hide ()
+        {
+        }
+
+        public virtual void Dismiss ()
+        {
+            if (!IsShowing)
+                return;
+            IsShowing = false;
+            DismissEvent?.Invoke (this, EventArgs.Empty);
+        }
+
+        public virtual void Cancel ()
+        {
+            CancelEvent?.Invoke (this, EventArgs.Empty);
+            Dismiss ();
+        }
+
+        public virtual void OnBackPressed ()
+        {
+            if (Cancelable)
+                Cancel ();
+        }
+    }
+}

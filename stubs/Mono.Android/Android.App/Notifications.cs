@@ -1,0 +1,100 @@
+// Stand-in for Android.App's NotificationManager, NotificationChannel and PendingIntent (Mono.Android).
+// No notification is posted on a device here: the manager keeps the notifications the code posts
+// (by id) and the channels it creates, and hands them back; a pending intent keeps its intent.
+using System;
+using System.Collections.Generic;
+using Android.Content;
+using Android.Runtime;
+
+namespace Android.App
+{
+    [Register ("android/app/NotificationManager", DoNotGenerateAcw = true)]
+    public class NotificationManager : Java.Lang.Object
+    {
+        static readonly NotificationManager instance = new NotificationManager ();
+        readonly Dictionary<int, Notification> posted = new Dictionary<int, Notification> ();
+        readonly Dictionary<string, NotificationChannel> channels = new Dictionary<string, NotificationChannel> ();
+
+        NotificationManager ()
+        {
+        }
+
+        public static NotificationManager FromContext (Context context) => instance;
+
+        public void Notify (int id, Notification notification) => posted[id] = notification;
+
+        public void Cancel (int id) => posted.Remove (id);
+
+        public void CancelAll () => posted.Clear ();
+
+        public void CreateNotificationChannel (NotificationChannel channel) => channels[channel.Id] = channel;
+
+        public NotificationChannel GetNotificationChannel (string channelId) => channels.TryGetValue (channelId, out var c) ? c : null;
+
+        internal IReadOnlyDictionary<int, Notification> Posted => posted;
+    }
+
+    [Register ("android/app/NotificationChannel", DoNotGenerateAcw = true)]
+    public class NotificationChannel : Java.Lang.Object
+    {
+        public NotificationChannel (string id, string name, NotificationImportance importance)
+        {
+            Id = id;
+            Name = name;
+            Importance = importance;
+        }
+
+        public string Id { get; }
+
+        public string Name { get; }
+
+        public NotificationImportance Importance { get; }
+
+        public string Description { get; set; }
+    }
+
+    public enum NotificationImportance
+    {
+        Unspecified = -1000,
+        None = 0,
+        Min = 1,
+        Low = 2,
+        Default = 3,
+        High = 4,
+        Max = 5,
+    }
+
+    [Register ("android/app/PendingIntent", DoNotGenerateAcw = true)]
+    public sealed class PendingIntent : Java.Lang.Object
+    {
+        PendingIntent (Intent intent, int requestCode, PendingIntentFlags flags)
+        {
+            Intent = intent;
+            RequestCode = requestCode;
+            Flags = flags;
+        }
+
+        internal Intent Intent { get; }
+
+        internal int RequestCode { get; }
+
+        internal PendingIntentFlags Flags { get; }
+
+        public static PendingIntent GetActivity (Context context, int requestCode, Intent intent, PendingIntentFlags flags) => new PendingIntent (intent, requestCode, flags);
+
+        public static PendingIntent GetService (Context context, int requestCode, Intent intent, PendingIntentFlags flags) => new PendingIntent (intent, requestCode, flags);
+
+        public static PendingIntent GetBroadcast (Context context, int requestCode, Intent intent, PendingIntentFlags flags) => new PendingIntent (intent, requestCode, flags);
+    }
+
+    [Flags]
+    public enum PendingIntentFlags
+    {
+        OneShot = 1073741824,
+        NoCreate = 536870912,
+        CancelCurrent = 268435456,
+        UpdateCurrent = 134217728,
+        Immutable = 67108864,
+        Mutable = 33554432,
+    }
+}

@@ -1,0 +1,64 @@
+// Stand-in for Android.App.Service (Mono.Android): a component that runs without a screen. Android is
+// not on these machines: nothing starts it but the code that creates it and calls its lifecycle.
+using System;
+using Android.Content;
+using Android.OS;
+using Android.Runtime;
+
+namespace Android.App
+{
+    [Register ("android/app/Service", DoNotGenerateAcw = true)]
+    public abstract class Service : ContextWrapper
+    {
+        protected Service ()
+            : base ((Context) null)
+        {
+        }
+
+        protected Service (IntPtr javaReference, JniHandleOwnership transfer)
+            : base (javaReference, transfer)
+        {
+        }
+
+        public override Context ApplicationContext => Application.Context ?? this;
+
+        public virtual void OnCreate ()
+        {
+        }
+
+        public virtual StartCommandResult OnStartCommand (Intent intent, StartCommandFlags flags, int startId) => StartCommandResult.Sticky;
+
+        public abstract IBinder OnBind (Intent intent);
+
+        public virtual void OnDestroy ()
+        {
+        }
+
+        public void StopSelf ()
+        {
+        }
+
+        public void StartForeground (int id, Notification notification)
+        {
+        }
+
+        public void StopForeground (bool removeNotification)
+        {
+        }
+    }
+
+    public enum StartCommandResult
+    {
+        StickyCompatibility = 0,
+        Sticky = 1,
+        NotSticky = 2,
+        RedeliverIntent = 3,
+    }
+
+    [Flags]
+    public enum StartCommandFlags
+    {
+        Redelivery = 1,
+        Retry = 2,
+    }
+}

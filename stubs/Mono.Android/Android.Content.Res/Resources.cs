@@ -1,0 +1,66 @@
+// Stand-in for Android.Content.Res.Resources (Mono.Android): the app's compiled resources. No APK is
+// installed here, so no resource value is there to read: asking for one throws
+// Resources.NotFoundException, as Android does for an id it does not have. The display metrics are
+// those of no screen (density 1, size 0).
+using System;
+using Android.Runtime;
+using Android.Util;
+
+namespace Android.Content.Res
+{
+    [Register ("android/content/res/Resources", DoNotGenerateAcw = true)]
+    public class Resources : Java.Lang.Object
+    {
+        internal Resources ()
+        {
+        }
+
+        public static Resources System { get; } = new Resources ();
+
+        public DisplayMetrics DisplayMetrics { get; } = new DisplayMetrics ();
+
+        public Configuration Configuration { get; } = new Configuration ();
+
+        static Exception Missing (int id) => new NotFoundException ("Resource ID #0x" + id.ToString ("x") + " (no resources on this machine)");
+
+        public string GetString (int id) => throw Missing (id);
+
+        public string GetString (int id, params Java.Lang.Object[] formatArgs) => throw Missing (id);
+
+        public float GetDimension (int id) => throw Missing (id);
+
+        public int GetDimensionPixelSize (int id) => throw Missing (id);
+
+        public int GetInteger (int id) => throw Missing (id);
+
+        public string[] GetStringArray (int id) => throw Missing (id);
+
+        public int GetIdentifier (string name, string defType, string defPackage) => 0;
+
+        [Register ("android/content/res/Resources$NotFoundException", DoNotGenerateAcw = true)]
+        public class NotFoundException : Java.Lang.RuntimeException
+        {
+            public NotFoundException ()
+            {
+            }
+
+            public NotFoundException (string name)
+                : base (name)
+            {
+            }
+        }
+    }
+
+    [Register ("android/content/res/Configuration", DoNotGenerateAcw = true)]
+    public class Configuration : Java.Lang.Object
+    {
+        public Orientation Orientation { get; set; }
+    }
+
+    public enum Orientation
+    {
+        Undefined = 0,
+        Portrait = 1,
+        Landscape = 2,
+    }
+}

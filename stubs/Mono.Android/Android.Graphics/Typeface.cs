@@ -1,0 +1,46 @@
+// Stand-in for Android.Graphics.Typeface (Mono.Android): a font. No font file is read here; a typeface
+// keeps the asset path or family and style it was made from.
+using Android.Content.Res;
+using Android.Runtime;
+
+namespace Android.Graphics
+{
+    [Register ("android/graphics/Typeface", DoNotGenerateAcw = true)]
+    public class Typeface : Java.Lang.Object
+    {
+        Typeface (string source, TypefaceStyle style)
+        {
+            Source = source;
+            Style = style;
+        }
+
+        internal string Source { get; }
+
+        public TypefaceStyle Style { get; }
+
+        public bool IsBold => (Style & TypefaceStyle.Bold) != 0;
+
+        public bool IsItalic => (Style & TypefaceStyle.Italic) != 0;
+
+        public static Typeface Default { get; } = new Typeface ("sans-serif", TypefaceStyle.Normal);
+        public static Typeface DefaultBold { get; } = new Typeface ("sans-serif", TypefaceStyle.Bold);
+        public static Typeface SansSerif { get; } = new Typeface ("sans-serif", TypefaceStyle.Normal);
+        public static Typeface Serif { get; } = new Typeface ("serif", TypefaceStyle.Normal);
+        public static Typeface Monospace { get; } = new Typeface ("monospace", TypefaceStyle.Normal);
+
+        public static Typeface CreateFromAsset (AssetManager mgr, string path) => new Typeface (path, TypefaceStyle.Normal);
+
+        public static Typeface Create (string familyName, TypefaceStyle style) => new Typeface (familyName, style);
+
+        public static Typeface Create (Typeface family, TypefaceStyle style) => new Typeface (family?.Source, style);
+    }
+
+    [System.Flags]
+    public enum TypefaceStyle
+    {
+        Normal = 0,
+        Bold = 1,
+        Italic = 2,
+        BoldItalic = 3,
+    }
+}

@@ -1,0 +1,53 @@
+// Stand-in for Android.Runtime's JNI plumbing (JNIEnv, JNINativeWrapper, JniHandleOwnership,
+// IJavaObject, XAPeerMembers). There is no Java VM here: no Java string, array or object is made,
+// every handle is the null reference, and reading one back gives null.
+using System;
+using Java.Interop;
+
+namespace Android.Runtime
+{
+    public enum JniHandleOwnership
+    {
+        DoNotTransfer = 0,
+        TransferLocalRef = 1,
+        TransferGlobalRef = 2,
+    }
+
+    public interface IJavaObject : IDisposable
+    {
+        IntPtr Handle { get; }
+    }
+
+    public static class JNIEnv
+    {
+        public static IntPtr NewString (string text) => IntPtr.Zero;
+
+        public static string GetString (IntPtr value, JniHandleOwnership transfer) => null;
+
+        public static Array GetArray (IntPtr array_ptr, JniHandleOwnership transfer, Type element_type) => null;
+
+        public static void DeleteLocalRef (IntPtr handle)
+        {
+        }
+
+        public static IntPtr StartCreateInstance (string jniClassName, string signature) => IntPtr.Zero;
+
+        public static void FinishCreateInstance (IntPtr instance, string signature)
+        {
+        }
+    }
+
+    public static class JNINativeWrapper
+    {
+        /// <summary>Java would call the delegate through this wrapper; here it is the delegate itself.</summary>
+        public static Delegate CreateDelegate (Delegate dlg) => dlg;
+    }
+
+    public class XAPeerMembers : JniPeerMembers
+    {
+        public XAPeerMembers (string jniPeerTypeName, Type managedPeerType)
+            : base (jniPeerTypeName, managedPeerType)
+        {
+        }
+    }
+}

@@ -1,0 +1,152 @@
+// Stand-in for Android.Views.ViewGroup (Mono.Android): a view holding child views. It keeps its
+// children in order (added, removed, looked up by index or id); nothing lays them out.
+using System;
+using System.Collections.Generic;
+using Android.Content;
+using Android.Runtime;
+using Android.Util;
+
+namespace Android.Views
+{
+    [Register ("android/view/ViewGroup", DoNotGenerateAcw = true)]
+    public abstract class ViewGroup : View, IViewParent
+    {
+        readonly List<View> children = new List<View> ();
+
+        protected ViewGroup (Context context)
+            : base (context)
+        {
+        }
+
+        protected ViewGroup (Context context, IAttributeSet attrs)
+            : base (context, attrs)
+        {
+        }
+
+        protected ViewGroup (Context context, IAttributeSet attrs, int defStyleAttr)
+            : base (context, attrs, defStyleAttr)
+        {
+        }
+
+        protected ViewGroup (Context context, IAttributeSet attrs, int defStyleAttr, int defStyleRes)
+            : base (context, attrs, defStyleAttr, defStyleRes)
+        {
+        }
+
+        protected ViewGroup (IntPtr javaReference, JniHandleOwnership transfer)
+            : base (javaReference, transfer)
+        {
+        }
+
+        public int ChildCount => children.Count;
+
+        public View GetChildAt (int index) => index >= 0 && index < children.Count ? children[index] : null;
+
+        public int IndexOfChild (View child) => children.IndexOf (child);
+
+        public virtual void AddView (View child) => AddView (child, -1);
+
+        public virtual void AddView (View child, int index)
+        {
+            if (index < 0 || index > children.Count)
+                children.Add (child);
+            else
+                children.Insert (index, child);
+            child.Parent = this;
+        }
+
+        public virtual void AddView (View child, LayoutParams @params)
+        {
+            child.LayoutParameters = @params;
+            AddView (child, -1);
+        }
+
+        public virtual void AddView (View child, int index, LayoutParams @params)
+        {
+            child.LayoutParameters = @params;
+            AddView (child, index);
+        }
+
+        public virtual void AddView (View child, int width, int height) => AddView (child, new LayoutParams (width, height));
+
+        public virtual void RemoveView (View view)
+        {
+            if (children.Remove (view))
+                view.Parent = null;
+        }
+
+        public virtual void RemoveViewAt (int index) => RemoveView (GetChildAt (index));
+
+        public virtual void RemoveAllViews ()
+        {
+            foreach (var child in children)
+                child.Parent = null;
+            children.Clear ();
+        }
+
+        internal override View FindChildById (int id)
+        {
+            foreach (var child in children) {
+                var found = child.FindViewById (id);
+                if (found != null)
+                    return found;
+            }
+            return null;
+        }
+
+        [Register ("android/view/ViewGroup$LayoutParams", DoNotGenerateAcw = true)]
+        public class LayoutParams : Java.Lang.Object
+        {
+            public const int MatchParent = -1;
+            public const int FillParent = -1;
+            public const int WrapContent = -2;
+
+            public LayoutParams (int width, int height)
+            {
+                Width = width;
+                Height = height;
+            }
+
+            public LayoutParams (LayoutParams source)
+                : this (source.Width, source.Height)
+            {
+            }
+
+            public int Width { get; set; }
+
+            public int Height { get; set; }
+        }
+
+        [Register ("android/view/ViewGroup$MarginLayoutParams", DoNotGenerateAcw = true)]
+        public class MarginLayoutParams : LayoutParams
+        {
+            public MarginLayoutParams (int width, int height)
+                : base (width, height)
+            {
+            }
+
+            public MarginLayoutParams (LayoutParams source)
+                : base (source)
+            {
+                if (source is MarginLayoutParams m)
+                    SetMargins (m.LeftMargin, m.TopMargin, m.RightMargin, m.BottomMargin);
+            }
+
+            public int LeftMargin { get; set; }
+
+            public int TopMargin { get; set; }
+
+            public int RightMargin { get; set; }
+
+            public int BottomMargin { get; set; }
+
+            public virtual void SetMargins (int left, int top, int right, int bottom)
+            {
+                LeftMargin = left;
+                TopMargin = top;
+                RightMargin = right;
+                BottomMargin = bottom;
+            }
+        }
+    }
+}

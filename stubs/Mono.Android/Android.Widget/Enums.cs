@@ -1,0 +1,58 @@
+// Stand-in for enums of Android.Widget and Android.Views (Mono.Android) that the code passes to views.
+using System;
+
+namespace Android.Widget
+{
+    public enum Orientation
+    {
+        Horizontal = 0,
+        Vertical = 1,
+    }
+
+    public enum LayoutRules
+    {
+        LeftOf = 0,
+        RightOf = 1,
+        Above = 2,
+        Below = 3,
+        AlignBaseline = 4,
+        AlignLeft = 5,
+        AlignTop = 6,
+        AlignRight = 7,
+        AlignBottom = 8,
+        AlignParentLeft = 9,
+        AlignParentTop = 10,
+        AlignParentRight = 11,
+        AlignParentBottom = 12,
+        CenterInParent = 13,
+        CenterHorizontal = 14,
+        CenterVertical = 15,
+        StartOf = 16,
+        EndOf = 17,
+        AlignStart = 18,
+        AlignEnd = 19,
+        AlignParentStart = 20,
+        AlignParentEnd = 21,
+    }
+}
+
+namespace Android.Views
+{
+    [Flags]
+    public enum GravityFlags
+    {
+        NoGravity = 0,
+        Left = 3,
+        Right = 5,
+        Top = 48,
+        Bottom = 80,
+        CenterHorizontal = 1,
+        CenterVertical = 16,
+        Center = 17,
+        FillHorizontal = 7,
+        FillVertical = 112,
+        Fill = 119,
+        Start = 8388611,
+        End = 8388613,
+    }
+}

@@ -1,0 +1,51 @@
+// Stand-in for MvvmCross (Android binding context): a binding context that also inflates layouts for the view
+// (BindingInflate). Plain: the layout comes from the Android host's inflater; the bindings a layout would declare are
+// not read.
+using Android.Content;
+using Android.Views;
+using MvvmCross.Binding.BindingContext;
+
+namespace MvvmCross.Platforms.Android.Binding.BindingContext
+{
+    public interface IMvxLayoutInflaterHolder
+    {
+        LayoutInflater LayoutInflater { get; }
+    }
+
+    public interface IMvxAndroidBindingContext : IMvxBindingContext
+    {
+        IMvxLayoutInflaterHolder LayoutInflaterHolder { get; }
+
+        View BindingInflate(int resourceId, ViewGroup viewGroup, bool attachToRoot);
+    }
+
+    public class MvxAndroidBindingContext : MvxBindingContext, IMvxAndroidBindingContext
+    {
+        private readonly Context _droidContext;
+
+        public MvxAndroidBindingContext(Context droidContext, IMvxLayoutInflaterHolder layoutInflaterHolder, object source = null)
+            : base(source)
+        {
+            _droidContext = droidContext;
+            LayoutInflaterHolder = layoutInflaterHolder;
+        }
+
+        public IMvxLayoutInflaterHolder LayoutInflaterHolder { get; }
+
+        public virtual View BindingInflate(int resourceId, ViewGroup viewGroup, bool attachToRoot)
+        {
+            var inflater = LayoutInflaterHolder?.LayoutInflater ?? LayoutInflater.From(_droidContext);
+            return inflater.Inflate(resourceId, viewGroup, attachToRoot);
+        }
+    }
+
+    public static class MvxBindingContextOwnerExtensions
+    {
+        public static View BindingInflate(this IMvxBindingContextOwner owner, int resourceId, ViewGroup viewGroup)
+            => owner.BindingInflate(resourceId, viewGroup, viewGroup != null);
+
+        /// <summary>Inflates through the owner's Android binding context.</summary>
+        public static View BindingInflate(this IMvxBindingContextOwner owner, int resourceId, ViewGroup viewGroup, bool attachToRoot)
+            => ((IMvxAndroidBindingContext)owner.BindingContext).BindingInflate(resourceId, viewGroup, attachToRoot);
+    }
+}
