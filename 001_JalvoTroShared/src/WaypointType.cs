@@ -69,6 +69,46 @@ namespace JalvoTro.Shared
         Boat,
         [Description("Gear Change")]
         UserGearChange,
+        [Description("Camping")]
+        Camping,
+        [Description("Clinic")]
+        Clinic,
+        [Description("Fish Cleaning")]
+        FishCleaning,
+        [Description("General Catch")]
+        GeneralCatch,
+        [Description("General Fishing")]
+        GeneralFishing,
+        [Description("Gabion")]
+        Gabion,
+        [Description("Harbour")]
+        Harbour,
+        [Description("Hospital")]
+        Hospital,
+        [Description("Pontoon")]
+        Pontoon,
+        [Description("Pier")]
+        Pier,
+        [Description("Jetty")]
+        Jetty,
+        [Description("Rock Wall")]
+        RockWall,
+        [Description("House")]
+        House,
+        [Description("Building")]
+        Building,
+        [Description("Marsh")]
+        Marsh,
+        [Description("Blocking Lure")]
+        BlockingLure,
+        [Description("Still Fishing")]
+        StillFishing,
+        [Description("Buoy")]
+        Buoy,
+        [Description("Chairs")]
+        Chairs,
+        [Description("Sea Birds")]
+        SeaBirds,
         /// <summary>
         /// The name the storage and badge code use for a catch; the same stored number as Catch.
         /// </summary>

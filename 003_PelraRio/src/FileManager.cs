@@ -19,6 +19,22 @@ namespace PelraRio
 
         public static string GetOtherUserDataPath(string userId) => Folder(Path.Combine(AppDataDirectory, userId ?? string.Empty));
 
+        /// <summary>
+        /// The app's own media (catalogue, brand, badge and challenge images), the same for every
+        /// user.
+        /// </summary>
+        public static string GetAnglrDataPath() => Folder(Path.Combine(AppDataDirectory, "Zaldevan"));
+
+        /// <summary>
+        /// Media other users shared with this one.
+        /// </summary>
+        public static string GetThirdPartyDataPath() => Folder(Path.Combine(AppDataDirectory, "ThirdParty"));
+
+        /// <summary>
+        /// Scratch files such as photos not yet saved; it may be deleted as a whole.
+        /// </summary>
+        public static string GetTempDataPath() => Folder(Path.Combine(AppDataDirectory, "Temp"));
+
         private static string Folder(string path)
         {
             Directory.CreateDirectory(path);

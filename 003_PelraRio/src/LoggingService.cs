@@ -59,7 +59,7 @@ namespace PelraRio
         /// <summary>
         /// An exception that carries its own loggable values (IZaldevanException) adds them to the entry.
         /// </summary>
-        public static void LogException(Exception exception, string message = null, IDictionary<string, string> properties = null)
+        public static void LogException(this Exception exception, string message = null, IDictionary<string, string> properties = null)
         {
             var all = Merge(properties);
             if (exception is IZaldevanException zaldevanException)
@@ -83,7 +83,7 @@ namespace PelraRio
         /// Logs a failed result as a ServiceResultException naming the calling method, file and line;
         /// a successful result is not logged.
         /// </summary>
-        public static void LogServiceResult(ServiceResult result, string message = null,
+        public static void LogServiceResult(this ServiceResult result, string message = null,
                                             [CallerMemberName] string methodName = "",
                                             [CallerFilePath] string sourceFilePath = "",
                                             [CallerLineNumber] int sourceLineNumber = 0)

@@ -12,7 +12,7 @@ namespace PelraRio.Common
         private readonly AsyncLock _lock = new AsyncLock();
         private readonly Dictionary<T, Queue<TaskCompletionSource<bool>>> _queues = new Dictionary<T, Queue<TaskCompletionSource<bool>>>();
 
-        public async Task LockAsync(T key, CancellationToken cancelToken)
+        public async Task LockAsync(T key, CancellationToken cancelToken = default)
         {
             var lockDisposer = await _lock.LockAsync(cancelToken);
             cancelToken.ThrowIfCancellationRequested();

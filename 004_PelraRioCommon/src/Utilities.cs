@@ -110,5 +110,11 @@ namespace PelraRio.Common
         /// </summary>
         public static string ToStringWithMs(this DateTimeOffset dateTime)
             => dateTime.ToString("MM/dd/yy H:mm:ss.fff zzz", System.Globalization.CultureInfo.InvariantCulture);
+
+        /// <summary>
+        /// Like SafeToArray: a null sequence gives an empty collection.
+        /// </summary>
+        public static MvvmCross.ViewModels.MvxObservableCollection<T> SafeToObservableCollection<T>(this IEnumerable<T> source)
+            => new MvvmCross.ViewModels.MvxObservableCollection<T>(source ?? Enumerable.Empty<T>());
     }
 }

@@ -11,9 +11,7 @@ using LorveNex.Droid.Views.Subviews.Mapping;
 using MvvmCross.Binding.BindingContext;
 using PelraRio.Common.ViewModels.FishMode;
 using AndroidX.AppCompat.Widget;
-using FFImageLoading.Extensions;
 using LorveNex.Droid.Services;
-using Java.Util.Streams;
 using MvvmCross.Plugin.Location;
 using MvvmCross.Platforms.Android.Binding.BindingContext;
 using MvvmCross.Platforms.Android.Presenters.Attributes;
@@ -49,7 +47,7 @@ namespace LorveNex.Droid
             set => _interactionHelperSetViewpoint = new Views.MvxInteractionHelper<FishMapViewModel.SetViewpointAction>(value, OnSetViewpointRequested);
         }
 
-        private ZaldevanMapView _mapView;
+        private AnglrMapView _mapView;
         private Button _centerMapButton;
         private ImageView _mapLayerButton;
         private Button _dropWaypointButton;
@@ -175,7 +173,7 @@ namespace LorveNex.Droid
             _legendCollectionView = view.FindViewById<LegendCollectionView>(Resource.Id.legendCollectionView);
             _liveStatusView = view.FindViewById<LiveStatusView>(Resource.Id.liveStatusView);
             
-            _mapView = view.FindViewById<ZaldevanMapView>(Resource.Id.mapView);
+            _mapView = view.FindViewById<AnglrMapView>(Resource.Id.mapView);
 
             // The legend hosts child fragments, so it must use this fragment's child manager to
             // follow this fragment's lifecycle.

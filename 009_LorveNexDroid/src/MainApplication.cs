@@ -64,7 +64,7 @@ namespace LorveNex.Droid
             // registered the messenger; the message is then silently dropped.
             if (MvvmCross.Mvx.IoCProvider.TryResolve<MvvmCross.Plugin.Messenger.IMvxMessenger>(out var messenger))
             {
-                messenger.Publish(new AppStateTransitionMessage(this, AppStateTransitionMessage.AppStateTransition.OnPause));
+                messenger.Publish(new AppStateTransitionMessage(this, AppStateTransitionMessage.AppStateTransition.AppBackgrounded));
             }
         }          
         
@@ -74,7 +74,7 @@ namespace LorveNex.Droid
         {
             if (MvvmCross.Mvx.IoCProvider.TryResolve<MvvmCross.Plugin.Messenger.IMvxMessenger>(out var messenger))
             {
-                messenger.Publish(new AppStateTransitionMessage(this, AppStateTransitionMessage.AppStateTransition.OnResume));
+                messenger.Publish(new AppStateTransitionMessage(this, AppStateTransitionMessage.AppStateTransition.AppForegrounded));
             }
         }
 

@@ -36,6 +36,9 @@ namespace Esri.ArcGISRuntime.Geometry
         /// <summary>Same kind, same spatial reference and every coordinate within the tolerance.</summary>
         public abstract bool Equals(Geometry other, double tolerance);
 
+        /// <summary>True when the geometry has no coordinates (a coordinate is not a number).</summary>
+        public bool IsEmpty => Vertices.Any(v => double.IsNaN(v.X) || double.IsNaN(v.Y));
+
         internal abstract IEnumerable<MapPoint> Vertices { get; }
     }
 
@@ -105,6 +108,17 @@ namespace Esri.ArcGISRuntime.Geometry
             return new Envelope(list.Min(p => p.X), list.Min(p => p.Y), list.Max(p => p.X), list.Max(p => p.Y),
                 list.Min(p => p.Z), list.Max(p => p.Z), list[0].SpatialReference);
         }
+    }
+
+    /// <summary>Builds an envelope from its corners.</summary>
+    public class EnvelopeBuilder
+    {
+        public EnvelopeBuilder(double xMin, double yMin, double xMax, double yMax, SpatialReference spatialReference)
+            => _envelope = new Envelope(xMin, yMin, xMax, yMax, double.NaN, double.NaN, spatialReference);
+
+        private readonly Envelope _envelope;
+
+        public Envelope ToGeometry() => _envelope;
     }
 
     /// <summary>Points in one spatial reference, used to build a polyline.</summary>

@@ -29,6 +29,13 @@ namespace Esri.ArcGISRuntime.Mapping
             TargetScale = scale;
         }
 
+        /// <summary>A viewpoint showing the geometry (the scale follows from the view it is shown in).</summary>
+        public Viewpoint(Geometry.Geometry targetExtent)
+        {
+            TargetGeometry = targetExtent;
+            TargetScale = double.NaN;
+        }
+
         public Geometry.Geometry TargetGeometry { get; }
         public double TargetScale { get; }
     }
@@ -70,6 +77,7 @@ namespace Esri.ArcGISRuntime.Mapping
         private Map(Uri uri) => Uri = uri;
 
         public Uri Uri { get; }
+        public LoadStatus LoadStatus { get; } = LoadStatus.Loaded;
         public Viewpoint InitialViewpoint { get; set; }
         public Basemap Basemap { get; set; }
         public IList<Layer> AllLayers { get; } = new List<Layer>();

@@ -1,4 +1,5 @@
 // Stand-in for Esri ArcGIS Runtime (symbols and renderers): plain holders of what the callers set.
+using System.Collections.Generic;
 using System.Drawing;
 using System.IO;
 using System.Threading.Tasks;
@@ -36,7 +37,13 @@ namespace Esri.ArcGISRuntime.Symbology
         Solid
     }
 
-    public class SimpleLineSymbol : Symbol
+    public abstract class LineSymbol : Symbol
+    {
+        public Color Color { get; protected set; }
+        public double Width { get; protected set; }
+    }
+
+    public class SimpleLineSymbol : LineSymbol
     {
         public SimpleLineSymbol(SimpleLineSymbolStyle style, Color color, double width)
         {
@@ -46,15 +53,32 @@ namespace Esri.ArcGISRuntime.Symbology
         }
 
         public SimpleLineSymbolStyle Style { get; }
-        public Color Color { get; }
-        public double Width { get; }
+    }
+
+    public abstract class FillSymbol : Symbol
+    {
+        public Color Color { get; set; }
     }
 
     public abstract class Renderer
     {
     }
 
+    /// <summary>One value of a unique value renderer: its label and the symbol drawn for it.</summary>
+    public class UniqueValue
+    {
+        public UniqueValue(string label, Symbol symbol)
+        {
+            Label = label;
+            Symbol = symbol;
+        }
+
+        public string Label { get; }
+        public Symbol Symbol { get; }
+    }
+
     public class UniqueValueRenderer : Renderer
     {
+        public IList<UniqueValue> UniqueValues { get; } = new List<UniqueValue>();
     }
 }

@@ -7,7 +7,7 @@ using Esri.ArcGISRuntime.Symbology;
 
 namespace Esri.ArcGISRuntime.UI
 {
-    public class Graphic
+    public class Graphic : Data.IGeoElement
     {
         public Graphic(Geometry.Geometry geometry, Symbol symbol) : this(geometry, null, symbol)
         {

@@ -18,7 +18,7 @@ namespace Xamarin.Forms
         public static bool IsInitialized { get; private set; }
 
         /// <summary>The context and bundle are the Android activity's; nothing here reads them.</summary>
-        public static void Init(object context, object bundle)
+        public static void Init(Android.Content.Context activity, Android.OS.Bundle bundle)
         {
             if (IsInitialized)
                 return;

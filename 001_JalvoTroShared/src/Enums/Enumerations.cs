@@ -7,7 +7,9 @@ namespace JalvoTro.Shared.Enums
     {
         OnFoot = 1,
         Paddle,
-        Motor
+        Motor,
+        Birding,
+        Hunting
     }
 
     /// <summary>

@@ -56,17 +56,17 @@ namespace PelraRio.Common.Adapters
                 default:
                     // The domain gear type id is cast to the shared GearType enum, so the ids on
                     // the server must line up with its values; any type not listed here throws.
-                    switch((GearType)item.GearType.Id)
+                    switch((JalvoTro.Shared.Enums.GearType)item.GearType.Id)
                     {
-                        case GearType.Lures:
+                        case JalvoTro.Shared.Enums.GearType.Lure:
                             return await AddGear(Models.Enums.GearType.Lures, senderType, item);
-                        case GearType.Kayaks:
+                        case JalvoTro.Shared.Enums.GearType.Vessel:
                             return await AddGear(Models.Enums.GearType.Kayak, senderType, item);
-                        case GearType.Rods:
+                        case JalvoTro.Shared.Enums.GearType.Rod:
                             return await AddGear(Models.Enums.GearType.RodCombos, senderType, new Rod(item));
-                        case GearType.Reels:
+                        case JalvoTro.Shared.Enums.GearType.Reel:
                             return await AddGear(Models.Enums.GearType.RodCombos, senderType, new Reel(item));
-                        case GearType.Lines:
+                        case JalvoTro.Shared.Enums.GearType.Line:
                             return await AddGear(Models.Enums.GearType.RodCombos, senderType, new Line(item));
                         default:
                             throw new NotImplementedException($"Can't figure out how to add gear with GearType.Name [{item.GearType.Name}] with GearType.ID [{item.GearType.Id}] in AddGearNavigationAdapter AddGear<T>(BrowsableGearType, Type, T)");

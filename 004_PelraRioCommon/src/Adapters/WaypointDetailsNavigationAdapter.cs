@@ -32,7 +32,7 @@ namespace PelraRio.Common.Adapters
             {
                 case WaypointType.Catch:
                     return NavigateForCatch();
-                case WaypointType.TackleChange:
+                case WaypointType.GearChange:
                     return NavigateToTackleChange();
                 // Any type other than Catch and TackleChange falls back to the generic details
                 // screen.

@@ -307,8 +307,9 @@ namespace PelraRio.Common.AppStart
                 // Add common FluentMigrator services
                 .AddFluentMigratorCore()
                 .ConfigureRunner(rb => rb
-                    // Add SQLite support to FluentMigrator
-                    .AddSQLite()
+                    // Add SQLite support to FluentMigrator; loose mode skips the foreign keys that
+                    // SQLite cannot add to an existing table (migrations 7 and 8) instead of failing.
+                    .AddSQLite(compatibilityMode: CompatibilityMode.LOOSE)
                     // Set the connection string
                     .WithGlobalConnectionString($"Data Source={dbStoragePath}")
                     // Define the assembly containing the migrations

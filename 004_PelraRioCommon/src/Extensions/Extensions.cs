@@ -361,16 +361,16 @@ namespace PelraRio.Common.Extensions
                 : null;
 
         /// <summary>
-        /// Every Apple device type maps to iOS. Unmapped device types throw, so a new enum member
-        /// needs a case here.
+        /// Each device maps to the source of the same name; both Bullseye kinds log as Bullseye.
+        /// Unmapped device types throw, so a new enum member needs a case here.
         /// </summary>
         public static WaypointSource ToWaypointSource(this ConnectedDeviceTypeEnum deviceType) => deviceType switch
         {
-            ConnectedDeviceTypeEnum.IOS => WaypointSource.iOS,
-            ConnectedDeviceTypeEnum.IPhone => WaypointSource.iOS,
-            ConnectedDeviceTypeEnum.Android => WaypointSource.Android,
-            ConnectedDeviceTypeEnum.IPad => WaypointSource.iOS,
-            ConnectedDeviceTypeEnum.Windows => WaypointSource.Windows,
+            ConnectedDeviceTypeEnum.Tracker => WaypointSource.Tracker,
+            ConnectedDeviceTypeEnum.Bullseye => WaypointSource.Bullseye,
+            ConnectedDeviceTypeEnum.BullseyePro => WaypointSource.Bullseye,
+            ConnectedDeviceTypeEnum.VirtualRod => WaypointSource.VirtualRod,
+            ConnectedDeviceTypeEnum.Ralvitor => WaypointSource.Ralvitor,
             _ => throw new NotImplementedException("No map provided for " + deviceType.ToString() + " to WaypointSource")
         };
 
@@ -447,7 +447,7 @@ namespace PelraRio.Common.Extensions
                     break;
                 }
 
-                case WaypointType.Note:
+                case WaypointType.Custom:
                 {
                     var waypointResult = waypointDataService.GetWaypoint(waypoint.Id.Value);
                     if (waypointResult?.Success == true)

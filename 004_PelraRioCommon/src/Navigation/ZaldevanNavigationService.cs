@@ -75,7 +75,7 @@ namespace PelraRio.Common.Navigation
                 return;
 
             var bundle =
-                new BadgeEarnedBundle(badges.ToDictionary(kvp => kvp.Key, kvp => kvp.Value));
+                new BadgeEarnedBundle(badges.ToDictionary(kvp => kvp.Key, kvp => kvp.Value), true);
 
             ShowModal<BadgeEarnedViewModel, BadgeEarnedBundle>(bundle).Ignore();
         }

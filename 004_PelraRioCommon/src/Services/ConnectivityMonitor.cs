@@ -99,7 +99,7 @@ namespace PelraRio.Common.Services
         {
             TripTimeTrack temp = new TripTimeTrack
             {
-                TripEventType = TripTimeTracked,
+                TripEventType = CONNECTIONCHANGE,
                 ConnectionType = connectionType,
                 IsConnected = isConnected,
                 TripId = _tripService.TripId.GetValueOrDefault(),

@@ -71,7 +71,7 @@ namespace PelraRio.Common.ViewModels {
 			_tripDataService.SaveTripTimeTrack(
 			  new TripTimeTrack() {
 				  TripId = tripId,
-				  TripEventType = didCrash ? TripTimeTrackType.ResumeCrash : TripTimeTrackType.ResumeNormal,
+				  TripEventType = didCrash ? TripTimeTrackType.AppStartInTripAfterCrash : TripTimeTrackType.APPSTARTEDWITHACTIVETRIP,
 				  EventTime = DateTimeOffset.Now,
 				  IsConnected = Plugin.Connectivity.CrossConnectivity.Current.IsConnected,
 				  ConnectionType = Plugin.Connectivity.CrossConnectivity.Current.ConnectionTypes.Any() 

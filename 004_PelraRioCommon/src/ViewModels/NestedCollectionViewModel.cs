@@ -64,7 +64,7 @@ namespace PelraRio.Common.ViewModels {
 			} else {
 				var mediaService = Mvx.IoCProvider.Resolve<MediaService>();
 				await mediaService.GetAnglrPhotoData(headerImageName, ZaldevanMediaType.Thumbnail);
-				HeaderImagePath = FileManager.GetZaldevanDataPath() + "/" + headerImageName;
+				HeaderImagePath = FileManager.GetAnglrDataPath() + "/" + headerImageName;
 			}
 			await RaisePropertyChanged(nameof(HasImageHeader));
 		}

@@ -239,6 +239,12 @@ namespace PelraRio.Common.ViewModels
         {
             friend.TappedCommand?.Execute();
         }
+
+        private class ShareException : Exception
+        {
+            public ShareException(string message) : base(message) { }
+            public ShareException(string message, Exception innerException) : base(message, innerException) { }
+        }
     }
 
     public class ShareParams

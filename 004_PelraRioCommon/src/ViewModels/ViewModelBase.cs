@@ -496,7 +496,7 @@ namespace PelraRio.Common.ViewModels
             }
         }
 
-        public void InvokeToast(string message, string toastIcon, string iconFont, string toastBackgroundColor)
+        public void InvokeToast(string message, string toastIcon = null, string iconFont = null, string toastBackgroundColor = null)
         {
             this.ShowToast?.Invoke(this, new ToastEventArgs(message, toastIcon, iconFont, toastBackgroundColor, this.OldPalette.ToastText));
         }

@@ -4,7 +4,6 @@ using Xamarin.Forms.Xaml;
 
 namespace PelraRio.Forms.Controls
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class ProfileImage : ContentView
     {
         /// <summary>

@@ -34,9 +34,9 @@ namespace PelraRio.Forms.DataTemplates
             {
                 switch (notification.NotificationType)
                 {
-                    case NotificationTypeEnum.Comment:
+                    case NotificationTypeEnum.FeedItemComment:
                         return CommentNotificationItemTemplate;
-                    case NotificationTypeEnum.Bump:
+                    case NotificationTypeEnum.FeedItemBump:
                         return BumpNotificationItemTemplate;
                     case NotificationTypeEnum.FriendRequest:
                         return FriendRequestItemTemplate;

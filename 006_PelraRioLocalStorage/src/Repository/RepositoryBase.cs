@@ -40,6 +40,10 @@ namespace PelraRio.LocalStorage.Repository
                         SQLiteOpenFlags.Create |
                         SQLiteOpenFlags.SharedCache, true);
 
+                    // The SQLite build sqlite-net ships rejects double-quoted string literals,
+                    // which the queries use for Guid server ids; they are allowed again here.
+                    SQLitePCL.raw.sqlite3_db_config(connection.Handle, SQLitePCL.raw.SQLITE_DBCONFIG_DQS_DML, 1, out _);
+
                     return connection;
                 }
             }

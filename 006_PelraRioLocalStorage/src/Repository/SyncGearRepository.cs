@@ -4,7 +4,7 @@ using PelraRio.LocalStorage.Models;
 
 namespace PelraRio.LocalStorage.Repository
 {
-    public class SyncGearRepository<T> : RepositoryBase<T> where T : BaseSupportsSyncDown, new()
+    public class SyncGearRepository<T> : RepositoryBase<T>, ISyncDownRepository<T> where T : BaseSupportsSyncDown, new()
     {
         public ServiceResult<T> Get(int id)
         {

@@ -181,7 +181,7 @@ namespace LorveNex.Droid.Bluetooth
             {
                 // Discovery runs at most once per GATT object; after a success, later calls return
                 // at once.
-                if (_servicesDiscoveredTcs?.Task.IsCompletedSuccessfully == true)
+                if (_servicesDiscoveredTcs?.Task.Status == TaskStatus.RanToCompletion)
                 {
                     return;
                 }

@@ -13,7 +13,6 @@ using PelraRio.Common.ServiceDefinition.Devices;
 using Java.Lang;
 using Java.Util;
 using Nito.AsyncEx;
-using LorveNex.Droid.Utilities;
 using IO.Telrivo.Poiclib;
 using static IO.Telrivo.Poiclib.FlicButton;
 
@@ -91,7 +90,7 @@ namespace LorveNex.Droid.Bluetooth
                     // The address fills both the identifier and MAC slots, which lets
                     // GetButtonFromDevice match on Identifier and handlers match on MacAddress. A
                     // level of 80 yields 80 and 0.8; with no level the fraction is 0.
-                    devices.Add(new Device(DeviceType.Bullseye, button.Name, status, button.BdAddr, button.BdAddr,
+                    devices.Add(new Device(DeviceType.Flic1, button.Name, status, button.BdAddr, button.BdAddr,
                         batteryLevel, null, batteryLevel.HasValue ? batteryLevel.Value / 100d : 0));
                 }
                 return devices;

@@ -25,7 +25,7 @@ namespace LorveNex.Droid.Bluetooth
             };
             var hasVoltage = Voltages.TryGetValue(button.BdAddr, out var voltage);
             // Without a recorded voltage the text is empty and the number is 0.
-            return new Device(DeviceType.Bullseye2, button.Name, status, button.Uuid, button.BdAddr, hasVoltage ? $"{voltage} V" : string.Empty, button.FirmwareVersion.ToString(), hasVoltage ? voltage : 0);
+            return new Device(DeviceType.Flic2, button.Name, status, button.Uuid, button.BdAddr, hasVoltage ? $"{voltage} V" : string.Empty, button.FirmwareVersion.ToString(), hasVoltage ? voltage : 0);
         }
     }
 }

@@ -8,7 +8,6 @@ using Java.Util;
 
 using static PelraRio.Common.TrackerUtils;
 using System.Runtime.ExceptionServices;
-using PelraRio.Common.ServiceDefinition.Events;
 using Nito.AsyncEx;
 using PelraRio;
 using PelraRio.Common;
@@ -168,7 +167,7 @@ namespace LorveNex.Droid.Bluetooth
 
                 //wait for notification that server is ready
                 var spotaStatus = await _spotaStatusTcs.Task.WaitAsync(cancelToken);
-                if (spotaStatus != SpotaStatus.memDevOk) throw new BluetoothException($"Firmware update failed to start: {spotaStatus:x}");
+                if (spotaStatus != SpotaStatus.SPOTAR_IMG_STARTED) throw new BluetoothException($"Firmware update failed to start: {spotaStatus:x}");
 
                 //set the GPIO mapping
                 int spiGpioMap = 0x05060300;
@@ -233,7 +232,7 @@ namespace LorveNex.Droid.Bluetooth
                     progressCallback?.Invoke("Transmitting...", currentBytes, totalBytes);
 
                     var blockStatus = await _spotaStatusTcs.Task.WaitAsync(cancelToken);
-                    if (blockStatus != SpotaStatus.srvContinue) throw new BluetoothException($"Block failed to send: {blockStatus:x}");
+                    if (blockStatus != SpotaStatus.SPOTAR_CMP_OK) throw new BluetoothException($"Block failed to send: {blockStatus:x}");
                 }
 
                 //if the CRC has not been sent yet, send it in a block of its own
@@ -248,7 +247,7 @@ namespace LorveNex.Droid.Bluetooth
 
                     //wait for response
                     var spotaEndStatusNoData = await _spotaStatusTcs.Task.WaitAsync(cancelToken);
-                    if (spotaEndStatusNoData != SpotaStatus.srvContinue) throw new BluetoothException($"Block failed to send: {spotaEndStatusNoData:x}");
+                    if (spotaEndStatusNoData != SpotaStatus.SPOTAR_CMP_OK) throw new BluetoothException($"Block failed to send: {spotaEndStatusNoData:x}");
                 }
 
                 //set up the next wait source
@@ -262,7 +261,7 @@ namespace LorveNex.Droid.Bluetooth
                 progressCallback?.Invoke("Processing firmware...", null, null);
                 var spotaEndStatus = await _spotaStatusTcs.Task.WaitAsync(cancelToken);
 
-                if (spotaEndStatus != SpotaStatus.srvContinue) throw new BluetoothException($"Block failed to send: {spotaEndStatus:x}");
+                if (spotaEndStatus != SpotaStatus.SPOTAR_CMP_OK) throw new BluetoothException($"Block failed to send: {spotaEndStatus:x}");
 
                 #endregion
 
@@ -369,13 +368,13 @@ namespace LorveNex.Droid.Bluetooth
                         // ignored.
                         switch (flags)
                         {
-                            case ActivityFlags.CAST:
+                            case ActivityFlags.Cast:
                                 Cast?.Invoke(this, EventArgs.Empty);
                                 break;
-                            case ActivityFlags.HOOK:
+                            case ActivityFlags.OnHook:
                                 HookSet?.Invoke(this, EventArgs.Empty);
                                 break;
-                            case ActivityFlags.RECORD_KEY:
+                            case ActivityFlags.Pin:
                                 ButtonClick?.Invoke(this, EventArgs.Empty);
                                 break;
                         }

@@ -1,7 +1,6 @@
 using System;
 using System.Diagnostics;
 using System.IO;
-using PelraRio.Helpers;
 using Android.Webkit;
 
 namespace LorveNex.Droid.Helpers

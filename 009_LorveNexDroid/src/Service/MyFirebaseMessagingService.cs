@@ -11,7 +11,6 @@ using AndroidX.Core.App;
 using Android.Media;
 using Android.Net;
 using Android.OS;
-using JalvoTro.Web.Api.Models.NotificationHubs;
 using PelraRio.Common.ServiceDefinition;
 using PelraRio.Common.Services;
 using Firebase.Messaging;

@@ -214,7 +214,7 @@ namespace LorveNex.Droid.Views
                 case PelraRio.Common.Models.Enums.PhotoSource.Camera:
                     ImageHelper.OpenCameraForResult(this, TakePhotoForResultId);
                     break;
-                case PelraRio.Common.Models.Enums.PhotoSource.PhotoAlbum:
+                case PelraRio.Common.Models.Enums.PhotoSource.Gallery:
                     ImageHelper.PickPhotoForResult(this, PickPhotoForResultId);
                     break;
             }

@@ -1,4 +1,3 @@
-using Android.Accounts;
 using Android.App;
 using Android.Content;
 using Android.Content.PM;
@@ -6,8 +5,6 @@ using Android.Graphics.Drawables;
 using Android.Runtime;
 using Android.Views;
 using PelraRio;
-using PelraRio.Common.Constants;
-using PelraRio.Common.Helpers;
 using PelraRio.Common.Models.Interaction;
 using PelraRio.Common.ViewModels;
 using PelraRio.OldModels;
@@ -159,14 +156,14 @@ namespace LorveNex.Droid.Views
             // thread, so a spinner is cleared whichever path runs.
             HideProgressView();
 
-            if (serverResult == EnumServerResult.LoginIssue)
+            if (serverResult == EnumServerResult.InvalidLoginCredientials)
             {
                 ShowBadLogin();
                 // Runs right after the toast is posted, without waiting for it. The logout
                 // therefore starts while the notice is still on screen.
                 ForceLogin();
             }
-            else if (serverResult == EnumServerResult.Timeout)
+            else if (serverResult == EnumServerResult.TimedOut)
             {
                 ShowTimeoutMessage();
             }

@@ -1,5 +1,3 @@
-using PelraRio.Common.Constants;
-using PelraRio.Common.Helpers;
 using PelraRio.Common.ViewModels;
 using Android.App;
 using Android.OS;

@@ -113,7 +113,7 @@ namespace LorveNex.Droid.Views
         }
 
         public static void GetInputFromUser(Activity activity, Context context, string title, string message,
-            string placeholder, string prefilledText, string confirmButtonText, InputTypes keyboardType, Action<string> completionAction, Action cancelAction, TextFormat textFormat = TextFormat.None, IKeyListener keyListener = null)
+            string placeholder, string prefilledText, string confirmButtonText, InputTypes keyboardType, Action<string> completionAction, Action cancelAction, TextFormat textFormat = TextFormat.Normal, IKeyListener keyListener = null)
         {
             // Falls back to the application context. Without any context, nothing is shown and
             // neither callback runs.
@@ -181,7 +181,7 @@ namespace LorveNex.Droid.Views
 
             try
             {
-                if (action.DateOrTime.HasFlag(DateTimePickerType.Date))
+                if (action.DateOrTime.HasFlag(DateOrTime.Date))
                 {
                     TaskCompletionSource dateSetTcs = new(); // Capture the datetime object. EventArgs is there, just not needed and datetime comes from outer scope
                     // Android months are 0-based. For example, picking March gives args.Month 2,
@@ -197,7 +197,7 @@ namespace LorveNex.Droid.Views
                     datetime = await dateSetTcs.Task;
                 }
 
-                if (action.DateOrTime.HasFlag(DateTimePickerType.Time))
+                if (action.DateOrTime.HasFlag(DateOrTime.Time))
                 {
                     TaskCompletionSource timeSetTcs = new(); // Capture the datetime object. EventArgs is there, just not needed and datetime comes from outer scope
                     // Seconds are reset to 0 when a time is picked.

@@ -35,5 +35,8 @@ namespace AndroidX.ConstraintLayout.Widget
             : base (javaReference, transfer)
         {
         }
+
+        /// <summary>The constraint set last applied to this layout.</summary>
+        internal ConstraintSet AppliedConstraints { get; set; }
     }
 }

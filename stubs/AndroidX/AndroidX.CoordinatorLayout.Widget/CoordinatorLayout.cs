@@ -30,5 +30,43 @@ namespace AndroidX.CoordinatorLayout.Widget
             : base (javaReference, transfer)
         {
         }
+
+        [Register ("androidx/coordinatorlayout/widget/CoordinatorLayout$LayoutParams", DoNotGenerateAcw = true)]
+        public new class LayoutParams : MarginLayoutParams
+        {
+            public LayoutParams (int width, int height)
+                : base (width, height)
+            {
+            }
+
+            public LayoutParams (ViewGroup.LayoutParams source)
+                : base (source)
+            {
+            }
+
+            public virtual Behavior Behavior { get; set; }
+
+            public GravityFlags Gravity { get; set; }
+
+            public int AnchorId { get; set; } = View.NoId;
+        }
+
+        /// <summary>How a child reacts to its siblings; the layout keeps it in the child's layout parameters.</summary>
+        [Register ("androidx/coordinatorlayout/widget/CoordinatorLayout$Behavior", DoNotGenerateAcw = true)]
+        public abstract class Behavior : Java.Lang.Object
+        {
+            protected Behavior ()
+            {
+            }
+
+            protected Behavior (Context context, IAttributeSet attrs)
+            {
+            }
+
+            protected Behavior (IntPtr javaReference, JniHandleOwnership transfer)
+                : base (javaReference, transfer)
+            {
+            }
+        }
     }
 }

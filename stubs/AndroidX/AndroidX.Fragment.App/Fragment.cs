@@ -30,6 +30,9 @@ namespace AndroidX.Fragment.App
 
         public Context Context => Activity;
 
+        /// <summary>The host of the fragment: its activity.</summary>
+        public FragmentActivity Host => Activity;
+
         public virtual View View { get; internal set; }
 
         public string Tag { get; internal set; }
@@ -56,7 +59,7 @@ namespace AndroidX.Fragment.App
 
         public FragmentManager ParentFragmentManager => FragmentManager;
 
-        public FragmentManager ChildFragmentManager => childFragmentManager ?? (childFragmentManager = new FragmentManager (Activity, this));
+        public FragmentManager ChildFragmentManager => childFragmentManager ?? (childFragmentManager = new FragmentManager (null, this));
 
         public FragmentActivity RequireActivity () => Activity ?? throw new Java.Lang.IllegalStateException ("Fragment " + this + " not attached to an activity.");
 
@@ -125,6 +128,35 @@ namespace AndroidX.Fragment.App
         public virtual void OnActivityResult (int requestCode, int resultCode, Intent data)
         {
         }
+
+        public virtual void OnLowMemory ()
+        {
+        }
+
+        public virtual void OnConfigurationChanged (Android.Content.Res.Configuration newConfig)
+        {
+        }
+
+        public virtual void OnRequestPermissionsResult (int requestCode, string[] permissions, [GeneratedEnum] Android.Content.PM.Permission[] grantResults)
+        {
+        }
+
+        /// <summary>Asks the host activity (see ActivityCompat: no Android here to grant them).</summary>
+        public void RequestPermissions (string[] permissions, int requestCode)
+        {
+            var results = new Android.Content.PM.Permission[permissions.Length];
+            for (int i = 0; i < results.Length; i++)
+                results[i] = Android.Content.PM.Permission.Denied;
+            OnRequestPermissionsResult (requestCode, permissions, results);
+        }
+
+        public virtual bool OnOptionsItemSelected (IMenuItem item) => false;
+
+        public virtual void SetHasOptionsMenu (bool hasMenu) => HasOptionsMenu = hasMenu;
+
+        internal bool HasOptionsMenu { get; private set; }
+
+        public Android.Content.Res.Resources Resources => (Activity ?? throw new Java.Lang.IllegalStateException ("Fragment " + this + " not attached to a context.")).Resources;
 
         public virtual void StartActivity (Intent intent)
         {

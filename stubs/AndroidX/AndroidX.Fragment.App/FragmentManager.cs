@@ -17,13 +17,16 @@ namespace AndroidX.Fragment.App
         readonly List<Fragment> fragments = new List<Fragment> ();
         readonly List<FragmentTransaction> backStack = new List<FragmentTransaction> ();
 
+        readonly FragmentActivity host;
+
         internal FragmentManager (FragmentActivity host, Fragment parent)
         {
-            Host = host;
+            this.host = host;
             ParentFragment = parent;
         }
 
-        internal FragmentActivity Host { get; }
+        /// <summary>The activity of the fragments: the owner activity, or the parent fragment's activity.</summary>
+        internal FragmentActivity Host => ParentFragment != null ? ParentFragment.Activity : host;
 
         internal Fragment ParentFragment { get; }
 

@@ -12,7 +12,7 @@ using Android.Views;
 namespace AndroidX.RecyclerView.Widget
 {
     [Register ("androidx/recyclerview/widget/RecyclerView", DoNotGenerateAcw = true)]
-    public class RecyclerView : ViewGroup
+    public partial class RecyclerView : ViewGroup
     {
         readonly List<ItemDecoration> decorations = new List<ItemDecoration> ();
         readonly List<OnScrollListener> scrollListeners = new List<OnScrollListener> ();

@@ -31,6 +31,10 @@ namespace Android.App
 
         public virtual View ContentView { get; private set; }
 
+        public virtual Window Window { get; } = new Window ();
+
+        public virtual IWindowManager WindowManager { get; } = new NoScreenWindowManager ();
+
         public override Context ApplicationContext => Application.Context ?? this;
 
         public Application Application => Application.Context as Application;
@@ -75,6 +79,27 @@ namespace Android.App
         {
         }
 
+        protected virtual void OnPostCreate (Bundle savedInstanceState)
+        {
+        }
+
+        public virtual void OnConfigurationChanged (Android.Content.Res.Configuration newConfig)
+        {
+        }
+
+        public virtual void OnLowMemory ()
+        {
+        }
+
+        public virtual void OnRequestPermissionsResult (int requestCode, string[] permissions, [GeneratedEnum] Android.Content.PM.Permission[] grantResults)
+        {
+        }
+
+        public virtual bool OnOptionsItemSelected (IMenuItem item) => false;
+
+        public virtual LayoutInflater LayoutInflater => LayoutInflater.From (this);
+
+
         public virtual void OnBackPressed ()
         {
             Finish ();
@@ -82,6 +107,7 @@ namespace Android.App
 
         public virtual void SetContentView (int layoutResID)
         {
+            ContentView = LayoutInflater.From (this).Inflate (layoutResID, null);
         }
 
         public virtual void SetContentView (View view)

@@ -1,7 +1,13 @@
 // Stand-in for Android.App.Application (Mono.Android): the app's process-wide context. Android is not on
-// these machines: the host (or a test) creates the subclass and calls OnCreate itself.
+// these machines: the host (or a test) creates the subclass and calls OnCreate itself. The app's
+// identity (package name, version name, label) is what its manifest says, as on Android: the manifest
+// is read from the subclass's assembly, where the head embeds it as the resource "AndroidManifest.xml";
+// without it the app has no package name.
 using System;
+using System.Linq;
+using System.Xml.Linq;
 using Android.Content;
+using Android.Content.PM;
 using Android.Runtime;
 
 namespace Android.App
@@ -25,6 +31,28 @@ namespace Android.App
         public static Context Context { get; private set; }
 
         public override Context ApplicationContext => this;
+
+        ApplicationInfo info;
+
+        /// <summary>The app as its manifest describes it (null parts where the manifest is absent or silent).</summary>
+        public override ApplicationInfo ApplicationInfo => info ?? (info = ReadManifest (GetType ()));
+
+        public override string PackageName => ApplicationInfo.PackageName;
+
+        static ApplicationInfo ReadManifest (Type type)
+        {
+            var result = new ApplicationInfo ();
+            using (var stream = type.Assembly.GetManifestResourceStream ("AndroidManifest.xml")) {
+                if (stream == null)
+                    return result;
+                XNamespace android = "http://schemas.android.com/apk/res/android";
+                var manifest = XDocument.Load (stream).Root;
+                result.PackageName = (string) manifest.Attribute ("package");
+                result.VersionName = (string) manifest.Attribute (android + "versionName");
+                result.NonLocalizedLabel = (string) manifest.Element ("application")?.Attribute (android + "label");
+                return result;
+            }
+        }
 
         public virtual void OnCreate ()
         {

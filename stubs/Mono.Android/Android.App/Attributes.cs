@@ -18,7 +18,7 @@ namespace Android.App
         public LaunchMode LaunchMode { get; set; }
         public ScreenOrientation ScreenOrientation { get; set; }
         public ConfigChanges ConfigurationChanges { get; set; }
-        public SoftInput WindowSoftInputMode { get; set; }
+        public Android.Views.SoftInput WindowSoftInputMode { get; set; }
     }
 
     [AttributeUsage (AttributeTargets.Class | AttributeTargets.Assembly, AllowMultiple = false, Inherited = false)]

@@ -30,6 +30,8 @@ namespace Android.App
 
         public bool IsShowing { get; private set; }
 
+        public virtual Window Window { get; } = new Window ();
+
         internal View ContentView { get; private set; }
 
         internal bool Cancelable { get; private set; } = true;
@@ -92,5 +94,16 @@ namespace Android.App
             if (Cancelable)
                 Cancel ();
         }
+    }
+}
+
+namespace Android.App
+{
+    public enum DialogFragmentStyle
+    {
+        Normal = 0,
+        NoTitle = 1,
+        NoFrame = 2,
+        NoInput = 3,
     }
 }

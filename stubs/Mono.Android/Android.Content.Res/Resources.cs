@@ -35,7 +35,25 @@ namespace Android.Content.Res
 
         public string[] GetStringArray (int id) => throw Missing (id);
 
+        public int GetColor (int id) => throw Missing (id);
+
+        public int GetColor (int id, Theme theme) => throw Missing (id);
+
+        public Android.Graphics.Drawables.Drawable GetDrawable (int id) => throw Missing (id);
+
+        public Android.Graphics.Drawables.Drawable GetDrawable (int id, Theme theme) => throw Missing (id);
+
+        public Android.Graphics.Typeface GetFont (int id) => throw Missing (id);
+
         public int GetIdentifier (string name, string defType, string defPackage) => 0;
+
+        [Register ("android/content/res/Resources$Theme", DoNotGenerateAcw = true)]
+        public sealed class Theme : Java.Lang.Object
+        {
+            internal Theme ()
+            {
+            }
+        }
 
         [Register ("android/content/res/Resources$NotFoundException", DoNotGenerateAcw = true)]
         public class NotFoundException : Java.Lang.RuntimeException
@@ -54,13 +72,7 @@ namespace Android.Content.Res
     [Register ("android/content/res/Configuration", DoNotGenerateAcw = true)]
     public class Configuration : Java.Lang.Object
     {
-        public Orientation Orientation { get; set; }
-    }
-
-    public enum Orientation
-    {
-        Undefined = 0,
-        Portrait = 1,
-        Landscape = 2,
+        /// <summary>No screen and no night setting here: a normal screen, night mode undefined.</summary>
+        public UiMode UiMode { get; set; } = UiMode.TypeNormal | UiMode.NightUndefined;
     }
 }

@@ -8,7 +8,7 @@ using Android.Runtime;
 namespace Android.Content
 {
     [Register ("android/content/Intent", DoNotGenerateAcw = true)]
-    public class Intent : Java.Lang.Object
+    public class Intent : Java.Lang.Object, IParcelable
     {
         public Intent ()
         {
@@ -31,11 +31,80 @@ namespace Android.Content
             Action = o.Action;
             ComponentType = o.ComponentType;
             Flags = o.Flags;
+            Data = o.Data;
+            Type = o.Type;
+            Package = o.Package;
             if (o.Extras != null)
                 Extras = new Bundle (o.Extras);
         }
 
+        public const string ActionView = "android.intent.action.VIEW";
+        public const string ActionSend = "android.intent.action.SEND";
+        public const string ActionGetContent = "android.intent.action.GET_CONTENT";
+        public const string ActionPick = "android.intent.action.PICK";
+        public const string ActionMain = "android.intent.action.MAIN";
+        public const string ActionChooser = "android.intent.action.CHOOSER";
+        public const string CategoryDefault = "android.intent.category.DEFAULT";
+        public const string CategoryBrowsable = "android.intent.category.BROWSABLE";
+        public const string CategoryLauncher = "android.intent.category.LAUNCHER";
+        public const string ExtraText = "android.intent.extra.TEXT";
+        public const string ExtraSubject = "android.intent.extra.SUBJECT";
+        public const string ExtraStream = "android.intent.extra.STREAM";
+        public const string ExtraIntent = "android.intent.extra.INTENT";
+        public const string ExtraTitle = "android.intent.extra.TITLE";
+
+        public Intent (string action, Android.Net.Uri uri)
+        {
+            Action = action;
+            Data = uri;
+        }
+
         public string Action { get; set; }
+
+        public Android.Net.Uri Data { get; set; }
+
+        public string DataString => Data?.ToString ();
+
+        public string Type { get; set; }
+
+        public string Package { get; private set; }
+
+        public virtual Intent SetPackage (string packageName)
+        {
+            Package = packageName;
+            return this;
+        }
+
+        public virtual Intent SetData (Android.Net.Uri data)
+        {
+            Data = data;
+            Type = null;
+            return this;
+        }
+
+        public virtual Intent SetType (string type)
+        {
+            Type = type;
+            Data = null;
+            return this;
+        }
+
+        public virtual Intent SetDataAndType (Android.Net.Uri data, string type)
+        {
+            Data = data;
+            Type = type;
+            return this;
+        }
+
+        /// <summary>An intent that asks the user to choose an app for the target, as Android builds it.</summary>
+        public static Intent CreateChooser (Intent target, string title)
+        {
+            var chooser = new Intent (ActionChooser);
+            chooser.PutExtra (ExtraIntent, target);
+            if (title != null)
+                chooser.PutExtra (ExtraTitle, title);
+            return chooser;
+        }
 
         /// <summary>The activity or service class the intent names.</summary>
         public Type ComponentType { get; private set; }

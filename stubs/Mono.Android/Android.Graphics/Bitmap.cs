@@ -1,9 +1,10 @@
 // Stand-in for Android.Graphics' Bitmap and BitmapFactory (Mono.Android). Android's image codecs
 // are not on this machine: no bytes are decoded (decoding answers null, as Android does for bytes
-// it cannot decode) and no image is encoded (Compress throws NotSupportedException). A scaled
-// bitmap keeps the size it was asked for and holds no pixels.
+// it cannot decode) and no image is encoded (Compress throws NotSupportedException). A created or
+// scaled bitmap keeps the size it was asked for and holds no pixels.
 using System;
 using System.IO;
+using Android.Content.Res;
 using Android.Runtime;
 
 namespace Android.Graphics
@@ -21,9 +22,26 @@ namespace Android.Graphics
 
         public int Height { get; }
 
+        public bool IsRecycled { get; private set; }
+
         public static Bitmap CreateScaledBitmap (Bitmap src, int dstWidth, int dstHeight, bool filter)
         {
             return new Bitmap (dstWidth, dstHeight);
+        }
+
+        public static Bitmap CreateBitmap (int width, int height, Config config)
+        {
+            return new Bitmap (width, height);
+        }
+
+        public static Bitmap CreateBitmap (Bitmap source, int x, int y, int width, int height)
+        {
+            return new Bitmap (width, height);
+        }
+
+        public static Bitmap CreateBitmap (Bitmap source, int x, int y, int width, int height, Matrix m, bool filter)
+        {
+            return new Bitmap (width, height);
         }
 
         public bool Compress (CompressFormat format, int quality, Stream stream)
@@ -33,12 +51,26 @@ namespace Android.Graphics
 
         public void Recycle ()
         {
+            IsRecycled = true;
         }
 
         public enum CompressFormat
         {
             Jpeg,
             Png,
+            Webp,
+        }
+
+        [Register ("android/graphics/Bitmap$Config", DoNotGenerateAcw = true)]
+        public sealed class Config : Java.Lang.Object
+        {
+            Config ()
+            {
+            }
+
+            public static Config Argb8888 { get; } = new Config ();
+            public static Config Rgb565 { get; } = new Config ();
+            public static Config Alpha8 { get; } = new Config ();
         }
     }
 
@@ -47,5 +79,46 @@ namespace Android.Graphics
     {
         /// <summary>There is no image decoder here: the answer is null, Android's "could not decode".</summary>
         public static Bitmap DecodeByteArray (byte[] data, int offset, int length) => null;
+
+        /// <summary>There is no image decoder here: the answer is null and the bounds stay unknown (-1).</summary>
+        public static Bitmap DecodeByteArray (byte[] data, int offset, int length, Options opts) => null;
+
+        /// <summary>There is no image decoder here: the answer is null, Android's "could not decode".</summary>
+        public static Bitmap DecodeFile (string pathName) => null;
+
+        /// <summary>There is no image decoder here: the answer is null and the bounds stay unknown (-1).</summary>
+        public static Bitmap DecodeFile (string pathName, Options opts) => null;
+
+        /// <summary>There is no image decoder here: the answer is null, Android's "could not decode".</summary>
+        public static Bitmap DecodeStream (Stream stream) => null;
+
+        /// <summary>There is no image decoder here: the answer is null and the bounds stay unknown (-1).</summary>
+        public static Bitmap DecodeStream (Stream stream, Rect outPadding, Options opts) => null;
+
+        /// <summary>No resources are compiled here: the answer is null, Android's "could not decode".</summary>
+        public static Bitmap DecodeResource (Resources res, int id) => null;
+
+        /// <summary>No resources are compiled here: the answer is null, Android's "could not decode".</summary>
+        public static Bitmap DecodeResource (Resources res, int id, Options opts) => null;
+
+        [Register ("android/graphics/BitmapFactory$Options", DoNotGenerateAcw = true)]
+        public class Options : Java.Lang.Object
+        {
+            public bool InJustDecodeBounds { get; set; }
+
+            public int InSampleSize { get; set; }
+
+            public bool InScaled { get; set; } = true;
+
+            public bool InMutable { get; set; }
+
+            public Bitmap.Config InPreferredConfig { get; set; }
+
+            public int OutWidth { get; set; } = -1;
+
+            public int OutHeight { get; set; } = -1;
+
+            public string OutMimeType { get; set; }
+        }
     }
 }

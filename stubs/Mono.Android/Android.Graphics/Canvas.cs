@@ -1,4 +1,5 @@
-// Stand-in for Android.Graphics.Canvas (Mono.Android): what a view draws on. Nothing is drawn here.
+// Stand-in for Android.Graphics.Canvas (Mono.Android): what a view draws on. Nothing is drawn here:
+// the draw calls do nothing. A canvas over a bitmap has the bitmap's size; a view's canvas has none.
 using Android.Runtime;
 
 namespace Android.Graphics
@@ -6,11 +7,111 @@ namespace Android.Graphics
     [Register ("android/graphics/Canvas", DoNotGenerateAcw = true)]
     public class Canvas : Java.Lang.Object
     {
+        int saveCount = 1;
+
         public Canvas ()
         {
         }
 
         public Canvas (Bitmap bitmap)
+        {
+            Width = bitmap?.Width ?? 0;
+            Height = bitmap?.Height ?? 0;
+        }
+
+        public int Width { get; }
+
+        public int Height { get; }
+
+        public int Save () => saveCount++;
+
+        public void Restore ()
+        {
+            if (saveCount > 1)
+                saveCount--;
+        }
+
+        public void Translate (float dx, float dy)
+        {
+        }
+
+        public void Scale (float sx, float sy)
+        {
+        }
+
+        public void Scale (float sx, float sy, float px, float py)
+        {
+        }
+
+        public void Rotate (float degrees)
+        {
+        }
+
+        public void Rotate (float degrees, float px, float py)
+        {
+        }
+
+        public void DrawColor (Color color)
+        {
+        }
+
+        public void DrawColor (Color color, PorterDuff.Mode mode)
+        {
+        }
+
+        public void DrawCircle (float cx, float cy, float radius, Paint paint)
+        {
+        }
+
+        public void DrawText (string text, float x, float y, Paint paint)
+        {
+        }
+
+        public void DrawArc (RectF oval, float startAngle, float sweepAngle, bool useCenter, Paint paint)
+        {
+        }
+
+        public void DrawArc (float left, float top, float right, float bottom, float startAngle, float sweepAngle, bool useCenter, Paint paint)
+        {
+        }
+
+        public void DrawBitmap (Bitmap bitmap, float left, float top, Paint paint)
+        {
+        }
+
+        public void DrawBitmap (Bitmap bitmap, Matrix matrix, Paint paint)
+        {
+        }
+
+        public void DrawBitmap (Bitmap bitmap, Rect src, Rect dst, Paint paint)
+        {
+        }
+
+        public void DrawBitmap (Bitmap bitmap, Rect src, RectF dst, Paint paint)
+        {
+        }
+
+        public void DrawRect (RectF rect, Paint paint)
+        {
+        }
+
+        public void DrawRect (Rect r, Paint paint)
+        {
+        }
+
+        public void DrawRect (float left, float top, float right, float bottom, Paint paint)
+        {
+        }
+
+        public void DrawRoundRect (RectF rect, float rx, float ry, Paint paint)
+        {
+        }
+
+        public void DrawLine (float startX, float startY, float stopX, float stopY, Paint paint)
+        {
+        }
+
+        public void DrawPath (Path path, Paint paint)
         {
         }
     }

@@ -56,8 +56,8 @@ namespace Android.Graphics
         public static int GetGreenComponent (int color) => (color >> 8) & 0xFF;
         public static int GetBlueComponent (int color) => color & 0xFF;
 
-        public static int Argb (int alpha, int red, int green, int blue) => (alpha << 24) | (red << 16) | (green << 8) | blue;
-        public static int Rgb (int red, int green, int blue) => Argb (255, red, green, blue);
+        public static Color Argb (int alpha, int red, int green, int blue) => new Color ((alpha << 24) | ((red & 0xFF) << 16) | ((green & 0xFF) << 8) | (blue & 0xFF));
+        public static Color Rgb (int red, int green, int blue) => Argb (255, red, green, blue);
 
         /// <summary>Reads "#RRGGBB" or "#AARRGGBB"; other text is refused, as Android refuses it.</summary>
         public static Color ParseColor (string colorString)

@@ -1,11 +1,24 @@
-// Stand-in for Android.Runtime.JavaList<T> (Mono.Android): a java.util.List seen as an IList<T>.
-// No Java list exists here, so a handle (always the null reference) gives null, as a null
-// java.util.List does.
+// Stand-in for Android.Runtime.JavaList and JavaList<T> (Mono.Android): a java.util.List seen from C#.
+// No Java list exists here: a handle (always the null reference) gives null, as a null java.util.List
+// does, and a JavaList made in code holds what is added to it.
 using System;
 using System.Collections.Generic;
 
 namespace Android.Runtime
 {
+    /// <summary>A java.util.List seen as a list of Java objects; none comes from Java here.</summary>
+    [Register ("java/util/ArrayList", DoNotGenerateAcw = true)]
+    public class JavaList : Java.Lang.Object, System.Collections.IEnumerable
+    {
+        readonly System.Collections.Generic.List<object> items = new System.Collections.Generic.List<object> ();
+
+        public int Count => items.Count;
+
+        public void Add (object item) => items.Add (item);
+
+        public System.Collections.IEnumerator GetEnumerator () => items.GetEnumerator ();
+    }
+
     public class JavaList<T> : Java.Lang.Object
     {
         public static IList<T> FromJniHandle (IntPtr handle, JniHandleOwnership transfer) => null;

@@ -7,14 +7,37 @@ namespace Android.Views
     [Register ("android/view/MotionEvent", DoNotGenerateAcw = true)]
     public sealed class MotionEvent : Java.Lang.Object
     {
-        MotionEvent (MotionEventActions action, float x, float y)
+        MotionEvent (long downTime, long eventTime, MotionEventActions action, float x, float y)
         {
+            DownTime = downTime;
+            EventTime = eventTime;
             Action = action;
             x_ = x;
             y_ = y;
         }
 
         readonly float x_, y_;
+
+        public long DownTime { get; }
+
+        public long EventTime { get; }
+
+        /// <summary>An event made in code has one pointer, id 0.</summary>
+        public int PointerCount => 1;
+
+        public int ActionIndex => ((int) Action & (int) MotionEventActions.PointerIndexMask) >> (int) MotionEventActions.PointerIndexShift;
+
+        public int GetPointerId (int pointerIndex) => pointerIndex == 0 ? 0 : throw new Java.Lang.IllegalArgumentException ("pointerIndex out of range");
+
+        public int FindPointerIndex (int pointerId) => pointerId == 0 ? 0 : -1;
+
+        public float GetX (int pointerIndex) => GetPointerId (pointerIndex) == 0 ? x_ : 0;
+
+        public float GetY (int pointerIndex) => GetPointerId (pointerIndex) == 0 ? y_ : 0;
+
+        public float RawX => x_;
+
+        public float RawY => y_;
 
         public MotionEventActions Action { get; }
 
@@ -25,7 +48,7 @@ namespace Android.Views
         public float GetY () => y_;
 
         public static MotionEvent Obtain (long downTime, long eventTime, MotionEventActions action, float x, float y, MetaKeyStates metaState)
-            => new MotionEvent (action, x, y);
+            => new MotionEvent (downTime, eventTime, action, x, y);
     }
 
     [System.Flags]
@@ -39,6 +62,8 @@ namespace Android.Views
         PointerDown = 5,
         PointerUp = 6,
         Mask = 255,
+        PointerIndexMask = 65280,
+        PointerIndexShift = 8,
     }
 
     [System.Flags]

@@ -36,7 +36,14 @@ namespace Android.Views
         {
         }
 
+        public const int NoId = -1;
+
         public Context Context { get; }
+
+        public Android.Content.Res.Resources Resources => Context?.Resources ?? Android.Content.Res.Resources.System;
+
+        /// <summary>Shown when it and its parents are visible and it is in a window; nothing is in a window here.</summary>
+        public bool IsShown => false;
 
         public virtual int Id { get; set; }
 
@@ -55,7 +62,118 @@ namespace Android.Views
 
         public virtual float Alpha { get; set; } = 1f;
 
+        public virtual Android.Graphics.Drawables.Drawable Background { get; set; }
+
+        public virtual Android.Content.Res.ColorStateList BackgroundTintList { get; set; }
+
+        public virtual void SetBackgroundColor (Android.Graphics.Color color) => Background = new Android.Graphics.Drawables.ColorDrawable (color);
+
+        /// <summary>No resources are compiled here: the view keeps the resource id and no drawable.</summary>
+        public virtual void SetBackgroundResource (int resid)
+        {
+            BackgroundResource = resid;
+            Background = null;
+        }
+
+        internal int BackgroundResource { get; private set; }
+
+        public virtual float Elevation { get; set; }
+
+        public virtual float Rotation { get; set; }
+
+        public virtual float RotationX { get; set; }
+
+        public virtual float RotationY { get; set; }
+
+        public virtual float ScaleX { get; set; } = 1f;
+
+        public virtual float ScaleY { get; set; } = 1f;
+
+        public virtual float TranslationX { get; set; }
+
+        public virtual float TranslationY { get; set; }
+
+        public virtual float TranslationZ { get; set; }
+
+        public virtual float PivotX { get; set; }
+
+        public virtual float PivotY { get; set; }
+
+        public virtual float GetX () => Left + TranslationX;
+
+        public virtual float GetY () => Top + TranslationY;
+
+        public virtual void SetX (float x) => TranslationX = x - Left;
+
+        public virtual void SetY (float y) => TranslationY = y - Top;
+
+        /// <summary>Nothing lays the view out: its edges stay where the code puts them (0 by default).</summary>
+        public int Left { get; set; }
+
+        public int Top { get; set; }
+
+        public int Right { get; set; }
+
+        public int Bottom { get; set; }
+
+        public virtual bool Focusable { get; set; }
+
+        public virtual bool FocusableInTouchMode { get; set; }
+
+        public bool IsFocused { get; private set; }
+
+        /// <summary>Takes the focus when the view may have it, as Android does for a focusable view.</summary>
+        public bool RequestFocus ()
+        {
+            IsFocused = Focusable || FocusableInTouchMode;
+            return IsFocused;
+        }
+
+        public virtual void ClearFocus () => IsFocused = false;
+
+        public virtual bool LongClickable { get; set; }
+
+        public virtual TextAlignment TextAlignment { get; set; }
+
+        /// <summary>The view is in no window here: no window token (null), as for a view not attached.</summary>
+        public Android.OS.IBinder WindowToken => null;
+
+        public bool IsAttachedToWindow => false;
+
+        ViewTreeObserver viewTreeObserver;
+
+        public ViewTreeObserver ViewTreeObserver => viewTreeObserver ?? (viewTreeObserver = new ViewTreeObserver ());
+
+        public virtual void BringToFront ()
+        {
+            if (Parent is ViewGroup group)
+                group.MoveToFront (this);
+        }
+
+        public void SetWillNotDraw (bool willNotDraw) => WillNotDraw = willNotDraw;
+
+        public bool WillNotDraw { get; private set; }
+
+        public int ScrollX { get; set; }
+
+        public int ScrollY { get; set; }
+
+        public virtual void ScrollTo (int x, int y)
+        {
+            ScrollX = x;
+            ScrollY = y;
+        }
+
+        public virtual void ScrollBy (int x, int y) => ScrollTo (ScrollX + x, ScrollY + y);
+
+        static int lastGeneratedId;
+
+        /// <summary>A fresh id for a view made in code, as Android hands them out (1, 2, 3, ...; below the ids of compiled resources).</summary>
+        public static int GenerateViewId () => System.Threading.Interlocked.Increment (ref lastGeneratedId);
+
         public virtual ViewGroup.LayoutParams LayoutParameters { get; set; }
+
+        public virtual LayoutDirection LayoutDirection { get; set; }
 
         public IViewParent Parent { get; internal set; }
 
@@ -105,6 +223,19 @@ namespace Android.Views
 
         internal IOnClickListener OnClickListener { get; private set; }
 
+        /// <summary>Nothing is drawn here: the animation is kept as the view's animation and does not run.</summary>
+        public virtual void StartAnimation (Android.Views.Animations.Animation animation)
+        {
+            Animation = animation;
+        }
+
+        public Android.Views.Animations.Animation Animation { get; set; }
+
+        public virtual void ClearAnimation ()
+        {
+            Animation = null;
+        }
+
         public virtual void Invalidate ()
         {
         }
@@ -149,11 +280,66 @@ namespace Android.Views
 
         public virtual bool OnTouchEvent (MotionEvent e) => false;
 
+        public event EventHandler<TouchEventArgs> Touch;
+
+        public event EventHandler LongClick;
+
+        /// <summary>Hands a touch to the view as a finger would: its Touch handlers first, else OnTouchEvent.</summary>
+        public virtual bool DispatchTouchEvent (MotionEvent e)
+        {
+            if (Touch != null) {
+                var args = new TouchEventArgs (true, e);
+                Touch (this, args);
+                if (args.Handled)
+                    return true;
+            }
+            return OnTouchEvent (e);
+        }
+
+        public virtual bool PerformLongClick ()
+        {
+            var handler = LongClick;
+            handler?.Invoke (this, EventArgs.Empty);
+            return handler != null;
+        }
+
+        public class TouchEventArgs : EventArgs
+        {
+            public TouchEventArgs (bool handled, MotionEvent e)
+            {
+                Handled = handled;
+                Event = e;
+            }
+
+            public bool Handled { get; set; }
+
+            public MotionEvent Event { get; }
+        }
+
         [Register ("android/view/View$OnClickListener", "", "Android.Views.View/IOnClickListenerInvoker")]
         public interface IOnClickListener : IJavaObject
         {
             void OnClick (View v);
         }
+    }
+
+    public enum LayoutDirection
+    {
+        Ltr = 0,
+        Rtl = 1,
+        Inherit = 2,
+        Locale = 3,
+    }
+
+    public enum TextAlignment
+    {
+        Inherit = 0,
+        Gravity = 1,
+        TextStart = 2,
+        TextEnd = 3,
+        Center = 4,
+        ViewStart = 5,
+        ViewEnd = 6,
     }
 
     public enum ViewStates

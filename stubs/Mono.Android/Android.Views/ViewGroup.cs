@@ -8,6 +8,13 @@ using Android.Util;
 
 namespace Android.Views
 {
+    public enum DescendantFocusability
+    {
+        BeforeDescendants = 131072,
+        AfterDescendants = 262144,
+        BlockDescendants = 393216,
+    }
+
     [Register ("android/view/ViewGroup", DoNotGenerateAcw = true)]
     public abstract class ViewGroup : View, IViewParent
     {
@@ -83,6 +90,16 @@ namespace Android.Views
                 child.Parent = null;
             children.Clear ();
         }
+
+        internal void MoveToFront (View child)
+        {
+            if (children.Remove (child))
+                children.Add (child);
+        }
+
+        public virtual DescendantFocusability DescendantFocusability { get; set; } = DescendantFocusability.BeforeDescendants;
+
+        public virtual bool OnInterceptTouchEvent (MotionEvent ev) => false;
 
         internal override View FindChildById (int id)
         {

@@ -63,6 +63,14 @@ namespace Android.Widget
 
         public virtual Android.Graphics.Drawables.Drawable Drawable { get; private set; }
 
+        public Android.Graphics.ColorFilter ColorFilter { get; private set; }
+
+        public void SetColorFilter (Android.Graphics.Color color, Android.Graphics.PorterDuff.Mode mode) => ColorFilter = new Android.Graphics.PorterDuffColorFilter (color, mode);
+
+        public virtual void SetColorFilter (Android.Graphics.ColorFilter cf) => ColorFilter = cf;
+
+        public void ClearColorFilter () => ColorFilter = null;
+
         public virtual void SetScaleType (ScaleType scaleType)
         {
             ScaleTypeValue = scaleType;

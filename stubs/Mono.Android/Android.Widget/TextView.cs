@@ -37,32 +37,87 @@ namespace Android.Widget
         }
 
         string text = string.Empty;
+        readonly System.Collections.Generic.List<Android.Text.ITextWatcher> watchers = new System.Collections.Generic.List<Android.Text.ITextWatcher> ();
+        Android.Text.ISpanned formatted;
 
+        /// <summary>The text. Setting it tells the text watchers and the text-changed events, as Android does.</summary>
         public virtual string Text
         {
             get => text;
-            set => text = value ?? string.Empty;
+            set => SetText (value, BufferType.Normal);
         }
 
         public Java.Lang.ICharSequence TextFormatted
         {
-            get => new Java.Lang.String (text);
-            set => text = value?.ToString () ?? string.Empty;
+            get => (Java.Lang.ICharSequence) formatted ?? new Java.Lang.String (text);
+            set {
+                SetText (value?.ToString (), BufferType.Normal);
+                formatted = value as Android.Text.ISpanned;
+            }
         }
 
         public virtual void SetText (string value, BufferType type)
         {
-            Text = value;
+            var old = text;
+            var next = value ?? string.Empty;
+            formatted = null;
+            foreach (var w in watchers.ToArray ())
+                w.BeforeTextChanged (new Java.Lang.String (old), 0, old.Length, next.Length);
+            BeforeTextChanged?.Invoke (this, new Android.Text.TextChangedEventArgs (old, 0, old.Length, next.Length));
+            text = next;
+            foreach (var w in watchers.ToArray ())
+                w.OnTextChanged (new Java.Lang.String (next), 0, old.Length, next.Length);
+            TextChanged?.Invoke (this, new Android.Text.TextChangedEventArgs (next, 0, old.Length, next.Length));
+            var editable = new ViewEditable (this, next);
+            foreach (var w in watchers.ToArray ())
+                w.AfterTextChanged (editable);
+            AfterTextChanged?.Invoke (this, new Android.Text.AfterTextChangedEventArgs (editable));
         }
 
-        public virtual void SetText (int resid)
+        public void SetText (Java.Lang.ICharSequence value, BufferType type)
         {
-            TextResource = resid;
+            SetText (value?.ToString (), type);
+            formatted = value as Android.Text.ISpanned;
         }
 
-        internal int TextResource { get; private set; }
+        /// <summary>No resources are compiled here: the text is the resource's string (see Resources).</summary>
+        public virtual void SetText (int resid) => Text = Context.Resources.GetString (resid);
+
+        /// <summary>The editable seen by watchers: replacing its text sets the view's text.</summary>
+        sealed class ViewEditable : Android.Text.SpannableStringBuilder
+        {
+            readonly TextView owner;
+
+            public ViewEditable (TextView owner, string text)
+                : base (text)
+            {
+                this.owner = owner;
+            }
+
+            protected override void OnChanged () => owner.Text = ToString ();
+        }
+
+        public event EventHandler<Android.Text.TextChangedEventArgs> BeforeTextChanged;
+
+        public event EventHandler<Android.Text.TextChangedEventArgs> TextChanged;
+
+        public event EventHandler<Android.Text.AfterTextChangedEventArgs> AfterTextChanged;
+
+        public event EventHandler<EditorActionEventArgs> EditorAction;
+
+        public void AddTextChangedListener (Android.Text.ITextWatcher watcher) => watchers.Add (watcher);
+
+        public void RemoveTextChangedListener (Android.Text.ITextWatcher watcher) => watchers.Remove (watcher);
+
+        /// <summary>Raises the editor action, as the keyboard's action key would.</summary>
+        public virtual void OnEditorAction (Android.Views.InputMethods.ImeAction actionCode)
+        {
+            EditorAction?.Invoke (this, new EditorActionEventArgs (false, this, actionCode, null));
+        }
 
         public virtual string Hint { get; set; }
+
+        public Android.Text.TextPaint Paint { get; } = new Android.Text.TextPaint ();
 
         public virtual float TextSize { get; set; }
 
@@ -72,12 +127,51 @@ namespace Android.Widget
 
         public virtual Android.Text.InputTypes InputType { get; set; }
 
+        public virtual void SetRawInputType (Android.Text.InputTypes type) => InputType = type;
+
+        public virtual Android.Views.InputMethods.ImeAction ImeOptions { get; set; }
+
+        public virtual Android.Text.Method.IKeyListener KeyListener { get; set; }
+
+        public virtual Android.Text.Method.ITransformationMethod TransformationMethod { get; set; }
+
+        public virtual Android.Text.Method.IMovementMethod MovementMethod { get; set; }
+
+        public virtual Android.Text.TextUtils.TruncateAt Ellipsize { get; set; }
+
+        public virtual int MaxLines { get; private set; } = int.MaxValue;
+
+        public virtual void SetWidth (int pixels) => FixedWidth = pixels;
+
+        public virtual void SetHeight (int pixels) => FixedHeight = pixels;
+
+        internal int? FixedWidth { get; private set; }
+
+        internal int? FixedHeight { get; private set; }
+
+        public virtual void SetMaxLines (int maxLines) => MaxLines = maxLines;
+
+        public virtual void SetLines (int lines) => MaxLines = lines;
+
+        public virtual void SetSingleLine (bool singleLine) => MaxLines = singleLine ? 1 : int.MaxValue;
+
+        public bool AllCaps { get; private set; }
+
+        public virtual void SetAllCaps (bool allCaps) => AllCaps = allCaps;
+
         public virtual void SetTextColor (Android.Graphics.Color color)
         {
             CurrentTextColor = color.ToArgb ();
         }
 
         public int CurrentTextColor { get; private set; }
+
+        public virtual void SetHintTextColor (Android.Graphics.Color color)
+        {
+            CurrentHintTextColor = color.ToArgb ();
+        }
+
+        public int CurrentHintTextColor { get; private set; }
 
         public virtual void SetTextSize (ComplexUnitType unit, float size)
         {
@@ -86,7 +180,31 @@ namespace Android.Widget
 
         public virtual void SetTypeface (Android.Graphics.Typeface tf, Android.Graphics.TypefaceStyle style)
         {
+            Typeface = Android.Graphics.Typeface.Create (tf, style);
+        }
+
+        public virtual void SetTypeface (Android.Graphics.Typeface tf)
+        {
             Typeface = tf;
+        }
+
+        public class EditorActionEventArgs : EventArgs
+        {
+            public EditorActionEventArgs (bool handled, TextView v, Android.Views.InputMethods.ImeAction actionId, KeyEvent e)
+            {
+                Handled = handled;
+                V = v;
+                ActionId = actionId;
+                Event = e;
+            }
+
+            public bool Handled { get; set; }
+
+            public TextView V { get; }
+
+            public Android.Views.InputMethods.ImeAction ActionId { get; }
+
+            public KeyEvent Event { get; }
         }
 
         public enum BufferType

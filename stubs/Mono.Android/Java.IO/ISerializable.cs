@@ -9,3 +9,32 @@ namespace Java.IO
     {
     }
 }
+
+namespace Java.IO
+{
+    [Register ("java/io/IOException", DoNotGenerateAcw = true)]
+    public class IOException : Java.Lang.Exception
+    {
+        public IOException ()
+        {
+        }
+
+        public IOException (string message)
+            : base (message)
+        {
+        }
+    }
+
+    [Register ("java/io/FileNotFoundException", DoNotGenerateAcw = true)]
+    public class FileNotFoundException : IOException
+    {
+        public FileNotFoundException ()
+        {
+        }
+
+        public FileNotFoundException (string message)
+            : base (message)
+        {
+        }
+    }
+}

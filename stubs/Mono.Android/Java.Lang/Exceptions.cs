@@ -81,3 +81,32 @@ namespace Java.Lang
         }
     }
 }
+
+namespace Java.Lang
+{
+    [Register ("java/lang/Error", DoNotGenerateAcw = true)]
+    public class Error : Throwable
+    {
+        public Error ()
+        {
+        }
+
+        public Error (string message)
+            : base (message)
+        {
+        }
+    }
+
+    [Register ("java/lang/OutOfMemoryError", DoNotGenerateAcw = true)]
+    public class OutOfMemoryError : Error
+    {
+        public OutOfMemoryError ()
+        {
+        }
+
+        public OutOfMemoryError (string message)
+            : base (message)
+        {
+        }
+    }
+}

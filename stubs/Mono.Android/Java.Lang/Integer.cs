@@ -14,6 +14,18 @@ namespace Java.Lang
             this.value = value;
         }
 
+        public int IntValue () => value;
+
+        public sbyte ByteValue () => (sbyte) value;
+
+        public long LongValue () => value;
+
+        public override string ToString () => value.ToString ();
+
+        public override bool Equals (object obj) => obj is Integer other && other.value == value;
+
+        public override int GetHashCode () => value;
+
         public static explicit operator int (Integer value) => value.value;
     }
 }

@@ -25,6 +25,8 @@ namespace Java.Lang
 
         public IntPtr Handle => handle;
 
+        public Class Class => Class.FromType (GetType ());
+
         public virtual JniPeerMembers JniPeerMembers => _members;
 
         protected virtual IntPtr ThresholdClass => _members.JniPeerType.PeerReference.Handle;
@@ -53,5 +55,14 @@ namespace Java.Lang
         public void Dispose ()
         {
         }
+
+        /// <summary>A C# value handed to Java is boxed in its Java class, as the binding does.</summary>
+        public static implicit operator Object (int value) => new Integer (value);
+
+        public static implicit operator Object (string value) => value == null ? null : new String (value);
+
+        public static explicit operator int (Object value) => (int) (Integer) value;
+
+        public static explicit operator string (Object value) => value?.ToString ();
     }
 }

@@ -132,6 +132,11 @@ namespace MvvmCross.Commands
             _canExecute = canExecute;
         }
 
+        public MvxAsyncCommand(Func<CancellationToken, Task> execute, Func<bool> canExecute = null, bool allowConcurrentExecutions = false)
+            : this(() => execute(CancellationToken.None), canExecute, allowConcurrentExecutions)
+        {
+        }
+
         public bool CanExecute() => CanRun && (_canExecute == null || _canExecute());
         public bool CanExecute(object parameter) => CanExecute();
 

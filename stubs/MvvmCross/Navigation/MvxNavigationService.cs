@@ -66,17 +66,17 @@ namespace MvvmCross.Navigation
 
         public virtual Task<bool> CanNavigate(string path) => Task.FromResult(TryGetRoute(path, out _));
 
-        public virtual async Task Navigate(string path, IMvxBundle presentationBundle = null, CancellationToken cancellationToken = default)
+        public virtual async Task<bool> Navigate(string path, IMvxBundle presentationBundle = null, CancellationToken cancellationToken = default)
         {
             var request = await NavigationRouteRequest(path, presentationBundle).ConfigureAwait(false);
-            await Show(request, request.ViewModelInstance, null).ConfigureAwait(false);
+            return await Show(request, request.ViewModelInstance, null).ConfigureAwait(false);
         }
 
-        public virtual Task Navigate<TViewModel>(IMvxBundle presentationBundle = null, CancellationToken cancellationToken = default)
+        public virtual Task<bool> Navigate<TViewModel>(IMvxBundle presentationBundle = null, CancellationToken cancellationToken = default)
             where TViewModel : IMvxViewModel
             => Navigate(typeof(TViewModel), presentationBundle, cancellationToken);
 
-        public virtual Task Navigate<TViewModel, TParameter>(TParameter param, IMvxBundle presentationBundle = null, CancellationToken cancellationToken = default)
+        public virtual Task<bool> Navigate<TViewModel, TParameter>(TParameter param, IMvxBundle presentationBundle = null, CancellationToken cancellationToken = default)
             where TViewModel : IMvxViewModel<TParameter>
             => Navigate(typeof(TViewModel), param, presentationBundle, cancellationToken);
 
@@ -96,14 +96,14 @@ namespace MvvmCross.Navigation
             return ShowForResult<TResult>(request, (IMvxViewModelResult<TResult>)request.ViewModelInstance);
         }
 
-        public virtual Task Navigate(Type viewModelType, IMvxBundle presentationBundle = null, CancellationToken cancellationToken = default)
+        public virtual Task<bool> Navigate(Type viewModelType, IMvxBundle presentationBundle = null, CancellationToken cancellationToken = default)
         {
             var request = Request(viewModelType, presentationBundle);
             request.ViewModelInstance = ViewModelLoader.LoadViewModel(request, null);
             return Show(request, request.ViewModelInstance, null);
         }
 
-        public virtual Task Navigate<TParameter>(Type viewModelType, TParameter param, IMvxBundle presentationBundle = null, CancellationToken cancellationToken = default)
+        public virtual Task<bool> Navigate<TParameter>(Type viewModelType, TParameter param, IMvxBundle presentationBundle = null, CancellationToken cancellationToken = default)
         {
             var request = Request(viewModelType, presentationBundle);
             request.ViewModelInstance = ViewModelLoader.LoadViewModel(request, param);
@@ -117,15 +117,16 @@ namespace MvvmCross.Navigation
         /// Raises WillNavigate, shows through the dispatcher, waits for the view model's Initialize to finish
         /// (its failure stays on InitializeTask), then raises DidNavigate.
         /// </summary>
-        private async Task Show(MvxViewModelRequest request, IMvxViewModel viewModel, Action beforeShow)
+        private async Task<bool> Show(MvxViewModelRequest request, IMvxViewModel viewModel, Action beforeShow)
         {
             var args = new MvxNavigateEventArgs(viewModel, NavigationMode.Show);
             WillNavigate?.Invoke(this, args);
             beforeShow?.Invoke();
-            await ViewDispatcher.ShowViewModel(request).ConfigureAwait(false);
+            var shown = await ViewDispatcher.ShowViewModel(request).ConfigureAwait(false);
             if (viewModel.InitializeTask != null)
                 await viewModel.InitializeTask.TaskCompleted.ConfigureAwait(false);
             DidNavigate?.Invoke(this, args);
+            return shown;
         }
 
         /// <summary>Completes with the result handed to Close(viewModel, result), or default when the view went away without one.</summary>

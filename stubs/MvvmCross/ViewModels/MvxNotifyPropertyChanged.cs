@@ -27,6 +27,14 @@ namespace MvvmCross.ViewModels
             return Task.CompletedTask;
         }
 
+        /// <summary>Runs the action through the platform's main-thread dispatcher, or at once where none is registered.</summary>
+        protected void InvokeOnMainThread(Action action) => InvokeOnMainThreadAsync(() => { action(); return Task.CompletedTask; });
+
+        protected Task InvokeOnMainThreadAsync(Func<Task> action)
+            => Mvx.IoCProvider != null && Mvx.IoCProvider.TryResolve<MvvmCross.Base.IMvxMainThreadAsyncDispatcher>(out var dispatcher)
+                ? dispatcher.ExecuteOnMainThreadAsync(action)
+                : action();
+
         protected virtual bool SetProperty<T>(ref T storage, T value, [CallerMemberName] string propertyName = null)
         {
             if (EqualityComparer<T>.Default.Equals(storage, value))

@@ -58,7 +58,6 @@ namespace LorveNex.Tests.LocalStorage
 
             using (var services = CreateServices())
                 Assert.False(services.GetRequiredService<IMigrationRunner>().HasMigrationsToApplyUp());
-            System.Diagnostics.Trace.Listeners.Add(new System.Diagnostics.TextWriterTraceListener(System.Console.Out));
             Assert.False(LocalDataService.IsDatabaseCorrupt());
         }
     }

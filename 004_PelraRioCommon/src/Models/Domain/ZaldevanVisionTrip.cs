@@ -66,7 +66,7 @@ namespace PelraRio.Common.Models.Domain
                                                       Convert.ToDouble(lastCatchOnTrip.GeoLocation.Longitude),
                                                       Convert.ToDouble(zaldevanVisionCatch.GeoLocation.Latitude),
                                                       Convert.ToDouble(zaldevanVisionCatch.GeoLocation.Longitude),
-                                                      MappingUtilities.DistanceUnits.DistanceUnitsMile);
+                                                      MappingUtilities.DistanceUnits.Miles);
 
                 lastCatchOnTrip = zaldevanVisionCatch;
             }

@@ -7,5 +7,8 @@ namespace PelraRio.Common.Models.Enums
     {
         AspectFill,
         AspectFit,
+        CircularOutlined,
+        Square,
+        ThreeToTwo,
     }
 }

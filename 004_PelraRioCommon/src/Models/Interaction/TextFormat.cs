@@ -7,5 +7,6 @@ namespace PelraRio.Common.Models.Interaction
     {
         Normal,
         AllCaps,
+        Multiline,
     }
 }

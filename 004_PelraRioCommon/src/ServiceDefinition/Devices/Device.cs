@@ -23,7 +23,7 @@ namespace PelraRio.Common.ServiceDefinition.Devices
             {
                 // A rod-and-reel device linked to a rig takes the rig's name, overriding the name
                 // it was created with.
-                if (ConnectedDeviceType == ConnectedDeviceTypeEnum.RodAndReel && UserGear is UserRig userRig)
+                if (ConnectedDeviceType == ConnectedDeviceTypeEnum.VirtualRod && UserGear is UserRig userRig)
                 {
                     return userRig.Name;
                 }
@@ -57,7 +57,7 @@ namespace PelraRio.Common.ServiceDefinition.Devices
             {
                 DeviceType.Flic1 => ConnectedDeviceType switch
                 {
-                    ConnectedDeviceTypeEnum.RodAndReel => "Virtual Rod",
+                    ConnectedDeviceTypeEnum.VirtualRod => "Virtual Rod",
                     _ => "Bullseye"
                 },
                 DeviceType.Tracker => "Tracker",

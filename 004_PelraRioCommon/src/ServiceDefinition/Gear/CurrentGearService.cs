@@ -120,7 +120,7 @@ namespace PelraRio.Common.ServiceDefinition.Gear
             var currentDevices = await _devicesService.Value.GetCurrentDevices();
             var connectedDeviceIds =
                 currentDevices.Where(d => d.UserGear?.Id != null &&
-                                          d.UserGear.GearType == GearType.RodAndReel &&
+                                          d.UserGear.GearType == GearType.Rig &&
                                           d.ConnectionStatus == Models.Messages.DeviceStatusMessage.StatusEnum.Connected)
                     .Select(d => d.UserGear.Id.Value);
             

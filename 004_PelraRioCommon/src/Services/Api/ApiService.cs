@@ -1164,18 +1164,18 @@ using UserGearReference = JalvoTro.Web.Api.Models.UserGear.UserGearReference;
                 {
                     // A 408 is reported as ServerNotResponding, which is kept apart from other
                     // server errors.
-                    return ApiServiceResult<UserModelAfterLoginV3>.IsFailure(EnumServerResult.ServerNotResponding.ToString(), response.StatusCode);
+                    return ApiServiceResult<UserModelAfterLoginV3>.IsFailure(EnumServerResult.TimedOut.ToString(), response.StatusCode);
                 }
 
                 var errorContent = await response.Content.ReadAsStringAsync();
 
-                props["Error"] = EnumServerResult.ErrorOccurredOnServer.ToString();
+                props["Error"] = EnumServerResult.Error.ToString();
                 props["StatusCode"] = response.StatusCode.ToString();
                 props["ErrorContent"] = errorContent;
 
                 LoggingService.LogEvent("API-UserExternalLogin-Failed", null, props, false);
 
-                return ApiServiceResult<UserModelAfterLoginV3>.IsFailure(EnumServerResult.ErrorOccurredOnServer.ToString(), response.StatusCode);
+                return ApiServiceResult<UserModelAfterLoginV3>.IsFailure(EnumServerResult.Error.ToString(), response.StatusCode);
             }
         }
 
@@ -1288,7 +1288,7 @@ using UserGearReference = JalvoTro.Web.Api.Models.UserGear.UserGearReference;
         /// <summary>
         /// Any platform other than Android is reported to the server as Apple.
         /// </summary>
-        private Platforms Platform => _deviceSpecific.Platform == DevicePlatform.Android ? Platforms.Android : Platforms.Apple; 
+        private Platforms Platform => _deviceSpecific.Platform == DevicePlatform.Android ? Platforms.Android : Platforms.IOS; 
 
         public async Task<ApiServiceResult<UserModel>> UpdateUserProfileData(ClientProfileUpdateModel model, CancellationToken cancelToken = default)
         {
@@ -1386,10 +1386,10 @@ using UserGearReference = JalvoTro.Web.Api.Models.UserGear.UserGearReference;
                 }
                 else if (response.StatusCode == HttpStatusCode.RequestTimeout)
                 {
-                    return ApiServiceResult<ClientWaterDataSearchModelResult>.IsFailure(EnumServerResult.ServerNotResponding.ToString(), response.StatusCode);
+                    return ApiServiceResult<ClientWaterDataSearchModelResult>.IsFailure(EnumServerResult.TimedOut.ToString(), response.StatusCode);
                 }
 
-                return ApiServiceResult<ClientWaterDataSearchModelResult>.IsFailure(EnumServerResult.ErrorOccurredOnServer.ToString(), response.StatusCode);
+                return ApiServiceResult<ClientWaterDataSearchModelResult>.IsFailure(EnumServerResult.Error.ToString(), response.StatusCode);
             }
         }
 
@@ -1632,14 +1632,14 @@ using UserGearReference = JalvoTro.Web.Api.Models.UserGear.UserGearReference;
         {
             var sharedPageType = gearType switch
             {
-                GearType.Kayak => SharedPageTypeEnum.UserKayak,
-                GearType.Motor => SharedPageTypeEnum.UserMotor,
+                GearType.Vessel => SharedPageTypeEnum.UserVessel,
+                GearType.Lure => SharedPageTypeEnum.UserLure,
                 GearType.Reel => SharedPageTypeEnum.UserReel,
                 GearType.Rod => SharedPageTypeEnum.UserRod,
-                GearType.Trailer => SharedPageTypeEnum.UserTrailer,
+                GearType.Bait => SharedPageTypeEnum.UserBait,
                 GearType.Line => SharedPageTypeEnum.UserLine,
-                GearType.Interconnect => SharedPageTypeEnum.UserRig,
-                GearType.Treble => SharedPageTypeEnum.UserTreble,
+                GearType.Rig => SharedPageTypeEnum.UserRig,
+                GearType.Fly => SharedPageTypeEnum.UserFly,
                 _ => throw new ArgumentException($@"Invalid gear type {gearType}", nameof(gearType))
             };
 
@@ -1684,10 +1684,10 @@ using UserGearReference = JalvoTro.Web.Api.Models.UserGear.UserGearReference;
                 }
                 else if (response.StatusCode == HttpStatusCode.RequestTimeout)
                 {
-                    return ApiServiceResult<PermalinkModel>.IsFailure(EnumServerResult.ServerNotResponding.ToString(), response.StatusCode);
+                    return ApiServiceResult<PermalinkModel>.IsFailure(EnumServerResult.TimedOut.ToString(), response.StatusCode);
                 }
 
-                return ApiServiceResult<PermalinkModel>.IsFailure(EnumServerResult.ErrorOccurredOnServer.ToString(), response.StatusCode);
+                return ApiServiceResult<PermalinkModel>.IsFailure(EnumServerResult.Error.ToString(), response.StatusCode);
             }
         }
 
@@ -1726,10 +1726,10 @@ using UserGearReference = JalvoTro.Web.Api.Models.UserGear.UserGearReference;
                 }
                 else if (response.StatusCode == HttpStatusCode.RequestTimeout)
                 {
-                    return ApiServiceResult<TripShareModel>.IsFailure(EnumServerResult.ServerNotResponding.ToString(), response.StatusCode);
+                    return ApiServiceResult<TripShareModel>.IsFailure(EnumServerResult.TimedOut.ToString(), response.StatusCode);
                 }
 
-                return ApiServiceResult<TripShareModel>.IsFailure(EnumServerResult.ErrorOccurredOnServer.ToString(), response.StatusCode);
+                return ApiServiceResult<TripShareModel>.IsFailure(EnumServerResult.Error.ToString(), response.StatusCode);
             }
         }
 
@@ -1892,10 +1892,10 @@ using UserGearReference = JalvoTro.Web.Api.Models.UserGear.UserGearReference;
                 }
                 else if (request.StatusCode == HttpStatusCode.RequestTimeout)
                 {
-                    return ApiServiceResult<List<TripModel>>.IsFailure(EnumServerResult.ServerNotResponding.ToString(), request.StatusCode);
+                    return ApiServiceResult<List<TripModel>>.IsFailure(EnumServerResult.TimedOut.ToString(), request.StatusCode);
                 }
 
-                return ApiServiceResult<List<TripModel>>.IsFailure(EnumServerResult.ErrorOccurredOnServer.ToString(), request.StatusCode);
+                return ApiServiceResult<List<TripModel>>.IsFailure(EnumServerResult.Error.ToString(), request.StatusCode);
             }
         }                
 
@@ -2174,7 +2174,7 @@ using UserGearReference = JalvoTro.Web.Api.Models.UserGear.UserGearReference;
 
             var payload = new GetCurrentConditionsForLocationRequest
             {
-                Location = new Location(coordinates.Latitude, coordinates.Longitude),
+                Location = new JalvoTro.Web.Api.Models.Weather.Location(coordinates.Latitude, coordinates.Longitude),
                 TripId = tripServerId,
                 UsgsSiteCode = usgsSiteCode,
                 WaterDepth = waterDepth,
@@ -2188,7 +2188,7 @@ using UserGearReference = JalvoTro.Web.Api.Models.UserGear.UserGearReference;
         {
             var url = $"{_appConfig.ServerUrlApiV1}{Urls.Api.V1.Weather.Forecast}";
 
-            var payload = new Location(coordinates.Latitude, coordinates.Longitude);
+            var payload = new JalvoTro.Web.Api.Models.Weather.Location(coordinates.Latitude, coordinates.Longitude);
 
             return PostContent<Forecast>(payload, url, cancelToken, BlockingTimeout);
         }
@@ -2527,14 +2527,14 @@ using UserGearReference = JalvoTro.Web.Api.Models.UserGear.UserGearReference;
                 GearType invalidGearType = sharedUserGearModelResult.Payload.GearType;
                 return invalidGearType switch
                 {
-                    GearType.Kayak => ApiServiceResult<SharedUserGearModel>.From<SharedUserGearModel, SharedUserGearModel>(await ResponseHelper<SharedUserGearModel>.ProcessResult(response)),
-                    GearType.Motor => ApiServiceResult<SharedUserGearModel>.From<SharedUserGearModel, SharedUserGearModel>(await ResponseHelper<SharedUserGearModel>.ProcessResult(response)),
+                    GearType.Vessel => ApiServiceResult<SharedUserGearModel>.From<SharedUserGearModel, SharedUserGearModel>(await ResponseHelper<SharedUserGearModel>.ProcessResult(response)),
+                    GearType.Lure => ApiServiceResult<SharedUserGearModel>.From<SharedUserGearModel, SharedUserGearModel>(await ResponseHelper<SharedUserGearModel>.ProcessResult(response)),
                     GearType.Reel => ApiServiceResult<SharedUserGearModel>.From<SharedUserGearModel, SharedUserGearModel>(await ResponseHelper<SharedUserGearModel>.ProcessResult(response)),
                     GearType.Rod => ApiServiceResult<SharedUserGearModel>.From<SharedUserGearModel, SharedUserGearModel>(await ResponseHelper<SharedUserGearModel>.ProcessResult(response)),
-                    GearType.Trailer => ApiServiceResult<SharedUserGearModel>.From<SharedUserGearModel, SharedUserGearModel>(await ResponseHelper<SharedUserGearModel>.ProcessResult(response)),
-                    GearType.Interconnect => ApiServiceResult<SharedUserGearModel>.From<SharedUserRigModel, SharedUserGearModel>(await ResponseHelper<SharedUserRigModel>.ProcessResult(response)),
+                    GearType.Bait => ApiServiceResult<SharedUserGearModel>.From<SharedUserGearModel, SharedUserGearModel>(await ResponseHelper<SharedUserGearModel>.ProcessResult(response)),
+                    GearType.Rig => ApiServiceResult<SharedUserGearModel>.From<SharedUserRigModel, SharedUserGearModel>(await ResponseHelper<SharedUserRigModel>.ProcessResult(response)),
                     GearType.Line => ApiServiceResult<SharedUserGearModel>.From<SharedUserGearModel, SharedUserGearModel>(await ResponseHelper<SharedUserGearModel>.ProcessResult(response)),
-                    GearType.Treble => ApiServiceResult<SharedUserGearModel>.From<SharedUserGearModel, SharedUserGearModel>(await ResponseHelper<SharedUserGearModel>.ProcessResult(response)),
+                    GearType.Fly => ApiServiceResult<SharedUserGearModel>.From<SharedUserGearModel, SharedUserGearModel>(await ResponseHelper<SharedUserGearModel>.ProcessResult(response)),
                     _ => ApiServiceResult<SharedUserGearModel>.IsFailure($"Invalid GearType {invalidGearType}"),
                 };
             }

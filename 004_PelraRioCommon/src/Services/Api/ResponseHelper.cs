@@ -29,7 +29,7 @@ namespace PelraRio.Common.Services.Api {
 
             switch (response.StatusCode) {
                 case HttpStatusCode.RequestTimeout:
-                    return ApiServiceResult<T>.IsFailure(EnumServerResult.CONNECTIVITY_ISSUE_HAS_OCCURRED.ToString(), response.StatusCode);
+                    return ApiServiceResult<T>.IsFailure(EnumServerResult.TimedOut.ToString(), response.StatusCode);
 
                 case HttpStatusCode.OK:
                 case HttpStatusCode.Created:
@@ -57,10 +57,10 @@ namespace PelraRio.Common.Services.Api {
                                 // Types other than TRIP and BADGE_EARNED stay as the base
                                 // FeedItemModel.
                                 switch (feedItem.Type) {
-                                    case FeedItemTypeEnum.TRIP:
+                                    case FeedItemTypeEnum.Trip:
                                         feedItem = (FeedItemModel) (object) JsonConvert.DeserializeObject<TripFeedItemModel>(feedItemModel.ToString());
                                         break;
-                                    case FeedItemTypeEnum.BADGE_EARNED:
+                                    case FeedItemTypeEnum.BadgeEarned:
                                         feedItem = (FeedItemModel) (object) JsonConvert.DeserializeObject<BadgeEarnedFeedItemModel>(feedItemModel.ToString());
                                         break;
                                 }
@@ -76,10 +76,10 @@ namespace PelraRio.Common.Services.Api {
 
                             // Same subtype dispatch as for the array, applied to the whole body.
                             switch (feedItemModel.Type) {
-                                case FeedItemTypeEnum.TRIP:
+                                case FeedItemTypeEnum.Trip:
                                     feedItemModel = (FeedItemModel) (object) JsonConvert.DeserializeObject<TripFeedItemModel>(content);
                                     break;
-                                case FeedItemTypeEnum.BADGE_EARNED:
+                                case FeedItemTypeEnum.BadgeEarned:
                                     feedItemModel = (FeedItemModel) (object) JsonConvert.DeserializeObject<BadgeEarnedFeedItemModel>(content);
                                     break;
                             }
@@ -97,14 +97,14 @@ namespace PelraRio.Common.Services.Api {
                                 // Types with no case here stay as the base NotificationModel;
                                 // comments and reactions on trips share one model.
                                 switch (notification.Type) {
-                                    case NotificationTypeEnum.FEED_ITEM_COMMENT:
+                                    case NotificationTypeEnum.FeedItemComment:
                                         notification = (JalvoTro.Web.Api.Models.Notifications.NotificationModel) (object) JsonConvert.DeserializeObject<JalvoTro.Web.Api.Models.Notifications.FeedItemCommentNotificationModel>(notificationModel.ToString());
                                         break;
-                                    case NotificationTypeEnum.FEED_ITEM_REACTION:
+                                    case NotificationTypeEnum.FeedItemBump:
                                         notification = (JalvoTro.Web.Api.Models.Notifications.NotificationModel) (object) JsonConvert.DeserializeObject<JalvoTro.Web.Api.Models.Notifications.FeedItemNotificationModel>(notificationModel.ToString());
                                         break;
-                                    case NotificationTypeEnum.TRIP_COMMENT:
-                                    case NotificationTypeEnum.TRIP_REACTION:
+                                    case NotificationTypeEnum.TripComplete:
+                                    case NotificationTypeEnum.TripShared:
                                         notification = (JalvoTro.Web.Api.Models.Notifications.NotificationModel) (object) JsonConvert.DeserializeObject<JalvoTro.Web.Api.Models.Notifications.TripNotificationModel>(notificationModel.ToString());
                                         break;
                                 }
@@ -205,7 +205,7 @@ namespace PelraRio.Common.Services.Api {
                     return ApiServiceResult.IsFailure("Unauthorized, token not refreshed", response.StatusCode);
 
                 case HttpStatusCode.RequestTimeout:
-                    return ApiServiceResult.IsFailure(EnumServerResult.CONNECTIVITY_ISSUE_HAS_OCCURRED.ToString(), response.StatusCode);
+                    return ApiServiceResult.IsFailure(EnumServerResult.TimedOut.ToString(), response.StatusCode);
             }
 
             // Only reached for codes not handled above, so success replies never have their body

@@ -20,7 +20,7 @@ namespace PelraRio.Common.Services.Data
 {
 	public class ChallengeDataService
 	{
-		private static readonly TournamentType[] _challengeTypes = new[] { TournamentType.CathcCountChallenge, };
+		private static readonly TournamentType[] _challengeTypes = new[] { TournamentType.CompletionChallenge, };
 
 		private readonly TournamentRepository _tournamentRepository;
 		private readonly ParticipantRepository _participantRepository;
@@ -321,7 +321,7 @@ namespace PelraRio.Common.Services.Data
 				if (today < challenge.Start.Date || today > challenge.End.Date)
 					return ServiceResult<bool>.IsSuccess(false); // Ignore not started or ended challenges.
 
-				if (challenge.TournamentType != TournamentType.CathcCountChallenge)
+				if (challenge.TournamentType != TournamentType.CompletionChallenge)
 					return ServiceResult<bool>.IsFailure($"Unsupported tournament type {challenge.TournamentType}");
 
 				// Guards the division below; a zero target would give infinity or NaN instead of a

@@ -38,7 +38,7 @@ namespace PelraRio.Common.Services.Data
             {
                 var subscriptionNames = subscriptions.Select(s => s.SubscriptionProductName).ToList();
                 if (subscriptionNames.Any(n => n.Contains("ANGLR PRO")))
-                    subscription = MapSubscription.AnglrPro | MapSubscription.Yearly; // Only Anglr Pro First time release is yearly
+                    subscription = MapSubscription.ZaldevanPro | MapSubscription.Yearly; // Only Anglr Pro First time release is yearly
                 // The tier names are checked in priority order, and the first match sets the tier.
                 if (subscriptionNames.Any(n => n.Contains("Pioneer") || n.Contains("Premium")))
                     subscription = MapSubscription.Elite;

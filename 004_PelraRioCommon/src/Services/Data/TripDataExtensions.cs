@@ -46,7 +46,7 @@ namespace PelraRio.Common.Services.Data
                 DeviceModel = domainTrip.DeviceModel,
                 LocationAlwaysAllowed = domainTrip.LocationAlwaysAllowed,
                 PermaLinkId = domainTrip.PermaLinkId,
-                CreatedByAnglrVision = domainTrip.CreatedByAnglrVision,
+                CreatedByZaldevanVision = domainTrip.CreatedByZaldevanVision,
                 ServerId = domainTrip.ServerId,
                 TripMode = (int?)domainTrip.TripMode
             };
@@ -74,8 +74,8 @@ namespace PelraRio.Common.Services.Data
             return dataTrip;
         }
 
-        public static Domain.Trip ToDomain(this Trip dataTrip, IEnumerable<TripParticipant> dataTripParticipants, 
-            IEnumerable<Domain.Method> domainMethods, BodyOfWater bodyOfWater)
+        public static Domain.Trip ToDomain(this Trip dataTrip, IEnumerable<TripParticipant> dataTripParticipants = null, 
+            IEnumerable<Domain.Method> domainMethods = null, BodyOfWater bodyOfWater = null)
         {
             if (dataTrip == null) return null;
 
@@ -116,7 +116,7 @@ namespace PelraRio.Common.Services.Data
                 DeviceModel = dataTrip.DeviceModel,
                 LocationAlwaysAllowed = dataTrip.LocationAlwaysAllowed,
                 PermaLinkId = dataTrip.PermaLinkId,
-                CreatedByAnglrVision = dataTrip.CreatedByAnglrVision,
+                CreatedByZaldevanVision = dataTrip.CreatedByZaldevanVision,
                 ServerId = dataTrip.ServerId,
                 TripMode = (JalvoTro.Shared.Enums.TripMode?)dataTrip.TripMode,
                 IsFullySynced = dataTrip.IsFullySynced

@@ -761,7 +761,7 @@ namespace PelraRio.Common.Services.Data
 		{
 			// Key -1 holds the count over all modes; the other keys are the TripMode values.
 			var dic = new Dictionary<int, int>();
-			var allTripsResult = _tripRepository.GetCompletedTripsCountByMode();
+			var allTripsResult = _tripRepository.GetCompletedTripsCount();
 			if (allTripsResult.Failure)
 				return ServiceResult<(int, int, int, int)>.IsFailure(allTripsResult.FailureMessage);
 			dic.Add(-1, allTripsResult.Payload);
@@ -814,7 +814,7 @@ namespace PelraRio.Common.Services.Data
 			if (bodiesOfWaterResult.Failure)
 				return ServiceResult<IEnumerable<BodyOfWaterItemModel>>.IsFailure(bodiesOfWaterResult.FailureMessage);
 			
-			var bodiesOfWater = bodiesOfWaterResult.Payload.Select(bow => new BodyOfWaterItemModel(bow.Id, bow.Name, bow.ImageUrl, new Location {Latitude = bow.Latitude, Longitude = bow.Longitude})).ToArray();
+			var bodiesOfWater = bodiesOfWaterResult.Payload.Select(bow => new BodyOfWaterItemModel(bow.Id, bow.Name, bow.ImageUrl, new JalvoTro.Web.Api.Models.Location {Latitude = bow.Latitude, Longitude = bow.Longitude})).ToArray();
 			
 			foreach (var bow in bodiesOfWater)
 			{

@@ -379,13 +379,13 @@ namespace PelraRio.Common.Services.Data
         {
             try
             {
-                var waypointsResult = _waypointRepository.GetWaypoints(tripId, WaypointType.NewKayak);
+                var waypointsResult = _waypointRepository.GetWaypoints(tripId, WaypointType.Boat);
                 if (waypointsResult.Failure)
                 {
                     return ServiceResult<UserGearReference>.IsFailure(waypointsResult);
                 }
 
-                // Only the first NewKayak waypoint the repository returns for the trip is used.
+                // Only the first Boat waypoint the repository returns for the trip is used.
                 var waypointId = waypointsResult.Payload.FirstOrDefault()?.Id;
 
                 if(waypointId is null)
@@ -420,7 +420,7 @@ namespace PelraRio.Common.Services.Data
         {
             try
             {
-                var waypointsResult = _waypointRepository.GetWaypoints(tripId, WaypointType.NewKayak);
+                var waypointsResult = _waypointRepository.GetWaypoints(tripId, WaypointType.Boat);
                 if (waypointsResult.Failure)
                 {
                     return ServiceResult<UserGearReference>.IsFailure(waypointsResult);
@@ -428,7 +428,7 @@ namespace PelraRio.Common.Services.Data
 
                 var waypointId = waypointsResult.Payload.FirstOrDefault()?.Id;
 
-                // With no NewKayak waypoint, nothing is changed and success is returned, whatever
+                // With no Boat waypoint, nothing is changed and success is returned, whatever
                 // kayakId is.
                 if (waypointId is null)
                 {
@@ -772,7 +772,7 @@ namespace PelraRio.Common.Services.Data
             }
         }
 
-        public ServiceResult<UserGearReference[]> GetLastUserGearReferenceForConnectedDevice(long tripId, string deviceId, long? waypointIdToExlcude)
+        public ServiceResult<UserGearReference[]> GetLastUserGearReferenceForConnectedDevice(long tripId, string deviceId, long? waypointIdToExlcude = null)
         {
             var waypointResult = _waypointRepository.GetWaypoints(tripId);
 
@@ -801,16 +801,12 @@ namespace PelraRio.Common.Services.Data
         {
             var waypointsResult = _waypointRepository.GetWaypointsWithUserGear(gearType, itemId);
             if (waypointsResult.Failure)
-                return waypointsResult.ToFailure<UserGearStatistics>();
+                return ServiceResult<UserGearStatistics>.IsFailure(waypointsResult);
 
             var waypoints = waypointsResult.Payload;
 
-            // Counts only ordinary waypoints. Kayak changes, put-ins, take-outs, no-connection
-            // marks and catches are left out.
-            var waypointCount = waypoints.Count(w => w.WaypointType != WaypointType.NewKayak
-                                    && w.WaypointType != WaypointType.PutIn
-                                    && w.WaypointType != WaypointType.TakeOut
-                                    && w.WaypointType != WaypointType.NoConnection
+            // Counts only ordinary waypoints. Kayak changes and catches are left out.
+            var waypointCount = waypoints.Count(w => w.WaypointType != WaypointType.Boat
                                     && w.WaypointType != WaypointType.Catch);
 
             // Waypoints without a trip do not count. Several waypoints on one trip count once.
@@ -825,7 +821,7 @@ namespace PelraRio.Common.Services.Data
             // Catches are looked up for every matched waypoint, not only those of type Catch.
             var catchesResult = _catchRepository.GetCatchesByWaypointIds(waypoints.Select(w => w.Id));
             if (catchesResult.Failure)
-                return catchesResult.ToFailure<UserGearStatistics>();
+                return ServiceResult<UserGearStatistics>.IsFailure(catchesResult);
 
             var catches = catchesResult.Payload;
 

@@ -152,7 +152,7 @@ namespace PelraRio.Common.Services.Data
                         return ApiServiceResult<IEnumerable<Domain.WeatherConditions>>.IsFailure(saveWeatherConditionRequest.FailureMessage);
                 }
 
-                return ApiServiceResult<IEnumerable<Domain.WeatherConditions>>.IsSuccess(weatherConditionsFromApi);
+                return ApiServiceResult<IEnumerable<Domain.WeatherConditions>>.IsSuccess(weatherConditionsFromApi, apiRequest.StatusCode ?? System.Net.HttpStatusCode.OK);
             }
             catch (Exception e)
             {

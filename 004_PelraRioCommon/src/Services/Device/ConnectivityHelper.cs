@@ -87,7 +87,7 @@ namespace PelraRio.Common.Services.Device
             {
                 try
                 {
-                    var result = await apiService.GetMinimumVersion(Platform.Mobile, cancelToken).ConfigureAwait(false);
+                    var result = await apiService.GetMinimumVersion(MvvmCross.Mvx.IoCProvider.Resolve<IDeviceSpecific>().Platform, cancelToken).ConfigureAwait(false);
                     // An unsuccessful reply counts as unreachable; only a successful version
                     // request ends the loop.
                     if (result.Success)

@@ -105,12 +105,12 @@ namespace PelraRio.Common.Services.Device
 
                 // This fallback comes only from the hardware type. It is applied whenever a gear,
                 // rig, connected-tech or API lookup fails, so the device never stays without a
-                // type. Hardware other than Flic1 or Flic2 falls back to NotSet.
+                // type. Flic1 hardware is a Bullseye, Flic2 a Bullseye Pro; other hardware gets no type (0).
                 var ralvitorHardwareDeviceType = hardwareDevice.DeviceType switch
                 {
-                    DeviceType.Flic1 => ConnectedDeviceTypeEnum.Flic1,
-                    DeviceType.Flic2 => ConnectedDeviceTypeEnum.Flic2,
-                    _ => ConnectedDeviceTypeEnum.NotSet
+                    DeviceType.Flic1 => ConnectedDeviceTypeEnum.Bullseye,
+                    DeviceType.Flic2 => ConnectedDeviceTypeEnum.BullseyePro,
+                    _ => default
                 };
 
                 // Local gear data is checked first. The API is reached only when no user gear is
@@ -129,10 +129,10 @@ namespace PelraRio.Common.Services.Device
 
                     var gearType = (GearType)gearFamilyResult.Payload.GearTypeId;
                     PelraRio.Domain.UserGear.UserGear device = null;
-                    // A VirtualRod is backed by the rig tied to this MAC address, and a
+                    // A virtual rod (a rod) is backed by the rig tied to this MAC address, and a
                     // ConnectedTech by the user's connected-tech record. Any other gear type is
                     // logged and gets the fallback.
-                    if (gearType == GearType.VirtualRod)
+                    if (gearType == GearType.Rod)
                     {
                         var rigResult = this._userRigDataService.GetRigForVirtualRod(hardwareDevice.MacAddress);
                         if (rigResult.Success)
@@ -374,34 +374,32 @@ namespace PelraRio.Common.Services.Device
         }
 
         /// <summary>
-        /// Flic-style buttons map to Flic, ParkBrakeProV2 maps to ParkBrake, and every other or
-        /// unset type maps to CanWaterApp.
+        /// The Flic-style buttons (the Bullseye kinds) map to Flic, and every other or unset type
+        /// maps to CanWaterApp.
         /// </summary>
         private static WaypointSource GetWaypointSourceForDevice(IDevice device)
         {
             return device.ConnectedDeviceType switch
             {
-                ConnectedDeviceTypeEnum.Flic1 => WaypointSource.Flic,
-                ConnectedDeviceTypeEnum.BluetoothOBull => WaypointSource.Flic,
-                ConnectedDeviceTypeEnum.ParkBrakeProV2 => WaypointSource.ParkBrake,
-                ConnectedDeviceTypeEnum.Flic2 => WaypointSource.Flic,
+                ConnectedDeviceTypeEnum.Bullseye => WaypointSource.Flic,
+                ConnectedDeviceTypeEnum.BullseyePro => WaypointSource.Flic,
+                ConnectedDeviceTypeEnum.RalvitorBullseye => WaypointSource.Flic,
                 _ => WaypointSource.CanWaterApp,
             };
         }
 
         /// <summary>
-        /// For a double-click, a Flic-style button marks a caught fish, ParkBrakeProV2 marks a hook
-        /// start, and anything else marks a General point.
+        /// For a double-click, a Flic-style button (a Bullseye kind) marks a Bullseye point, and
+        /// anything else marks a Custom point.
         /// </summary>
         private static WaypointType GetWaypointTypeForDevice(IDevice device)
         {
             return device.ConnectedDeviceType switch
             {
-                ConnectedDeviceTypeEnum.Flic1 => WaypointType.MedianFishCaught,
-                ConnectedDeviceTypeEnum.BluetoothOBull => WaypointType.MedianFishCaught,
-                ConnectedDeviceTypeEnum.ParkBrakeProV2 => WaypointType.MedianFishHookStart,
-                ConnectedDeviceTypeEnum.Flic2 => WaypointType.MedianFishCaught,
-                _ => WaypointType.General,
+                ConnectedDeviceTypeEnum.Bullseye => WaypointType.Bullseye,
+                ConnectedDeviceTypeEnum.BullseyePro => WaypointType.Bullseye,
+                ConnectedDeviceTypeEnum.RalvitorBullseye => WaypointType.Bullseye,
+                _ => WaypointType.Custom,
             };
         }
 
@@ -436,7 +434,7 @@ namespace PelraRio.Common.Services.Device
             await UpdateConnectedDeviceTypeFromGearData(device);
             // When no connected type has been resolved, an SOS is attributed to Flic.
             var waypointSource = device.ConnectedDeviceType?.ToWaypointSource() ?? WaypointSource.Flic;
-            var waypointResult = this.LogPin(WaypointType.Sos, waypointSource, device.MacAddress);
+            var waypointResult = this.LogPin(WaypointType.GearChange, waypointSource, device.MacAddress);
             this.BullseyeHeld?.Invoke(this, new BullseyeWaypointMarkedEventArgs(device, waypointResult));
         }
 
@@ -451,7 +449,7 @@ namespace PelraRio.Common.Services.Device
         private void DevicesPluginOnHook(object sender, IDevice device)
         {
             if (this.PairingDevices) return;
-            this._tripService.MarkWaypoint(WaypointType.BiteMin, null, WaypointSource.CanWaterApp, device.MacAddress);
+            this._tripService.MarkWaypoint(WaypointType.Hookset, null, WaypointSource.CanWaterApp, device.MacAddress);
         }
         private void DevicesPluginOnCast(object sender, EventArgs e)
         {
@@ -489,7 +487,7 @@ namespace PelraRio.Common.Services.Device
                 var tripDataService = Mvx.IoCProvider.Resolve<TripDataService>();
                 tripDataService.SaveTripTimeTrack(new TripTimeTrack()
                 {
-                    TripEventType = (e.DeviceType == DeviceType.Flic1 || e.DeviceType == DeviceType.Flic2) ? TripTimeTrackType.FlicDeviceConnected : TripTimeTrackType.TrackerDeviceConnected,
+                    TripEventType = (e.DeviceType == DeviceType.Flic1 || e.DeviceType == DeviceType.Flic2) ? TripTimeTrackType.BULLSEYECONNECTED : TripTimeTrackType.TRACKERCONNECTED,
                     DeviceId = e.MacAddress,
                     TripId = this._tripService.TripId.GetValueOrDefault(),
                     EventTime = DateTimeOffset.Now
@@ -519,9 +517,9 @@ namespace PelraRio.Common.Services.Device
                 {
                     TripEventType = e.DeviceType switch
                     {
-                        DeviceType.Flic1 => TripTimeTrackType.FlicDeviceDisconnected,
-                        DeviceType.Flic2 => TripTimeTrackType.FlicDeviceDisconnected,
-                        DeviceType.Tracker => TripTimeTrackType.TrackerDeviceDisconnected,
+                        DeviceType.Flic1 => TripTimeTrackType.BULLSEYEDISCONNECTED,
+                        DeviceType.Flic2 => TripTimeTrackType.BULLSEYEDISCONNECTED,
+                        DeviceType.Tracker => TripTimeTrackType.TRACKERDISCONNECTED,
                         _ => default(TripTimeTrackType)
                     },
                     TripId = this._tripService.TripId.GetValueOrDefault(),
@@ -546,7 +544,7 @@ namespace PelraRio.Common.Services.Device
             if (this._trackerButtonTimer.Enabled)
             {
                 this._trackerButtonTimer.Stop();
-                this.LogPin(WaypointType.TrackerButtonPress, WaypointSource.Tracker, macAddress);
+                this.LogPin(WaypointType.Custom, WaypointSource.Tracker, macAddress);
             }
             else
             {
@@ -578,8 +576,8 @@ namespace PelraRio.Common.Services.Device
             var currentGear = await this._currentGearService.GetCurrentGear();
             // Gear is read after the virtual-rod selection above, so the catch records the rig's
             // restored gear.
-            this._tripService.RecordCatch(source: source, deviceId: macAddress, currentGear: currentGear);
-            await this._deviceSpecific.PlaySoundAsyncDevice(DeviceSounds.FishCaught);
+            this._tripService.RecordCatch(source: source, deviceMacAddress: macAddress, gearSnapshot: currentGear);
+            await this._deviceSpecific.PlaySoundAsyncDevice(DeviceSounds.Catch);
         }
 
         private void SetCurrentGearToVRIfApplicable(string macAddress)
@@ -635,7 +633,7 @@ namespace PelraRio.Common.Services.Device
             }
 
             // The sound runs on its own task, so marking the waypoint never waits for playback.
-            Task.Run(() => this._deviceSpecific.PlaySoundAsyncDevice(DeviceSounds.MarkPoint));
+            Task.Run(() => this._deviceSpecific.PlaySoundAsyncDevice(DeviceSounds.Waypoint));
             return this._tripService.MarkWaypoint(waypointType, null, source, macAddress);
         }
 
@@ -666,7 +664,7 @@ namespace PelraRio.Common.Services.Device
         public void ConnectToKnownDevices()
         {
             // Every device that is not fully disconnected is asked to connect again.
-            var devices = this._devicesPlugin.Devices.Where(d => d.ConnectionStatus != ConnectionStatus.Disconnected).ToArray();
+            var devices = this._devicesPlugin.Devices.Where(d => d.ConnectionStatus != DeviceStatusMessage.StatusEnum.Disconnected).ToArray();
             foreach (var device in devices)
             {
                 this._devicesPlugin.ConnectDevice(device);

@@ -43,7 +43,7 @@ namespace PelraRio.Common.Services.Device
 
                 // On iOS any app UI request gets delayed if the app is backgrounded.
                 // We reject that here and return a status that indicates the request was canceled.
-                if (_platform.Value == Platform.iOS)
+                if (_platform.Value == Platform.Ios)
                 {
                     appStateListener.Subscribe(message =>
                     {
@@ -59,7 +59,7 @@ namespace PelraRio.Common.Services.Device
                 }
                 
                 // Location is checked and requested through the location permissions provider when one is registered.
-                if (_platform.Value == Platform.iOS && permission == Permission.Location)
+                if (_platform.Value == Platform.Ios && permission == Permission.Location)
                 {
                     var locationPermissionsService = _locationPermissionsProvider.Value;
                     if (locationPermissionsService != null)
@@ -125,7 +125,7 @@ namespace PelraRio.Common.Services.Device
                     Console.WriteLine($"PERM: Got permission status");
                     // Opening settings on denial applies only to iOS; elsewhere a denied status
                     // still leads to a fresh request.
-                    if (canAccessFeature == PermissionStatus.Denied && _platform.Value == Platform.iOS && openAppSettingsIfPreviouslyDenied)
+                    if (canAccessFeature == PermissionStatus.Denied && _platform.Value == Platform.Ios && openAppSettingsIfPreviouslyDenied)
                     {
                         CrossPermissions.Current.OpenAppSettings();
                         return PermissionStatus.Denied;
@@ -150,7 +150,7 @@ namespace PelraRio.Common.Services.Device
                 finally
                 {
                     // The listener was only subscribed on iOS, so only there is it removed.
-                    if (_platform.Value == Platform.iOS)
+                    if (_platform.Value == Platform.Ios)
                     {
                         appStateListener.Unsubscribe();
                     }

@@ -495,14 +495,8 @@ namespace PelraRio.Common.Services.Esri
 			{
 				string pinName = waypoint.GetImageName();
 
-				// Pins are shifted up 10 units; wind and tide readings are drawn centred.
+				// Pins are shifted up 10 units.
 				int yOffset = 10;
-
-				// Don't offset if it's an electronic wind or tide reading
-				if (waypoint.WaypointType == WaypointType.WindReading || waypoint.WaypointType == WaypointType.TideReading)
-				{
-					yOffset = 0;
-				}
 
 				// A waypoint with a known id is updated in place. The symbol is replaced only when
 				// its type changed; photo name and position are always refreshed.
@@ -522,8 +516,8 @@ namespace PelraRio.Common.Services.Esri
 
 					var coords = new MvxCoordinates
 					{
-						Latitude = waypoint.Latitude,
-						Longitude = waypoint.Longitude
+						Latitude = (double)waypoint.Latitude,
+						Longitude = (double)waypoint.Longitude
 					};
 
 					targetModify.Geometry = coords.ToMapPoint();
@@ -547,8 +541,8 @@ namespace PelraRio.Common.Services.Esri
 
 					var coords = new MvxCoordinates
 					{
-						Latitude = waypoint.Latitude,
-						Longitude = waypoint.Longitude
+						Latitude = (double)waypoint.Latitude,
+						Longitude = (double)waypoint.Longitude
 					};
 
 					// A graphic without attributes gets null; the type and photo keys are always
@@ -886,7 +880,7 @@ namespace PelraRio.Common.Services.Esri
 			{
 				// A gap is judged between the last point already in the line and the next point to
 				// be placed. The first point it is judged against is the buffer's tail.
-				bool currentPointHasGap = lastCurrentPoint.HasGap(orderedPathSegment.First());
+				bool currentPointHasGap = MappingUtilities.HasGap(lastCurrentPoint, orderedPathSegment.First());
 
 				anyGaps = anyGaps || currentPointHasGap;
 
@@ -979,7 +973,7 @@ namespace PelraRio.Common.Services.Esri
 				foreach (PathPoint point in orderedPathPoints)
 				{
 					// Points are added as x, y, so longitude comes first, in WGS84.
-					_currentPointCollection.Add(point.Longitude, point.Latitude);
+					_currentPointCollection.Add((double)point.Longitude, (double)point.Latitude);
 				}
 
 				Polyline polyline = new Polyline(_currentPointCollection);

@@ -101,7 +101,7 @@ namespace PelraRio.Common.Services.Media
       if (downloadResult?.Success != true)
         return ServiceResult<string>.IsFailure(downloadResult?.FailureMessage);
 
-      await File.WriteAllBytesAsync(photoPath, downloadResult.Payload);
+      await WriteAllBytesAsync(photoPath, downloadResult.Payload);
       return ServiceResult<string>.IsSuccess(photoPath);
     }
 
@@ -138,7 +138,7 @@ namespace PelraRio.Common.Services.Media
           if (downloadResult.Failure)
             return downloadResult;
 
-          await File.WriteAllBytesAsync(photoPath, downloadResult.Payload);
+          await WriteAllBytesAsync(photoPath, downloadResult.Payload);
         }
 
         // Re-reads the file from disk even after a fresh download, so success always reflects what
@@ -162,7 +162,7 @@ namespace PelraRio.Common.Services.Media
 
         if (File.Exists(photoPath))
         {
-          var data = await File.ReadAllBytesAsync(photoPath, cancelToken).ConfigureAwait(false);
+          var data = await ReadAllBytesAsync(photoPath, cancelToken).ConfigureAwait(false);
 
           if (data is null)
           {
@@ -178,7 +178,7 @@ namespace PelraRio.Common.Services.Media
 
         if (downloadResult.Success)
         {
-          await File.WriteAllBytesAsync(photoPath, downloadResult.Payload, cancelToken);
+          await WriteAllBytesAsync(photoPath, downloadResult.Payload, cancelToken);
         }
 
         // Reports success with the path even when the download failed, so the file at that path
@@ -208,7 +208,7 @@ namespace PelraRio.Common.Services.Media
 
         if (File.Exists(photoPath))
         {
-          var data = await File.ReadAllBytesAsync(photoPath, cancelToken).ConfigureAwait(false);
+          var data = await ReadAllBytesAsync(photoPath, cancelToken).ConfigureAwait(false);
 
           if (data is null)
           {
@@ -223,7 +223,7 @@ namespace PelraRio.Common.Services.Media
         if (downloadResult.Success)
         {
           // On the self-id fallback path this writes into the user's own folder.
-          await File.WriteAllBytesAsync(photoPath, downloadResult.Payload, cancelToken);
+          await WriteAllBytesAsync(photoPath, downloadResult.Payload, cancelToken);
         }
 
         return downloadResult;
@@ -252,7 +252,7 @@ namespace PelraRio.Common.Services.Media
         var photoPath = System.IO.Path.Combine(FileManager.GetAnglrDataPath(), fileName);
         if (File.Exists(photoPath))
         {
-          var data = await File.ReadAllBytesAsync(photoPath, cancelToken).ConfigureAwait(false);
+          var data = await ReadAllBytesAsync(photoPath, cancelToken).ConfigureAwait(false);
 
           if (data is null)
           {
@@ -268,7 +268,7 @@ namespace PelraRio.Common.Services.Media
         {
           // This write takes no token, so once the download finishes, cancelling does not
           // interrupt caching.
-          await File.WriteAllBytesAsync(photoPath, downloadResult.Payload);
+          await WriteAllBytesAsync(photoPath, downloadResult.Payload);
         }
 
         return downloadResult;
@@ -414,6 +414,31 @@ namespace PelraRio.Common.Services.Media
 
       File.WriteAllBytes(path, photoData);
       return imageFileName;
+    }
+
+    // netstandard2.0 has no File.ReadAllBytesAsync or File.WriteAllBytesAsync.
+    private static async Task<byte[]> ReadAllBytesAsync(string path, CancellationToken cancelToken = default)
+    {
+      using (var stream = new FileStream(path, FileMode.Open, FileAccess.Read, FileShare.Read, 4096, useAsync: true))
+      {
+        var data = new byte[stream.Length];
+        var read = 0;
+        while (read < data.Length)
+        {
+          var count = await stream.ReadAsync(data, read, data.Length - read, cancelToken).ConfigureAwait(false);
+          if (count == 0) break;
+          read += count;
+        }
+        return data;
+      }
+    }
+
+    private static async Task WriteAllBytesAsync(string path, byte[] bytes, CancellationToken cancelToken = default)
+    {
+      using (var stream = new FileStream(path, FileMode.Create, FileAccess.Write, FileShare.Read, 4096, useAsync: true))
+      {
+        await stream.WriteAsync(bytes, 0, bytes.Length, cancelToken).ConfigureAwait(false);
+      }
     }
   }
 }

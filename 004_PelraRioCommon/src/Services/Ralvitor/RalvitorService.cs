@@ -302,7 +302,7 @@ public partial class RalvitorService : IRalvitorService
         var url = $"ws://{device.IpAddress}:{device.Port}";
         var uri = new Uri(url);
 
-        _wsClient = new WebsocketClient(uri, null);
+        _wsClient = new WebsocketClient(uri, (Func<System.Net.WebSockets.ClientWebSocket>)null);
 
         // With no traffic for 30 seconds, the client treats the link as lost and reconnects.
         _wsClient.ReconnectTimeout = TimeSpan.FromSeconds(30);
@@ -491,7 +491,7 @@ public partial class RalvitorService : IRalvitorService
             if (waypointName.StartsWith("ZALDEVAN")) return;
 
             _tripService.Value?.MarkWaypoint(latitude, longitude,
-                WaypointType.FishCatch, source: WaypointSource.Ralvitor);
+                WaypointType.Catch, source: WaypointSource.Ralvitor);
         }
         catch(Exception e)
         {
@@ -630,6 +630,18 @@ public partial class RalvitorService : IRalvitorService
     }
 
     /// <summary>
+    /// Passes each newly created waypoint on to the connected unit, except the ones the unit itself
+    /// reported.
+    /// </summary>
+    private void OnWaypointSaved(WaypointSavedMessage message)
+    {
+        var waypoint = message.Waypoint;
+        if (!message.IsCreate || waypoint == null || waypoint.WaypointSource == (int)WaypointSource.Ralvitor) return;
+
+        DropWaypoint(waypoint.Latitude, waypoint.Longitude, waypoint.WaypointType);
+    }
+
+    /// <summary>
     /// Does nothing when there is no client; nothing is queued for later.
     /// </summary>
     public void DropWaypoint(decimal latitude, decimal longitude, WaypointType waypointType)
@@ -639,12 +651,6 @@ public partial class RalvitorService : IRalvitorService
         _waypointId++;
 
         int ralvitorWaypointIconId = 2; // DEFAULT
-
-        if(waypointType == WaypointType.ShortTermVisit)
-        {
-            // ShortTermVisit waypoints use icon 6; all other types use 2.
-            ralvitorWaypointIconId = 6; // Special case
-        }
 
         var msg = new AddWaypointMessage()
         {

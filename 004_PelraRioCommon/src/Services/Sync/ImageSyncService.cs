@@ -137,7 +137,7 @@ namespace PelraRio.Common.Services.Sync
                 ApiServiceResult<int[]> popularGearResponse = await _apiService.GetTopPerformingGear();
                 if(popularGearResponse.Success)
                 {
-                    AddExpectedAnglrMediaFiles(_gearFamilyRepository.GetAnglrMediaNames(popularGearResponse.Payload));
+                    AddExpectedAnglrMediaFiles(_gearFamilyRepository.GetZaldevanMediaNames(popularGearResponse.Payload));
                 }
 
                 //first get the list of media files the server has

@@ -136,7 +136,7 @@ namespace PelraRio.Common.Services.Trips
             if (waypointResult.Failure) return false;
             // Waypoints are ordered by time so the earliest TripEnd marker wins if more than one
             // was saved.
-            var endWaypoint = waypointResult.Payload.OrderBy(w => w.Timestamp).FirstOrDefault(w => w.WaypointType == WaypointType.TripEnd);
+            var endWaypoint = waypointResult.Payload.OrderBy(w => w.Timestamp).FirstOrDefault(w => w.WaypointType == WaypointType.EndTrip);
             if (endWaypoint == null) return false;
             trip.TripEnd = endWaypoint.Timestamp;
             // ActiveTime is measured to the waypoint time, not to now, so a trip reopened later
@@ -187,7 +187,7 @@ namespace PelraRio.Common.Services.Trips
             if (tripWaypoints.Failure || !tripWaypoints.Payload.Any()) return;
             // Takes the first TripStart in storage order; if none exists the device is not
             // recorded.
-            var earliestWaypoint = tripWaypoints.Payload.FirstOrDefault(w => w.WaypointType == WaypointType.TripStart);
+            var earliestWaypoint = tripWaypoints.Payload.FirstOrDefault(w => w.WaypointType == WaypointType.StartTrip);
             if (earliestWaypoint == null) return;
             // The waypoint is read again by id to get the full record with its gear snapshot,
             // since the drawing list may not carry it.
@@ -282,7 +282,7 @@ namespace PelraRio.Common.Services.Trips
                 // The TripEnd waypoint is written before the trip is saved with TripEnd, so a
                 // crash between the two leaves a marker that CheckAndFixPartiallyEndedTrip uses to
                 // close the trip on the next load.
-                MarkWaypoint(latitude, longitude, WaypointType.TripEnd);
+                MarkWaypoint(latitude, longitude, WaypointType.EndTrip);
                 StopWeatherTimer();
                 _usgsGageService.ClearGage();
                 // ActiveTime is taken while TripEnd is still null, so it runs to now.
@@ -406,14 +406,14 @@ namespace PelraRio.Common.Services.Trips
                 // other device type is skipped.
                 foreach (var device in devices.Where(d=>d.ConnectionStatus == DeviceStatusMessage.StatusEnum.Connected))
                 {
-                    var tripEventType = TripTimeTrackType.ButtonPressed1;
+                    var tripEventType = TripTimeTrackType.BULLSEYECONNECTED;
                     if(device.DeviceType == DeviceType.Flic1 || device.DeviceType == DeviceType.Flic2)
                     {
-                        tripEventType = TripTimeTrackType.ButtonPressed1;
+                        tripEventType = TripTimeTrackType.BULLSEYECONNECTED;
                     }
                     else if(device.DeviceType == DeviceType.Tracker)
                     {
-                        tripEventType = TripTimeTrackType.ButtonPressed3;
+                        tripEventType = TripTimeTrackType.TRACKERCONNECTED;
                     }
                     else
                     {
@@ -450,7 +450,7 @@ namespace PelraRio.Common.Services.Trips
                 var currentGear = await _currentGearService.GetCurrentGear();
                 // The start waypoint carries the gear snapshot that HandleDeviceStatusMessage
                 // later adds to.
-                MarkWaypoint(lat, lon, WaypointType.TripStart, currentGear: currentGear);
+                MarkWaypoint(lat, lon, WaypointType.StartTrip, currentGear: currentGear);
                 AddToTripPathAndSaveTrip(lat,lon, TripPathPointType.START);
                 LogStartTripEvent(locationName, lat, lon);
                 return ServiceResult.IsSuccess();
@@ -644,7 +644,7 @@ namespace PelraRio.Common.Services.Trips
                     Notes = notes,
                     PhotoFileName = photoFileName,
                     WaypointType = waypointType,
-                    Pinned = !TripRunning && waypointType != WaypointType.TripEnd && waypointType != WaypointType.TripStart,
+                    Pinned = !TripRunning && waypointType != WaypointType.EndTrip && waypointType != WaypointType.StartTrip,
                     WaypointSource = (int)source,
                     SourceDeviceId = deviceMacAddress,
                     GearSnapshot = currentGear
@@ -817,7 +817,7 @@ namespace PelraRio.Common.Services.Trips
                 };
                 LogFishCaughtEvent(source, latitude.Value, longitude.Value, theCatch);
 
-                var waypointResult = CreateWaypoint(latitude.Value, longitude.Value, WaypointType.Fish, notes, catchPhoto, source, catchTime, deviceMacAddress, gearSnapshot);
+                var waypointResult = CreateWaypoint(latitude.Value, longitude.Value, WaypointType.Catch, notes, catchPhoto, source, catchTime, deviceMacAddress, gearSnapshot);
                 if (waypointResult.Failure)
                 {
                     LoggingService.LogServiceResult(waypointResult, "Failed to mark catch waypoint");
@@ -905,7 +905,7 @@ namespace PelraRio.Common.Services.Trips
                     TripId = tripId,
                     Timestamp = startGeo.TimeStamp,
                     LastUpdated = DateTimeOffset.Now,
-                    WaypointType = WaypointType.TripStart,
+                    WaypointType = WaypointType.StartTrip,
                     Pinned = false,
                     WaypointSource = (int)WaypointSource.App
                 };
@@ -919,7 +919,7 @@ namespace PelraRio.Common.Services.Trips
                     TripId = tripId,
                     Timestamp = endGeo.TimeStamp,
                     LastUpdated = DateTimeOffset.Now,
-                    WaypointType = WaypointType.TripEnd,
+                    WaypointType = WaypointType.EndTrip,
                     Pinned = false,
                     WaypointSource = (int)WaypointSource.App
                 };
@@ -938,7 +938,7 @@ namespace PelraRio.Common.Services.Trips
                         TripId = tripId,
                         Timestamp = visionCatch.TimeStamp,
                         LastUpdated = DateTimeOffset.Now,
-                        WaypointType = WaypointType.Fish,
+                        WaypointType = WaypointType.Catch,
                         Pinned = false,
                         PhotoFileName = visionCatch.PhotoFileName,
                         WaypointSource = (int)WaypointSource.App

@@ -49,7 +49,7 @@ namespace PelraRio.Common.ViewModels.AnglrVision
                 
                 // Each row uses its first catch's image, with an empty path if that is null.
                 TripItemViewModels = new MvxObservableCollection<TripItemViewModel>(_visionTrips
-                    .Select(t => new TripItemViewModel(date: t.Date, imagePath: t.Catches.First().ImagePath ?? "")));
+                    .Select(t => new TripItemViewModel(tripId: null, tripMode: null, date: t.Date, imagePath: t.Catches.First().ImagePath ?? "")));
             }
 
             // With no bundle the count shows as 0.
@@ -123,7 +123,7 @@ namespace PelraRio.Common.ViewModels.AnglrVision
                 _acknowledgeInteraction.Raise(new AcknowledgeAction(
                     title: "Done!",
                     message: "All your past trips have been saved in your Anglr logbook! We'll go ahead and start gathering weather data for those as fast as we can",
-                    action: async () =>
+                    callback: async () =>
                 {
                     await ShowViewModelAsync<LogbookViewModel>();
                     await CloseAsync();

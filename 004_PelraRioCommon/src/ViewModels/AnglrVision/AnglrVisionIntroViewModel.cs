@@ -48,7 +48,7 @@ namespace PelraRio.Common.ViewModels.AnglrVision
             var photoAccessStatus = await PermissionsHelper.CheckOrRequest(Permission.Photos);
             // Storage is requested without opening settings, so a denial there simply ends in
             // access not granted.
-            var storageAccessStatus = await PermissionsHelper.CheckOrRequest(Permission.Storage, openSettings: false);
+            var storageAccessStatus = await PermissionsHelper.CheckOrRequest(Permission.Storage, openAppSettingsIfPreviouslyDenied: false);
 
             PhotoAccessGranted = photoAccessStatus == PermissionStatus.Granted && storageAccessStatus == PermissionStatus.Granted;
         }

@@ -48,7 +48,7 @@ namespace PelraRio.Common.ViewModels.AnglrVision
             // Starts at index 0 so a fact shows before the first photo is detected.
             CurrentAnglingFact = _allAnglingFacts[_currentFactIndex];
 
-            var lastCatchFindResult = _waypointDataService.GetWaypointsByType(WaypointType.CatchLog);
+            var lastCatchFindResult = _waypointDataService.GetWaypointsByType(WaypointType.Catch);
             if (lastCatchFindResult.Success)
                 ExistingCatches = lastCatchFindResult.Payload;
             

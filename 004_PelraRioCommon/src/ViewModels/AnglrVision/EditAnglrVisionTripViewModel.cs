@@ -98,7 +98,7 @@ namespace PelraRio.Common.ViewModels.AnglrVision
         private System.Collections.Generic.IEnumerable<Waypoint> _catchWaypoints => 
             VisionCatches?.Select(vc => new Waypoint
             {
-                WaypointType = WaypointType.CatchLog,
+                WaypointType = WaypointType.Catch,
                 Latitude = (decimal)vc.GeoLocation.Latitude,
                 Longitude = (decimal)vc.GeoLocation.Longitude,
                 PhotoFileName = vc.ImagePath

@@ -32,6 +32,8 @@ namespace PelraRio.Common.ViewModels.Badges
             UserBadge = userBadge ?? throw new ArgumentNullException(nameof(userBadge));
         }
 
+        public UserBadge UserBadge { get; }
+
         public string Name => UserBadge.Name;
 
         /// <summary>

@@ -8,6 +8,7 @@ namespace PelraRio.Common.ViewModels.Badges
 {
     public partial class BadgeEarnedCarouselItemViewModel : MvxViewModel
     {
+        public UserBadge UserBadge { get; }
         public string BackgroundImageResource { get; }
         public string HeaderImageResource { get; }
         public string BadgeDescription { get; }

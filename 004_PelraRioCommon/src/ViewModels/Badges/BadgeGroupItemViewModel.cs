@@ -10,6 +10,8 @@ using PelraRio.Common.ViewModels.Profile.Badges;
 using PelraRio.Domain.Gear;
 using MvvmCross;
 using MvvmCross.Commands;
+using MvvmCross.Navigation;
+using PelraRio.Domain;
 using PelraRio.Common.Style;
 
 namespace PelraRio.Common.ViewModels.Badges
@@ -21,6 +23,26 @@ namespace PelraRio.Common.ViewModels.Badges
 		/// hides it and a count of 4 shows it.
 		/// </summary>
 		public static readonly int MaxNumBadges = 3;
+
+		private readonly Brand _brand;
+		private readonly UserBadge[] _userBadges;
+		protected readonly IMvxNavigationService NavigationService = Mvx.IoCProvider.Resolve<IMvxNavigationService>();
+
+		/// <summary>
+		/// All of the brand's badges are kept for "View All"; the group itself shows at most
+		/// maxBadgeCount of them when one is given.
+		/// </summary>
+		public BadgeGroupItemViewModel(Brand brand, IEnumerable<UserBadge> userBadges, int? maxBadgeCount = null)
+			: base(brand?.WideImageOnWhiteUrl, false, false, ShownBadges(userBadges.SafeToArray(), maxBadgeCount), null, null)
+		{
+			_brand = brand;
+			_userBadges = userBadges.SafeToArray();
+		}
+
+		private static IEnumerable<BadgeCellViewModel> ShownBadges(UserBadge[] userBadges, int? maxBadgeCount) =>
+			(maxBadgeCount.HasValue ? userBadges.Take(maxBadgeCount.Value) : userBadges).Select(b => new BadgeCellViewModel(b));
+
+		public int Count => _userBadges.Length;
 
 		/// <summary>
 		/// Resolved from the IoC container on every read, so the palette follows whatever

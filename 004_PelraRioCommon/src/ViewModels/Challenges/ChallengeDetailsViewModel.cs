@@ -9,6 +9,7 @@ private bool _fromShare;private Color _statusColor;private string _statusText;pr
 public abstract string UserId{get;}
 protected abstract System.Threading.Tasks.Task UpdateProgress();
 protected abstract System.Threading.Tasks.Task ViewCatches();
+protected Challenge Challenge{get;set;}
 protected Participation Participation{get;set;}
 /// <summary>
 /// The shared progress view model's catches command is pointed at this screen's own ViewCatches, so

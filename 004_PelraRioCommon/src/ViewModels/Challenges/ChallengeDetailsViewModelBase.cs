@@ -1,6 +1,7 @@
 using System;using System.Threading.Tasks;using PelraRio.Common.AppStart.Config;using PelraRio.Common.Services.Api;
 namespace PelraRio.Common.ViewModels.Challenges
 {public class ChallengeDetailsViewModelBase:ViewModelBase{private readonly IAppConfig _appConfig;
+protected PelraRio.Domain.Tournaments.Challenge Challenge{get;set;}
 public string ShareButtonText=>"Challenge a Friend";
 public MvvmCross.Commands.IMvxAsyncCommand ShareChallengeCommand=>new MvvmCross.Commands.MvxAsyncCommand(()=>Share());
 protected ChallengeDetailsViewModelBase(IAppConfig appConfig){_appConfig=appConfig;}

@@ -29,6 +29,7 @@ namespace PelraRio.Common.ViewModels.Challenges
         private bool _accepted;
         private string _imagePath;
 
+        public Challenge Challenge { get; set; }
         public Participation Participation { get; set; }
         public Func<CancellationToken, Task<System.IO.Stream>> ImageStreamFunc { get; set; }
 

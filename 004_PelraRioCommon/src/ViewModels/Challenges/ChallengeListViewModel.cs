@@ -27,6 +27,8 @@ namespace PelraRio.Common.ViewModels.Challenges
         /// Supplied by subclasses; a challenge with no matching participation gets a null
         /// participation and shows as not accepted.
         /// </summary>
+        protected abstract Task<System.Collections.Generic.IReadOnlyCollection<Challenge>> LoadChallenges();
+
         protected abstract Task<System.Collections.Generic.IReadOnlyCollection<Participation>> LoadChallengeParticipation();
 
         public async override Task Initialize()

@@ -38,13 +38,13 @@ namespace PelraRio.Common.ViewModels.Challenges
             //Set the section name for the section header.
             switch (ChallengeStatus)
             {
-                case TournamentStatus.Open:
+                case TournamentStatus.Live:
                     SectionName = "Active Challenges";
                     break;
-                case TournamentStatus.Closed:
+                case TournamentStatus.Ended:
                     SectionName = "Past Challenges";
                     break;
-                case TournamentStatus.Opening:
+                case TournamentStatus.Upcoming:
                     SectionName = "Upcoming Challenges";
                     break;
                 default:

@@ -63,15 +63,15 @@ namespace PelraRio.Common.ViewModels.Challenges
                 var challenges = GetParticipatingChallenges();
 
                 // Past challenges are newest first by end date.
-                var pastList = new ChallengeStatusGroupViewModel(TournamentStatus.Closed, challenges.Where(c => c.Challenge.Status == TournamentStatus.Closed).Select(i => 
+                var pastList = new ChallengeStatusGroupViewModel(TournamentStatus.Ended, challenges.Where(c => c.Challenge.Status == TournamentStatus.Ended).Select(i => 
                 new ChallengeListItemViewModel(i.Challenge, i, _mediaService)).OrderByDescending(f => f.Challenge.End));
 
                 // Upcoming challenges are ordered by soonest start.
-                var upcomingList = new ChallengeStatusGroupViewModel(TournamentStatus.Opening, challenges.Where(c => c.Challenge.Status == TournamentStatus.Opening).Select(i => 
+                var upcomingList = new ChallengeStatusGroupViewModel(TournamentStatus.Upcoming, challenges.Where(c => c.Challenge.Status == TournamentStatus.Upcoming).Select(i => 
                     new ChallengeListItemViewModel(i.Challenge, i, _mediaService)).OrderBy(f => f.Challenge.Start));
                                                                                           
                 // Active challenges are ordered by soonest end.
-                var ongoingList = new ChallengeStatusGroupViewModel(TournamentStatus.Open, challenges.Where(c => c.Challenge.Status == TournamentStatus.Open).Select(i => 
+                var ongoingList = new ChallengeStatusGroupViewModel(TournamentStatus.Live, challenges.Where(c => c.Challenge.Status == TournamentStatus.Live).Select(i => 
                     new ChallengeListItemViewModel(i.Challenge, i, _mediaService)).OrderBy(f => f.Challenge.End));
 
                 // Sections always appear in this order, active, upcoming, past, and every section

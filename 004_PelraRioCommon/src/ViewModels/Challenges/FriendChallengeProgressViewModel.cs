@@ -37,6 +37,7 @@ namespace PelraRio.Common.ViewModels.Challenges
 
     public class FriendChallengeProgressViewModel : ChallengeProgressViewModelEx, IMvxViewModel<FriendChallengeProgressParams>
     {
+        Challenge _challenge;
         Participation _participant;
         string _userId;
         List<CatchModelV3> _catches;

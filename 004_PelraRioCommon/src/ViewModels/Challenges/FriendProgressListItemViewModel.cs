@@ -32,6 +32,7 @@ namespace PelraRio.Common.ViewModels.Challenges
         JalvoTro.Web.Api.Models.Profile.ProfileModel _friend;
         bool _isFriendProgress;
 
+        public Challenge Challenge { get; }
         public Participation Participant { get; }
         public string Name { get; private set; }
         public double CompletionPercent { get; private set; }

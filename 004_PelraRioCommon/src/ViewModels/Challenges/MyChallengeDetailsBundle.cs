@@ -1,4 +1,5 @@
 using PelraRio.Common.ViewModels.Common;
+using PelraRio.Domain.Tournaments;
 
 namespace PelraRio.Common.ViewModels.Challenges
 {
@@ -7,6 +8,7 @@ namespace PelraRio.Common.ViewModels.Challenges
     /// </summary>
     public class MyChallengeDetailsBundle
     {
+        public Challenge Challenge { get; set; }
         public bool FromShare { get; set; }
     }
 }

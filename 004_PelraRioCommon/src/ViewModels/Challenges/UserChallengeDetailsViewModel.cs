@@ -6,6 +6,7 @@ using PelraRio.Common.AppStart.Config;
 using PelraRio.Common.Services.Media;
 using PelraRio.Domain.Tournaments;
 using MvvmCross;
+using Nito.AsyncEx;
 
 namespace PelraRio.Common.ViewModels.Challenges
 {
@@ -67,7 +68,7 @@ namespace PelraRio.Common.ViewModels.Challenges
                 var mediaResult = await mediaService.GetAnglrPhotoData(ImageUrl, ZaldevanMediaType.ChallengeImage);
 
                 // Construct the photo path
-                string photoPath = FileManager.GetZaldevanDataPath() + '/' + ImageUrl;
+                string photoPath = FileManager.GetAnglrDataPath() + '/' + ImageUrl;
 
                 if(File.Exists(photoPath))
                 {
@@ -133,7 +134,7 @@ namespace PelraRio.Common.ViewModels.Challenges
 
                 // Open means not yet started, and it is checked before completion, so an open
                 // challenge always shows its start date.
-                if (Challenge.Status == TournamentStatus.Open)
+                if (Challenge.Status == TournamentStatus.Live)
                 {
                         return $"Starts on {start.ToString("MMM dd, yyyy")}";
                 }
@@ -161,7 +162,7 @@ namespace PelraRio.Common.ViewModels.Challenges
 		{
 			get
 			{
-                if (Challenge.Status == TournamentStatus.Open)
+                if (Challenge.Status == TournamentStatus.Live)
                 {
                     return $"This challenge will begin soon.";
                 }             
@@ -204,7 +205,7 @@ namespace PelraRio.Common.ViewModels.Challenges
 				{
                     return $"Ended";
 				}
-                else if(Challenge.Status == TournamentStatus.Open)
+                else if(Challenge.Status == TournamentStatus.Live)
 				{
                     return "Upcoming";
 				}

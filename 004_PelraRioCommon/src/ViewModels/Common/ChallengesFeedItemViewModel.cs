@@ -18,6 +18,7 @@ namespace PelraRio.Common.ViewModels.Common
     {
         private readonly MediaService _mediaService;
         public string Name { get; }
+        public Challenge Challenge { get; }
         public IMvxAsyncCommand ShowChallengeDetailsCommand => new MvxAsyncCommand(ShowChallengeDetails);
 
         public ChallengesFeedItemViewModel(string name, ProfileImageViewModel profileImageViewModel, FeedItemModel feedItemModel,
@@ -36,7 +37,7 @@ namespace PelraRio.Common.ViewModels.Common
         /// </summary>
         public async Task InitializeChildViewModel()
         {
-            var challengeLogoImgPathResponse = await _mediaService.GetZaldevanPhotoPath(Challenge.ImageUrl);
+            var challengeLogoImgPathResponse = await _mediaService.GetAnglrPhotoPath(Challenge.ImageUrl);
             if (challengeLogoImgPathResponse.Success)
             {
                 ImagePath = challengeLogoImgPathResponse.Payload;

@@ -195,10 +195,10 @@ namespace PelraRio.Common.ViewModels.Common
             switch (_feedType)
             {
                 case FeedTypeEnum.All:
-                    AddFeedItems(await _apiService.GetFeedItems(Permissions.ShowAllFeedItems, _startTime, Skip, Take));
+                    AddFeedItems(await _apiService.GetFeedItems(Permissions.Public, _startTime, Skip, Take));
                     break;
                 case FeedTypeEnum.Friends:
-                    AddFeedItems(await _apiService.GetFeedItems(Permissions.ShowMyConnections, _startTime, Skip, Take));
+                    AddFeedItems(await _apiService.GetFeedItems(Permissions.FriendsOnly, _startTime, Skip, Take));
                     break;
                 case FeedTypeEnum.Profile:
                     // Profile feed requires a user id; LoadData must have been given one.

@@ -52,7 +52,7 @@ namespace PelraRio.Common.ViewModels.Common
 
             // On the user's own feed the profile photo gets no view-profile command, and the
             // command's can-execute stays false.
-            if (feedType != FeedControlsGroupViewModel.FeedTypeEnum.MyFeed)
+            if (feedType != FeedControlsGroupViewModel.FeedTypeEnum.Profile)
             {
                 CanExecuteViewProfileCommand = true;
                 profileImageViewModel.ProfilePhotoSelectedCommand = ViewProfileCommand;

@@ -89,7 +89,7 @@ namespace PelraRio.Common.ViewModels.Common
 
                     tripPhotos.Add(
                         new TripPhotoViewModel(
-                                localPhotoPathResult.Payload, isDeletable: false, parameter.TotalPhotos, photoPosition));
+                                localPhotoPathResult.Payload, showAdditionalPhotosButton: false, parameter.TotalPhotos, photoPosition));
                 }                
             }
 

@@ -41,11 +41,11 @@ namespace PelraRio.Common.ViewModels.Common
                 FriendsViewParams friendsViewParams = new FriendsViewParams(
                         "Fishing With",
                         new Guid(LoginManager.UserId),
-                        selectInitialView: false,
-                        exposeAddFriendOption: false,
-                        exposeFriendList: true,
-                        isMultiSelectable: true,
-                        participants: Participants.SkipLast(1).Select(p => p.UserId));
+                        showStats: false,
+                        allowSearch: false,
+                        allowSelection: true,
+                        isFishingWith: true,
+                        selectedFriends: Participants.SkipLast(1).Select(p => p.UserId));
 
                 FriendsSelectionResult fishingWith = await NavigationService.Navigate<FriendsViewModel, FriendsViewParams, FriendsSelectionResult>(friendsViewParams);
 

@@ -32,11 +32,11 @@ namespace PelraRio.Common.ViewModels.Common
                         tripMode,
                         new MvxCommand<TripModeItemViewModel>(item =>
                         {
-                            // Outside filter mode a tap on Private always selects it, so it cannot
-                            // be turned off by tapping it again.
-                            if (item.TripMode == TripMode.Private && !isApplyFilter)
+                            // Outside filter mode a tap on Paddle always selects it (and reopens the
+                            // kayak picker), so it cannot be turned off by tapping it again.
+                            if (item.TripMode == TripMode.Paddle && !isApplyFilter)
                             {
-                                SelectMode(TripMode.Private);
+                                SelectMode(TripMode.Paddle);
                             } 
                             else
                             {

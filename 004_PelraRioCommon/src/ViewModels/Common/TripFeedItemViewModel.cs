@@ -96,7 +96,7 @@ namespace PelraRio.Common.ViewModels.Common
                     case TripMode.Motor:
                         ModeImage = "motorfeed.png";
                         break;
-                    case TripMode.Foot:
+                    case TripMode.OnFoot:
                         ModeImage = "wadefeed.png";
                         break;
                     case TripMode.Paddle:

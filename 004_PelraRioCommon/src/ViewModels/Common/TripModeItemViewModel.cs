@@ -61,7 +61,7 @@ namespace PelraRio.Common.ViewModels.Common
                     TripModeName = "Motor";
                     ImageHeight = 44;
                     break;
-                case TripMode.Foot:
+                case TripMode.OnFoot:
                     ImageName = "wade.png";
                     ActiveImageName = "wadeactive.png";
                     TripModeName = "Foot";

@@ -52,7 +52,7 @@ namespace PelraRio.Common.ViewModels.Common
             // Only Friends, Private and Public are handled; any other Permissions value throws.
             switch (TripPrivacyMode)
             {
-                case Permissions.Friends:
+                case Permissions.FriendsOnly:
                     TripPrivacyName = "Friends Only";
                     // These icon names carry no file extension, unlike the method and mode icons.
                     ImageName = "user-friends";

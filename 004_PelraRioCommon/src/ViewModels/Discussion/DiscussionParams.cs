@@ -36,8 +36,10 @@ namespace PelraRio.Common.ViewModels.Discussion
         public string Name { get; }
         public BadgeType BadgeType { get; }
         public string BadgeIcon { get; }
+        public Color BadgeBackgroundColor { get; }
 
         public bool IsChallengeFeed { get; }
+        public Challenge Challenge { get; }
 
         public ProfileImageViewModel ProfileImageViewModel { get; set; }
 

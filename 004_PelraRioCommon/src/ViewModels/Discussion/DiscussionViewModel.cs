@@ -275,6 +275,7 @@ namespace PelraRio.Common.ViewModels.Discussion
 
 
         public Badge Badge { get; set; }
+        public PelraRio.Domain.Tournaments.Challenge Challenge { get; set; }
 
         Color _badgeBackgroundColor;
         public Color BadgeBackgroundColor

@@ -39,7 +39,7 @@ namespace PelraRio.Common.ViewModels.Feed
                 // Feed first, then the ribbon; each waits for the one before it, so a slow feed
                 // also holds back the ribbon.
                 await FeedViewModel.LoadData(FeedControlsGroupViewModel.FeedTypeEnum.Friends);
-                await LiveRibbonViewModel.LoadData(JalvoTro.Shared.Enums.Permissions.FriendsAccess);
+                await LiveRibbonViewModel.LoadData(JalvoTro.Shared.Enums.Permissions.FriendsOnly);
             }
                 
         }

@@ -61,8 +61,8 @@ namespace PelraRio.Common.ViewModels.Feed
             // default value and no refresh runs unless that value is one of the two.
             switch (_feedType)
             {
-                case Permissions.PublicAccess:
-                case Permissions.FriendsAccess:
+                case Permissions.Public:
+                case Permissions.FriendsOnly:
                     if (feedUpdate.ShouldRefreshLiveAnglers)
                     {
                         RefreshCommand.Execute();
@@ -96,7 +96,7 @@ namespace PelraRio.Common.ViewModels.Feed
 
         private async Task LoadNext()
         {
-            var liveRibbonItemResult = await _apiService.GetLiveAnglers(feedType: _feedType, skip: Skip, take: Take);
+            var liveRibbonItemResult = await _apiService.GetLiveAnglers(level: _feedType, skip: Skip, take: Take);
 
             AddLiveRibbonItems(liveRibbonItemResult);
         }
@@ -126,7 +126,7 @@ namespace PelraRio.Common.ViewModels.Feed
                 var profileImageViewModel = new ProfileImageViewModel(
                     liveRibbonItem.UserId,
                     liveRibbonItem.ProfilePhoto,
-                    showProBadge: false,
+                    allowEdit: false,
                     ProfileImageType.FriendsList, 
                     liveRibbonItem.HasPro,
                     liveRibbonItem.LiveTripUrl);

@@ -55,8 +55,8 @@ namespace PelraRio.Common.ViewModels.Filters
             // changes and closing does not prompt.
             PreviousProfileImageViewModels = Array.Empty<ProfileImageViewModel>();
             PreviousSelectedMethod = new PelraRio.Domain.Method();
-            PreviousSelectedTripMode = TripMode.OnTime;
-            PreviousSelectedTripPrivacyMode = Permissions.BarePublic;
+            PreviousSelectedTripMode = null;
+            PreviousSelectedTripPrivacyMode = null;
             // The change handlers may already have set these flags while clearing, so they are
             // reset after the baseline is.
             ModeSelectionViewModel.IsTripModeChanged = MethodSelectionViewModel.IsTripMethodChanged = PrivacySelectionViewModel.IsTripPrivacyChanged = false;

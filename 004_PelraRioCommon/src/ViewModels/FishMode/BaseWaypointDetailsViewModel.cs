@@ -45,7 +45,7 @@ namespace PelraRio.Common.ViewModels.FishMode
         /// <summary>
         /// Waypoints of these types show an error instead of the delete confirmation.
         /// </summary>
-        private readonly WaypointType[] ImmutableWaypoints = { WaypointType.UserEntered, WaypointType.Image };
+        private readonly WaypointType[] ImmutableWaypoints = { JalvoTro.Shared.WaypointType.Photo };
         private readonly MediaService _mediaService = Mvx.IoCProvider.Resolve<MediaService>();
         private readonly IDeviceSpecific _deviceSpecific = Mvx.IoCProvider.Resolve<IDeviceSpecific>();
         private readonly IBadgesService _badgesService = Mvx.IoCProvider.Resolve<IBadgesService>();
@@ -268,11 +268,11 @@ namespace PelraRio.Common.ViewModels.FishMode
         {
             // Date/time and location are edited here. The third entry comes from the subclass
             // through EditItemTitle and EditItem.
-            var editActionSheet = new ActionSheetAction("Edit Waypoint", string.Empty, actions: new[]
+            var editActionSheet = new ActionSheetAction("Edit Waypoint", string.Empty, null, new[]
             {
-                new ActionSheetItem("Edit Date/Time", false, () => EditTimestamp()!),
-                new ActionSheetItem("Edit Location", false, () => EditCoordinates()!),
-                new ActionSheetItem(EditItemTitle, false, () => EditItem()!)
+                new ActionSheetItem("Edit Date/Time", false, () => EditTimestamp()),
+                new ActionSheetItem("Edit Location", false, () => EditCoordinates()),
+                new ActionSheetItem(EditItemTitle, false, () => EditItem())
             });
             
             _actionSheetInteraction.Raise(editActionSheet);
@@ -449,7 +449,7 @@ namespace PelraRio.Common.ViewModels.FishMode
             var clipboardText = _deviceSpecific.ClipboardText;
             var coordsValid = MappingUtilities.TryParseCoords(clipboardText, out var coords);
             var initialCoordText = coordsValid ? clipboardText! : $"{Waypoint!.Latitude:F6}, {Waypoint.Longitude:F6}";
-            var entered = await ShowTextInput("Edit Location", string.Empty, initialValue: initialCoordText, inputType: TextInputType.NumberWithPunctuation, saveButtonLabel: "Save");
+            var entered = await ShowTextInput("Edit Location", string.Empty, prefilledText: initialCoordText, inputType: TextInputType.NumberWithPunctuation, confirmButtonText: "Save");
             // A null result means the dialog was cancelled, so nothing changes.
             if (entered == null) return;
             
@@ -457,11 +457,11 @@ namespace PelraRio.Common.ViewModels.FishMode
             {
                 await ShowAcknowledgement("Invalid Coordinates", "Please enter coordinates in the format \"lat, long\" (e.g. \"40.444854, -80.013816\")");
             }
-            else if (Math.Abs(validCoords.lat) > 85)
+            else if (Math.Abs(validCoords.latitude) > 85)
             {
                 await ShowAcknowledgement("Invalid Coordinates", "Latitudes above/below ±85° are not supported.");
             }
-            else if (Math.Abs(validCoords.lon) > 180)
+            else if (Math.Abs(validCoords.longitude) > 180)
             {
                 await ShowAcknowledgement("Invalid Coordinates", "Longitudes above/below ±180° are not supported.");
             }
@@ -469,8 +469,8 @@ namespace PelraRio.Common.ViewModels.FishMode
             {
                 // As with the timestamp, the model is changed before the save. If the save fails,
                 // the labels keep the old coordinates.
-                Waypoint!.Latitude = validCoords.lat;
-                Waypoint.Longitude = validCoords.lon;
+                Waypoint!.Latitude = validCoords.latitude;
+                Waypoint.Longitude = validCoords.longitude;
 
                 if (!IsSampleWaypoint)
                 {

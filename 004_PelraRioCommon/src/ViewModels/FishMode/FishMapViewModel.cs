@@ -18,6 +18,7 @@ using PelraRio.Common.Models.EventArgs;
 using PelraRio.Common.Models.Mapping;
 using PelraRio.Common.Models.Mapping.EsriLayerItems;
 using PelraRio.Common.Models.Messages;
+using PelraRio.Common.Models.Navigation;
 using PelraRio.Common.Models.Navigation.Bundles;
 using PelraRio.Common.Models.Navigation.Results;
 using PelraRio.Common.Services;
@@ -443,7 +444,7 @@ namespace PelraRio.Common.ViewModels.FishMode
             // The catch screen is tracked by CatchFishViewModel on Android but by its container on
             // iOS, because that is the view model that closes on each platform.
             if (navigateEventArgs.ViewModel is CatchFishViewModel && _deviceSpecific.Platform == Platform.Android ||
-                navigateEventArgs.ViewModel is CatchFishContainerViewModel && _deviceSpecific.Platform == Platform.iOS)
+                navigateEventArgs.ViewModel is CatchFishContainerViewModel && _deviceSpecific.Platform == Platform.Ios)
             {
                 _catchFishViewModel = null;
             }
@@ -808,9 +809,9 @@ namespace PelraRio.Common.ViewModels.FishMode
             if (DateTime.Now - timestamp > _queuedGearChangeTimeout)
                 return;
 
-            // A SmartRod is identified by its MAC address so SelectNewGear can preselect the rig
+            // A VirtualRod is identified by its MAC address so SelectNewGear can preselect the rig
             // bound to it.
-            if (queuedGearChangeDevice?.ConnectedDeviceType == ConnectedDeviceTypeEnum.SmartRod)
+            if (queuedGearChangeDevice?.ConnectedDeviceType == ConnectedDeviceTypeEnum.VirtualRod)
             {
                 var deviceId = queuedGearChangeDevice.MacAddress;
                 var gearReference = await SelectNewGear(deviceId, (long?)queuedGearChangeWaypoint.Id);
@@ -895,7 +896,7 @@ namespace PelraRio.Common.ViewModels.FishMode
                 
                 if (await ScreenOnAndAppForegrounded())
                 {
-                    if (e.Device.ConnectedDeviceType == ConnectedDeviceTypeEnum.SmartRod)
+                    if (e.Device.ConnectedDeviceType == ConnectedDeviceTypeEnum.VirtualRod)
                     {
                         var deviceId = e.Device.MacAddress;
                         var gearReference = await SelectNewGear(deviceId, (long?)waypoint.Id);
@@ -1527,7 +1528,7 @@ namespace PelraRio.Common.ViewModels.FishMode
             if (result.WaypointType == WaypointType.Catch)
             {
                 var catchResult = TripService.RecordCatch(latitude, longitude, result.Notes, null, null, null,
-                    null, null, source: JalvoTro.Shared.WaypointSource.Mobile, gear: await _currentGearService.GetCurrentGear());
+                    null, null, source: JalvoTro.Shared.WaypointSource.Mobile, gearSnapshot: await _currentGearService.GetCurrentGear());
 
                 if (catchResult.Failure)
                 {
@@ -1539,7 +1540,7 @@ namespace PelraRio.Common.ViewModels.FishMode
                 var gearReference = await SelectNewGear();
                 if (gearReference != null)
                 {
-                    TripService.MarkWaypoint(latitude, longitude, result.WaypointType, result.Notes, source: JalvoTro.Shared.WaypointSource.Mobile, gear: gearReference);
+                    TripService.MarkWaypoint(latitude, longitude, result.WaypointType, result.Notes, source: JalvoTro.Shared.WaypointSource.Mobile, currentGear: gearReference);
                     _badgesService.GearChangeSaved(gearReference);
                 }
             }
@@ -1547,7 +1548,7 @@ namespace PelraRio.Common.ViewModels.FishMode
             {
 
                 var waypointResult =
-                    TripService.MarkWaypoint((decimal)latitude, (decimal)longitude, result.WaypointType, result.Notes, source: JalvoTro.Shared.WaypointSource.Mobile, gear: await _currentGearService.GetCurrentGear());
+                    TripService.MarkWaypoint((decimal)latitude, (decimal)longitude, result.WaypointType, result.Notes, source: JalvoTro.Shared.WaypointSource.Mobile, currentGear: await _currentGearService.GetCurrentGear());
 
                 if (waypointResult.Failure)
                 {
@@ -1709,10 +1710,10 @@ namespace PelraRio.Common.ViewModels.FishMode
             // Trip markers only move the camera and have no details screen.
             switch (parameter.WaypointType)
             {
-                case WaypointType.TripStart:
-                case WaypointType.TripEnd:
-                case WaypointType.TripPause:
-                case WaypointType.TripResume:
+                case WaypointType.StartTrip:
+                case WaypointType.EndTrip:
+                case WaypointType.PauseTrip:
+                case WaypointType.ResumeTrip:
                     return;
             }
 
@@ -1871,9 +1872,9 @@ namespace PelraRio.Common.ViewModels.FishMode
             width = Math.Abs(maxLon - minLon);
 
             var heightMiles =
-                MappingUtilities.Distance(minLat, minLon, maxLat, minLon, MappingUtilities.DistanceUnits.Mi);
+                MappingUtilities.Distance(minLat, minLon, maxLat, minLon, MappingUtilities.DistanceUnits.Miles);
             var widthMiles =
-                MappingUtilities.Distance(minLat, minLon, minLat, maxLon, MappingUtilities.DistanceUnits.Mi);
+                MappingUtilities.Distance(minLat, minLon, minLat, maxLon, MappingUtilities.DistanceUnits.Miles);
 
             // The box is padded along its longer side as measured in miles rather than in degrees,
             // because a degree of longitude shrinks away from the equator.
@@ -1937,7 +1938,7 @@ namespace PelraRio.Common.ViewModels.FishMode
                 }
             }
 
-            var result = TripService.StopTrip(tripPhotoFilename);
+            var result = TripService.StopTrip(tripPhotoFilename, stoppedFromWatch: false);
             // If stopping fails, progress and input blocking are undone here, because the steps
             // below are skipped and would otherwise leave the screen locked.
             if (result.Failure)
@@ -2168,7 +2169,7 @@ namespace PelraRio.Common.ViewModels.FishMode
                 // The share uses the current trip's PermaLinkId at the moment friends are picked,
                 // which Guid.Parse requires to be a valid GUID.
                 return ApiService.ShareToFriends(Guid.Parse(TripService.Trip.PermaLinkId),
-                    SharedPageTypeEnum.FishMap,
+                    SharedPageTypeEnum.Trip,
                     friends);
             });
             return ShowViewModelAsync<ShareViewModel, ShareParams>(shareParams);

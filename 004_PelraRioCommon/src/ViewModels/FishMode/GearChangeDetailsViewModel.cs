@@ -78,7 +78,7 @@ namespace PelraRio.Common.ViewModels.FishMode
                 var userRig = request.Payload;
                 var rodComboItem = new UserGearRodComboItemViewModel (userRig, null, () => ColorPalette);
                 // Falls back to "Rod Combo" when any link in the rod category chain is null.
-                UserRigItemViewModel = new UserGearRodComboCategoryItemViewModel (userRig.UserRod?.Rod?.GearCategory?.Name ?? "Rod Combo", rodComboItem);
+                UserRigItemViewModel = new UserGearRodComboCategoryItemViewModel (userRig.UserRod?.Rod?.GearCategory?.Name ?? "Rod Combo", new[] { rodComboItem });
             } else {
                 LoggingService.LogServiceResult(request, $"Error loading UserRig with id {_userRigId.Value}");
             }
@@ -92,7 +92,7 @@ namespace PelraRio.Common.ViewModels.FishMode
                 var lureItem = new UserGearTackleItemViewModel (userLure, null, () => ColorPalette);
                 // Unlike the rig loader, this assumes Lure is non-null and guards only the
                 // category.
-                UserTackleItemViewModel = new UserGearTackleCategoryItemViewModel (userLure.Lure.GearCategory?.Name, lureItem);
+                UserTackleItemViewModel = new UserGearTackleCategoryItemViewModel (userLure.Lure.GearCategory?.Name, new[] { lureItem });
             } else {
                 LoggingService.LogServiceResult(request, $"Error loading UserLure with id {_userLureId.Value}");
             }
@@ -104,7 +104,7 @@ namespace PelraRio.Common.ViewModels.FishMode
             if (request.Success) {
                 var userBait = request.Payload;
                 var lureItem = new UserGearTackleItemViewModel (userBait, null, () => ColorPalette);
-                UserTackleItemViewModel = new UserGearTackleCategoryItemViewModel (userBait.Bait.GearCategory?.Name, lureItem);
+                UserTackleItemViewModel = new UserGearTackleCategoryItemViewModel (userBait.Bait.GearCategory?.Name, new[] { lureItem });
             } else {
                 LoggingService.LogServiceResult(request, $"Error loading UserBait with id {_userBaitId.Value}");
             }
@@ -116,7 +116,7 @@ namespace PelraRio.Common.ViewModels.FishMode
             if (request.Success) {
                 var userFly = request.Payload;
                 var lureItem = new UserGearTackleItemViewModel (userFly, null, () => ColorPalette);
-                UserTackleItemViewModel = new UserGearTackleCategoryItemViewModel (userFly.Fly.GearCategory?.Name, lureItem);
+                UserTackleItemViewModel = new UserGearTackleCategoryItemViewModel (userFly.Fly.GearCategory?.Name, new[] { lureItem });
             } else {
                 LoggingService.LogServiceResult(request, $"Error loading UserFly with id {_userFlyId.Value}");
             }

@@ -196,7 +196,7 @@ namespace PelraRio.Common.ViewModels.FishMode
                 return;
             }
 
-            var map = new MapLayersNavigationResult(false, _mapLayers.Where(kvp => kvp.Value == true).Select(kvp => kvp.Key).ToList(), styleItem.MapStyle);
+            var map = new MapLayersNavigationResult(false, _mapLayers.Where(kvp => kvp.Value == true).Select(kvp => kvp.Key).ToList(), styleItem.MapStyle, false);
             await NavigationService.Close(this, map);
         });
 
@@ -209,7 +209,7 @@ namespace PelraRio.Common.ViewModels.FishMode
             // the screen with a flag, so that the caller can open its own picker.
             if (layerItem.MapLayer == MapLayer.Historical)
             {
-                var navRes = new MapLayersNavigationResult(true, _mapLayers.Where(kvp => kvp.Value == true).Select(kvp => kvp.Key).ToList(), _selectedMapStyle);
+                var navRes = new MapLayersNavigationResult(true, _mapLayers.Where(kvp => kvp.Value == true).Select(kvp => kvp.Key).ToList(), _selectedMapStyle, false);
                 await NavigationService.Close(this, navRes);
                 return;
             }
@@ -325,7 +325,7 @@ namespace PelraRio.Common.ViewModels.FishMode
 
             // The flag passed as weatherChanged is always false here. The null-conditional covers
             // a close before Prepare has built _mapLayers.
-            var map = new MapLayersNavigationResult(weatherChanged, _mapLayers?.Where(kvp => kvp.Value == true).Select(kvp => kvp.Key).ToList(), _selectedMapStyle);
+            var map = new MapLayersNavigationResult(weatherChanged, _mapLayers?.Where(kvp => kvp.Value == true).Select(kvp => kvp.Key).ToList(), _selectedMapStyle, false);
             await NavigationService.Close(this, map);
         }
     }

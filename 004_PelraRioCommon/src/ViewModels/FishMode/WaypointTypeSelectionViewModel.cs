@@ -21,13 +21,11 @@ namespace PelraRio.Common.ViewModels.FishMode
         private WaypointType[] _excludedTypes;
 
         /// <summary>
-        /// Always excluded, whatever the bundle asks for, so these two types never appear in the
-        /// list.
+        /// Always excluded, whatever the bundle asks for; every declared type is selectable, so
+        /// the list is empty.
         /// </summary>
         private WaypointType[] _defaultExcludedTypes { get; } = new WaypointType[]
         {
-            WaypointType.SonarRecording,
-            WaypointType.Track
         };
 
         public WaypointItem[] WaypointItems { get; private set; }
@@ -85,9 +83,9 @@ namespace PelraRio.Common.ViewModels.FishMode
         {
             //Check to see if a name is required
             var waypointType = itemSelected.WaypointType;
-            // OtherFish needs a custom name, so the screen stays open until the text prompt
+            // Custom needs a custom name, so the screen stays open until the text prompt
             // returns one.
-            if (waypointType == WaypointType.OtherFish)
+            if (waypointType == WaypointType.Custom)
             {
                 // A blank or whitespace name leaves the screen open without a result; the user can
                 // pick again or dismiss.

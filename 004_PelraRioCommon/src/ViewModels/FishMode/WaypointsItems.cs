@@ -103,13 +103,13 @@ namespace PelraRio.Common.ViewModels.FishMode
 					case JalvoTro.Shared.WaypointType.Imported:
 						IconFileName = "waypoint_imported";
 						break;
-					case JalvoTro.Shared.WaypointType.HistoricHated:
+					case JalvoTro.Shared.WaypointType.GearChange:
 						IconFileName = "gear_change_waypoint_large";
 						break;
                     case JalvoTro.Shared.WaypointType.Ralvitor:
 						IconFileName = "waypoint_ralvitor";
 						break;
-					case JalvoTro.Shared.WaypointType.VR:
+					case JalvoTro.Shared.WaypointType.VirtualRod:
 						IconFileName = "waypoint_vr";
 						break;
 				}

@@ -103,7 +103,7 @@ namespace PelraRio.Common.ViewModels.Gear{
         {
             // Reload only when the modal being closed hosts VirtualRodStartFishingViewModel,
             // because gear may have been saved from that flow while this screen stayed alive.
-            if (e.Hint is PresentationHints.CloseModalHostHint fullScreenCloseHint &&
+            if (e.Hint is Models.Navigation.PresentationHints.CloseModalHostHint fullScreenCloseHint &&
                 fullScreenCloseHint.ViewModelToClose is VirtualRodStartFishingViewModel)
             {
                 LoadGearNotifyTask = MvxNotifyTask.Create(Task.Run(InitializeUserGear), ex => LoggingService.LogException(ex,  $"Error loading user gear in {nameof(UserGearViewModel)}"));
@@ -384,7 +384,7 @@ namespace PelraRio.Common.ViewModels.Gear{
             new MvxAsyncCommand<UserGearRodComboItemViewModel>(async item =>
             {
                 var result = await ShowViewModelForResult<RigDetailsViewModel, 
-                    GearDetailsBundle, GearDetailsResult<Domain.UserGear.UserRig>>(new GearDetailsBundle((int)item.RecordId, shareOption: true, useModalDismiss: true));
+                    GearDetailsBundle, GearDetailsResult<Domain.UserGear.UserRig>>(new GearDetailsBundle((int)item.RecordId, editEnabled: true, deleteEnabled: true));
 
                 // The result is null when the details screen closed without a change, and then the
                 // list is left as it was.
@@ -420,21 +420,21 @@ namespace PelraRio.Common.ViewModels.Gear{
                 {
                     case GearType.Baits:
                         var baitResult = await ShowViewModelForResult<BaitDetailsViewModel,
-                            GearDetailsBundle, GearDetailsResult<Domain.UserGear.UserBait>>(new GearDetailsBundle((int)item.RecordId, shareOption: true, useModalDismiss: true));
+                            GearDetailsBundle, GearDetailsResult<Domain.UserGear.UserBait>>(new GearDetailsBundle((int)item.RecordId, editEnabled: true, deleteEnabled: true));
 
                         if (baitResult != null) HandleReturnFromTacklDetails(item, GearType.Baits, baitResult.Item, baitResult.WasDeleted);
                         break;
 
                     case GearType.Flies:
                         var flyResult = await ShowViewModelForResult<FlyDetailsViewModel,
-                            GearDetailsBundle, GearDetailsResult<Domain.UserGear.UserFly>>(new GearDetailsBundle((int)item.RecordId, shareOption: true, useModalDismiss: true));
+                            GearDetailsBundle, GearDetailsResult<Domain.UserGear.UserFly>>(new GearDetailsBundle((int)item.RecordId, editEnabled: true, deleteEnabled: true));
 
                         if (flyResult != null) HandleReturnFromTacklDetails(item, GearType.Flies, flyResult.Item, flyResult.WasDeleted);
                         break;
 
                     case GearType.Lures:
                         var lureResult = await ShowViewModelForResult<LureDetailsViewModel,
-                            GearDetailsBundle, GearDetailsResult<Domain.UserGear.UserLure>>(new GearDetailsBundle((int)item.RecordId, shareOption: true, useModalDismiss: true));
+                            GearDetailsBundle, GearDetailsResult<Domain.UserGear.UserLure>>(new GearDetailsBundle((int)item.RecordId, editEnabled: true, deleteEnabled: true));
 
                         if (lureResult != null) HandleReturnFromTacklDetails(item, GearType.Lures, lureResult.Item, lureResult.WasDeleted);
                         break;
@@ -473,7 +473,7 @@ namespace PelraRio.Common.ViewModels.Gear{
             new MvxAsyncCommand<UserKayakItemViewModel>(async item =>
             {
                 var result = await ShowViewModelForResult<VesselDetailsViewModel,
-                    GearDetailsBundle, GearDetailsResult<Domain.UserGear.UserVessel>>(new GearDetailsBundle((int)item.LocalId, shareOption: true, useModalDismiss: true));
+                    GearDetailsBundle, GearDetailsResult<Domain.UserGear.UserVessel>>(new GearDetailsBundle((int)item.LocalId, editEnabled: true, deleteEnabled: true));
 
                 if (result != null)
                 {

@@ -40,10 +40,7 @@ namespace PelraRio.Common.ViewModels.ListItems
                     JalvoTro.Shared.Enums.GearType.Rod => true,
                     JalvoTro.Shared.Enums.GearType.Reel => true,
                     JalvoTro.Shared.Enums.GearType.Line => true,
-                    JalvoTro.Shared.Enums.GearType.Leader => true,
-                    JalvoTro.Shared.Enums.GearType.TerminalTackle => true,
                     JalvoTro.Shared.Enums.GearType.Bait => true,
-                    JalvoTro.Shared.Enums.GearType.Apparel => true,
                     _ => false,
                 };
             }

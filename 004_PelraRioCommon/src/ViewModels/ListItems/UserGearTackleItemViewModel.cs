@@ -36,7 +36,7 @@ namespace PelraRio.Common.ViewModels.ListItems
                 // isUserImage tells the media service which source the URL belongs to.
                 case UserLure userLure:
                     InitializeFields(userLure.Id.GetValueOrDefault(), GearType.Lures,
-                        userLure.GetDisplayName(includeCategory: false, allowCombine: false),
+                        userLure.GetDisplayName(includeBrand: false, categoryFallback: false),
                         userLure.GetDisplayDescription(), userLure.PrimaryColor?.Hex, userLure.SecondaryColor?.Hex,
                         !string.IsNullOrWhiteSpace(userLure.ImageUrl)
                             ? userLure.ImageUrl
@@ -50,7 +50,7 @@ namespace PelraRio.Common.ViewModels.ListItems
                         !string.IsNullOrWhiteSpace(userBait.ImageUrl), selectedCommand);
                     break;
                 case UserFly userFly:
-                    InitializeFields(userFly.Id.GetValueOrDefault(), GearType.Flies, userFly.GetDisplayName(includeCategory: false, allowCombine: false),
+                    InitializeFields(userFly.Id.GetValueOrDefault(), GearType.Flies, userFly.GetDisplayName(includeBrand: false, categoryFallback: false),
                         userFly.GetDisplayDescription(), null, null, string.IsNullOrWhiteSpace(userFly.ImageUrl) ? userFly.Fly?.ImageUrl : userFly.ImageUrl,
                         !string.IsNullOrWhiteSpace(userFly.ImageUrl), selectedCommand);
                     break;

@@ -62,7 +62,7 @@ namespace PelraRio.Common.ViewModels.ListItems
             InitializeFields(userVessel.Id.Value,
                 string.IsNullOrWhiteSpace(userVessel.Vessel.Name) ? userVessel.CustomModel : userVessel.Vessel.Name,
                 string.IsNullOrWhiteSpace(userVessel.CustomBrand) ? userVessel.Vessel?.Brand?.Name : userVessel.CustomBrand,
-                imageData.imageUrl, imageData.isPhoto, userVessel.CustomPaddles, userVessel.CustomPfd, userVessel.Mods);
+                imageData.imageUrl, imageData.isCustom, userVessel.CustomPaddles, userVessel.CustomPfd, userVessel.Mods);
         }
 
         private void InitializeFields(long localId, string? model, string? brand, string? imageName, bool isUserImage, string? paddles, 

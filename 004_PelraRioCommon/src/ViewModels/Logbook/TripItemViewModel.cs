@@ -56,9 +56,9 @@ namespace PelraRio.Common.ViewModels.Logbook
         /// </summary>
         public string TripModeIcon => TripMode switch
         {
-            JalvoTro.Shared.Enums.TripMode.Shore => "PelraRio.Forms.Resources.Images.foot_small.png",
-            JalvoTro.Shared.Enums.TripMode.Kayak => "PelraRio.Forms.Resources.Images.kayak_small.png",
-            JalvoTro.Shared.Enums.TripMode.Boat => "PelraRio.Forms.Resources.Images.motor_small.png",
+            JalvoTro.Shared.Enums.TripMode.OnFoot => "PelraRio.Forms.Resources.Images.foot_small.png",
+            JalvoTro.Shared.Enums.TripMode.Paddle => "PelraRio.Forms.Resources.Images.kayak_small.png",
+            JalvoTro.Shared.Enums.TripMode.Motor => "PelraRio.Forms.Resources.Images.motor_small.png",
             _ => null
         };
 

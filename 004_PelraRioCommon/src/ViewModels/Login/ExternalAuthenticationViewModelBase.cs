@@ -160,7 +160,7 @@ namespace PelraRio.Common.ViewModels.Login
 				Enum.TryParse(result.FailureMessage, out enumOut);
 			else {
 				if (result.Payload == null || string.IsNullOrWhiteSpace(result.Payload.Id)) {
-					enumOut = EnumServerResult.Exception;
+					enumOut = EnumServerResult.Error;
 				}
 				else {
 					enumOut = EnumServerResult.Success;
@@ -176,7 +176,7 @@ namespace PelraRio.Common.ViewModels.Login
 			}
 
 			switch (enumOut) {
-				case EnumServerResult.Timeout:
+				case EnumServerResult.TimedOut:
 					InvokeHideProgress();
 					InvokeShowMessage(ErrorTitle, "Could not connect to server. Please try again later.");
 					break;
@@ -184,14 +184,14 @@ namespace PelraRio.Common.ViewModels.Login
 					InvokeHideProgress();
 					InvokeShowMessage(ErrorTitle, result.FailureMessage);
 					break;
-				case EnumServerResult.NoInternetService:
+				case EnumServerResult.NoNetwork:
 					InvokeHideProgress();
 					InvokeShowMessage(ErrorTitle, "No Internet Service Available.");
 					break;
 				case EnumServerResult.Success:
 					HandleSuccessfulLoginComplete(result, isGoogleLogin);
 					break;
-				case EnumServerResult.Exception:
+				case EnumServerResult.Error:
 					InvokeHideProgress();
 					InvokeShowMessage(ErrorTitle, "Something went wrong. Please try again.");
 					break;
@@ -236,7 +236,7 @@ namespace PelraRio.Common.ViewModels.Login
 							rm.UserGender = Gender.Female;
 						}
 						else {
-							rm.UserGender = Gender.Unknown;
+							rm.UserGender = Gender.None;
 						}
 					}
 					if (CheckToken(_currentToken)) {
@@ -255,7 +255,7 @@ namespace PelraRio.Common.ViewModels.Login
 							rm.UserGender = Gender.Female;
 						}
 						else {
-							rm.UserGender = Gender.Unknown;
+							rm.UserGender = Gender.None;
 						}
 					}
 					if (CheckToken(_currentToken)) {
@@ -358,19 +358,19 @@ namespace PelraRio.Common.ViewModels.Login
 			InvokeHideProgress();
 			if (bParsed) {
 				switch (eOut) {
-					case EnumServerResult.Timeout:
+					case EnumServerResult.TimedOut:
 						InvokeShowMessage(ErrorTitle, "Server Timed Out");
 						break;
 					case EnumServerResult.NotFound:
 						InvokeShowMessage(ErrorTitle, "Service not found");
 						break;
-					case EnumServerResult.NoInternetService:
+					case EnumServerResult.NoNetwork:
 						InvokeShowMessage(ErrorTitle, "No Internet Service Available");
 						break;
-					case EnumServerResult.Exception:
+					case EnumServerResult.Error:
 						InvokeShowMessage(ErrorTitle, "Error contacting server");
 						break;
-					case EnumServerResult.Forbidden:
+					case EnumServerResult.InvalidLoginCredientials:
 						InvokeShowMessage(ErrorTitle, _invalidCredentialsMessage);
 						break;
 					default:

@@ -8,7 +8,7 @@ namespace PelraRio.Common.ViewModels.Profile
     /// Base for a profile tab that loads either the viewer's own data or another user's, then shows
     /// an empty state if nothing came back.
     /// </summary>
-    public abstract class BaseProfileChildViewModel : ViewModelBase
+    public abstract class BaseProfileChildViewModel : ViewModelBase, MvvmCross.ViewModels.IMvxViewModel<BaseProfileChildViewModel.Params>
     {
         public class Params
         {

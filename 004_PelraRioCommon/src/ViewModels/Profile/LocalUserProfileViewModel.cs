@@ -260,7 +260,7 @@ namespace PelraRio.Common.ViewModels.Profile
             var viewModel = new UserProfileHeaderViewModel(new Guid(LoginManager.UserId),
                                                            LoginManager.FormattedFirstAndLastName,
                                                            LoginManager.UserHandle,
-                                                           isLive: false,
+                                                           isFriend: false,
                                                            HasPro,
                                                            null,
                                                            LoginManager.ProfilePicture,

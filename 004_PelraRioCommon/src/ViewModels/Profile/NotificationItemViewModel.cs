@@ -276,7 +276,7 @@ namespace PelraRio.Common.ViewModels.Profile
                 switch (notificationItem.Type)
                 {
                     // processing notification when someone commented of a feed activity
-                    case NotificationTypeEnum.FeedComment:
+                    case NotificationTypeEnum.FeedItemComment:
                         // The cast relies on the server sending this subclass for this type; a
                         // mismatch throws InvalidCastException.
                         var feedComment = (FeedItemCommentNotificationModel)notificationItem;
@@ -290,7 +290,7 @@ namespace PelraRio.Common.ViewModels.Profile
                             NotificationTitle += "trip ";
                             ActivityName = feedComment.Activity.Name;
                         }
-                        else if (feedComment.Activity.Type == FeedItemTypeEnum.Achievement)
+                        else if (feedComment.Activity.Type == FeedItemTypeEnum.BadgeEarned)
                         {
                             NotificationTitle += "earned ";
                             ActivityName = GetTypeName(feedComment.Activity.Type, feedComment.Activity.Name);
@@ -302,7 +302,7 @@ namespace PelraRio.Common.ViewModels.Profile
                         CommentText = string.Format("\"{0}\"",TruncateComments(feedComment.Comment, 30));
                         break;
                     // processing notification when someone given a like to feed activity
-                    case NotificationTypeEnum.FeedLike:
+                    case NotificationTypeEnum.FeedItemBump:
                         var feedLike = (FeedItemNotificationModel)notificationItem;
                         NotificationTitle = user.DisplayName + " fist bumped ";
                         ActivityName = GetTypeName(feedLike.Activity.Type, feedLike.Activity.Name);
@@ -312,7 +312,7 @@ namespace PelraRio.Common.ViewModels.Profile
                             NotificationTitle += "trip ";
                             ActivityName = feedLike.Activity.Name;
                         }
-                        else if (feedLike.Activity.Type == FeedItemTypeEnum.Achievement)
+                        else if (feedLike.Activity.Type == FeedItemTypeEnum.BadgeEarned)
                         {
                             NotificationTitle += "earned ";
                             ActivityName = GetTypeName(feedLike.Activity.Type, feedLike.Activity.Name);
@@ -329,14 +329,14 @@ namespace PelraRio.Common.ViewModels.Profile
                         Relationship = new RelationshipViewModel(user.UserId.ToString(), user.IsFriend,user.PendingRequest, true, false, true, FriendRequestCommand, this);
                         break;
                     // processing notification when someone end a trip activity
-                    case NotificationTypeEnum.EndTrip:
+                    case NotificationTypeEnum.TripComplete:
                         var endTrip = (TripNotificationModel)notificationItem;
                         NotificationTitle = user.DisplayName + " ended trip ";
                         ActivityName = endTrip.LocationName;
                         TripReplayUrl = endTrip.TripReplayUrl;
                         break;
                     // processing notification when someone share a trip activity
-                    case NotificationTypeEnum.ShareTrip:
+                    case NotificationTypeEnum.TripShared:
                         var shareTrip = (TripNotificationModel)notificationItem;
                         NotificationTitle = user.DisplayName + " shared trip ";
                         ActivityName = shareTrip.LocationName;
@@ -389,7 +389,7 @@ namespace PelraRio.Common.ViewModels.Profile
                     var tripFeedItem = (TripFeedItemModel)feedItem;
                     // Check for notification type
                     // View trip viewmodel in case of ShareTrip type,Stats view filter enum need to be change
-                    if (item.NotificationType == NotificationTypeEnum.FeedComment || item.NotificationType == NotificationTypeEnum.FeedLike)
+                    if (item.NotificationType == NotificationTypeEnum.FeedItemComment || item.NotificationType == NotificationTypeEnum.FeedItemBump)
                     {
                         TripFeedItemViewModel tripViewModel = new TripFeedItemViewModel(tripFeedItem, profile, displayName, FeedControlsGroupViewModel.FeedTypeEnum.Profile);
                         // Child view models are set up before the discussion command runs, as in
@@ -400,7 +400,7 @@ namespace PelraRio.Common.ViewModels.Profile
                     else
                         await OpenTripView(tripFeedItem.ReplayUrl);                        
                     break;
-                case FeedItemTypeEnum.Achievement:
+                case FeedItemTypeEnum.BadgeEarned:
                     var achievementFeedItem = (BadgeEarnedFeedItemModel)feedItem;
                     // The brand comes from local data; if it cannot be found the tap does nothing.
                     var getBrandResult = _brandDataService.Get((int)achievementFeedItem.BrandId);
@@ -422,7 +422,7 @@ namespace PelraRio.Common.ViewModels.Profile
                         await challengesAcceptedFeedItemViewModel.CommentDiscussionTappedCommand.ExecuteAsync();
                     }                        
                     break;
-                case FeedItemTypeEnum.ChallengeCompletion:
+                case FeedItemTypeEnum.ChallengeCompleted:
                     var challengeCompleteResult = _challengeDataService.GetChallengeDetails((int)feedItem.EntityId);
                     if (challengeCompleteResult.Success)
                     {
@@ -442,11 +442,11 @@ namespace PelraRio.Common.ViewModels.Profile
         {
             switch (type)
             {
-               case FeedItemTypeEnum.Achievement:
+               case FeedItemTypeEnum.BadgeEarned:
                     return activityName + " Badge";
                case FeedItemTypeEnum.ChallengeAccepted:
                     return "Accepted " +activityName;
-               case FeedItemTypeEnum.ChallengeCompletion:
+               case FeedItemTypeEnum.ChallengeCompleted:
                     return "Completed " +activityName;
                 default:
                     return activityName;

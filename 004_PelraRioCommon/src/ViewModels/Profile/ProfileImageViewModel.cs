@@ -76,7 +76,7 @@ namespace PelraRio.Common.ViewModels.Profile
         protected override int CropAspectRatioX => 1;
         protected override int CropAspectRatioY => 1;
 
-        public ProfileImageViewModel(Guid userId, string? imageName, bool allowEdit, ProfileImageType profileImageType, bool hasPro, string? liveTripUrl, IMvxAsyncCommand? profilePhotoSelectedCommand, IActiveViewModel activeViewModel = null) 
+        public ProfileImageViewModel(Guid userId, string? imageName, bool allowEdit, ProfileImageType profileImageType, bool hasPro, string? liveTripUrl = null, IMvxAsyncCommand? profilePhotoSelectedCommand = null, IActiveViewModel activeViewModel = null) 
             : base(userId, imageName, allowEdit, activeViewModel)
         {
             // LoginManager.UserId must be a parseable GUID string or this constructor throws.

@@ -125,7 +125,7 @@ namespace PelraRio.Common.ViewModels.Settings
                 var badgesService = Mvx.IoCProvider.Resolve<IBadgesService>();
                 // Checks are queued with buffering and the acknowledgement does not wait for them
                 // to run; the null-conditional skips the call when the resolve yields null.
-                badgesService?.TriggerAllBadgeChecks(buffered: true);
+                badgesService?.TriggerAllBadgeChecks();
                 return ShowAcknowledgement("Badge Checks Queued", "Queued 'em");
             }));
 

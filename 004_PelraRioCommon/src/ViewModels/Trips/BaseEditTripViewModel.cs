@@ -45,6 +45,15 @@ namespace PelraRio.Common.ViewModels.Trips
 
         protected abstract Trip Trip { get; }
 
+        protected BaseEditTripViewModel(PelraRio.Common.Services.Mapping.IMapService mapService, CurrentGearService currentGearService,
+            ICatchDataService catchDataService, WaypointDataService waypointDataService)
+            : base(mapService)
+        {
+            _currentGearService = currentGearService;
+            _catchDataService = catchDataService;
+            _waypointDataService = waypointDataService;
+        }
+
         #region Overrides of BaseTripDetailsViewModel
 
         protected override MvxCoordinates TripLocation => new MvxCoordinates()
@@ -85,8 +94,8 @@ namespace PelraRio.Common.ViewModels.Trips
 
             // Trip start and end markers and the start and end time markers have no details
             // screen, so taps on them are ignored.
-            if (parameter.WaypointType is WaypointType.StartTime or WaypointType.EndTime
-                    or WaypointType.TripEnd or WaypointType.TripStart)
+            if (parameter.WaypointType is WaypointType.StartTrip or WaypointType.EndTrip
+                    or WaypointType.EndTrip or WaypointType.StartTrip)
                 return;
 
             var waypointId = parameter.WaypointId;
@@ -235,7 +244,7 @@ namespace PelraRio.Common.ViewModels.Trips
                     waypoint.Id = null;
                 }
             }
-            else if (result.WaypointType == WaypointType.Gear)
+            else if (result.WaypointType == WaypointType.GearChange)
             {
                 // Cancelling gear selection saves nothing, but the waypoint is still returned.
                 var gearSnapshot = await SelectNewGear();
@@ -520,7 +529,7 @@ namespace PelraRio.Common.ViewModels.Trips
                 LinePoints = TripPathPoints.ToList()
             };
             // Throws if TripPathPoints was never loaded.
-            TripPathContainsGap = MapService.AddToTripPath(segment, setZoom: 6);
+            TripPathContainsGap = MapService.AddToTripPath(segment, pathWidth: 6);
         }
     }
 }

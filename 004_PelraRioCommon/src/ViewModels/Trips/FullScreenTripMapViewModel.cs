@@ -430,7 +430,7 @@ namespace PelraRio.Common.ViewModels.Trips
         {
             PauseReplay();
 
-            var result = await ShowViewModelAsync<TripReplayPhotoViewModel, string>(photo.ImagePath);
+            await ShowViewModelAsync<TripReplayPhotoViewModel, string>(photo.ImagePath);
         });
         private struct SettingsKeys
         {

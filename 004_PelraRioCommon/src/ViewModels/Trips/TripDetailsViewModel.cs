@@ -102,6 +102,53 @@ namespace PelraRio.Common.ViewModels.Trips
         /// </summary>
         private AsyncLock _loadGearLock = new AsyncLock();
 
+        /// <summary>
+        /// Services come from the container; the weather charts start empty and in the loading
+        /// state until the trip's conditions are set.
+        /// </summary>
+        public TripDetailsViewModel(
+            PelraRio.Common.Services.Mapping.IMapService mapService,
+            CurrentGearService currentGearService,
+            ICatchDataService catchDataService,
+            WaypointDataService waypointDataService,
+            ISpeciesDataService speciesDataService,
+            WeatherConditionsDataService weatherConditionsDataService,
+            UserLureDataService userLureDataService,
+            UserBaitDataService userBaitDataService,
+            UserFlyDataService userFlyDataService,
+            UserRigDataService userRigDataService,
+            UserVesselDataService userVesselDataService,
+            UserConnectedTechDataService userConnectedTechDataService,
+            UserBadgeDataService userBadgeDataService,
+            IBadgesService badgesService,
+            IShareService shareService)
+            : base(mapService, currentGearService, catchDataService, waypointDataService)
+        {
+            _currentGearService = currentGearService;
+            _speciesDataService = speciesDataService;
+            _weatherConditionsDataService = weatherConditionsDataService;
+            _userLureDataService = userLureDataService;
+            _userBaitDataService = userBaitDataService;
+            _userFlyDataService = userFlyDataService;
+            _userRigDataService = userRigDataService;
+            _userVesselDataService = userVesselDataService;
+            _userConnectedTechDataService = userConnectedTechDataService;
+            _userBadgeDataService = userBadgeDataService;
+            _badgesService = badgesService;
+            _shareService = shareService;
+
+            _tripSyncedTcs = new TaskCompletionSource<object>();
+            _tripsFullySyncedListener = new MessageListener<TripsFullySyncedMessage>();
+
+            AirTempViewModel = new AirTemperatureGraphViewModel("Air Temperature");
+            AirPressureViewModel = new AirPressureGraphViewModel("Air Pressure");
+            WindSpeedViewModel = new WindSpeedGraphViewModel("Wind Speed");
+            WaterTempViewModel = new WaterTemperatureGraphViewModel("Water Temperature");
+            WaterDepthViewModel = new WaterDepthViewModel("Water Depth");
+            WaterGageHeightViewModel = new WaterGageHeightGraphViewModel("Gage Height");
+            WaterFlowViewModel = new WaterFlowGraphViewModel("Water Flow");
+        }
+
         private class AddGearToTripException : Exception
         {
             public AddGearToTripException(string message) : base(message)
@@ -135,6 +182,7 @@ namespace PelraRio.Common.ViewModels.Trips
             }
         }
 
+        private readonly MvxObservableCollection<BadgeGroupItemViewModel> _earnedBadgeGroupItemViewModels = new MvxObservableCollection<BadgeGroupItemViewModel>();
         private readonly MvxObservableCollection<DataCell> _tripStatisticViewModels = new MvxObservableCollection<DataCell>();
         /// <summary>
         /// Built afresh on every get, with badge groups first and statistics after. Callers must
@@ -300,7 +348,7 @@ namespace PelraRio.Common.ViewModels.Trips
                 // Start and End waypoints are not listed as photo tiles. The Start waypoint is
                 // still used for its gear snapshot in GetStartTripWaypoint.
                 var waypointsToShow = Waypoints
-                    .Where(w => w.WaypointType != WaypointType.Start && w.WaypointType != WaypointType.End)
+                    .Where(w => w.WaypointType != WaypointType.StartTrip && w.WaypointType != WaypointType.EndTrip)
                     .ToList();
 
                 // A waypoint with a photo shows the file from the user data folder and its image
@@ -886,45 +934,39 @@ namespace PelraRio.Common.ViewModels.Trips
             switch (item.Type)
             {
                 case GearType.Bait:
-                    var baitResult = await this.ShowViewModelForResult<BaitDetailsViewModel, GearDetailsBundle, GearDetailsResult<UserBait>>(new GearDetailsBundle(item.RecordId));
+                    var baitResult = await this.ShowViewModelForResult<BaitDetailsViewModel, GearDetailsBundle, GearDetailsResult<UserBait>>(new GearDetailsBundle(item.RecordId, true, true));
                     if (baitResult != null) HandleReturnFromGearDetails(item, baitResult.Item, baitResult.WasDeleted);
 
                     break;
 
                 case GearType.Fly:
-                    var flyResult = await this.ShowViewModelForResult<FlyDetailsViewModel, GearDetailsBundle, GearDetailsResult<UserFly>>(new GearDetailsBundle(item.RecordId));
+                    var flyResult = await this.ShowViewModelForResult<FlyDetailsViewModel, GearDetailsBundle, GearDetailsResult<UserFly>>(new GearDetailsBundle(item.RecordId, true, true));
                     if (flyResult != null) HandleReturnFromGearDetails(item, flyResult.Item, flyResult.WasDeleted);
 
                     break;
 
                 case GearType.Lure:
-                    var lureResult = await this.ShowViewModelForResult<LureDetailsViewModel, GearDetailsBundle, GearDetailsResult<UserLure>>(new GearDetailsBundle(item.RecordId));
+                    var lureResult = await this.ShowViewModelForResult<LureDetailsViewModel, GearDetailsBundle, GearDetailsResult<UserLure>>(new GearDetailsBundle(item.RecordId, true, true));
                     if (lureResult != null) HandleReturnFromGearDetails(item, lureResult.Item, lureResult.WasDeleted);
 
                     break;
 
                 case GearType.Vessel:
-                    var vesselResult = await this.ShowViewModelForResult<VesselDetailsViewModel, GearDetailsBundle, GearDetailsResult<UserVessel>>(new GearDetailsBundle(item.RecordId));
+                    var vesselResult = await this.ShowViewModelForResult<VesselDetailsViewModel, GearDetailsBundle, GearDetailsResult<UserVessel>>(new GearDetailsBundle(item.RecordId, true, true));
                     if (vesselResult != null) HandleReturnFromGearDetails(item, vesselResult.Item, vesselResult.WasDeleted);
 
                     break;
 
                 case GearType.Rig:
-                    var rigResult = await this.ShowViewModelForResult<RigDetailsViewModel, GearDetailsBundle, GearDetailsResult<UserRig>>(new GearDetailsBundle(item.RecordId));
+                    var rigResult = await this.ShowViewModelForResult<RigDetailsViewModel, GearDetailsBundle, GearDetailsResult<UserRig>>(new GearDetailsBundle(item.RecordId, true, true));
                     if (rigResult != null) HandleReturnFromGearDetails(item, rigResult.Item, rigResult.WasDeleted);
 
                     break;
 
                 case GearType.ConnectedTech:
-                    var connectedTechResult = await this.ShowViewModelForResult<ConnectedTechDetailsViewModel, GearDetailsBundle, GearDetailsResult<UserConnectedTech>>(new GearDetailsBundle(item.RecordId));
+                    var connectedTechResult = await this.ShowViewModelForResult<ConnectedTechDetailsViewModel, GearDetailsBundle, GearDetailsResult<UserConnectedTech>>(new GearDetailsBundle(item.RecordId, true, true));
                     if (connectedTechResult != null) HandleReturnFromGearDetails(item, connectedTechResult.Item, connectedTechResult.WasDeleted);
 
-                    break;
-
-                // These gear types have no details screen here, so tapping them does nothing.
-                case GearType.Brand:
-                case GearType.Tackle:
-                case GearType.DarkRig:
                     break;
             }
         });
@@ -977,7 +1019,7 @@ namespace PelraRio.Common.ViewModels.Trips
         {
             // The add-kayak tile is offered only for kayak trips, and this guard repeats that
             // check.
-            if (Trip.TripMode != JalvoTro.Shared.Enums.TripMode.Kayak)
+            if (Trip.TripMode != JalvoTro.Shared.Enums.TripMode.Paddle)
                 return;
 
             var selectKayakResult = await this.ShowViewModelForResult<SelectKayakViewModel, SelectKayakResult>();
@@ -997,7 +1039,7 @@ namespace PelraRio.Common.ViewModels.Trips
 
         private Waypoint GetStartTripWaypoint()
         {
-            var stuff = Waypoints.FirstOrDefault(w => w.WaypointType == WaypointType.Start)?.Id;
+            var stuff = Waypoints.FirstOrDefault(w => w.WaypointType == WaypointType.StartTrip)?.Id;
 
             if (stuff is null)
                 return null;
@@ -1019,7 +1061,7 @@ namespace PelraRio.Common.ViewModels.Trips
             if (gearSnapshot is null)
                 return false;
 
-            return Trip.TripMode == JalvoTro.Shared.Enums.TripMode.Kayak
+            return Trip.TripMode == JalvoTro.Shared.Enums.TripMode.Paddle
                 && gearSnapshot.UserVesselReference is null;
         }
 
@@ -1028,7 +1070,7 @@ namespace PelraRio.Common.ViewModels.Trips
             var bundle = new BadgeEarnedBundle(new Dictionary<UserBadge, ThemedExperienceData>
             {
                 { item.Item, ThemedExperienceData.ThemedExperienceForBrand(item.Item.Brand) }
-            });
+            }, false);
 
             return this.ShowViewModelAsync<Badges.BadgeEarnedViewModel, BadgeEarnedBundle>(bundle);
         });

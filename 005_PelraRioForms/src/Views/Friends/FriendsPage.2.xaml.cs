@@ -10,7 +10,6 @@ using Xamarin.Forms.Xaml;
 
 namespace PelraRio.Forms.Views.Friends
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class FriendsPage : ContentPageBase<FriendsViewModel>
     {
         [GeneratedCode("Xamarin.Forms.Build.Tasks.XamlG", "2.0.0.0")]
@@ -23,8 +22,8 @@ if (Xamarin.Forms.Xaml.Internals.XamlLoader.XamlFileProvider != null && Xamarin.
             Resources = resources;
             resources.SetAndLoadSource(new Uri("../../Styles/DefaultTheme.xaml;assembly=PelraRio.Forms", UriKind.RelativeOrAbsolute), "Styles/DefaultTheme.xaml", typeof(FriendsPage).GetTypeInfo().Assembly, null);
 
-            SetBinding(Page.TitleProperty, "Title");
-            SetBinding(VisualElement.BackgroundColorProperty, "ColorPalette.SecondaryBackgroundColor");
+            this.SetBinding(Page.TitleProperty, "Title");
+            this.SetBinding(VisualElement.BackgroundColorProperty, "ColorPalette.SecondaryBackgroundColor");
 
             var rootLayout = new StackLayout();
             rootLayout.SetBinding(VisualElement.BackgroundColorProperty, "ColorPalette.SecondaryBackgroundColor");

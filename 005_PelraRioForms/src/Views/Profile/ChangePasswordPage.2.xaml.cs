@@ -2,6 +2,7 @@
 using System;
 using System.Collections.Generic;
 using System.Reflection;
+using PelraRio.Common.ViewModels;
 using PelraRio.Common.ViewModels.Profile;
 using PelraRio.Forms.Effects;
 using Xamarin.CommunityToolkit.Behaviors;
@@ -26,7 +27,7 @@ namespace PelraRio.Forms.Views.Profile
         /// </summary>
         private void InitializeComponent()
         {
-            SetBinding(Page.TitleProperty, "Title");
+            this.SetBinding(Page.TitleProperty, "Title");
 
             var theme = new ResourceDictionary();
             theme.SetAndLoadSource(

@@ -1,3 +1,4 @@
+using PelraRio.Common.ViewModels;
 using PelraRio.Common.ViewModels.Profile;
 using Xamarin.Forms;
 using Xamarin.Forms.PlatformConfiguration;

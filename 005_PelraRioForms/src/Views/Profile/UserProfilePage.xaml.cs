@@ -29,7 +29,7 @@ namespace PelraRio.Forms.Views.Profile {
                 ViewModel.IsLocalUserProfileViewModel = true;
                 // The refresh is awaited before the flag change is raised, so bindings see the
                 // flag with refreshed data.
-                await (ViewModel as LocalUserProfileViewModel).RefreshProfileData();
+                await (ViewModel as LocalUserProfileViewModel).RefreshProfileData(System.Threading.CancellationToken.None);
             }
             else{
                 ViewModel.IsLocalUserProfileViewModel = false;

@@ -4,7 +4,6 @@ using Xamarin.Forms.Xaml;
 
 namespace PelraRio.Forms.Views.Trip
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class StartTripPage : ContentPageBase<StartTripViewModel>
     {
         private void HideKeyboard()

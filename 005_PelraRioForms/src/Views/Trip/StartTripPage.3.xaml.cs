@@ -5,7 +5,6 @@ using Xamarin.Forms.Xaml;
 
 namespace PelraRio.Forms.Views.Trip
 {
-    [Xamarin.Forms.Xaml.XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class StartTripPage : ContentPageBase<PelraRio.Common.ViewModels.FishMode.StartTrip.StartTripViewModel>
     {
         private static readonly Color SelectedColor = Color.FromHex("#0E61F9");

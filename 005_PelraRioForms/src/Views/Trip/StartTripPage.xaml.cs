@@ -1,5 +1,6 @@
 using PelraRio.Common.ViewModels.FishMode.StartTrip;
 using Xamarin.Forms;
+using Xamarin.Forms.PlatformConfiguration;
 using Xamarin.Forms.PlatformConfiguration.iOSSpecific;
 using Xamarin.Forms.Xaml;
 
@@ -12,7 +13,7 @@ namespace PelraRio.Forms.Views.Trip
         {
             InitializeComponent();
             // Applies on iOS only; other platforms ignore this setting.
-            Page.SetUseSafeArea(On<iOS>(), true);
+            Xamarin.Forms.PlatformConfiguration.iOSSpecific.Page.SetUseSafeArea(On<iOS>(), true);
         }
 
         protected override void OnAppearing()

@@ -246,7 +246,7 @@ namespace LorveNex.Droid.Mapping.GMaps
             _baseMap = mapStyle switch
             {
                 BaseMap.Satellite => GoogleMap.MapTypeSatellite,
-                BaseMap.Terrain => GoogleMap.MapTypeTerrain,
+                BaseMap.Topographic => GoogleMap.MapTypeTerrain,
                 _ => _baseMap
             };
 

@@ -7,7 +7,7 @@ using System;
 
 namespace LorveNex.Droid.UI.Adapter
 {
-    public class MixedGridRecyclerAdapter : ZaldevanRecyclerAdapter, IMixedGridLayoutDelegate
+    public class MixedGridRecyclerAdapter : AnglrRecyclerAdapter, IMixedGridLayoutDelegate
     {
         public MixedGridRecyclerAdapter (IMvxAndroidBindingContext bindingContext, Func< View, IMvxAndroidBindingContext, MvxRecyclerViewHolder> createViewHolderFunc) : base (bindingContext, createViewHolderFunc)
         {

@@ -106,7 +106,7 @@ namespace LorveNex.Droid.UI.AnglrVision
                 (itemView, bindingContext) => new DetectedImageViewHolder(itemView, bindingContext));
             _recyclerAdapter.RegisterAdapterDataObserver(new DetectedImageRecyclerAdapterDataObserver(_imageRecyclerView));
             _imageRecyclerView.Adapter = _recyclerAdapter;
-            _imageRecyclerView.SetLayoutManager(new AnglrGridLayoutManager(this, 4));
+            _imageRecyclerView.SetLayoutManager(new ZaldevanGridLayoutManager(this, 4));
         }
 
         protected override void OnResume()

@@ -45,7 +45,7 @@ namespace LorveNex.Droid.UI.AnglrVision
             _recyclerAdapter = new AnglrRecyclerAdapter(MvxAndroidBindingContext, (v, c) => new TripItemViewHolder(v, c));
             _recyclerView.Adapter = _recyclerAdapter;
             // Trip tiles are laid out as a two-column grid.
-            _recyclerView.SetLayoutManager(new AnglrGridLayoutManager(Context, 2));
+            _recyclerView.SetLayoutManager(new ZaldevanGridLayoutManager(Context, 2));
             // Cancel closes the whole flow through the container activity's view model, not just
             // this fragment.
             _cancelButton.Click += async (sender, e) => await GoBack();

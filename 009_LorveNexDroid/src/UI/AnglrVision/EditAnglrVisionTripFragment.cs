@@ -59,7 +59,7 @@ namespace LorveNex.Droid.UI.AnglrVision
             // non-reversed strip.
             _recyclerAdapter = new AnglrRecyclerAdapter(MvxAndroidBindingContext, (v, c) => new VisionTripCatchPhotoViewHolder(v, c));
             _recyclerView.Adapter = _recyclerAdapter;
-            _recyclerView.SetLayoutManager(new AnglrLinearLayoutManager(Context, LinearLayoutManager.Horizontal, false));
+            _recyclerView.SetLayoutManager(new ZaldevanLinearLayoutManager(Context, LinearLayoutManager.Horizontal, false));
             // These TextViews show FontAwesome glyphs rather than words, so they need the icon
             // typeface.
             _tripLocationGlypthTextView.Typeface = FontAwesome;

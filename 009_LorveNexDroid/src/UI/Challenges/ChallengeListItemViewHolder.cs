@@ -11,12 +11,9 @@ using Android.Content.Res;
 using Esri.ArcGISRuntime.Geometry;
 using Android.Graphics;
 using Esri.ArcGISRuntime;
-using LorveNex.Droid.UI.MapComponents;
 using Esri.ArcGISRuntime.Symbology;
 using Esri.ArcGISRuntime.Security;
-using PelraRio.Common.Helpers;
 using Android.Util;
-using PelraRio.Common.Web.Services;
 using Esri.ArcGISRuntime.Data;
 
 namespace LorveNex.Droid.UI.Challenges

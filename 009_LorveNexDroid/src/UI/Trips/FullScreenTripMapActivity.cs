@@ -82,7 +82,7 @@ namespace LorveNex.Droid.UI.Trips
             // change from the binding.
             _photoRecyclerAdapter.RegisterAdapterDataObserver(new TripReplayPhotoRecyclerAdapterDataObserver(_photoRecyclerView));
             _photoRecyclerView.Adapter = _photoRecyclerAdapter;
-            _photoRecyclerView.SetLayoutManager(new AnglrLinearLayoutManager(this, LinearLayoutManager.Horizontal, false));
+            _photoRecyclerView.SetLayoutManager(new ZaldevanLinearLayoutManager(this, LinearLayoutManager.Horizontal, false));
 
             // Set up the map
             _mapView.OnCreate(null);

@@ -32,13 +32,13 @@ namespace LorveNex.Droid.UI.Trips
     {
         // Make sure to have this be protected for other fragments to use
         protected override TextView BackButtonTextView => _backButtonTextView;
-        protected override ZaldevanMapView MapView => _mapView;
+        protected override AnglrMapView MapView => _mapView;
 
         // Views initialized through FindViewById at runtime, so they do not need to have explicit getters
         private AppBarLayout _appBarLayout;
         private TextView _titleTextView;
         private TextView _backButtonTextView;
-        private ZaldevanMapView _mapView;
+        private AnglrMapView _mapView;
         private Button _replayButton;
         private Button _fullScreenButton;
         private TabLayout _viewPagerTabBar;
@@ -63,10 +63,10 @@ namespace LorveNex.Droid.UI.Trips
         /// Kept in fields so SetupModelBindings can bind each adapter's ItemsSource and ItemClick;
         /// it runs after OnCreateView has built them.
         /// </summary>
-        private ZaldevanRecyclerAdapter _weatherDataAdapter;
+        private AnglrRecyclerAdapter _weatherDataAdapter;
         private TripStatisticsRecyclerAdapter _statisticsDataAdapter;
-        private ZaldevanRecyclerAdapter _photosDataAdapter;
-        private ZaldevanRecyclerAdapter _gearDataAdapter;
+        private AnglrRecyclerAdapter _photosDataAdapter;
+        private AnglrRecyclerAdapter _gearDataAdapter;
 
         /// <summary>
         /// Each helper pairs an interaction from the view model with the map step it triggers. A
@@ -97,7 +97,7 @@ namespace LorveNex.Droid.UI.Trips
             _appBarLayout = view.FindViewById<AppBarLayout>(Resource.Id.appBarLayout);
             _titleTextView = view.FindViewById<TextView>(Resource.Id.titleTextView);
             _backButtonTextView = view.FindViewById<TextView>(Resource.Id.backButtonTextView);
-            _mapView = view.FindViewById<ZaldevanMapView>(Resource.Id.mapView);
+            _mapView = view.FindViewById<AnglrMapView>(Resource.Id.mapView);
             _replayButton = view.FindViewById<Button>(Resource.Id.replayButton);
             _fullScreenButton = view.FindViewById<Button>(Resource.Id.fullScreenButton);
             _viewPagerTabBar = view.FindViewById<TabLayout>(Resource.Id.viewPagerTabBar);
@@ -183,18 +183,18 @@ namespace LorveNex.Droid.UI.Trips
 
             // Each adapter receives a factory that wraps a view and binding context in the view
             // holder for its row type.
-            _weatherDataAdapter = new ZaldevanRecyclerAdapter(androidBindingContext, (v, c) =>
+            _weatherDataAdapter = new AnglrRecyclerAdapter(androidBindingContext, (v, c) =>
                 new TripConditionsWeatherItemViewHolder(v, c));
             _weatherRecyclerView.Adapter = _weatherDataAdapter;
 
             _statisticsDataAdapter = new TripStatisticsRecyclerAdapter(androidBindingContext);
             _statisticsRecyclerView.Adapter = _statisticsDataAdapter;
 
-            _photosDataAdapter = new ZaldevanRecyclerAdapter(androidBindingContext, (v, c) =>
+            _photosDataAdapter = new AnglrRecyclerAdapter(androidBindingContext, (v, c) =>
                 new TripPhotoViewHolder(v, c));
             _waypointsRecyclerView.Adapter = _photosDataAdapter;
 
-            _gearDataAdapter = new ZaldevanRecyclerAdapter(androidBindingContext, (v, c) =>
+            _gearDataAdapter = new AnglrRecyclerAdapter(androidBindingContext, (v, c) =>
                 new TripGearViewHolder(v, c));
             _gearRecyclerView.Adapter = _gearDataAdapter;
         }

@@ -12,7 +12,6 @@ using MvvmCross.Platforms.Android.Presenters.Attributes;
 using MvvmCross.Platforms.Android.Views.Fragments;
 using MvvmCross.ViewModels;
 using MvvmCross.Plugin.Location;
-using MvvmCross.Logging;
 
 namespace LorveNex.Droid.UI.Trips
 {

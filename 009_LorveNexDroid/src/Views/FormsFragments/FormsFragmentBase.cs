@@ -46,7 +46,7 @@ namespace LorveNex.Droid.Views.FormsFragments
                            .Commit();
         }
 
-        public override View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState)
+        public override Android.Views.View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState)
         {
             base.OnCreateView(inflater, container, savedInstanceState);
 
@@ -77,7 +77,7 @@ namespace LorveNex.Droid.Views.FormsFragments
             return Resource.Layout.fragment_formsfragmentcontainer;
         }
 
-        void SetupForms(Bundle bundle)
+        internal static void SetupForms(Bundle bundle)
         {
             // Temporarily Forms is not initialized.  Having Forms in a non-primary Activity
             // results in some crashes (resource not found).  https://stackoverflow.com/questions/55087298

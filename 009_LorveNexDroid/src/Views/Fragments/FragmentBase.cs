@@ -10,11 +10,8 @@ using MvvmCross.Platforms.Android.Binding.BindingContext;
 using MvvmCross.Platforms.Android.Binding.Views;
 using MvvmCross.ViewModels;
 using PelraRio.Common.ViewModels;
-using LorveNex.Droid.Toggles;
 using PelraRio.Common;
 using LorveNex.Droid.UI;
-using MvvmCross.Binding.Bindings.Target.Construction;
-using PelraRio.Common.Models.MarineTraffic;
 using MvvmCross;
 using PelraRio.Common.Models.Interaction;
 using Android.Widget;
@@ -25,7 +22,6 @@ using Plugin.Permissions;
 using AndroidX.ConstraintLayout.Widget;
 using Android.Content;
 using Android.Content.PM;
-using LorveNex.Droid.Views.Activities;
 
 namespace LorveNex.Droid.Views.Fragments
 {

@@ -7,7 +7,6 @@ using Android.Views;
 using Android.Widget;
 using PelraRio.Common.ViewModels.FishMode;
 using AndroidX.RecyclerView.Widget;
-using LorveNex.Droid.Toggles;
 using LorveNex.Droid.UI.Adapter;
 using LorveNex.Droid.UI.Adapter.Maps.ViewHolders;
 using LorveNex.Droid.Views.LayoutManagers;
@@ -17,7 +16,6 @@ using MvvmCross.DroidX.RecyclerView.ItemTemplates;
 using MvvmCross.Platforms.Android;
 using MvvmCross.Platforms.Android.Binding.BindingContext;
 using MvvmCross.Platforms.Android.Presenters.Attributes;
-using WebApiStandard.BusinessLogic.Models;
 
 namespace LorveNex.Droid.Views.Fragments
 {
@@ -44,8 +42,8 @@ namespace LorveNex.Droid.Views.Fragments
             _mapLayersRecyclerView = view.FindViewById<MvxRecyclerView>(Resource.Id.mapLayersRecyclerview);
 
             // Base maps scroll sideways in one row, and layers are a vertical list.
-            _baseMapsRecyclerView.SetLayoutManager(new AnglrLinearLayoutManager(Context, LinearLayoutManager.Horizontal, false));
-            _mapLayersRecyclerView.SetLayoutManager(new AnglrLinearLayoutManager(Context, LinearLayoutManager.Vertical, false));
+            _baseMapsRecyclerView.SetLayoutManager(new ZaldevanLinearLayoutManager(Context, LinearLayoutManager.Horizontal, false));
+            _mapLayersRecyclerView.SetLayoutManager(new ZaldevanLinearLayoutManager(Context, LinearLayoutManager.Vertical, false));
 
             // The adapter is built here so SetupModelBindings, which runs later from
             // OnViewCreated, can bind to it.

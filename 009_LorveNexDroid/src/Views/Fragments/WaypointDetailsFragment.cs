@@ -5,7 +5,6 @@ using Android.Text;
 using Android.Views;
 using Android.Views.InputMethods;
 using Android.Widget;
-using PelraRio.Common.Enums;
 using PelraRio.Common.Models.Enums;
 using PelraRio.Common.ViewModels.FishMode;
 using LorveNex.Droid.Views.Subviews;

@@ -93,10 +93,13 @@ namespace LorveNex.Droid.Views.Subviews
             AddView(child);
         }
 
+        private int? _selectedIndex;
         public int? SelectedIndex
         {
+            get => _selectedIndex;
             set
             {
+                _selectedIndex = value;
                 // Null does nothing; the value must index a drawn segment, and checking it also
                 // fires the command.
                 if (value.HasValue) ((RadioButton) GetChildAt(value.Value)).Checked = true;

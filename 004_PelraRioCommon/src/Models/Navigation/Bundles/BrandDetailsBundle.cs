@@ -20,7 +20,7 @@ namespace PelraRio.Common.Models.Navigation.Bundles
         /// <summary>
         /// Filter narrows what the brand details screen shows to one gear type.
         /// </summary>
-        public BrandDetailsBundle(Brand brand, GearType filter)
+        public BrandDetailsBundle(Brand brand, GearType filter = null)
         {
             Brand = brand;
             Filter = filter;

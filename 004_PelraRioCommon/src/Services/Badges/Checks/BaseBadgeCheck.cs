@@ -131,13 +131,13 @@ namespace PelraRio.Common.Services.Badges.Checks
         {
             switch (BadgeType)
             {
-                case BadgeType.CatchShare:
+                case BadgeType.TotalSharedCatches:
                     return shareStats.CatchSharesByBrand;
-                case BadgeType.GearShare:
+                case BadgeType.TotalSharedGear:
                     return shareStats.GearSharesByBrand;
-                case BadgeType.TripShare:
+                case BadgeType.TotalSharedTrips:
                     return shareStats.TripSharesByBrand;
-                case BadgeType.WaypointShare:
+                case BadgeType.TotalSharedWaypoints:
                     return shareStats.WaypointSharesByBrand;
                 default:
                     throw new System.NotImplementedException($"don't know what to do with {BadgeType} in {nameof(BaseSharesBadgeCheck)}.{nameof(SharesByBrandForBadgeType)}");
@@ -152,13 +152,13 @@ namespace PelraRio.Common.Services.Badges.Checks
         {
             switch (BadgeType)
             {
-                case BadgeType.CatchShare:
+                case BadgeType.TotalSharedCatches:
                     return shareStats.TotalCatchShares;
-                case BadgeType.GearShare:
+                case BadgeType.TotalSharedGear:
                     return shareStats.TotalGearShares;
-                case BadgeType.TripShare:
+                case BadgeType.TotalSharedTrips:
                     return shareStats.TotalTripShares;
-                case BadgeType.WaypointShare:
+                case BadgeType.TotalSharedWaypoints:
                     return shareStats.TotalWaypointShares;
                 default:
                     throw new System.NotImplementedException($"don't know whar to do with {BadgeType} in {nameof(BaseSharesBadgeCheck)}.{nameof(TotalSharesForBadgeType)}");

@@ -7,6 +7,6 @@ namespace PelraRio.Common.Services.Badges.Checks
     /// </summary>
     public class CatchSharesCheck : BaseSharesBadgeCheck
     {
-        public override BadgeType BadgeType => BadgeType.CatchShare;
+        public override BadgeType BadgeType => BadgeType.TotalSharedCatches;
     }
 }

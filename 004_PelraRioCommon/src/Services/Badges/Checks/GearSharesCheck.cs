@@ -7,6 +7,6 @@ namespace PelraRio.Common.Services.Badges.Checks
     /// </summary>
     public class GearSharesCheck : BaseSharesBadgeCheck
     {
-        public override BadgeType BadgeType => BadgeType.GearShare;
+        public override BadgeType BadgeType => BadgeType.TotalSharedGear;
     }
 }

@@ -15,7 +15,7 @@ namespace PelraRio.Common.Services.Badges.Checks
     /// </summary>
     public class NumberOfCatchesCheck : BaseBadgeCheckByWaypoint
     {
-        public override BadgeType BadgeType => BadgeType.Catch;
+        public override BadgeType BadgeType => BadgeType.TotalCatches;
         private readonly WaypointDataService _waypointDataService;
 
         public NumberOfCatchesCheck(WaypointDataService waypointDataService)
@@ -33,7 +33,7 @@ namespace PelraRio.Common.Services.Badges.Checks
                 ServiceResult<Waypoint[]> wpResult;
                 using (new LoggingStopwatch("CatchCheck GetWaypointsByType"))
                 {
-                    wpResult = _waypointDataService.GetWaypointsShallow(WaypointType.CatchWaypoint);
+                    wpResult = _waypointDataService.GetWaypointsShallow(WaypointType.Catch);
                 }
                 if (wpResult.Failure)
                 {
@@ -85,7 +85,7 @@ namespace PelraRio.Common.Services.Badges.Checks
             // Brand waypoints can include other waypoint types; only catches count. This list is
             // not re-sorted, so the order comes from the dictionary's sequence.
             var catchWaypoints = allWaypoints
-                .Where(w => w.WaypointType == WaypointType.CatchWaypoint).ToList();
+                .Where(w => w.WaypointType == WaypointType.Catch).ToList();
 
             var results = new List<BadgeCheckResult>();
             foreach (var level in levels)

@@ -24,7 +24,7 @@ namespace PelraRio.Common.Services.Badges.Checks
             _waypointRepository = waypointRepository;
         }
 
-        public override BadgeType BadgeType => BadgeType.NumberOfSpecies;
+        public override BadgeType BadgeType => BadgeType.TotalSpeciesCaught;
 
         protected override List<BadgeCheckResult> CheckForZaldevanBadge(List<int> levels, Brand manufacturer, UserBadge[] earnedBadges)
         {

@@ -11,9 +11,9 @@ namespace PelraRio.Common.Services.Badges.Checks
     /// </summary>
     public class NumberOfTripsByFootCheck : BaseTripModeBadgeCheck
     {
-        protected override TripMode? ModeFilter => TripMode.Foot;
+        protected override TripMode? ModeFilter => TripMode.OnFoot;
 
-        public override BadgeType BadgeType => BadgeType.NumberOfTripsByFoot;
+        public override BadgeType BadgeType => BadgeType.TotalTripsOnFoot;
 
         public NumberOfTripsByFootCheck(TripDataService tripDataService) : base(tripDataService) { }
     }

@@ -13,7 +13,7 @@ namespace PelraRio.Common.Services.Badges.Checks
     {
         protected override TripMode? ModeFilter => TripMode.Motor;
 
-        public override BadgeType BadgeType => BadgeType.NumberOfTripsByMotor;
+        public override BadgeType BadgeType => BadgeType.TotalTripsByMotor;
 
         public NumberOfTripsByMotorCheck(TripDataService tripDataService) : base(tripDataService) { }
     }

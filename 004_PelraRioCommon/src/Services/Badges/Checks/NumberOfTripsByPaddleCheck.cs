@@ -13,7 +13,7 @@ namespace PelraRio.Common.Services.Badges.Checks
     {
         protected override TripMode? ModeFilter => TripMode.Paddle;
 
-        public override BadgeType BadgeType => BadgeType.NumberOfTripsByPaddle;
+        public override BadgeType BadgeType => BadgeType.TotalTripsByPaddle;
 
         public NumberOfTripsByPaddleCheck(TripDataService tripDataService) : base(tripDataService) { }
     }

@@ -13,7 +13,7 @@ namespace PelraRio.Common.Services.Badges.Checks
         /// </summary>
         protected override TripMode? ModeFilter => null;
 
-        public override BadgeType BadgeType => BadgeType.NumberOfTrips;
+        public override BadgeType BadgeType => BadgeType.TotalTrips;
 
         public NumberOfTripsCheck(TripDataService tripDataService) : base(tripDataService) { }
     }

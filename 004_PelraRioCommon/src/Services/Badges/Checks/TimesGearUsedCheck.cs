@@ -17,7 +17,7 @@ namespace PelraRio.Common.Services.Badges.Checks
     {
         private readonly WaypointRepository _waypointRepository;
 
-        public override BadgeType BadgeType => BadgeType.TimesGearUsed;
+        public override BadgeType BadgeType => BadgeType.TotalGearUsed;
 
         public TimesGearUsedCheck(WaypointRepository waypointRepository)
         {

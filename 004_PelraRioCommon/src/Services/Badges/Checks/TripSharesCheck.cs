@@ -9,6 +9,6 @@ namespace PelraRio.Common.Services.Badges.Checks
     /// </summary>
     public class TripSharesCheck : BaseSharesBadgeCheck
     {
-        public override BadgeType BadgeType => BadgeType.TripShares;
+        public override BadgeType BadgeType => BadgeType.TotalSharedTrips;
     }
 }

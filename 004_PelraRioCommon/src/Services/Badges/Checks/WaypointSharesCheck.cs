@@ -9,6 +9,6 @@ namespace PelraRio.Common.Services.Badges.Checks
     /// </summary>
     public class WaypointSharesCheck : BaseSharesBadgeCheck
     {
-        public override BadgeType BadgeType => BadgeType.WaypointShares;
+        public override BadgeType BadgeType => BadgeType.TotalSharedWaypoints;
     }
 }

@@ -19,7 +19,7 @@ namespace PelraRio.Common.Services.Data.Gear
             if (gearFamFetch.Failure)
                 return ServiceResult<Bait[]>.IsFailure(gearFamFetch);
 
-            var gearTypeRequest = GetGearType(JalvoTro.Shared.Enums.GearType.Bait);
+            var gearTypeRequest = GetGearType((int)JalvoTro.Shared.Enums.GearType.Bait);
             if (gearTypeRequest.Failure)
                 return ServiceResult<Bait[]>.IsFailure(gearTypeRequest);
 

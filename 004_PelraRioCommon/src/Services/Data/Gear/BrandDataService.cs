@@ -42,7 +42,7 @@ namespace PelraRio.Common.Services.Data.Gear
         /// </summary>
         public ServiceResult<Gear.Brand> GetVesselManufacturerByTypeAndName(VesselType type, string name)
         {
-            var brands = GetAllForGearType(GearType.VesselRod);
+            var brands = GetAllForGearType(GearType.Vessel);
             if (brands.Failure)
             {
                 return ServiceResult<Gear.Brand>.IsFailure(brands.FailureMessage);

@@ -51,7 +51,7 @@ namespace PelraRio.Common.Services.Data.Gear
                 return ServiceResult<Gear.Fly>.IsFailure(gearFamily.FailureMessage);
             }
 
-            var gearTypeResult = GetGearType((int)GearType.Fly);
+            var gearTypeResult = GetGearType((int)JalvoTro.Shared.Enums.GearType.Fly);
             if (gearTypeResult.Failure)
             {
                 return ServiceResult<Gear.Fly>.IsFailure(gearTypeResult);

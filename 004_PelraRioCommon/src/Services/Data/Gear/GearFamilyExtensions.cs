@@ -50,8 +50,8 @@ namespace PelraRio.Common.Services.Data.Gear
 		/// Shared by the family and Line mappings so both copy the same fields. Fields not set here
 		/// keep their defaults in the target.
 		/// </summary>
-		public static void CopyCommonFields(BaseEntity dataGearFamily, Domain.Gear.GearFamily domainGearFamily, Brand domainBrand,
-			GearType domainGearType, GearCategory domainGearCategory)
+		public static void CopyCommonFields(this BaseEntity dataGearFamily, Domain.Gear.GearFamily domainGearFamily, Brand domainBrand,
+			GearType domainGearType, GearCategory domainGearCategory = null)
 		{
 			domainGearFamily.Id = dataGearFamily.Id;
 			domainGearFamily.Deleted = dataGearFamily.DeletedDto.ToNullableDto();

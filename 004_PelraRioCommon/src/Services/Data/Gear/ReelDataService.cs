@@ -98,7 +98,7 @@ namespace PelraRio.Common.Services.Data.Gear
 
             // The projection is lazy, so SearchableProduct objects are built each time the result
             // is enumerated.
-            return ServiceResult<IEnumerable<SearchableProduct>>.IsSuccess(reelsRequest.Payload.Select(i => new SearchableProduct(i.Id, i.Brand, i.Model)));
+            return ServiceResult<IEnumerable<SearchableProduct>>.IsSuccess(reelsRequest.Payload.Select(i => new SearchableProduct(i.id, i.name, i.imageUrl)));
         }
 
         /// <summary>

@@ -203,7 +203,7 @@ namespace PelraRio.Common.Services.Data.Gear
             if (rodsRequest.Failure)
                 return ServiceResult<IEnumerable<SearchableProduct>>.IsFailure(rodsRequest.FailureMessage);
 
-            return ServiceResult<IEnumerable<SearchableProduct>>.IsSuccess(rodsRequest.Payload.Select(i => new SearchableProduct(i.Id, i.Brand, i.Model)));
+            return ServiceResult<IEnumerable<SearchableProduct>>.IsSuccess(rodsRequest.Payload.Select(i => new SearchableProduct(i.id, i.name, i.imageUrl)));
         }
 
         /// <summary>

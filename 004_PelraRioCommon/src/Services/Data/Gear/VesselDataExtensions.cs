@@ -35,7 +35,7 @@ namespace PelraRio.Common.Services.Data.Gear
 
             Vessel toVessel = new Vessel
             {
-                Type = VesselType.Recreational
+                Type = VesselType.Kayak
             };
             data.CopyCommonFields(toVessel, domainBrand, domainGearType);
             return toVessel;

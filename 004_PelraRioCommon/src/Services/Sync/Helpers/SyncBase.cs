@@ -104,7 +104,7 @@ namespace PelraRio.Common.Services.Sync.Helpers
 
         protected readonly TRepo Repository;
 
-        public virtual async Task<(bool successful, bool downloadedAny)> DownloadIfNeeded(DateTimeOffset thisSync, bool shouldDownload, CancellationToken cancellationToken = default)
+        public virtual async Task<(bool Succeeded, bool TriggerBadgeChecks)> DownloadIfNeeded(DateTimeOffset thisSync, bool shouldDownload, CancellationToken cancellationToken = default)
         {
             cancellationToken.ThrowIfCancellationRequested();
 

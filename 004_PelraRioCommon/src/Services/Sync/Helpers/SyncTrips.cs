@@ -86,12 +86,12 @@ namespace PelraRio.Common.Services.Sync.Helpers
             var participantsResult = _tripParticipantRepository.GetParticipants(item.Id);
             if (participantsResult.Failure)
             {
-                return ApiServiceResult<TripModel>.From(participantsResult);
+                return ApiServiceResult.From(participantsResult);
             }
             ApiServiceResult<TripModel> res = await ApiService.SaveTrip(item, participantsResult.Payload, cancelToken);
             if (res.Failure && res.StatusCode != HttpStatusCode.Conflict)
             {
-                return ApiServiceResult<TripModel>.From(res);
+                return ApiServiceResult.From(res);
             }
 
             // A conflict response still carries the server's copy, so the id check runs for both
@@ -99,7 +99,7 @@ namespace PelraRio.Common.Services.Sync.Helpers
             // before anything is saved.
             if (res.Payload.TripId == 0)
             {
-                return ApiServiceResult<TripModel>.IsFailure("ServerId is zero!");
+                return ApiServiceResult.IsFailure("ServerId is zero!");
             }
             if (res.StatusCode == HttpStatusCode.Conflict)
             {
@@ -128,7 +128,7 @@ namespace PelraRio.Common.Services.Sync.Helpers
                 // Clearing ServerId as well means the next pass sends this trip again as unlinked
                 // instead of trusting an id that was never stored locally.
                 item.ServerId = null;
-                return ApiServiceResult<TripModel>.From(localSaveResult);
+                return ApiServiceResult.From(localSaveResult);
             }
             // Conflict is the only case where the local copy was replaced by server values, so it
             // is the only case announced here. A normal upload changes nothing the UI shows except
@@ -137,15 +137,15 @@ namespace PelraRio.Common.Services.Sync.Helpers
             {
                 if (item.Deleted != null)
                 {
-                    _messenger.Publish(new TripsSyncedMessage(this, newItems: null, updatedItems: null, deletedItems: new[] { item }));
+                    _messenger.Publish(new TripsSyncedMessage(this, newTrips: null, updatedTrips: null, deletedTrips: new[] { item }));
                 }
                 else
                 {
-                    _messenger.Publish(new TripsSyncedMessage(this, newItems: null, updatedItems: new[] { item }, deletedItems: null));
+                    _messenger.Publish(new TripsSyncedMessage(this, newTrips: null, updatedTrips: new[] { item }, deletedTrips: null));
                 }
             }
 
-            return ApiServiceResult<TripModel>.IsSuccess(System.Net.HttpStatusCode.OK);
+            return ApiServiceResult.IsSuccess(System.Net.HttpStatusCode.OK);
         }
 
         protected override void DownloadNotNeeded()
@@ -292,7 +292,7 @@ namespace PelraRio.Common.Services.Sync.Helpers
             var now = DateTimeOffset.Now;
 
             trip.ActiveTime = model.ActiveTime;
-            trip.CreatedByAnglrVision = model.CreatedByAnglrVision;
+            trip.CreatedByZaldevanVision = model.CreatedByZaldevanVision;
             // Ticks and Dto strings are kept in pairs; the string form keeps the offset that bare
             // ticks drop.
             trip.Deleted = model.Deleted?.Ticks;
@@ -371,7 +371,7 @@ namespace PelraRio.Common.Services.Sync.Helpers
             var tripResult = TripRepository.GetTrip(item.TripId);
             if (tripResult.Failure)
             {
-                return ApiServiceResult<TripModel>.From(tripResult);
+                return ApiServiceResult.From(tripResult);
             }
 
             // Reports success without uploading and leaves ShouldSync set, so the record is
@@ -385,12 +385,12 @@ namespace PelraRio.Common.Services.Sync.Helpers
             ApiServiceResult<TripTimeTrackModel> res = await ApiService.SaveTripTimeTracking(item, tripResult.Payload, cancelToken);
             if (res.Failure)
             {
-                return ApiServiceResult<TripModel>.From(res);
+                return ApiServiceResult.From(res);
             }
 
             if (res.Payload.Id == 0)
             {
-                return ApiServiceResult<TripModel>.IsFailure("ServerId is zero!");
+                return ApiServiceResult.IsFailure("ServerId is zero!");
             }
             if (item.ServerId == null)
             {
@@ -404,7 +404,7 @@ namespace PelraRio.Common.Services.Sync.Helpers
                 // Restored so the record is picked up again on the next pass.
                 item.ShouldSync = true;
                 item.ServerId = null;
-                return ApiServiceResult<TripTimeTrackModel>.From(localSaveResult);
+                return ApiServiceResult.From(localSaveResult);
             }
 
             return ApiServiceResult.IsSuccess(HttpStatusCode.OK);

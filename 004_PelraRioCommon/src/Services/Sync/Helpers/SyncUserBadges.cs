@@ -26,7 +26,7 @@ namespace PelraRio.Common.Services.Sync.Helpers
 
             // The API doesn't have a trip id, it uses a trip server id. We will store one in our database.
             // Lets look up the corresponding trip ids from our local database.
-            var tripsResult = TripRepository.GetTripsByServerIds(items.Where(i => i.TripId.HasValue).Select(i => i.TripId.Value));
+            var tripsResult = TripRepository.GetTripsByServerIds(items.Where(i => i.TripId.HasValue).Select(i => (long)i.TripId.Value));
             if (tripsResult.Failure)
                 return false;
             var trips = tripsResult.Payload;
@@ -119,7 +119,7 @@ namespace PelraRio.Common.Services.Sync.Helpers
                 // The trip has not reached the server, so the badge cannot name it there. Success
                 // is returned without clearing ShouldSync, so the badge is sent again on a later
                 // sync.
-                return ApiServiceResult.IsSuccess();
+                return ApiServiceResult.IsSuccess(System.Net.HttpStatusCode.OK);
 
             }
             
@@ -153,7 +153,7 @@ namespace PelraRio.Common.Services.Sync.Helpers
                 return ApiServiceResult.From(localSaveResult);
             }
 
-            return ApiServiceResult.IsSuccess();
+            return ApiServiceResult.IsSuccess(System.Net.HttpStatusCode.OK);
         }
 
         protected override ServiceResult UpdateLocalRecord(UserBadge item)

@@ -136,7 +136,7 @@ namespace PelraRio.Common.ViewModels.FishMode.CatchFish
             // Save Catch
             if (Catch?.Id != null)
             {
-                var saveResult = TripService.UpdateCatch((long) Catch.Id, _notesItem?.FieldValue, _weightItem?.FieldValue, _lengthItem?.FieldValue, Catch.SubSpeciesId, CatchPhoto, CatchWaypoint.GearSnapshot);
+                var saveResult = TripService.UpdateCatch((int) Catch.Id, _notesItem?.FieldValue, _weightItem?.FieldValue, _lengthItem?.FieldValue, Catch.SubSpeciesId, CatchPhoto, CatchWaypoint.GearSnapshot);
 
                 if (saveResult.Failure)
                 {

@@ -40,7 +40,7 @@ namespace PelraRio.Common.ViewModels.FishMode.StartTrip
             BadgeCount = badgeCount;
             ConnectedDevicesCommand = connectedDevicesCommand;
 
-            // Tracker, Bullseye_Halo and Bullseye_Pro set only an image, so their DisplayName
+            // Tracker, RalvitorBullseye and BullseyePro set only an image, so their DisplayName
             // stays null and ImageHeight stays 0; any other enum value gets no image either.
             switch (deviceType)
             {
@@ -65,11 +65,11 @@ namespace PelraRio.Common.ViewModels.FishMode.StartTrip
                     ImageHeight = 44;
                     break;
 
-                case ConnectedDeviceTypeEnum.Bullseye_Halo:
+                case ConnectedDeviceTypeEnum.RalvitorBullseye:
                     ImageName = "ralvitor_bullseye";
                     break;
 
-                case ConnectedDeviceTypeEnum.Bullseye_Pro:
+                case ConnectedDeviceTypeEnum.BullseyePro:
                     ImageName = "bullseye_pro";
                     break;
             }

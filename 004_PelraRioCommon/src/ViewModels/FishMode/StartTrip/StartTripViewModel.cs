@@ -120,7 +120,7 @@ namespace PelraRio.Common.ViewModels.FishMode.StartTrip
 			|| _trip.Name != this.TripName
 			|| string.Compare(_trip.Notes, this.Notes == "" ? null : this.Notes) != 0;
 
-		private JalvoTro.Shared.Enums.Permissions _permissions = Permissions.Unsaved;
+		private JalvoTro.Shared.Enums.Permissions _permissions = JalvoTro.Shared.Enums.Permissions.Private;
 
 		public JalvoTro.Shared.Enums.Permissions Permissions
 		{
@@ -488,7 +488,7 @@ namespace PelraRio.Common.ViewModels.FishMode.StartTrip
 				else
 				{
 					_currentGearService.ClearVessel();
-					if (this.ModeSelectionViewModel.SelectedTripMode == TripMode.Kayak)
+					if (this.ModeSelectionViewModel.SelectedTripMode == TripMode.Paddle)
 					{
 						// The prompt answers through a callback, so the completion source turns it
 						// into an awaitable. Only the "Start Trip" button lets the start continue.
@@ -662,7 +662,7 @@ namespace PelraRio.Common.ViewModels.FishMode.StartTrip
 			this.ModeSelectionViewModel.SelectMode(_trip.TripMode);
 			this.MethodSelectionViewModel.SelectMethod(_trip.TripMethods.FirstOrDefault());
 
-			if (_trip.TripMode == TripMode.Kayak)
+			if (_trip.TripMode == TripMode.Paddle)
 			{
 				// The kayak is looked up only for Kayak trips. The mode badge reflects whether the
 				// stored kayak still exists among the user's vessels.
@@ -675,7 +675,7 @@ namespace PelraRio.Common.ViewModels.FishMode.StartTrip
 						this.SelectedUserKayakItemViewModel =
 							LoadUserKayakItems().Where(x => x.LocalId == selectedUserKayakId).FirstOrDefault();
 
-						this.ModeSelectionViewModel.TripModeItemViewModels.Single(x => x.TripMode == TripMode.Kayak).ShowBadge = SelectedUserKayakItemViewModel != null;
+						this.ModeSelectionViewModel.TripModeItemViewModels.Single(x => x.TripMode == TripMode.Paddle).ShowBadge = SelectedUserKayakItemViewModel != null;
 					}
 				}
 			}
@@ -790,12 +790,12 @@ namespace PelraRio.Common.ViewModels.FishMode.StartTrip
 				// back to it clears the flag again.
 				this.ModeSelectionViewModel.IsTripModeChanged = this.ModeSelectionViewModel.SelectedTripMode != this._trip?.TripMode;
 			}
-			if (this.ModeSelectionViewModel.SelectedTripMode == TripMode.Kayak)
+			if (this.ModeSelectionViewModel.SelectedTripMode == TripMode.Paddle)
 			{
 				// Choosing Kayak always opens the kayak picker. Its result, which may be null,
 				// replaces the current selection.
 				this.SelectedUserKayakItemViewModel = await base.NavigationService.Navigate<KayakViewModel, KayakSelectionViewModel, UserKayakItemViewModel>(new KayakSelectionViewModel(SelectedUserKayakItemViewModel));
-				this.ModeSelectionViewModel.TripModeItemViewModels.Single(x => x.TripMode == TripMode.Kayak).ShowBadge = SelectedUserKayakItemViewModel != null;
+				this.ModeSelectionViewModel.TripModeItemViewModels.Single(x => x.TripMode == TripMode.Paddle).ShowBadge = SelectedUserKayakItemViewModel != null;
 			}
 			else
 			{
@@ -805,7 +805,7 @@ namespace PelraRio.Common.ViewModels.FishMode.StartTrip
 				{
 					this.SelectedUserKayakItemViewModel = null;
 				}
-				this.ModeSelectionViewModel.TripModeItemViewModels.Single(x => x.TripMode == TripMode.Kayak).ShowBadge = false;
+				this.ModeSelectionViewModel.TripModeItemViewModels.Single(x => x.TripMode == TripMode.Paddle).ShowBadge = false;
 			}
 		}
 
@@ -842,7 +842,7 @@ namespace PelraRio.Common.ViewModels.FishMode.StartTrip
 					0,
 					ConnectedDevicesCommand),
 				new ConnectedDeviceItemViewModel(
-					ConnectedDeviceTypeEnum.OZOFishID,
+					ConnectedDeviceTypeEnum.VirtualRod,
 					0,
 					ConnectedDevicesCommand)
 			};
@@ -879,8 +879,8 @@ namespace PelraRio.Common.ViewModels.FishMode.StartTrip
 						this.ConnectedDeviceItemViewModels.FirstOrDefault(x => x.DeviceType == ConnectedDeviceTypeEnum.Bullseye).BadgeCount++;
 					else if (currentDevice.ConnectedDeviceType == ConnectedDeviceTypeEnum.Ralvitor)
 						this.ConnectedDeviceItemViewModels.FirstOrDefault(x => x.DeviceType == ConnectedDeviceTypeEnum.Ralvitor).BadgeCount++;
-					else if (currentDevice.ConnectedDeviceType == ConnectedDeviceTypeEnum.OZOFishID)
-						this.ConnectedDeviceItemViewModels.FirstOrDefault(x => x.DeviceType == ConnectedDeviceTypeEnum.OZOFishID).BadgeCount++;
+					else if (currentDevice.ConnectedDeviceType == ConnectedDeviceTypeEnum.VirtualRod)
+						this.ConnectedDeviceItemViewModels.FirstOrDefault(x => x.DeviceType == ConnectedDeviceTypeEnum.VirtualRod).BadgeCount++;
 				}
 			}
 
@@ -904,8 +904,8 @@ namespace PelraRio.Common.ViewModels.FishMode.StartTrip
 			await RefreshConnectedDeviceItemViewModels();
 			if (SelectedUserKayakItemViewModel?.IsSelected ?? false)
 			{
-				this.ModeSelectionViewModel.TripModeItemViewModels.Single(x => x.TripMode == TripMode.Kayak).ShowBadge = true;
-				this.ModeSelectionViewModel.TripModeItemViewModels.Single(x => x.TripMode == TripMode.Kayak).IsSelected = true;
+				this.ModeSelectionViewModel.TripModeItemViewModels.Single(x => x.TripMode == TripMode.Paddle).ShowBadge = true;
+				this.ModeSelectionViewModel.TripModeItemViewModels.Single(x => x.TripMode == TripMode.Paddle).IsSelected = true;
 			}
 
 			this.GearDisplayText = _currentGearService.AllGearString;
@@ -935,7 +935,7 @@ namespace PelraRio.Common.ViewModels.FishMode.StartTrip
 			}
 			catch (Exception ex)
 			{
-				this.LoggingService.LogException(ex, ex.Message);
+				LoggingService.LogException(ex, ex.Message);
 			}
 
 			// This is cleared even when the check throws, so the dialog is never retried
@@ -1200,8 +1200,8 @@ namespace PelraRio.Common.ViewModels.FishMode.StartTrip
 					{
 						Coordinates = new MvxCoordinates
 						{
-							 Latitude = _trip.Latitude.Value,
-							 Longitude = _trip.Longitude.Value
+							 Latitude = (double)_trip.Latitude.Value,
+							 Longitude = (double)_trip.Longitude.Value
 						}
 					};
 				else

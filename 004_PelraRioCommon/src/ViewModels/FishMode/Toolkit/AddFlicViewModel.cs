@@ -17,7 +17,7 @@ namespace PelraRio.Common.ViewModels.FishMode.Toolkit
     /// Pairing screen for Flic buttons; the search, timeout and error flow comes from
     /// BaseAddDeviceViewModel.
     /// </summary>
-    public class AddFlicViewModel : BaseAddDeviceViewModel
+    public class AddFlicViewModel : BaseAddDeviceViewModel, MvvmCross.ViewModels.IMvxViewModel<AddDeviceBundle>
     {
         private AddDeviceBundle _bundle;
         private readonly IDevicesService _devicesService;

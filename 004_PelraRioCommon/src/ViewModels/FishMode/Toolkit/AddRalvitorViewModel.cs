@@ -102,9 +102,9 @@ namespace PelraRio.Common.ViewModels.FishMode.Toolkit
                 var input = await ShowTextInput("Connect Manually",
                                                 "Enter the IP address of your device:",
                                                 placeholder: "xxx.xxx.xxx.xxx",
-                                                defaultValue: null,
+                                                prefilledText: null,
                                                 inputType: TextInputType.IpAddress,
-                                                action: "Connect");
+                                                confirmButtonText: "Connect");
 
                 // Null means the prompt was dismissed, so nothing is attempted.
                 if(input == null)

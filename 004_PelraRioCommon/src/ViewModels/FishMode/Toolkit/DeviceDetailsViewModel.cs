@@ -44,7 +44,7 @@ namespace PelraRio.Common.ViewModels.FishMode.Toolkit
                 // Every check must pass before the button shows: a Bullseye device with a known
                 // firmware version that has an update available.
                 if (_device == null) return false;
-                if (_device.DeviceType != DeviceType.Bullseye) return false;
+                if (_device.DeviceType != DeviceType.Tracker) return false;
                 if (string.IsNullOrWhiteSpace(_device.FirmwareVersion)) return false;
                 if (!TrackerFirmware.UpdateAvailable(_device.FirmwareVersion)) return false;
 

@@ -4,6 +4,7 @@ using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using MvvmCross.Commands;
+using JalvoTro.Shared;
 using Nito.AsyncEx;
 using PelraRio.Common.AppStart.Config;
 using PelraRio.Common.Providers;
@@ -293,9 +294,9 @@ namespace PelraRio.Common.ViewModels.FishMode.Toolkit
                     IDevice? device = currentDevices.FirstOrDefault(d => d.DeviceType == item.Device.DeviceType && d.Identifier == item.Device.Identifier);
                     if (device == null) return;
 
-                    if (device.ConnectedDeviceType == ConnectedDeviceTypeEnum.BassForce ||
-                        device.ConnectedDeviceType == ConnectedDeviceTypeEnum.BassInch ||
-                        device.ConnectedDeviceType == ConnectedDeviceTypeEnum.Castaway)
+                    if (device.ConnectedDeviceType == ConnectedDeviceTypeEnum.Bullseye ||
+                        device.ConnectedDeviceType == ConnectedDeviceTypeEnum.RalvitorBullseye ||
+                        device.ConnectedDeviceType == ConnectedDeviceTypeEnum.BullseyePro)
                     {
                         await this.ShowViewModelAsync<BullseyeDetailsViewModel, IDevice>(device);
                     }

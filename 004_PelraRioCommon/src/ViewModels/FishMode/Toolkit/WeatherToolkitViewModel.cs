@@ -188,7 +188,7 @@ namespace PelraRio.Common.ViewModels.FishMode.Toolkit
 
                 if (hr.Pressure - Currently.Pressure > 0.1f)
                 {
-                    return BarometricPressureTrend.Increasing;
+                    return BarometricPressureTrend.Rising;
                 }
                 if (Currently.Pressure - hr.Pressure > 0.1f)
                 {

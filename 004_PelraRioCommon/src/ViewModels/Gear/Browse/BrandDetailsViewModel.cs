@@ -109,11 +109,11 @@ using Color = System.Drawing.Color;
 				? CreateGroupViewModels()
 				: _filter.Id switch
 				{
-					(int) GearTypeEnum.Lure => CreateGroupViewModel<Lure, PelraRio.Domain.UserGear.UserLure, LureDataService, Common.Services.Data.Gear.UserGear.UserLureDataService>(_filter.Id),
-					(int) GearTypeEnum.Kayak => CreateGroupViewModel<Vessel, PelraRio.Domain.UserGear.UserVessel, VesselDataService, Common.Services.Data.Gear.UserGear.UserVesselDataService>(_filter.Id),
-					(int) GearTypeEnum.Rod => CreateGroupViewModel<Rod, PelraRio.Domain.UserGear.UserRod, RodDataService, Common.Services.Data.Gear.UserGear.UserRodDataService>(_filter.Id),
-					(int) GearTypeEnum.Reel => CreateGroupViewModel<Reel, PelraRio.Domain.UserGear.UserReel, ReelDataService, Common.Services.Data.Gear.UserGear.UserReelDataService>(_filter.Id),
-					(int) GearTypeEnum.Line => CreateGroupViewModel<Line, PelraRio.Domain.UserGear.UserLine, LineDataService, Common.Services.Data.Gear.UserGear.UserLineDataService>(_filter.Id),
+					(int) GearTypeEnum.Lure => CreateGroupViewModel<Lure, PelraRio.Domain.UserGear.UserLure, LureDataService, Services.Data.Gear.UserGear.UserLureDataService>(_filter.Id),
+					(int) GearTypeEnum.Vessel => CreateGroupViewModel<Vessel, PelraRio.Domain.UserGear.UserVessel, VesselDataService, Services.Data.Gear.UserGear.UserVesselDataService>(_filter.Id),
+					(int) GearTypeEnum.Rod => CreateGroupViewModel<Rod, PelraRio.Domain.UserGear.UserRod, RodDataService, Services.Data.Gear.UserGear.UserRodDataService>(_filter.Id),
+					(int) GearTypeEnum.Reel => CreateGroupViewModel<Reel, PelraRio.Domain.UserGear.UserReel, ReelDataService, Services.Data.Gear.UserGear.UserReelDataService>(_filter.Id),
+					(int) GearTypeEnum.Line => CreateGroupViewModel<Line, PelraRio.Domain.UserGear.UserLine, LineDataService, Services.Data.Gear.UserGear.UserLineDataService>(_filter.Id),
 					_ => throw new NotImplementedException($"Unknown filter {_filter.Id}")
 				};
 			
@@ -206,7 +206,7 @@ using Color = System.Drawing.Color;
 			};
 			// These filter types carry only an Id. LoadGear switches on that Id alone, and the
 			// name shown in each group comes from the repository or the loaded items.
-			items.Add(new ActionSheetItem("Kayaks", false, () => SetFilter(new GearType { Id = (int)GearTypeEnum.Kayak })));
+			items.Add(new ActionSheetItem("Kayaks", false, () => SetFilter(new GearType { Id = (int)GearTypeEnum.Vessel })));
 			items.Add(new ActionSheetItem("Lures", false, () => SetFilter(new GearType { Id = (int)GearTypeEnum.Lure })));
 			items.Add(new ActionSheetItem("Rods", false, () => SetFilter(new GearType { Id = (int)GearTypeEnum.Rod })));
 			items.Add(new ActionSheetItem("Reels", false, () => SetFilter(new GearType { Id = (int)GearTypeEnum.Reel })));

@@ -29,7 +29,7 @@ namespace PelraRio.Common.ViewModels.Gear.Browse
                 {
                     // The path is built from the data folder plus the logo name, so LogoUrlSquare
                     // is treated as a relative file name.
-                    ImagePath = FileManager.GetZaldevanDataPath() + "/" + Manufacturer.LogoUrlSquare;
+                    ImagePath = FileManager.GetAnglrDataPath() + "/" + Manufacturer.LogoUrlSquare;
                     await RaisePropertyChanged(() => ImagePath);
                 }
             });

@@ -24,6 +24,7 @@ using System.Linq;
 using System.Runtime.CompilerServices;
 using System.Threading;
 using System.Threading.Tasks;
+using GearType = JalvoTro.Shared.Enums.GearType;
 
 
 namespace PelraRio.Common.ViewModels.Gear.Details
@@ -383,7 +384,7 @@ namespace PelraRio.Common.ViewModels.Gear.Details
             {
                 // Rigs are shared under their own type; every other gear takes its type from its
                 // gear family's gear type id.
-                var gearType = GearType.UserRig;
+                var gearType = GearType.Rig;
 
                 if (!(UserGear is UserRig))
                 {
@@ -411,14 +412,12 @@ namespace PelraRio.Common.ViewModels.Gear.Details
                 {
                     var pageType = gearType switch
                     {
-                        GearType.Reel => SharedPageTypeEnum.Reel,
-                        GearType.Fly => SharedPageTypeEnum.Fly,
-                        GearType.Lure => SharedPageTypeEnum.Lure,
-                        GearType.Line => SharedPageTypeEnum.Line,
-                        GearType.Rod => SharedPageTypeEnum.Rod,
-                        GearType.UserRig => SharedPageTypeEnum.UserRig,
-                        GearType.Accessory => SharedPageTypeEnum.Other,
-                        GearType.Leader => SharedPageTypeEnum.Leader,
+                        GearType.Reel => SharedPageTypeEnum.UserReel,
+                        GearType.Fly => SharedPageTypeEnum.UserFly,
+                        GearType.Lure => SharedPageTypeEnum.UserLure,
+                        GearType.Line => SharedPageTypeEnum.UserLine,
+                        GearType.Rod => SharedPageTypeEnum.UserRod,
+                        GearType.Rig => SharedPageTypeEnum.UserRig,
                         _ => throw new NotImplementedException("Share not supported for this type.")
                     };
 

@@ -3,6 +3,7 @@ using PelraRio.Common.Services.Data.Gear;
 using PelraRio.Common.Services.Data.Gear.UserGear;
 using PelraRio.Domain.Gear;
 using PelraRio.Domain.UserGear;
+using MvvmCross;
 using MvvmCross.Commands;
 using MvvmCross.Navigation;
 using MvvmCross.ViewModels;

@@ -15,13 +15,13 @@ namespace PelraRio.Common.ViewModels.ProductOnboarding.Base
         public Color TextColor { get; set; }
 
         /// <summary>
-        /// imageResource may be null for a page with no picture.
+        /// imageName may be left out for a page with no picture.
         /// </summary>
-        public CarouselItemViewModel(string headerText, string bodyText, string imageResource)
+        public CarouselItemViewModel(string headerText, string bodyText, string imageName = null)
         {
             HeaderText = headerText;
             BodyText = bodyText;
-            ImageResource = imageResource;
+            ImageResource = imageName;
         }
     }
 }

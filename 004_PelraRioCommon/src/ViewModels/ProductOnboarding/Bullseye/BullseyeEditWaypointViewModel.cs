@@ -27,7 +27,7 @@ namespace PelraRio.Common.ViewModels.ProductOnboarding.Bullseye
             var result = await ShowViewModelForResult<DefaultWaypointDetailsViewModel, WaypointDetailsBundle, WaypointDetailsNavigationResult>(
                 new WaypointDetailsBundle(new Waypoint
                 {
-                    WaypointType = WaypointType.Favorite,
+                    WaypointType = WaypointType.HoneyHole,
                     Latitude = -40.449676m,
                     Longitude = -80.0216645m,
                     Timestamp = DateTimeOffset.Now,
@@ -35,7 +35,7 @@ namespace PelraRio.Common.ViewModels.ProductOnboarding.Bullseye
                     WaypointSource = (int)WaypointSource.Bullseye,
                     OwnerId = LoginManager.UserId,
                     Pinned = true
-                }, finishRoute: true)
+                }, isSampleWaypoint: true)
             );
             
             // A half second pause lets the details screen finish closing before the next page

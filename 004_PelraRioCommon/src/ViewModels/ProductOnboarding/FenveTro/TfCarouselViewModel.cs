@@ -38,7 +38,7 @@ namespace PelraRio.Common.ViewModels.ProductOnboarding.FenveTro
             // pages are shown.
             if (BrandOnboardingData.SenderType == typeof(ProductOnboardingNavigationFacade) || BrandOnboardingData.SenderType == typeof(SettingsViewModel))
             {
-                CarouselItems.ReplaceWith(
+                CarouselItems.ReplaceWith(new[] {
                     new CarouselItemViewModel("Hey there, 13 Fishing product owner!",
                         "Welcome to ZALDEVAN, your personal automated logbook that captures insights to help you become a <b>better angler</b>."),
                     new CarouselItemViewModel("Record, Relive and Improve",
@@ -46,16 +46,16 @@ namespace PelraRio.Common.ViewModels.ProductOnboarding.FenveTro
                         imageName: "vibe_onboarding_waypoints"),
                     new CarouselItemViewModel("Log Your 13 Fishing product — Get Rewarded",
                         "Help us learn and improve our products by entering your gear. Hit next to add your gear and claim your reward!",
-                        imageName: "thirteen_product_image"));
+                        imageName: "thirteen_product_image")});
             }
             else
             {
                 // Any other sender is treated as already logged, so only the reward pages appear.
-                CarouselItems.ReplaceWith(
+                CarouselItems.ReplaceWith(new[] {
                     new CarouselItemViewModel("Hey there, 13 Fishing product owner!",
                         "13 Fishing & Zaldevan have teamed up to make your fishing adventures <b>the best</b> they possibly can be."),
                     new CarouselItemViewModel("You've logged your 13 Fishing product", "Hit next to claim your reward!",
-                        imageName: "thirteen_product_image"));
+                        imageName: "thirteen_product_image")});
             }
         }
 

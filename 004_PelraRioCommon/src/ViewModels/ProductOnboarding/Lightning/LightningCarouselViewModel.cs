@@ -40,7 +40,7 @@ namespace PelraRio.Common.ViewModels.ProductOnboarding.Lightning
             // add-kayak pages are shown.
             if (BrandOnboardingData.SenderType == typeof(ProductOnboardingNavigationFacade) || BrandOnboardingData.SenderType == typeof(SettingsViewModel))
             {
-                CarouselItems.ReplaceWith(
+                CarouselItems.ReplaceWith(new[] {
                     new CarouselItemViewModel("Hey there, Lightning Kayak owner!",
                         "Welcome to ZALDEVAN, your personal automated logbook that captures insights to help you become a <b>better angler</b>."),
                     new CarouselItemViewModel("Record, Relive and Improve",
@@ -48,17 +48,17 @@ namespace PelraRio.Common.ViewModels.ProductOnboarding.Lightning
                         imageName: "vibe_onboarding_waypoints"),
                     new CarouselItemViewModel("Log Your Lightning Kayak — Get Rewarded",
                         "Help us learn and improve our products by entering your kayak into your gear. Hit next to add your kayak to your gear and claim your reward!",
-                        imageName: "lightning_product_image"));
+                        imageName: "lightning_product_image")});
             }
             else
             {
                 // Any other sender is treated as already logged, so only the reward pages are
                 // shown.
-                CarouselItems.ReplaceWith(
+                CarouselItems.ReplaceWith(new[] {
                     new CarouselItemViewModel("Hey there, Lightning Kayak owner!",
                         "Lightning & Zaldevan have teamed up to make your fishing adventures <b>the best</b> they possibly can be."),
                     new CarouselItemViewModel("You've logged your Lightning Kayak", "Hit next to claim your reward!",
-                        imageName: "lightning_product_image"));
+                        imageName: "lightning_product_image")});
             }
         }
 

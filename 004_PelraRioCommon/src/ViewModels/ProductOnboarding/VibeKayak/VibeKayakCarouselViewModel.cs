@@ -39,7 +39,7 @@ namespace PelraRio.Common.ViewModels.ProductOnboarding.VibeKayak
             // three pages end by prompting the user to add it.
             if (BrandOnboardingData.SenderType == typeof(ProductOnboardingNavigationFacade) || BrandOnboardingData.SenderType == typeof(SettingsViewModel))
             {
-                CarouselItems.ReplaceWith(
+                CarouselItems.ReplaceWith(new[] {
                     new CarouselItemViewModel("Hey there, Vibe Kayak owner!",
                         "Welcome to ZALDEVAN, your personal automated logbook that captures insights to help you become a <b>better angler</b>."),
                     new CarouselItemViewModel("Record, Relive and Improve",
@@ -47,17 +47,17 @@ namespace PelraRio.Common.ViewModels.ProductOnboarding.VibeKayak
                         imageName: "vibe_onboarding_waypoints"),
                     new CarouselItemViewModel("Log Your Vibe Kayak — Get Rewarded",
                         "Help us learn and improve our products by entering your kayak into your gear. Hit next to add your kayak to your gear and claim your reward!",
-                        imageName: "vibe_product_img"));
+                        imageName: "vibe_product_img")});
             }
             else
             {
                 // Any other sender means the kayak is already logged, so only the welcome and the
                 // claim-reward page are shown.
-                CarouselItems.ReplaceWith(
+                CarouselItems.ReplaceWith(new[] {
                     new CarouselItemViewModel("Hey there, Vibe Kayak owner!",
                         "Vibe & Zaldevan have teamed up to make your fishing adventures <b>the best</b> they possibly can be."),
                     new CarouselItemViewModel("You've logged your Vibe Kayak", "Hit next to claim your reward!",
-                        imageName: "vibe_product_img"));
+                        imageName: "vibe_product_img")});
             }
         }
 

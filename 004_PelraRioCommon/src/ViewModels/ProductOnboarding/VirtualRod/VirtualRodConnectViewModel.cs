@@ -133,7 +133,7 @@ namespace PelraRio.Common.ViewModels.ProductOnboarding.VirtualRod
             // ignored.
             if (msg.DeviceType == DeviceType.Flic1)
             {
-                if (msg.Status == DeviceStatus.Connected)
+                if (msg.Status == DeviceStatusMessage.StatusEnum.Connected)
                 {
                     var device = msg.Device;
                     // The device from the message is stored for later onboarding pages before the
@@ -165,8 +165,7 @@ namespace PelraRio.Common.ViewModels.ProductOnboarding.VirtualRod
                             "Can't Verify Connected Device",
                             "You must be connected to the Internet to connect your Connected Device for the first time. Please connect to the Internet and try again.");
                     }
-                    else if (device.ConnectedDeviceType == ConnectedDeviceTypeEnum.Bullseye ||
-                             device.ConnectedDeviceType == ConnectedDeviceTypeEnum.LBullseye)
+                    else if (device.ConnectedDeviceType == ConnectedDeviceTypeEnum.Bullseye)
                     {
                         // A regular Bullseye stays on this page; the event is only logged.
                         LoggingService.LogEvent("ExpectedVirtualRodConnectedBullseye", $"Connected a regular bullseye in VR onboarding.{device.MacAddress}");

@@ -14,6 +14,7 @@ namespace PelraRio.Common.ViewModels.Profile.Badges
     public partial class BrandBadgesEarnedViewModel : ViewModelBase, IMvxViewModel<BrandBadgesEarnedViewModel.Params>
     {
         private string _headerImagePath;
+        private BadgeGroupItemViewModel _userBadgeViewModel;
 
         /// <summary>
         /// The null checks turn a missing brand or name into just " Badges".
@@ -44,6 +45,7 @@ namespace PelraRio.Common.ViewModels.Profile.Badges
         public partial class Params
         {
             public Brand Brand { get; }
+            public UserBadge[] UserBadges { get; }
 
             public Params(Brand brand, IEnumerable<UserBadge> userBadges)
             {

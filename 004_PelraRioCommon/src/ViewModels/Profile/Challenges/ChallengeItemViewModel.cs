@@ -46,6 +46,7 @@ namespace PelraRio.Common.ViewModels.Profile.Challenges
         public Color StatusColor { get => _statusColor; set => SetProperty(ref _statusColor, value); }
         public bool Accepted { get => _accepted; set => SetProperty(ref _accepted, value); }
         private Participation Participation { get; }
+        public Challenge Challenge { get; }
 
         public ChallengeItemViewModel(Participation participation, Challenge challenge)
         {

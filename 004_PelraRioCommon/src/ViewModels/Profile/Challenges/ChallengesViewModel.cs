@@ -62,7 +62,7 @@ namespace PelraRio.Common.ViewModels.Profile.Challenges
                     IEnumerable<Participation> userChallenges = userChallengesResult.Payload;
 
                     // Insert live challenges
-                    IEnumerable<Participation> liveChallenges = userChallenges.Where(c => c.Challenge.Status == TournamentStatus.LIVE);
+                    IEnumerable<Participation> liveChallenges = userChallenges.Where(c => c.Challenge.Status == TournamentStatus.Live);
                     // Only LIVE, SETUP and ENDED are grouped. A participation with any other
                     // status appears in no group.
                     ChallengeItemViewModel[] liveChallengesVM = liveChallenges.Select(p => new ChallengeItemViewModel(p, p.Challenge)).ToArray();
@@ -70,12 +70,12 @@ namespace PelraRio.Common.ViewModels.Profile.Challenges
                     LiveChallenges = new ChallengeGroupViewModel("In Progress", liveChallengesVM, true);
 
                     // Insert upcoming challenges
-                    IEnumerable<Participation> upcomingChallenges = userChallengesResult.Payload.Where(c => c.Challenge.Status == TournamentStatus.SETUP);
+                    IEnumerable<Participation> upcomingChallenges = userChallengesResult.Payload.Where(c => c.Challenge.Status == TournamentStatus.Upcoming);
                     ChallengeItemViewModel[] upcomingChallengesVM = upcomingChallenges.Select(p => new ChallengeItemViewModel(p, p.Challenge)).ToArray();
                     UpcomingChallenges = new ChallengeGroupViewModel("Upcoming", upcomingChallengesVM, false);
 
                     // Insert completed challenges
-                    IEnumerable<Participation> endedChallenges = userChallenges.Where(c => c.Challenge.Status == TournamentStatus.ENDED);
+                    IEnumerable<Participation> endedChallenges = userChallenges.Where(c => c.Challenge.Status == TournamentStatus.Ended);
                     ChallengeItemViewModel[] endedChallengesVM = endedChallenges.Select(p => new ChallengeItemViewModel(p, p.Challenge)).ToArray();
                     EndedChallenges = new ChallengeGroupViewModel("Ended", endedChallengesVM, false);
                 }

@@ -96,7 +96,7 @@ namespace PelraRio.Common.ViewModels.Profile.Stats
         /// </summary>
         public async Task SetImage(string imageUrl,
                                    string userId,
-                                   System.Threading.CancellationToken cancelToken)
+                                   System.Threading.CancellationToken cancelToken = default)
         {
             if (string.IsNullOrWhiteSpace(imageUrl))
                 return;
@@ -105,7 +105,7 @@ namespace PelraRio.Common.ViewModels.Profile.Stats
                 var profilePhotoResult = await _mediaService.GetAnglrPhotoData(imageUrl, ZaldevanMediaType.Image, cancelToken);
                 if (profilePhotoResult.Success)
                 {
-                    ImageUrl = FileManager.GetZaldevanDataPath() + "/" + imageUrl;
+                    ImageUrl = FileManager.GetAnglrDataPath() + "/" + imageUrl;
                 }
             }
             else

@@ -6,7 +6,7 @@ using MvvmCross.Platforms.Android.Binding.BindingContext;
 
 namespace LorveNex.Droid.UI.Adapter.Challenges
 {
-    public class ChallengeFriendsProgressAdapter : ZaldevanRecyclerAdapter
+    public class ChallengeFriendsProgressAdapter : AnglrRecyclerAdapter
     {
         /// <summary>
         /// No view holder factory is passed, so every row is built by OnCreateViewHolder below.

@@ -4,8 +4,6 @@ using Android.OS;
 using PelraRio.Common.Extensions;
 using AndroidX.RecyclerView.Widget;
 using LorveNex.Droid.Views.Subviews;
-using LorveNex.Droid.Views.Subviews.Interfaces;
-using LorveNex.Common.ViewModels.Helpers;
 using AndroidX.Core.Content;
 
 namespace LorveNex.Droid.UI.Adapter.Gear

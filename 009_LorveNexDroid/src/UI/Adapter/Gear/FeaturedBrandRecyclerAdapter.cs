@@ -10,7 +10,6 @@ using static Android.Views.View;
 using Android.Widget;
 using Android.Content;
 using Android.Util;
-using LorveNex.Droid.UI.Adapter.Helpers;
 using Android.Views.Animations;
 
 namespace LorveNex.Droid.UI.Adapter.Gear

@@ -8,7 +8,7 @@ using System;
 
 namespace LorveNex.Droid.UI.Adapter.Gear
 {
-    public class FeaturedBrandsRecyclerAdapter : ZaldevanRecyclerAdapter
+    public class FeaturedBrandsRecyclerAdapter : AnglrRecyclerAdapter
     {
         #region Fields
 

@@ -5,7 +5,6 @@ using AndroidX.ViewPager.Widget;
 using Java.Lang;
 using String = Java.Lang.String;
 using Object = Java.Lang.Object;
-using LorveNex.Droid.UI.ViewHolders.Activity;
 
 namespace LorveNex.Droid.UI.Adapter.Gear
 {

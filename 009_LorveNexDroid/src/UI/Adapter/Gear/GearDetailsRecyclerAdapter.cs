@@ -6,9 +6,7 @@ using PelraRio.Domain.UserGear;
 using PelraRio.Common.Services.Data.Gear.UserGear;
 using MvvmCross.DroidX.RecyclerView;
 using MvvmCross.Platforms.Android.Binding.BindingContext;
-using LorveNex.Common.ViewModels.Helpers;
 using LorveNex.Droid.UI.Adapter.Gear.ViewHolders;
-using LorveNex.Droid.UI.Adapter.Helpers;
 
 namespace LorveNex.Droid.UI.Adapter.Gear
 {

@@ -6,7 +6,6 @@ using PelraRio.Common;
 using PelraRio.Common.ServiceDefinition;
 using AndroidX.ViewPager.Widget;
 using FFImageLoading.Cross;
-using FFImageLoading.DataResolvers;
 using Java.Lang;
 
 namespace LorveNex.Droid.UI.Adapter.Gear

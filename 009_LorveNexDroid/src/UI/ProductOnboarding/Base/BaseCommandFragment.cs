@@ -13,8 +13,6 @@ using Android.Widget;
 using LorveNex.Droid.Extensions;
 
 using PelraRio;
-using PelraRio.Common.Models.Events.Base;
-using PelraRio.Common.Models.Events.ProductOnboarding;
 using PelraRio.Common.Models.Navigation.Bundles;
 using PelraRio.Common.ViewModels.ProductOnboarding.Base;
 

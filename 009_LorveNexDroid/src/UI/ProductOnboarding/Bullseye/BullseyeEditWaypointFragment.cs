@@ -1,6 +1,5 @@
 using Android.Animation;
 using PelraRio.Common.ViewModels.ProductOnboarding.Bullseye;
-using Bindings;
 using LorveNex.Droid.UI.ProductOnboarding.Base;
 using System.Threading.Tasks;
 

@@ -7,16 +7,13 @@ using Android.Widget;
 using Xamarin.Forms.Platform.Android;
 
 using MvvmCross;
-using MvvmCross.Plugin.Visibility;
 
-using Google.Android.Material.Card;
 
 using Wellaro.Xamarin.Images;
 
 using AndroidList = AndroidX.RecyclerView.Widget;
 
 using PelraRio;
-using PelraRio.Common.Helpers;
 using PelraRio.Common.ViewModels;
 using PelraRio.Common.ViewModels.ProductOnboarding.Lightning;
 
@@ -26,7 +23,6 @@ using Esri.ArcGISRuntime.UI;
 using Esri.ArcGISRuntime.Symbology;
 using Esri.ArcGISRuntime.UI.Controls;
 
-using LorveNex.Droid.UI.Dashboard;
 using LorveNex.Droid.Helpers;
 using LorveNex.Droid.UI.ProductOnboarding.Base;
 using Android.Graphics;

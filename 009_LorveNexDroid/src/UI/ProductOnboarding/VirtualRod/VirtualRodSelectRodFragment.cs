@@ -8,7 +8,6 @@ using LorveNex.Droid.Extensions;
 using LorveNex.Droid.Views.LayoutManagers;
 using LorveNex.Droid.Views.Subviews;
 using Android.Views.Animations;
-using Android.Service.Voice;
 using LorveNex.Droid.UI.ProductOnboarding.Base;
 using LorveNex.Droid.UI.Adapter.ProductOnboarding.ViewHolders;
 using Android.Views.InputMethods;
@@ -134,7 +133,7 @@ namespace LorveNex.Droid.UI.ProductOnboarding.VirtualRod
             // that take effect.
             _rodModelRecyclerView = (MvxRecyclerView)inflater.Inflate(Resource.Layout.defaultrecyclerview, null, false);
             _rodModelRecyclerView.LayoutParameters = layoutParameters;
-            _rodModelRecyclerView.SetLayoutManager(new AnglrLinearLayoutManager(Context, AndroidX.RecyclerView.Widget.RecyclerView.Vertical, false));
+            _rodModelRecyclerView.SetLayoutManager(new ZaldevanLinearLayoutManager(Context, AndroidX.RecyclerView.Widget.RecyclerView.Vertical, false));
 
             ContentContainer.AddView(_rodModelRecyclerView);
 

@@ -1,7 +1,6 @@
 using PelraRio.Common.ViewModels;
 using PelraRio.Common.ViewModels.Common;
 using PelraRio.Forms.Views.Feed;
-using LorveNex.Droid.Views.Fragments.Feed;
 using LorveNex.Droid.Views.FormsFragments;
 using MvvmCross.Platforms.Android.Presenters.Attributes;
 

@@ -1,7 +1,6 @@
 using PelraRio.Common.ViewModels;
 using PelraRio.Common.ViewModels.Gear.Vessels.Kayaks;
 using PelraRio.Forms.Views.Kayak;
-using LorveNex.Droid.Views.Fragments.Filters;
 using LorveNex.Droid.Views.FormsFragments;
 using MvvmCross.Platforms.Android.Presenters.Attributes;
 

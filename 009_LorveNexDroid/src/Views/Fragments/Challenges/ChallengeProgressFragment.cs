@@ -41,7 +41,7 @@ namespace LorveNex.Droid.Views.Fragments.Challenges
             _backButton = view.FindViewById<TextView>(Resource.Id.back_button);
             _catchesRecyclerView = view.FindViewById<MvxRecyclerView>(Resource.Id.catches_recyclerview);
             // Two columns, so catch photos are laid out as a grid rather than a list.
-            _catchesRecyclerView.SetLayoutManager(new AnglrGridLayoutManager(Context, 2));
+            _catchesRecyclerView.SetLayoutManager(new ZaldevanGridLayoutManager(Context, 2));
             // Rows share this fragment's binding context, so each TripPhotoViewHolder binds
             // against the same Android binding context as the page.
             _catchesDataAdapter = new AnglrRecyclerAdapter((IMvxAndroidBindingContext)BindingContext, (v, c) => new TripPhotoViewHolder(v, c));

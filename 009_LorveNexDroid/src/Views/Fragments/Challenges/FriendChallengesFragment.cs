@@ -1,6 +1,5 @@
 using PelraRio.Common.ViewModels;
 using PelraRio.Common.ViewModels.Challenges;
-using LorveNex.Droid.Views.Fragments.Feed;
 using MvvmCross.Platforms.Android.Presenters.Attributes;
 
 namespace LorveNex.Droid.Views.Fragments.Challenges

@@ -1,7 +1,6 @@
 using PelraRio.Common.ViewModels;
 using PelraRio.Common.ViewModels.Challenges;
 using PelraRio.Forms.Common.Converters;
-using LorveNex.Droid.Views.Fragments.Feed;
 using MvvmCross.Binding.BindingContext;
 using MvvmCross.Platforms.Android.Presenters.Attributes;
 

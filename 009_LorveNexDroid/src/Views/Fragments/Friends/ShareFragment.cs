@@ -25,7 +25,7 @@ namespace LorveNex.Droid.Views.Fragments.Friends
 		private Button _shareAsLinkButton;
 		private Button _shareOnFacebookButton;
 		private MvxRecyclerView _friendsListView;
-		private ZaldevanRecyclerAdapter _recyclerAdapter;
+		private AnglrRecyclerAdapter _recyclerAdapter;
         private TextView _emptyStateTextView;
 		private bool _shareToFriendsEnabled;
 		private bool _showEmptyState;
@@ -74,7 +74,7 @@ namespace LorveNex.Droid.Views.Fragments.Friends
 			_friendsListView.Background = new ColorDrawable(ZaldevanStyle.CollectionViewBackground.ToNativeColor());
 			// The adapter shares this fragment's binding context, so each friend row binds against
 			// the same context and is built as a SelectFriendItemViewHolder.
-			_recyclerAdapter = new ZaldevanRecyclerAdapter((IMvxAndroidBindingContext)this.BindingContext, (v, c) => new SelectFriendItemViewHolder(v, c));
+			_recyclerAdapter = new AnglrRecyclerAdapter((IMvxAndroidBindingContext)this.BindingContext, (v, c) => new SelectFriendItemViewHolder(v, c));
 			_friendsListView.Adapter = _recyclerAdapter;
 
 			return view;

@@ -25,7 +25,7 @@ namespace LorveNex.Droid.Views.Fragments.Gear
         private TextView _closeTextView;
 
         private MvxRecyclerView _recyclerView;
-        private ZaldevanRecyclerAdapter _dataAdapter;
+        private AnglrRecyclerAdapter _dataAdapter;
 
         public override View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState)
         {
@@ -41,7 +41,7 @@ namespace LorveNex.Droid.Views.Fragments.Gear
             _recyclerView.SetLayoutManager(new ZaldevanLinearLayoutManager(Context, LinearLayoutManager.Vertical, false));
             // The factory builds an AddGearItemViewHolder for every row, so all rows share one
             // holder type.
-            _dataAdapter = new ZaldevanRecyclerAdapter(BindingContext,
+            _dataAdapter = new AnglrRecyclerAdapter((IMvxAndroidBindingContext)BindingContext,
                 (v, c) => new AddGearItemViewHolder(v, c));
 
             _recyclerView.Adapter = _dataAdapter;

@@ -5,7 +5,6 @@ using Android.Widget;
 using PelraRio.Common.ViewModels;
 using PelraRio.Common.ViewModels.Gear;
 using LorveNex.Droid.Extensions;
-using LorveNex.Droid.Resources.Fonts;
 using LorveNex.Droid.UI.Adapter.Gear.ViewHolders;
 using LorveNex.Droid.Views.Subviews;
 using LorveNex.Droid.Views.Subviews.Gear.Browse;

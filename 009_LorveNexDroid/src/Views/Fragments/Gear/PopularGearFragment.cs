@@ -32,7 +32,7 @@ namespace LorveNex.Droid.Views.Fragments.Gear
         private MvxSwipeRefreshLayout _swipeRefreshLayout;
         private RelativeLayout _emptyStateContainer;
         private EmptyStateView _emptyStateView;
-        private ZaldevanRecyclerAdapter _dataAdapter;
+        private AnglrRecyclerAdapter _dataAdapter;
         private bool _shouldShowEmptyState;
 
         public override View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState)
@@ -56,7 +56,7 @@ namespace LorveNex.Droid.Views.Fragments.Gear
             this._recyclerView.SetLayoutManager(new ZaldevanLinearLayoutManager(this.Context, LinearLayoutManager.Vertical, false));
 
             // Each row is a product item holder bound to one entry of PopularGearItemViewModels.
-            _dataAdapter = new ZaldevanRecyclerAdapter((IMvxAndroidBindingContext)BindingContext,
+            _dataAdapter = new AnglrRecyclerAdapter((IMvxAndroidBindingContext)BindingContext,
                 (v, c) => new ProductItemViewHolder(v, c));
 
             _recyclerView.Adapter = _dataAdapter;

@@ -25,7 +25,7 @@ namespace LorveNex.Droid.Views.Fragments.Gear
     /// <summary>
     /// Replaces the main content frame without a back-stack entry.
     /// </summary>
-    [MvxFragmentPresentation(typeof(MainViewModel), Resource.Id.content_frame, true, addToBackStack: false)]
+    [MvxFragmentPresentation(typeof(MainViewModel), Resource.Id.content_frame, addToBackStack: false)]
     public class SelectKayakFragment : FragmentBase<SelectKayakViewModel>
     {
         TextView _backButton;
@@ -51,7 +51,7 @@ namespace LorveNex.Droid.Views.Fragments.Gear
 
             _backButton.Typeface = FontAwesome;
 
-            _recyclerView.SetLayoutManager(new AnglrLinearLayoutManager(Context, LinearLayoutManager.Vertical, false));
+            _recyclerView.SetLayoutManager(new ZaldevanLinearLayoutManager(Context, LinearLayoutManager.Vertical, false));
 
             // Each row is bound through UserKayakItemViewHolder using this fragment's binding
             // context.

@@ -26,7 +26,7 @@ namespace LorveNex.Droid.Views.Fragments.Gear
     public class SelectRodComboFragment : FragmentBase<SelectRodComboViewModel>
     {
         private TextView _backButton;
-        private ZaldevanRecyclerAdapter _dataAdapter;
+        private AnglrRecyclerAdapter _dataAdapter;
         private MvxRecyclerView _recyclerView;
         private ProgressBar _progressBar;
         private RelativeLayout _emptyStateContainer;
@@ -57,7 +57,7 @@ namespace LorveNex.Droid.Views.Fragments.Gear
 
             // Every row is built as a rod-combo category holder from the same binding context, so
             // rows bind to the items in UserRodComboCategoryItems.
-            _dataAdapter = new ZaldevanRecyclerAdapter((IMvxAndroidBindingContext)BindingContext,
+            _dataAdapter = new AnglrRecyclerAdapter((IMvxAndroidBindingContext)BindingContext,
                 (v, c) => new UserGearRodComboCategoryItemViewHolder(v, c));
             _recyclerView.Adapter = _dataAdapter;
 

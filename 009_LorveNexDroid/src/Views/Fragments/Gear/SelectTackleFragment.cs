@@ -24,7 +24,7 @@ namespace LorveNex.Droid.Views.Fragments.Gear
     public class SelectTackleFragment : FragmentBase<SelectTackleViewModel>
     {
         private TextView _backButton;
-        private ZaldevanRecyclerAdapter _dataAdapter;
+        private AnglrRecyclerAdapter _dataAdapter;
         private MvxRecyclerView _recyclerView;
         private ProgressBar _progressBar;
         private RelativeLayout _emptyStateContainer;
@@ -45,7 +45,7 @@ namespace LorveNex.Droid.Views.Fragments.Gear
 
             _recyclerView.SetLayoutManager(new ZaldevanLinearLayoutManager(Context, LinearLayoutManager.Vertical, false));
             // Every row is a tackle-category holder.
-            _dataAdapter = new ZaldevanRecyclerAdapter(BindingContext,
+            _dataAdapter = new AnglrRecyclerAdapter((IMvxAndroidBindingContext)BindingContext,
                 (v, c) => new UserGearTackleCategoryItemViewHolder(v, c));
 
             _recyclerView.Adapter = _dataAdapter;

@@ -5,7 +5,6 @@ using Android.Widget;
 using PelraRio.Common.ViewModels;
 using PelraRio.Common.ViewModels.Gear;
 using LorveNex.Droid.Extensions;
-using LorveNex.Droid.Resources.Fonts;
 using LorveNex.Droid.UI.Adapter;
 using LorveNex.Droid.UI.Adapter.Gear;
 using LorveNex.Droid.UI.Adapter.Gear.ViewHolders;
@@ -13,6 +12,7 @@ using LorveNex.Droid.Views.LayoutManagers;
 using LorveNex.Droid.Views.Subviews;
 using Google.Android.Material.Tabs;
 using MvvmCross.DroidX.RecyclerView;
+using MvvmCross.Platforms.Android.Binding.BindingContext;
 using MvvmCross.Platforms.Android.Presenters.Attributes;
 using MvvmCross.ViewModels;
 using static Android.Views.View;
@@ -33,9 +33,9 @@ namespace LorveNex.Droid.Views.Fragments.Gear
         MvxRecyclerView _tackleRecyclerView;
         MvxRecyclerView _rodCombosRecyclerView;
         MvxRecyclerView _kayaksRecyclerView;
-        ZaldevanRecyclerAdapter _tackleDataAdapter;
-        ZaldevanRecyclerAdapter _rodComboDataAdapter;
-        ZaldevanRecyclerAdapter _kayakDataAdapter;
+        AnglrRecyclerAdapter _tackleDataAdapter;
+        AnglrRecyclerAdapter _rodComboDataAdapter;
+        AnglrRecyclerAdapter _kayakDataAdapter;
         EmptyStateView _globalEmptyStateView;
         EmptyStateView _tackleEmptyStateView;
         EmptyStateView _rodCombosEmptyStateView;
@@ -104,15 +104,15 @@ namespace LorveNex.Droid.Views.Fragments.Gear
             _tackleRecyclerView.SetLayoutManager(new ZaldevanLinearLayoutManager(Context, AndroidX.RecyclerView.Widget.LinearLayoutManager.Vertical, false));
             // Each adapter shares the fragment's BindingContext. The factory lambda picks the view
             // holder type for that list.
-            _tackleDataAdapter = new ZaldevanRecyclerAdapter(BindingContext, (v, c) => new UserGearTackleCategoryItemViewHolder(v, c));
+            _tackleDataAdapter = new AnglrRecyclerAdapter((IMvxAndroidBindingContext)BindingContext, (v, c) => new UserGearTackleCategoryItemViewHolder(v, c));
             _tackleRecyclerView.Adapter = _tackleDataAdapter;
 
             _rodCombosRecyclerView.SetLayoutManager(new ZaldevanLinearLayoutManager(Context, AndroidX.RecyclerView.Widget.LinearLayoutManager.Vertical, false));
-            _rodComboDataAdapter = new ZaldevanRecyclerAdapter(BindingContext, (v, c) => new UserGearRodComboCategoryItemViewHolder(v, c));
+            _rodComboDataAdapter = new AnglrRecyclerAdapter((IMvxAndroidBindingContext)BindingContext, (v, c) => new UserGearRodComboCategoryItemViewHolder(v, c));
             _rodCombosRecyclerView.Adapter = _rodComboDataAdapter;
 
             _kayaksRecyclerView.SetLayoutManager(new ZaldevanLinearLayoutManager(Context, AndroidX.RecyclerView.Widget.LinearLayoutManager.Vertical, false));
-            _kayakDataAdapter = new ZaldevanRecyclerAdapter(BindingContext, (v, c) => new UserKayakItemViewHolder(v, c));
+            _kayakDataAdapter = new AnglrRecyclerAdapter((IMvxAndroidBindingContext)BindingContext, (v, c) => new UserKayakItemViewHolder(v, c));
             _kayaksRecyclerView.Adapter = _kayakDataAdapter;
 
             return view;

@@ -28,7 +28,7 @@ namespace LorveNex.Droid.Views.Fragments.Login
             DataSchemes = new string[] { "com.googleusercontent.apps.YOUR_GOOGLE_CLIENT_ID" },
             DataPath = "/oauth2redirect"
         )]
-        public class CustomUrlSchemeInterceptorActivity : Activity
+        public class CustomUrlSchemeInterceptorActivity : Android.App.Activity
         {
             protected override void OnCreate(Bundle savedInstanceState)
             {

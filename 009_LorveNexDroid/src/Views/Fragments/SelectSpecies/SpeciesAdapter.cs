@@ -7,9 +7,6 @@ using System.Collections.Generic;
 using AndroidX.Fragment.App;
 using LorveNex.Droid.Views.Fragments.StartTrip;
 using Android.Runtime;
-using PelraRio.Common.Services.SpeciesReportTagService;
-using Ecommerce.Services.Abstract;
-using PelraRio.Services.Abstract;
 using Java.Lang;
 
 namespace LorveNex.Droid.Views.Fragments.SelectSpecies
@@ -127,7 +124,7 @@ namespace LorveNex.Droid.Views.Fragments.SelectSpecies
 
             // In Catch mode a single pick finishes the picker; other modes allow selecting several
             // species.
-            if (_viewmodel.CurrentMode == SelectSpeciesViewModel.Mode.Catch)
+            if (_viewmodel.CurrentMode == SelectSpeciesViewModel.Mode.Caught)
             {
                 _viewmodel.DoneCommand.Execute();
             }

@@ -5,7 +5,6 @@ using Android.Views;
 using Android.Widget;
 using PelraRio.Common.ViewModels;
 using PelraRio.Common.ViewModels.FishMode.StartTrip;
-using PelraRio.Log;
 using PelraRio.OldModels;
 using LorveNex.Droid.Views.Subviews;
 using MvvmCross.Platforms.Android.Binding.BindingContext;

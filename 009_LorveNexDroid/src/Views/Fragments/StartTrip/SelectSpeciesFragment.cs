@@ -117,7 +117,7 @@ namespace LorveNex.Droid.Views.Fragments.StartTrip
 
                 //salt
                 var saltWaterlistItems = new List<SpeciesListItem>();
-                var saltWaterSubspecies = subspeciesList.Where(s => s.WaterType == WaterType.Saltwater).ToList();
+                var saltWaterSubspecies = subspeciesList.Where(s => s.WaterType == WaterType.SaltWater).ToList();
                 var saltWaterAltered = saltWaterSubspecies
                     .Where(s => s.Name.ToLower().Contains(searchTextView.Text.ToLower()))
                     .OrderBy(s => s.Species.Name).GroupBy(s => s.Species.Name);
@@ -203,7 +203,7 @@ namespace LorveNex.Droid.Views.Fragments.StartTrip
                     }
                 }
 
-                var saltWater = subspeciesList.Where(s => s.WaterType == WaterType.Saltwater)
+                var saltWater = subspeciesList.Where(s => s.WaterType == WaterType.SaltWater)
                     .OrderBy(s => s.Species.Name)
                     .GroupBy(s => s.Species.Name);
 

@@ -7,7 +7,6 @@ using MvvmCross.Platforms.Android.Presenters.Attributes;
 using PelraRio.Common.ViewModels.FishMode.Toolkit;
 using PelraRio.Common.ViewModels.FishMode.StartTrip;
 
-using Flic2.Droid;
 
 
 namespace LorveNex.Droid.Views.Fragments.Toolkit
@@ -16,8 +15,8 @@ namespace LorveNex.Droid.Views.Fragments.Toolkit
     /// Presented into either host's frame depending on which container view model is shown; not
     /// added to the back stack, so Back leaves the host instead of popping this fragment.
     /// </summary>
-    [MvxFragmentPresentation(typeof(DevicesContainerViewModel), Resource.Id.connectedDevicesContentFrame, true, addToBackStack: false)]
-    [MvxFragmentPresentation(typeof(StartTripContainerViewModel), Resource.Id.startTripConnectedDevicesFrame, true, addToBackStack: false)]
+    [MvxFragmentPresentation(typeof(DevicesContainerViewModel), Resource.Id.connectedDevicesContentFrame, addToBackStack: false)]
+    [MvxFragmentPresentation(typeof(StartTripContainerViewModel), Resource.Id.startTripConnectedDevicesFrame, addToBackStack: false)]
     public class AddFlicFragment : BaseAddDeviceFragment<AddFlicViewModel>
     {
         public AddFlicFragment() 

@@ -25,8 +25,8 @@ namespace LorveNex.Droid.Views.Fragments.Toolkit
     /// <summary>
     /// Same two hosts as the other add-device fragments; no back-stack entry.
     /// </summary>
-    [MvxFragmentPresentation(typeof(DevicesContainerViewModel), Resource.Id.connectedDevicesContentFrame, true, addToBackStack: false)]
-    [MvxFragmentPresentation(typeof(StartTripContainerViewModel), Resource.Id.startTripConnectedDevicesFrame, true, addToBackStack: false)]
+    [MvxFragmentPresentation(typeof(DevicesContainerViewModel), Resource.Id.connectedDevicesContentFrame, addToBackStack: false)]
+    [MvxFragmentPresentation(typeof(StartTripContainerViewModel), Resource.Id.startTripConnectedDevicesFrame, addToBackStack: false)]
     public class AddRalvitorFragment : BaseAddDeviceFragment<AddRalvitorViewModel>
     {
         Button _connectByIpButton;
@@ -43,7 +43,7 @@ namespace LorveNex.Droid.Views.Fragments.Toolkit
             // A generated id is needed so the support container can be laid out relative to this
             // button.
             _connectByIpButton.Id = View.GenerateViewId();
-            _connectByIpButton.SetBackgroundColor(AnglrStyle.AnglrYellowColor.ToNativeColor());
+            _connectByIpButton.SetBackgroundColor(ZaldevanStyle.ZaldevanYellowColor.ToNativeColor());
             _connectByIpButton.SetTextSize(ComplexUnitType.Sp, 20f);
             _connectByIpButton.SetTypeface(null, TypefaceStyle.Bold);
             _connectByIpButton.SetTextColor(Color.Black);

@@ -2,8 +2,6 @@ using Android.OS;
 using Android.Views;
 using Android.Widget;
 using MvvmCross.Binding.BindingContext;
-using LorveNex.Core.Services;
-using LorveNex.Droid.Base;
 using MvvmCross.Platforms.Android.Presenters.Attributes;
 using PelraRio.Common.ViewModels.FishMode.StartTrip;
 using PelraRio.Common.ViewModels.FishMode.Toolkit;

@@ -10,7 +10,6 @@ using MvvmCross.DroidX.RecyclerView;
 using MvvmCross.Platforms.Android.Presenters;
 using MvvmCross.Platforms.Android.Presenters.Attributes;
 using MvvmCross.ViewModels;
-using LorveNex.Core.Services;
 using LorveNex.Droid.Base;
 using LorveNex.Droid.UI.Adapter.Trips;
 using LorveNex.Droid.Views.Fragments.StartTrip;

@@ -6,7 +6,6 @@ using Android.Widget;
 using PelraRio.Common.Services;
 using PelraRio.Common.ViewModels;
 using PelraRio.Common.ViewModels.FishMode;
-using LorveNex.Core.Services;
 using LorveNex.Droid.Base;
 using LorveNex.Droid.Views.Fragments.StartTrip;
 using MvvmCross.Binding.BindingContext;

@@ -31,16 +31,16 @@ namespace LorveNex.Droid.Views.Subviews.Controls
         private ImageView.ScaleType _scaleType = ImageView.ScaleType.FitCenter;
         public ImageScalingType ScaleType
         {
-            // Any scale type other than CenterCrop reads back as FitCentre.
-            get => ImageView.ScaleType.CenterCrop.Equals(_scaleType) ? ImageScalingType.CenterCrop : ImageScalingType.FitCentre;
+            // Any scale type other than CenterCrop reads back as AspectFit.
+            get => ImageView.ScaleType.CenterCrop.Equals(_scaleType) ? ImageScalingType.AspectFill : ImageScalingType.AspectFit;
             set
             {
                 switch (value)
                 {
-                    case ImageScalingType.CenterCrop:
+                    case ImageScalingType.AspectFill:
                         _scaleType = ImageView.ScaleType.CenterCrop;
                         break;
-                    case ImageScalingType.FitCentre:
+                    case ImageScalingType.AspectFit:
                         _scaleType = ImageView.ScaleType.FitCenter;
                         break;
                 }

@@ -4,7 +4,6 @@ using Android.Runtime;
 using Android.Views;
 using Android.Widget;
 using AndroidX.RecyclerView.Widget;
-using PelraRio.Common.Services.Modal;
 using LorveNex.Droid.UI.Adapter;
 using LorveNex.Droid.Views.LayoutManagers;
 using Google.Android.Material.BottomSheet;
@@ -34,7 +33,7 @@ namespace LorveNex.Droid.Views.Subviews.Controls
             // Inflated without a parent, so layout parameters on the root of that layout are
             // ignored.
             var view = Activity.LayoutInflater.Inflate(Resource.Layout.view_alternative_picker, null);
-            var layoutManager = new AnglrLinearLayoutManager(Context, LinearLayoutManager.Vertical, false);
+            var layoutManager = new ZaldevanLinearLayoutManager(Context, LinearLayoutManager.Vertical, false);
             _recyclerView = view.FindViewById<MvxRecyclerView>(Resource.Id.materialPickerContainerRecyclerView);
             _recyclerView.SetLayoutManager(layoutManager);
             _recyclerView.SetAdapter(_dataAdapter);

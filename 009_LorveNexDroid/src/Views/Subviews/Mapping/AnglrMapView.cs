@@ -8,12 +8,10 @@ using Android.OS;
 using System;
 using PelraRio.Common.Models.Mapping;
 using PelraRio.Common.Services.Mapping;
-using PelraRio.Common.Models.Legend;
 using Nito.Collections;
 using System.Threading.Tasks;
 using PelraRio.Common.Models.Navigation;
 using static PelraRio.Common.ViewModels.FishMode.FishMapViewModel;
-using PelraRio.Common.Models.Trips;
 
 using PelraRio.Common.Models.Mapping.EsriLayerItems;
 using MvvmCross.Commands;

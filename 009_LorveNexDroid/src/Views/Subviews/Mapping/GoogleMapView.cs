@@ -6,17 +6,14 @@ using Android.Runtime;
 using Android.Util;
 using Android.Views;
 using Android.Widget;
-using PelraRio.Common.Messages;
 using PelraRio.Common.Models.CommandParameters;
 using PelraRio.Common.Models.Mapping;
 using PelraRio.Common.Models.Mapping.EsriLayerItems;
 using PelraRio.Common.Services.Mapping;
-using PelraRio.Common.ViewModels.FanMode;
 using PelraRio.Common.ViewModels.FishMode;
 using LorveNex.Droid.Helpers;
 using LorveNex.Droid.Mapping;
 using LorveNex.Droid.Mapping.GMaps;
-using LorveNex.Droid.Views.Fragments.Maps;
 using MvvmCross;
 using MvvmCross.Base;
 using MvvmCross.Commands;
@@ -50,7 +47,7 @@ namespace LorveNex.Droid.Views.Subviews.Mapping
         /// </summary>
         private AsyncLazy<GoogleMap> _map;
         /// <summary>
-        /// Completed once by OnMapReady; code that must not wait checks IsCompletedSuccessfully
+        /// Completed once by OnMapReady; code that must not wait checks whether it ran to completion
         /// instead of awaiting.
         /// </summary>
         private TaskCompletionSource<GoogleMap> _mapTcs = new TaskCompletionSource<GoogleMap>();
@@ -118,7 +115,7 @@ namespace LorveNex.Droid.Views.Subviews.Mapping
                 {
                     _gmapsService = gmapsService;
 
-                    if (_mapTcs.Task.IsCompletedSuccessfully)
+                    if (_mapTcs.Task.Status == TaskStatus.RanToCompletion)
                     {
                         gmapsService.Map = _mapTcs.Task.Result;
                     }
@@ -195,7 +192,7 @@ namespace LorveNex.Droid.Views.Subviews.Mapping
             if (_gmapsService == null)
                 return;
 
-            if (_mapTcs.Task.IsCompletedSuccessfully)
+            if (_mapTcs.Task.Status == TaskStatus.RanToCompletion)
             {
                 _gmapsService.Map = _mapTcs.Task.Result;
             }

@@ -60,7 +60,7 @@ namespace LorveNex.Droid.Views.Subviews.Mapping
         {
             switch (legend.LegendType)
             {
-                case MapLayerLegendType.Color:
+                case MapLayerLegendType.ColorGradient:
                     // Only colour legends create pages, and a layer id already present is skipped,
                     // so repeated adds do not duplicate pages.
                     if (!_fragmentInfos.Any(i => i.Tag == legend.LayerId))

@@ -145,7 +145,7 @@ namespace LorveNex.Droid.Views.Subviews.Trips
             {
                 switch (mode.Value)
                 {
-                    case JalvoTro.Shared.Enums.TripMode.Fishing:
+                    case JalvoTro.Shared.Enums.TripMode.OnFoot:
                         _modeImageView.SetImageDrawable(ResourcesCompat.GetDrawable(Context.Resources, Resource.Drawable.fishing_rod_icon, null));
                         break;
 
@@ -185,14 +185,18 @@ namespace LorveNex.Droid.Views.Subviews.Trips
             }
         }
 
+        private TripMode? _tripMode;
         public TripMode? TripMode
         {
-            set => TripModeSet(value);
+            get => _tripMode;
+            set => TripModeSet(_tripMode = value);
         }
 
+        private string _tripName;
         public string TripName
         {
-            set => TripNameSet(value);
+            get => _tripName;
+            set => TripNameSet(_tripName = value);
         }
 
         public DateTimeOffset TripDate

@@ -157,9 +157,9 @@ namespace LorveNex.Droid.Views.Subviews.Trips
             _startTime = waypoints.Min(w => w.Timestamp);
             _endTime = waypoints.Max(w => w.Timestamp);
 
-            // End and EndOfTrip waypoints are left out because the right-hand end marker already
-            // stands for them; Id.Value throws if a waypoint has no Id.
-            _timelineItems = waypoints.Where(w => w.WaypointType != WaypointType.EndOfTrip && w.WaypointType != WaypointType.End)
+            // EndTrip waypoints are left out because the right-hand end marker already stands for
+            // them; Id.Value throws if a waypoint has no Id.
+            _timelineItems = waypoints.Where(w => w.WaypointType != WaypointType.EndTrip)
                                       .Select(w => new TimelineItem(w.Id.Value, w.WaypointType, new MvxCoordinates { Latitude = (double)w.Latitude, Longitude = (double)w.Longitude }, w.Timestamp, BitmapFactory.DecodeResource(Context.Resources, GetDrawableIdForWaypoint(w)))).ToList();
             Invalidate();
         }

@@ -137,9 +137,9 @@ namespace PelraRio.Common.Services.Data.Gear.UserGear
         /// </summary>
         ConnectedDeviceTypeEnum[] _creatableUserConnectedDeviceTypes { get; } = new[]
         {
-            ConnectedDeviceTypeEnum.AirSonar,
-            ConnectedDeviceTypeEnum.Rod,
-            ConnectedDeviceTypeEnum.UtcBoard
+            ConnectedDeviceTypeEnum.Bullseye,
+            ConnectedDeviceTypeEnum.BullseyePro,
+            ConnectedDeviceTypeEnum.RalvitorBullseye
         };
 
         /// <summary>

@@ -37,7 +37,7 @@ namespace PelraRio.Common.Services.Data.Gear.UserGear
                 var r = Get(dataUserRig.Id);
                 if (r.Failure)
                 {
-                    Common.Services.LoggingService.LogServiceResult(r, $"Error getting UserRig (id: {dataUserRig.Id})",
+                    LoggingService.LogServiceResult(r, $"Error getting UserRig (id: {dataUserRig.Id})",
                         $"{nameof(GetUserRigs)}");
                     continue;
                 }
@@ -165,7 +165,7 @@ namespace PelraRio.Common.Services.Data.Gear.UserGear
             catch (Exception ex)
             {
                 var msg = $"{nameof(UserRigDataService)}.{nameof(SaveUserRig)} | {ex.Message}";
-                Common.Services.LoggingService.LogException(ex, msg);
+                LoggingService.LogException(ex, msg);
                 return ServiceResult<UserRig>.IsFailure(msg);
             }
         }
@@ -270,7 +270,7 @@ namespace PelraRio.Common.Services.Data.Gear.UserGear
             catch (Exception ex)
             {
                 var msg = "Failed to DeleteUserGear.  " + ex.Message;
-                Common.Services.LoggingService.LogException(ex, msg);
+                LoggingService.LogException(ex, msg);
                 return ServiceResult.IsFailure(msg);
             }
         }
@@ -307,7 +307,7 @@ namespace PelraRio.Common.Services.Data.Gear.UserGear
             catch (Exception ex)
             {
                 var msg = "Failed to RemoveRodFromRig.  " + ex.Message;
-                Common.Services.LoggingService.LogException(ex, msg);
+                LoggingService.LogException(ex, msg);
                 return ServiceResult.IsFailure(msg);
             }
         }
@@ -340,7 +340,7 @@ namespace PelraRio.Common.Services.Data.Gear.UserGear
             catch (Exception ex)
             {
                 var msg = "Failed to RemoveReelFromRig.  " + ex.Message;
-                Common.Services.LoggingService.LogException(ex, msg);
+                LoggingService.LogException(ex, msg);
                 return ServiceResult.IsFailure(msg);
             }
         }
@@ -373,7 +373,7 @@ namespace PelraRio.Common.Services.Data.Gear.UserGear
             catch (Exception ex)
             {
                 var msg = "Failed to RemoveLineFromRig.  " + ex.Message;
-                Common.Services.LoggingService.LogException(ex, msg);
+                LoggingService.LogException(ex, msg);
                 return ServiceResult.IsFailure(msg);
             }
         }
@@ -458,7 +458,7 @@ namespace PelraRio.Common.Services.Data.Gear.UserGear
             catch (Exception ex)
             {
                 var msg = "Failed to DeleteUserGear.  " + ex.Message;
-                Common.Services.LoggingService.LogException(ex, msg);
+                LoggingService.LogException(ex, msg);
                 return ServiceResult.IsFailure(msg);
             }
         }
@@ -551,28 +551,28 @@ namespace PelraRio.Common.Services.Data.Gear.UserGear
             List<long> userRigIds = new List<long>();
 
             // rods
-            var userRodsResult = _userGearRepository.GetAllItemsForBrand(PelraRio.LocalStorage.Models.UserGear.UserGearType.Rod, brandId);
+            var userRodsResult = _userGearRepository.GetAllItemsForBrand((long)JalvoTro.Shared.Enums.GearType.Rod, brandId);
             if (userRodsResult.Failure)
                 return ServiceResult<UserRig[]>.IsFailure(userRodsResult.FailureMessage);
             // Results from each lookup are kept only on success; a failed id lookup for one gear
             // type is skipped silently, while a failed brand lookup aborts the whole call.
-            var getUserRigIdsResult = _userRigRepository.GetIdsForUserRodIds(userRodsResult.Payload.Select(ur => ur.Id).ToArray());
+            var getUserRigIdsResult = _userRigRepository.GetIdsForUserRodIds(userRodsResult.Payload.Select(ur => (long)ur.Id).ToArray());
             if (getUserRigIdsResult.Success)
                 userRigIds.AddRange(getUserRigIdsResult.Payload.Distinct());
             
             // reels
-            var userReelsResult = _userGearRepository.GetAllItemsForBrand(PelraRio.LocalStorage.Models.UserGear.UserGearType.Reel, brandId);
+            var userReelsResult = _userGearRepository.GetAllItemsForBrand((long)JalvoTro.Shared.Enums.GearType.Reel, brandId);
             if (userReelsResult.Failure)
                 return ServiceResult<UserRig[]>.IsFailure(userReelsResult.FailureMessage);
-            getUserRigIdsResult = _userRigRepository.GetIdsForUserReelIds(userReelsResult.Payload.Select(ur => ur.Id).ToArray());
+            getUserRigIdsResult = _userRigRepository.GetIdsForUserReelIds(userReelsResult.Payload.Select(ur => (long)ur.Id).ToArray());
             if (getUserRigIdsResult.Success)
                 userRigIds.AddRange(getUserRigIdsResult.Payload.Distinct());
             
             // lines
-            var userLinesResult = _userGearRepository.GetAllItemsForBrand(PelraRio.LocalStorage.Models.UserGear.UserGearType.Line, brandId);
+            var userLinesResult = _userGearRepository.GetAllItemsForBrand((long)JalvoTro.Shared.Enums.GearType.Line, brandId);
             if (userLinesResult.Failure)
                 return ServiceResult<UserRig[]>.IsFailure(userLinesResult.FailureMessage);
-            getUserRigIdsResult = _userRigRepository.GetIdsForUserLineIds(userLinesResult.Payload.Select(ur => ur.Id).ToArray());
+            getUserRigIdsResult = _userRigRepository.GetIdsForUserLineIds(userLinesResult.Payload.Select(ur => (long)ur.Id).ToArray());
             if (getUserRigIdsResult.Success)
                 userRigIds.AddRange(getUserRigIdsResult.Payload.Distinct());
 

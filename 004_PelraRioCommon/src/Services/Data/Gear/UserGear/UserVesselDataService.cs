@@ -281,12 +281,9 @@ namespace PelraRio.Common.Services.Data.Gear.UserGear
                 return ServiceResult<UserGearStatistics>.IsFailure(waypointResult);
             }
             var waypoints = waypointResult.Payload;
-            // Launch, take-out, portage, campsite and catch points are left out of the waypoint
-            // count. For example, 5 points where 2 are launches and 1 is a catch gives 3.
+            // Launch and catch points are left out of the waypoint count. For example, 5 points
+            // where 2 are launches and 1 is a catch gives 3.
             var waypointCount = waypoints.Count(w => w.WaypointType != WaypointType.BoatLaunch
-                                                     && w.WaypointType != WaypointType.BoatTake
-                                                     && w.WaypointType != WaypointType.Portage
-                                                     && w.WaypointType != WaypointType.Campsite
                                                      && w.WaypointType != WaypointType.Catch);
             
             // Waypoints without a trip are skipped, and each trip is counted once however many of

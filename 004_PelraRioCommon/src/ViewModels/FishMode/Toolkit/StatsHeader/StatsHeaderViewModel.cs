@@ -235,9 +235,9 @@ namespace PelraRio.Common.ViewModels.FishMode.Toolkit.StatsHeader
             // shows as "3.9".
             DistanceValue = trip.Distance == null ? "0.0" : string.Format("{0:0.0}", Math.Truncate((double)trip.Distance * 10) / 10);
 
-            var excludedWaypointTypes = new List<WaypointType>() { WaypointType.InHouseFatalError, WaypointType.InHouseNonFatalError };
-            // Error waypoint types are left out and the catch count is subtracted, so the result
-            // can be below zero.
+            var excludedWaypointTypes = new List<WaypointType>();
+            // Types in the exclusion list are left out and the catch count is subtracted, so the
+            // result can be below zero.
             var waypointComensationCount = waypoints.Count(c => !excludedWaypointTypes.Contains(c.WaypointType)) - catches.Length; ;
             WaypointsValue = waypointComensationCount.ToString();
 

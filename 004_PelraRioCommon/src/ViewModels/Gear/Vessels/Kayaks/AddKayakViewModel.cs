@@ -175,7 +175,7 @@ namespace PelraRio.Common.ViewModels.Gear.Vessels.Kayaks
 
         private void LoadBrands()
         {
-            var serviceResult = _brandDataService.GetAllForGearType(GearType.Kayak);
+            var serviceResult = _brandDataService.GetAllForGearType(JalvoTro.Shared.Enums.GearType.Vessel);
             if (serviceResult.Success)
             {
                 var brands = serviceResult.Payload;
@@ -373,7 +373,7 @@ namespace PelraRio.Common.ViewModels.Gear.Vessels.Kayaks
             set
             {
                 SetProperty(ref _selectedKayak, value);
-                LoadZaldevanImage(_selectedKayak?.ImageUrl);
+                LoadAnglrImage(_selectedKayak?.ImageUrl);
                 if(_selectedKayak != null)
                 {
                     // Choosing a listed model discards a typed one. Setting null does not loop
@@ -416,11 +416,11 @@ namespace PelraRio.Common.ViewModels.Gear.Vessels.Kayaks
                 // current image is left as it is.
                 if (!string.IsNullOrWhiteSpace(_selectedManufacturerColor?.ImageUrl))
                 {
-                    LoadZaldevanImage(_selectedManufacturerColor.ImageUrl);
+                    LoadAnglrImage(_selectedManufacturerColor.ImageUrl);
                 }
                 else if (!string.IsNullOrWhiteSpace(SelectedKayak?.ImageUrl))
                 {
-                    LoadZaldevanImage(SelectedKayak.ImageUrl);
+                    LoadAnglrImage(SelectedKayak.ImageUrl);
                 }
             }
         }
@@ -470,7 +470,7 @@ namespace PelraRio.Common.ViewModels.Gear.Vessels.Kayaks
         {
             var action = new TextInputAction(title: "Brand",
                                              message: "Enter the Brand",
-                                             textInputType: TextInputType.Text, 
+                                             placeholder: string.Empty, inputType: TextInputType.Text, 
                                              confirmButtonText: "Save")
                                              {
                                                 Callback = (string text) =>
@@ -490,7 +490,7 @@ namespace PelraRio.Common.ViewModels.Gear.Vessels.Kayaks
         {
             var action = new TextInputAction(title: "Model", 
                                              message: $"Enter the Model",
-                                             textInputType: TextInputType.Text,
+                                             placeholder: string.Empty, inputType: TextInputType.Text,
                                              confirmButtonText: "Save") 
                                              {
                                                  Callback = (string text) =>
@@ -505,7 +505,7 @@ namespace PelraRio.Common.ViewModels.Gear.Vessels.Kayaks
                                                      // GearFamily, which lets SaveCommand pass its
                                                      // SelectedKayak check.
                                                      _selectedKayak = _vesselForUserDefinedVessel;
-                                                     LoadZaldevanImage(_selectedKayak?.ImageUrl).Ignore();
+                                                     LoadAnglrImage(_selectedKayak?.ImageUrl).Ignore();
                                                 }
                                               };
             _requestUserDefinedVesselInteraction.Raise(action);
@@ -515,7 +515,7 @@ namespace PelraRio.Common.ViewModels.Gear.Vessels.Kayaks
         {
             var action = new TextInputAction(title: "Year", 
                                              message: "Enter the manufacture year of your kayak", 
-                                             textInputType: TextInputType.Integer,
+                                             placeholder: string.Empty, inputType: TextInputType.Integer,
                                              confirmButtonText: "Save")
                                              {
                                                  Callback = (string text) =>
@@ -549,7 +549,7 @@ namespace PelraRio.Common.ViewModels.Gear.Vessels.Kayaks
         {
             var action = new TextInputAction(title: "HIN", 
                                              message: "Enter the HIN of your kayak", 
-                                             textInputType: TextInputType.Text,
+                                             placeholder: string.Empty, inputType: TextInputType.Text,
                                              textFormat: TextFormat.AllCaps,
                                              confirmButtonText: "Save")
                                              {
@@ -565,7 +565,7 @@ namespace PelraRio.Common.ViewModels.Gear.Vessels.Kayaks
         {
             var action = new TextInputAction(title: "Paddles", 
                                              message: "Enter your paddles",
-                                             textInputType: TextInputType.Text,
+                                             placeholder: string.Empty, inputType: TextInputType.Text,
                                              confirmButtonText: "Save")
                                              {
                                                 Callback = (string text) =>
@@ -580,7 +580,7 @@ namespace PelraRio.Common.ViewModels.Gear.Vessels.Kayaks
         {
             var action = new TextInputAction(title: "PFD", 
                                              message: "Enter your PFD",
-                                             textInputType: TextInputType.Text,
+                                             placeholder: string.Empty, inputType: TextInputType.Text,
                                              confirmButtonText: "Save")
                                              {
                                                   Callback = (string text) =>
@@ -595,7 +595,7 @@ namespace PelraRio.Common.ViewModels.Gear.Vessels.Kayaks
         {
             var action = new TextInputAction(title: "Brand Color", 
                                              message: "Enter the Brand Color",
-                                             textInputType: TextInputType.Text,
+                                             placeholder: string.Empty, inputType: TextInputType.Text,
                                              confirmButtonText: "Save")
                                              {
                                                 Callback = (string text) =>

@@ -27,7 +27,7 @@ namespace LorveNex.Droid.UI.Adapter.AnglrVision.ViewHolders
 
             this.DelayBind(() =>
             {
-                var bindingSet = this.CreateBindingSet<VisionTripCatchPhotoViewHolder, AnglrVisionCatch>();
+                var bindingSet = this.CreateBindingSet<VisionTripCatchPhotoViewHolder, ZaldevanVisionCatch>();
                 // Binds to the catch model itself, not an item view model, so only ImagePath is
                 // bound.
                 bindingSet.Bind(_imageView).For(v => v.ImagePath).To(vm => vm.ImagePath);

@@ -36,7 +36,7 @@ namespace LorveNex.Droid.UI.Adapter.Badges.ViewHolders
             _badgeAdapter = new AnglrRecyclerAdapter(context, (v, c) => new BadgeItemViewHolder(v, c));
             _badgeRecyclerView.Adapter = _badgeAdapter;
             // A horizontal layout lets the badges scroll sideways inside the vertical outer list.
-            _badgeRecyclerView.SetLayoutManager(new AnglrLinearLayoutManager(itemView.Context)
+            _badgeRecyclerView.SetLayoutManager(new ZaldevanLinearLayoutManager(itemView.Context)
             {
                 Orientation = AndroidX.RecyclerView.Widget.LinearLayoutManager.Horizontal
             });

@@ -60,7 +60,7 @@ namespace LorveNex.Droid.UI.Adapter.FishMode.ViewHolders
         }
 
         /// <summary>
-        /// Only Offshore, Fishing and Kayak set an icon; any other mode leaves the image as it was,
+        /// Only Motor, OnFoot and Paddle set an icon; any other mode leaves the image as it was,
         /// which on a recycled row is the previous row's icon.
         /// </summary>
         public TripMode TripMode
@@ -71,13 +71,13 @@ namespace LorveNex.Droid.UI.Adapter.FishMode.ViewHolders
                 _tripMode = value;
                 switch (value)
                 {
-                    case TripMode.Offshore:
+                    case TripMode.Motor:
                         _imageView.SetImageDrawable(ResourcesCompat.GetDrawable(_context.Resources, Resource.Drawable.ic_boat, null));
                         break;
-                    case TripMode.Fishing:
+                    case TripMode.OnFoot:
                         _imageView.SetImageDrawable(ResourcesCompat.GetDrawable(_context.Resources, Resource.Drawable.fish_icon_v5, null));
                         break;
-                    case TripMode.Kayak:
+                    case TripMode.Paddle:
                         _imageView.SetImageDrawable(ResourcesCompat.GetDrawable(_context.Resources, Resource.Drawable.ic_kayak, null));
                         break;
                 }

@@ -7,7 +7,6 @@ using FFImageLoading.Cross;
 using FFImageLoading.Work;
 using LorveNex.Droid.UI.Challenges;
 using LorveNex.Droid.Views.LayoutManagers;
-using LorveNex.Droid.Views.Transitions;
 using MvvmCross;
 using MvvmCross.Binding.BindingContext;
 using MvvmCross.DroidX.RecyclerView;
@@ -19,7 +18,7 @@ namespace LorveNex.Droid.UI.Adapter.Friends.ViewHolders
     {
         private readonly Button _seeAllButton;
         private readonly MvxRecyclerView _recyclerView;
-        private readonly ZaldevanRecyclerAdapter _adapter;
+        private readonly AnglrRecyclerAdapter _adapter;
 
         public FriendGroupItemViewHolder(View itemView, IMvxAndroidBindingContext context) : base(itemView, context)
         {
@@ -28,7 +27,7 @@ namespace LorveNex.Droid.UI.Adapter.Friends.ViewHolders
 
             // Each group row owns a nested list of friend thumbnails that shares this row's
             // binding context.
-            _adapter = new ZaldevanRecyclerAdapter(context, (v, c) => new FriendThumbnailViewHolder(v, c));
+            _adapter = new AnglrRecyclerAdapter(context, (v, c) => new FriendThumbnailViewHolder(v, c));
             _recyclerView.Adapter = _adapter;
             // Horizontal, so a group's thumbnails scroll sideways within the single row.
             _recyclerView.SetLayoutManager(new ZaldevanLinearLayoutManager(itemView.Context) { Orientation = RecyclerView.Horizontal });

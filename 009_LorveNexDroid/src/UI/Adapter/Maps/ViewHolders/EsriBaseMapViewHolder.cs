@@ -8,7 +8,6 @@ using AndroidX.Core.Content;
 using AndroidX.Core.Content.Resources;
 using FFImageLoading;
 using FFImageLoading.Cross;
-using FFImageLoading.Drawables;
 using MvvmCross.Binding.BindingContext;
 using MvvmCross.DroidX.RecyclerView;
 using MvvmCross.Platforms.Android.Binding.BindingContext;

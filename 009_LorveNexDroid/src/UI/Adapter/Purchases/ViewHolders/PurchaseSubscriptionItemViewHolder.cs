@@ -59,7 +59,7 @@ namespace LorveNex.Droid.UI.Adapter.Purchases.ViewHolders
                 // item and the annual frequency.
                 var ms = BindingContext.DataContext as MapSubscriptionItemViewModel;
 
-                set.Bind(_annualOptionContainer).For("Click").To(vm => vm.SubscriptionSelectedCommand).CommandParameter(new PelraRio.Common.Models.CommandParameters.BillingFrequencySelectedCommandParameter(ms, SubscriptionBillingFrequency.Annual));
+                set.Bind(_annualOptionContainer).For("Click").To(vm => vm.SubscriptionSelectedCommand).CommandParameter(new PelraRio.Common.Models.CommandParameters.BillingFrequencySelectedCommandParameter(ms, SubscriptionBillingFrequency.Annually));
 
                 set.Bind(this).For(v => v.PricingModel).To(vm => vm.PricingModel);
                 set.Bind(this).For(v => v.SubscriptionSelectedCommand).To(vm => vm.SubscriptionSelectedCommand);

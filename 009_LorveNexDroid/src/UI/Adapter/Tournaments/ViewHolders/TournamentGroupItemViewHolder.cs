@@ -31,7 +31,7 @@ namespace LorveNex.Droid.UI.Adapter.Tournaments.ViewHolders
             // TournamentThumbnailViewHolder cells with the row's binding context.
             _adapter = new AnglrRecyclerAdapter(context, (v, c) => new TournamentThumbnailViewHolder(v, c));
             _recyclerView.Adapter = _adapter;
-            _recyclerView.SetLayoutManager(new AnglrLinearLayoutManager(itemView.Context)
+            _recyclerView.SetLayoutManager(new ZaldevanLinearLayoutManager(itemView.Context)
             {
                 Orientation = LinearLayoutManager.Horizontal
             });

@@ -8,8 +8,6 @@ using Android.Widget;
 using AndroidX.ConstraintLayout.Widget;
 using PelraRio.Common.ViewModels;
 using PelraRio.Common.ViewModels.Challenges;
-using Google.Android.Material.TextView;
-using Google.Android.Material.Card;
 
 namespace LorveNex.Droid.UI.Adapter.Tournaments.ViewHolders
 {

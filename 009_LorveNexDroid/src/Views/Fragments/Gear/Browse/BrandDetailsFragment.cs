@@ -8,7 +8,6 @@ using PelraRio.Common.ViewModels.Gear.Browse;
 using FFImageLoading.Cross;
 using LorveNex.Droid.UI.Adapter.Gear;
 using LorveNex.Droid.Views.Subviews;
-using MvvmCross.Binding.Bindings.Target;
 using MvvmCross.DroidX.RecyclerView;
 using MvvmCross.Platforms.Android.Binding.BindingContext;
 using MvvmCross.Platforms.Android.Presenters.Attributes;

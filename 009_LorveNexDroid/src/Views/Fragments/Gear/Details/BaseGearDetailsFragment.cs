@@ -45,7 +45,7 @@ namespace LorveNex.Droid.Views.Fragments.Gear.Details
         protected MvxRecyclerView StatsRecyclyerView { get; private set; }
 
         protected GearDetailsRecyclerAdapter<TGear, TDataService, TEditGearViewModel> GearDetailsRecyclerAdapter { get; private set; }
-        protected ZaldevanRecyclerAdapter StatsRecyclerAdapter { get; private set; }
+        protected AnglrRecyclerAdapter StatsRecyclerAdapter { get; private set; }
 
         #endregion
 
@@ -88,7 +88,7 @@ namespace LorveNex.Droid.Views.Fragments.Gear.Details
             // The explicit cast throws if BindingContext is not an IMvxAndroidBindingContext, so a
             // wrong context fails here, not later when rows are bound.
             GearDetailsRecyclerAdapter = new GearDetailsRecyclerAdapter<TGear, TDataService, TEditGearViewModel>((IMvxAndroidBindingContext)BindingContext, ViewHolderFunc);
-            StatsRecyclerAdapter = new ZaldevanRecyclerAdapter((IMvxAndroidBindingContext)BindingContext, (v, c) => new TripStatisticItemViewHolder(v, c));
+            StatsRecyclerAdapter = new AnglrRecyclerAdapter((IMvxAndroidBindingContext)BindingContext, (v, c) => new TripStatisticItemViewHolder(v, c));
 
             // bind recyclers
             AttributesRecyclerView.Adapter = GearDetailsRecyclerAdapter;

@@ -34,7 +34,7 @@ namespace LorveNex.Droid.Views.Fragments.Gear.Tackle
             // Assets.
             BackButton.Typeface = AndroidGraphics.Typeface.CreateFromAsset(Assets, "FontAwesome5-Solid.otf");
 
-            FormPhotoControl.ScaleType = PelraRio.Common.Models.Enums.ImageScalingType.CenterCrop;
+            FormPhotoControl.ScaleType = PelraRio.Common.Models.Enums.ImageScalingType.AspectFill;
         }
 
         protected override bool SetupModelBindings()

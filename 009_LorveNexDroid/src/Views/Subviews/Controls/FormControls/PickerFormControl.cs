@@ -5,13 +5,10 @@ using Android.Util;
 using Android.Views;
 using Android.Widget;
 using LorveNex.Droid.UI.Adapter;
-using LorveNex.Shared.Extensions;
 using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using Xamarin.Forms.Platform.Android.AppCompat;
-using IContext = LorveNex.Shared.Interfaces.IContext;
 
 namespace LorveNex.Droid.Views.Subviews.Controls.FormControls
 {

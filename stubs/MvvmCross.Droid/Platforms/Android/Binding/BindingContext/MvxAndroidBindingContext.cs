@@ -16,6 +16,8 @@ namespace MvvmCross.Platforms.Android.Binding.BindingContext
     {
         IMvxLayoutInflaterHolder LayoutInflaterHolder { get; }
 
+        View BindingInflate(int resourceId, ViewGroup viewGroup);
+
         View BindingInflate(int resourceId, ViewGroup viewGroup, bool attachToRoot);
     }
 
@@ -32,20 +34,12 @@ namespace MvvmCross.Platforms.Android.Binding.BindingContext
 
         public IMvxLayoutInflaterHolder LayoutInflaterHolder { get; }
 
+        public View BindingInflate(int resourceId, ViewGroup viewGroup) => BindingInflate(resourceId, viewGroup, viewGroup != null);
+
         public virtual View BindingInflate(int resourceId, ViewGroup viewGroup, bool attachToRoot)
         {
             var inflater = LayoutInflaterHolder?.LayoutInflater ?? LayoutInflater.From(_droidContext);
             return inflater.Inflate(resourceId, viewGroup, attachToRoot);
         }
-    }
-
-    public static class MvxBindingContextOwnerExtensions
-    {
-        public static View BindingInflate(this IMvxBindingContextOwner owner, int resourceId, ViewGroup viewGroup)
-            => owner.BindingInflate(resourceId, viewGroup, viewGroup != null);
-
-        /// <summary>Inflates through the owner's Android binding context.</summary>
-        public static View BindingInflate(this IMvxBindingContextOwner owner, int resourceId, ViewGroup viewGroup, bool attachToRoot)
-            => ((IMvxAndroidBindingContext)owner.BindingContext).BindingInflate(resourceId, viewGroup, attachToRoot);
     }
 }

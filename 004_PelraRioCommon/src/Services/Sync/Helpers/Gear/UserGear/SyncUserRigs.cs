@@ -8,6 +8,7 @@ using System.Globalization;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
+using PelraRio.LocalStorage.Repository;
 
 namespace PelraRio.Common.Services.Sync.Helpers.Gear.UserGear
 {

@@ -1,0 +1,45 @@
+using System.Threading;
+using System.Threading.Tasks;
+using Plugin.CurrentActivity;
+using PelraRio.Common.Providers;
+using PelraRio.OldModels;
+using Xamarin.Facebook;
+using Xamarin.Facebook.Login;
+
+namespace LorveNex.Droid.Plugins
+{
+    /// <summary>
+    /// Facebook sign-in through the Facebook SDK. The login screen's activity result reaches the
+    /// SDK through CallbackManager; a successful login gives the user's Facebook id.
+    /// </summary>
+    public class FacebookAndroid : Java.Lang.Object, IFacebook, IFacebookCallback
+    {
+        TaskCompletionSource<FacebookUserObject> _loginTcs;
+
+        public ICallbackManager CallbackManager { get; } = CallbackManagerFactory.Create();
+
+        public FacebookAndroid()
+        {
+            LoginManager.Instance.RegisterCallback(CallbackManager, this);
+        }
+
+        public Task<FacebookUserObject> LoginAsync(CancellationToken cancelToken = default)
+        {
+            var loginTcs = _loginTcs = new TaskCompletionSource<FacebookUserObject>();
+            cancelToken.Register(() => loginTcs.TrySetCanceled());
+
+            LoginManager.Instance.LogInWithReadPermissions(CrossCurrentActivity.Current.Activity, new[] { "public_profile", "email" });
+            return loginTcs.Task;
+        }
+
+        public void OnCancel() => _loginTcs?.TrySetCanceled();
+
+        public void OnError(FacebookException error) => _loginTcs?.TrySetException(error);
+
+        public void OnSuccess(Java.Lang.Object result)
+        {
+            var accessToken = ((LoginResult)result).AccessToken;
+            _loginTcs?.TrySetResult(new FacebookUserObject { id = accessToken.UserId });
+        }
+    }
+}

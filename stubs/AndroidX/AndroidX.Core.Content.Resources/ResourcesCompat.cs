@@ -1,0 +1,22 @@
+// Stand-in for AndroidX.Core.Content.Resources.ResourcesCompat (AndroidX Core): reads resources with
+// the theme. It asks the resources given (see Mono.Android's Resources: none are compiled here).
+using Android.Content.Res;
+using Android.Graphics.Drawables;
+using Android.Runtime;
+
+namespace AndroidX.Core.Content.Resources
+{
+    [Register ("androidx/core/content/res/ResourcesCompat", DoNotGenerateAcw = true)]
+    public sealed class ResourcesCompat : Java.Lang.Object
+    {
+        ResourcesCompat ()
+        {
+        }
+
+        public static Drawable GetDrawable (Android.Content.Res.Resources res, int id, Android.Content.Res.Resources.Theme theme) => res.GetDrawable (id, theme);
+
+        public static int GetColor (Android.Content.Res.Resources res, int id, Android.Content.Res.Resources.Theme theme) => res.GetColor (id, theme);
+
+        public static Android.Graphics.Typeface GetFont (Android.Content.Context context, int id) => context.Resources.GetFont (id);
+    }
+}

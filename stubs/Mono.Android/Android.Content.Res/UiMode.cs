@@ -1,0 +1,17 @@
+// Stand-in for Android.Content.Res.UiMode (Mono.Android): the UI mode bits of a configuration.
+using System;
+
+namespace Android.Content.Res
+{
+    [Flags]
+    public enum UiMode
+    {
+        TypeUndefined = 0,
+        TypeNormal = 1,
+        TypeMask = 15,
+        NightUndefined = 0,
+        NightNo = 16,
+        NightYes = 32,
+        NightMask = 48,
+    }
+}

@@ -1,0 +1,57 @@
+// Stand-in for Android.Views.InputMethods (Mono.Android): the on-screen keyboard. There is no keyboard
+// here: showing and hiding it does nothing, and the answer "was it changed" is false.
+using System;
+using Android.OS;
+using Android.Runtime;
+using Android.Views;
+
+namespace Android.Views.InputMethods
+{
+    [Register ("android/view/inputmethod/InputMethodManager", DoNotGenerateAcw = true)]
+    public sealed class InputMethodManager : Java.Lang.Object
+    {
+        internal InputMethodManager ()
+        {
+        }
+
+        public bool HideSoftInputFromWindow (IBinder windowToken, HideSoftInputFlags flags) => false;
+
+        public bool ShowSoftInput (View view, ShowFlags flags) => false;
+
+        public void ToggleSoftInput (ShowFlags showFlags, HideSoftInputFlags hideFlags)
+        {
+        }
+
+        public bool IsActive => false;
+    }
+
+    [Flags]
+    public enum HideSoftInputFlags
+    {
+        None = 0,
+        ImplicitOnly = 1,
+        NotAlways = 2,
+    }
+
+    [Flags]
+    public enum ShowFlags
+    {
+        Implicit = 1,
+        Forced = 2,
+    }
+
+    [Flags]
+    public enum ImeAction
+    {
+        ImeNull = 0,
+        Unspecified = 0,
+        None = 1,
+        Go = 2,
+        Search = 3,
+        Send = 4,
+        Next = 5,
+        Done = 6,
+        Previous = 7,
+        ImeMaskAction = 255,
+    }
+}

@@ -1,0 +1,31 @@
+// Stand-in for Android.Views.ViewTreeObserver (Mono.Android): tells listeners when a view tree is laid
+// out. Nothing is laid out here, so no layout pass happens to tell of; the listeners are kept.
+using System.Collections.Generic;
+using Android.Runtime;
+
+namespace Android.Views
+{
+    [Register ("android/view/ViewTreeObserver", DoNotGenerateAcw = true)]
+    public sealed class ViewTreeObserver : Java.Lang.Object
+    {
+        readonly List<IOnGlobalLayoutListener> globalLayoutListeners = new List<IOnGlobalLayoutListener> ();
+
+        internal ViewTreeObserver ()
+        {
+        }
+
+        public bool IsAlive => true;
+
+        public void AddOnGlobalLayoutListener (IOnGlobalLayoutListener listener) => globalLayoutListeners.Add (listener);
+
+        public void RemoveOnGlobalLayoutListener (IOnGlobalLayoutListener victim) => globalLayoutListeners.Remove (victim);
+
+        public void RemoveGlobalOnLayoutListener (IOnGlobalLayoutListener victim) => globalLayoutListeners.Remove (victim);
+
+        [Register ("android/view/ViewTreeObserver$OnGlobalLayoutListener", "", "Android.Views.ViewTreeObserver/IOnGlobalLayoutListenerInvoker")]
+        public interface IOnGlobalLayoutListener : IJavaObject
+        {
+            void OnGlobalLayout ();
+        }
+    }
+}
