@@ -34,9 +34,9 @@ public static partial class Server {
     }
 
     static double Miles(JToken place, double lat, double lon) {
-        var at = place["Location"] ?? place;
         double Rad(double d) => d * Math.PI / 180;
-        var (la, lo) = (Rad((double)at["Latitude"]), Rad((double)at["Longitude"]));
+        // A nested Location is the models' Location, whose coordinates are named lat and lng.
+        var (la, lo) = place["Location"] is JToken at ? (Rad((double)at["lat"]), Rad((double)at["lng"])) : (Rad((double)place["Latitude"]), Rad((double)place["Longitude"]));
         var h = Math.Pow(Math.Sin((la - Rad(lat)) / 2), 2) + Math.Cos(la) * Math.Cos(Rad(lat)) * Math.Pow(Math.Sin((lo - Rad(lon)) / 2), 2);
         return 3958.8 * 2 * Math.Asin(Math.Sqrt(h));
     }
@@ -101,7 +101,7 @@ public static partial class Server {
 
         app.On("POST", "/api/v1/BodyOfWater/NearLocation", (c, b) => {
             var (lat, lon) = ((double)b["Latitude"], (double)b["Longitude"]);
-            return new { Location = new { Latitude = lat, Longitude = lon }, BodiesOfWater = Near("bodiesOfWater", lat, lon, 50, "Distance") };
+            return new { Location = new JObject { ["lat"] = lat, ["lng"] = lon }, BodiesOfWater = Near("bodiesOfWater", lat, lon, 50, "Distance") };
         });
         app.On("POST", "/api/v1/BodyOfWater/GetList", (c, b) => ById("bodiesOfWater", b.ToObject<long[]>()));
         app.On("GET", "/api/v3/gis/usgssites", (c, b) => double.TryParse(Q(c, "latitude"), out var lat) && double.TryParse(Q(c, "longitude"), out var lon)

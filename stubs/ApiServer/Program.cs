@@ -37,13 +37,13 @@ public class Row {
 }
 
 public static partial class Server {
-    static readonly object Gate = new();
+    public static readonly object Gate = new();
     static readonly JsonSerializerSettings Settings = new() { DateParseHandling = DateParseHandling.DateTimeOffset, FloatParseHandling = FloatParseHandling.Decimal };
     static readonly TimeSpan TokenLife = TimeSpan.FromHours(1);
     static long _seq;
     public static JObject Data;
     public static readonly Dictionary<string, Account> Users = new();
-    static readonly Dictionary<string, (string User, DateTimeOffset Expires)> Tokens = new();
+    public static readonly Dictionary<string, (string User, DateTimeOffset Expires)> Tokens = new();
     static readonly Dictionary<string, (string User, string Jwt)> RefreshTokens = new();
     public static readonly Dictionary<string, List<Row>> Store = new();
 

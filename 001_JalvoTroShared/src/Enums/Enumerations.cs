@@ -7,9 +7,7 @@ namespace JalvoTro.Shared.Enums
     {
         OnFoot = 1,
         Paddle,
-        Motor,
-        Birding,
-        Hunting
+        Motor
     }
 
     /// <summary>

@@ -465,7 +465,7 @@ namespace LorveNex.Droid.Views
             // their pending permission requests complete before the background-location check
             // below.
             PermissionsImplementation.Current.OnRequestPermissionsResult(requestCode, permissions, grantResults);
-            Platform.OnRequestPermissionsResult(requestCode, permissions, grantResults);
+            Xamarin.Essentials.Platform.OnRequestPermissionsResult(requestCode, permissions, grantResults);
             base.OnRequestPermissionsResult(requestCode, permissions, grantResults);
 
             // You have to request access to get further permissions, but it behaves differently

@@ -18,34 +18,6 @@ namespace AndroidX.AppCompat.App
             : base (javaReference, transfer)
         {
         }
-
-        public virtual ActionBar SupportActionBar { get; private set; }
-
-        public virtual void SetSupportActionBar (AndroidX.AppCompat.Widget.Toolbar toolbar)
-        {
-            SupportActionBar = toolbar == null ? null : new ActionBar ();
-        }
-
-        public virtual bool OnSupportNavigateUp () => false;
-    }
-
-    [Register ("androidx/appcompat/app/ActionBar", DoNotGenerateAcw = true)]
-    public class ActionBar : Java.Lang.Object
-    {
-        public virtual string Title { get; set; }
-
-        public virtual bool IsShowing { get; private set; } = true;
-
-        public virtual void Show () => IsShowing = true;
-
-        public virtual void Hide () => IsShowing = false;
-
-        public virtual void SetDisplayHomeAsUpEnabled (bool showHomeAsUp)
-        {
-            DisplayHomeAsUp = showHomeAsUp;
-        }
-
-        internal bool DisplayHomeAsUp { get; private set; }
     }
 
     [Register ("androidx/appcompat/app/AppCompatDialog", DoNotGenerateAcw = true)]

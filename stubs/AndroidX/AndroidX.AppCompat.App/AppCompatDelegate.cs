@@ -8,10 +8,7 @@ namespace AndroidX.AppCompat.App
     public abstract class AppCompatDelegate : Java.Lang.Object
     {
         public const int ModeNightFollowSystem = -1;
-        public const int ModeNightAuto = 0;
         public const int ModeNightNo = 1;
-        public const int ModeNightYes = 2;
-        public const int ModeNightUnspecified = -100;
 
         public static int DefaultNightMode { get; set; } = ModeNightFollowSystem;
     }

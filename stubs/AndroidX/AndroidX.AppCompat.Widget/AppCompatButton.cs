@@ -15,20 +15,5 @@ namespace AndroidX.AppCompat.Widget
             : base (context)
         {
         }
-
-        public AppCompatButton (Context context, IAttributeSet attrs)
-            : base (context, attrs)
-        {
-        }
-
-        public AppCompatButton (Context context, IAttributeSet attrs, int defStyleAttr)
-            : base (context, attrs, defStyleAttr)
-        {
-        }
-
-        protected AppCompatButton (IntPtr javaReference, JniHandleOwnership transfer)
-            : base (javaReference, transfer)
-        {
-        }
     }
 }

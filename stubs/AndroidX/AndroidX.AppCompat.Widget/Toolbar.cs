@@ -15,22 +15,5 @@ namespace AndroidX.AppCompat.Widget
             : base (context)
         {
         }
-
-        public Toolbar (Context context, IAttributeSet attrs)
-            : base (context, attrs)
-        {
-        }
-
-        public Toolbar (Context context, IAttributeSet attrs, int defStyleAttr)
-            : base (context, attrs, defStyleAttr)
-        {
-        }
-
-        protected Toolbar (IntPtr javaReference, JniHandleOwnership transfer)
-            : base (javaReference, transfer)
-        {
-        }
-
-        public virtual string Title { get; set; }
     }
 }

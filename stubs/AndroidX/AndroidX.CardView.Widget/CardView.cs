@@ -22,25 +22,6 @@ namespace AndroidX.CardView.Widget
         {
         }
 
-        public CardView (Context context, IAttributeSet attrs, int defStyleAttr)
-            : base (context, attrs, defStyleAttr)
-        {
-        }
-
-        protected CardView (IntPtr javaReference, JniHandleOwnership transfer)
-            : base (javaReference, transfer)
-        {
-        }
-
-        public virtual float Radius { get; set; }
-
-        public virtual float CardElevation { get; set; }
-
-        public virtual void SetCardBackgroundColor (Android.Graphics.Color color)
-        {
-            CardBackgroundColor = color;
-        }
-
         internal Android.Graphics.Color CardBackgroundColor { get; private set; }
     }
 }

@@ -16,26 +16,6 @@ namespace AndroidX.ConstraintLayout.Widget
         {
         }
 
-        public ConstraintLayout (Context context, IAttributeSet attrs)
-            : base (context, attrs)
-        {
-        }
-
-        public ConstraintLayout (Context context, IAttributeSet attrs, int defStyleAttr)
-            : base (context, attrs, defStyleAttr)
-        {
-        }
-
-        public ConstraintLayout (Context context, IAttributeSet attrs, int defStyleAttr, int defStyleRes)
-            : base (context, attrs, defStyleAttr, defStyleRes)
-        {
-        }
-
-        protected ConstraintLayout (IntPtr javaReference, JniHandleOwnership transfer)
-            : base (javaReference, transfer)
-        {
-        }
-
         /// <summary>The constraint set last applied to this layout.</summary>
         internal ConstraintSet AppliedConstraints { get; set; }
     }

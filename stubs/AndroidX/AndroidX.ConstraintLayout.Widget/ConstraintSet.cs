@@ -10,22 +10,12 @@ namespace AndroidX.ConstraintLayout.Widget
     [Register ("androidx/constraintlayout/widget/ConstraintSet", DoNotGenerateAcw = true)]
     public class ConstraintSet : Java.Lang.Object
     {
-        public const int Unset = -1;
         public const int MatchConstraint = 0;
-        public const int WrapContent = -2;
-        public const int ParentId = 0;
-        public const int MatchConstraintWrap = 1;
         public const int MatchConstraintSpread = 0;
-        public const int MatchConstraintPercent = 2;
-        public const int Horizontal = 0;
-        public const int Vertical = 1;
         public const int Left = 1;
         public const int Right = 2;
         public const int Top = 3;
         public const int Bottom = 4;
-        public const int Baseline = 5;
-        public const int Start = 6;
-        public const int End = 7;
 
         readonly Dictionary<int, Constraint> constraints = new Dictionary<int, Constraint> ();
 
@@ -76,12 +66,6 @@ namespace AndroidX.ConstraintLayout.Widget
 
         public virtual void Connect (int startID, int startSide, int endID, int endSide, int margin) => For (startID).Connections[startSide] = (endID, endSide, margin);
 
-        public virtual void Clear (int viewId) => constraints.Remove (viewId);
-
-        public virtual void Clear (int viewId, int anchor) => For (viewId).Connections.Remove (anchor);
-
-        public virtual void ConstrainWidth (int viewId, int width) => For (viewId).Width = width;
-
         public virtual void ConstrainHeight (int viewId, int height) => For (viewId).Height = height;
 
         public virtual void ConstrainDefaultWidth (int viewId, int width) => For (viewId).DefaultWidth = width;
@@ -89,8 +73,6 @@ namespace AndroidX.ConstraintLayout.Widget
         public virtual void ConstrainDefaultHeight (int viewId, int height) => For (viewId).DefaultHeight = height;
 
         public virtual void ConstrainMinHeight (int viewId, int height) => For (viewId).MinHeight = height;
-
-        public virtual void ConstrainMinWidth (int viewId, int width) => For (viewId).MinWidth = width;
 
         public virtual void ConstrainPercentWidth (int viewId, float percent) => For (viewId).PercentWidth = percent;
 

@@ -16,21 +16,6 @@ namespace AndroidX.CoordinatorLayout.Widget
         {
         }
 
-        public CoordinatorLayout (Context context, IAttributeSet attrs)
-            : base (context, attrs)
-        {
-        }
-
-        public CoordinatorLayout (Context context, IAttributeSet attrs, int defStyleAttr)
-            : base (context, attrs, defStyleAttr)
-        {
-        }
-
-        protected CoordinatorLayout (IntPtr javaReference, JniHandleOwnership transfer)
-            : base (javaReference, transfer)
-        {
-        }
-
         [Register ("androidx/coordinatorlayout/widget/CoordinatorLayout$LayoutParams", DoNotGenerateAcw = true)]
         public new class LayoutParams : MarginLayoutParams
         {
@@ -39,16 +24,7 @@ namespace AndroidX.CoordinatorLayout.Widget
             {
             }
 
-            public LayoutParams (ViewGroup.LayoutParams source)
-                : base (source)
-            {
-            }
-
             public virtual Behavior Behavior { get; set; }
-
-            public GravityFlags Gravity { get; set; }
-
-            public int AnchorId { get; set; } = View.NoId;
         }
 
         /// <summary>How a child reacts to its siblings; the layout keeps it in the child's layout parameters.</summary>
@@ -56,15 +32,6 @@ namespace AndroidX.CoordinatorLayout.Widget
         public abstract class Behavior : Java.Lang.Object
         {
             protected Behavior ()
-            {
-            }
-
-            protected Behavior (Context context, IAttributeSet attrs)
-            {
-            }
-
-            protected Behavior (IntPtr javaReference, JniHandleOwnership transfer)
-                : base (javaReference, transfer)
             {
             }
         }

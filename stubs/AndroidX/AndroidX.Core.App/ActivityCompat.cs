@@ -17,7 +17,5 @@ namespace AndroidX.Core.App
                 results[i] = Permission.Denied;
             activity.OnRequestPermissionsResult (requestCode, permissions, results);
         }
-
-        public static bool ShouldShowRequestPermissionRationale (Activity activity, string permission) => false;
     }
 }

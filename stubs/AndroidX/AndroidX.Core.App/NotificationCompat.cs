@@ -11,8 +11,6 @@ namespace AndroidX.Core.App
     public class NotificationCompat : Java.Lang.Object
     {
         public const int BadgeIconNone = 0;
-        public const int BadgeIconSmall = 1;
-        public const int BadgeIconLarge = 2;
 
         public const string ExtraTitle = "android.title";
         public const string ExtraText = "android.text";
@@ -72,11 +70,6 @@ namespace AndroidX.Core.App
             public Builder SetOngoing (bool ongoing)
             {
                 notification.Flags = ongoing ? notification.Flags | NotificationFlags.OngoingEvent : notification.Flags & ~NotificationFlags.OngoingEvent;
-                return this;
-            }
-
-            public Builder SetPriority (int pri)
-            {
                 return this;
             }
 

@@ -14,9 +14,5 @@ namespace AndroidX.Core.Content.Resources
         }
 
         public static Drawable GetDrawable (Android.Content.Res.Resources res, int id, Android.Content.Res.Resources.Theme theme) => res.GetDrawable (id, theme);
-
-        public static int GetColor (Android.Content.Res.Resources res, int id, Android.Content.Res.Resources.Theme theme) => res.GetColor (id, theme);
-
-        public static Android.Graphics.Typeface GetFont (Android.Content.Context context, int id) => context.Resources.GetFont (id);
     }
 }

@@ -18,8 +18,6 @@ namespace AndroidX.Core.Content
 
         /// <summary>No permission is granted on a machine without Android.</summary>
         public static Permission CheckSelfPermission (Context context, string permission) => Permission.Denied;
-
-        public static void StartForegroundService (Context context, Intent intent) => context.StartService (intent);
     }
 
     [Register ("androidx/core/content/FileProvider", DoNotGenerateAcw = true)]

@@ -8,9 +8,6 @@ namespace AndroidX.Core.View
     [Register ("androidx/core/view/ViewCompat", DoNotGenerateAcw = true)]
     public class ViewCompat : Java.Lang.Object
     {
-        public const int LayoutDirectionLtr = 0;
-        public const int LayoutDirectionRtl = 1;
-
         public static int GetLayoutDirection (Android.Views.View view) => (int) view.LayoutDirection;
     }
 }

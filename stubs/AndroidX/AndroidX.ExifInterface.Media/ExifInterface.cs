@@ -11,21 +11,8 @@ namespace AndroidX.ExifInterface.Media
     {
         public const string TagOrientation = "Orientation";
         public const string TagDatetime = "DateTime";
-        public const string TagDatetimeOriginal = "DateTimeOriginal";
-        public const string TagGpsLatitude = "GPSLatitude";
-        public const string TagGpsLongitude = "GPSLongitude";
-
-        public const int OrientationUndefined = 0;
-        public const int OrientationNormal = 1;
-        public const int OrientationRotate90 = 6;
-        public const int OrientationRotate180 = 3;
-        public const int OrientationRotate270 = 8;
 
         public ExifInterface (string filename)
-        {
-        }
-
-        public ExifInterface (Stream inputStream)
         {
         }
 
@@ -35,7 +22,5 @@ namespace AndroidX.ExifInterface.Media
 
         /// <summary>The GPS position of the image: none is read here (null).</summary>
         public double[] GetLatLong () => null;
-
-        public double GetAttributeDouble (string tag, double defaultValue) => defaultValue;
     }
 }

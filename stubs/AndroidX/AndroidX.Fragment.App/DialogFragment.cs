@@ -22,10 +22,6 @@ namespace AndroidX.Fragment.App
 
         public Dialog Dialog { get; private set; }
 
-        public virtual bool Cancelable { get; set; } = true;
-
-        public bool ShowsDialog { get; set; } = true;
-
         public int Theme { get; private set; }
 
         public virtual Dialog OnCreateDialog (Bundle savedInstanceState) => new Dialog (Activity, Theme);
@@ -49,19 +45,8 @@ namespace AndroidX.Fragment.App
             FragmentManager?.BeginTransaction ().Remove (this).Commit ();
         }
 
-        public virtual void DismissAllowingStateLoss () => Dismiss ();
-
         public virtual void OnCancel (Android.Content.IDialogInterface dialog)
         {
         }
-
-        public virtual void OnDismiss (Android.Content.IDialogInterface dialog)
-        {
-        }
-
-        public const int StyleNormal = 0;
-        public const int StyleNoTitle = 1;
-        public const int StyleNoFrame = 2;
-        public const int StyleNoInput = 3;
     }
 }

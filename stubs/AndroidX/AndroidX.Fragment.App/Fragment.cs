@@ -24,8 +24,6 @@ namespace AndroidX.Fragment.App
         {
         }
 
-        public virtual Bundle Arguments { get; set; }
-
         public FragmentActivity Activity => FragmentManager?.Host;
 
         public Context Context => Activity;
@@ -45,29 +43,11 @@ namespace AndroidX.Fragment.App
 
         public bool IsResumed { get; internal set; }
 
-        public bool IsDetached { get; internal set; }
-
         public bool IsRemoving { get; internal set; }
-
-        public virtual bool UserVisibleHint { get; set; } = true;
-
-        public virtual bool RetainInstance { get; set; }
-
-        public Fragment ParentFragment => FragmentManager?.ParentFragment;
 
         public FragmentManager FragmentManager { get; internal set; }
 
-        public FragmentManager ParentFragmentManager => FragmentManager;
-
         public FragmentManager ChildFragmentManager => childFragmentManager ?? (childFragmentManager = new FragmentManager (null, this));
-
-        public FragmentActivity RequireActivity () => Activity ?? throw new Java.Lang.IllegalStateException ("Fragment " + this + " not attached to an activity.");
-
-        public Context RequireContext () => RequireActivity ();
-
-        public Bundle RequireArguments () => Arguments ?? throw new Java.Lang.IllegalStateException ("Fragment " + this + " does not have any arguments.");
-
-        public View RequireView () => View ?? throw new Java.Lang.IllegalStateException ("Fragment " + this + " did not return a View from onCreateView.");
 
         public LayoutInflater LayoutInflater => LayoutInflater.From (Activity);
 
@@ -121,38 +101,13 @@ namespace AndroidX.Fragment.App
         {
         }
 
-        public virtual void OnHiddenChanged (bool hidden)
-        {
-        }
-
-        public virtual void OnActivityResult (int requestCode, int resultCode, Intent data)
-        {
-        }
-
         public virtual void OnLowMemory ()
-        {
-        }
-
-        public virtual void OnConfigurationChanged (Android.Content.Res.Configuration newConfig)
         {
         }
 
         public virtual void OnRequestPermissionsResult (int requestCode, string[] permissions, [GeneratedEnum] Android.Content.PM.Permission[] grantResults)
         {
         }
-
-        /// <summary>Asks the host activity (see ActivityCompat: no Android here to grant them).</summary>
-        public void RequestPermissions (string[] permissions, int requestCode)
-        {
-            var results = new Android.Content.PM.Permission[permissions.Length];
-            for (int i = 0; i < results.Length; i++)
-                results[i] = Android.Content.PM.Permission.Denied;
-            OnRequestPermissionsResult (requestCode, permissions, results);
-        }
-
-        public virtual bool OnOptionsItemSelected (IMenuItem item) => false;
-
-        public virtual void SetHasOptionsMenu (bool hasMenu) => HasOptionsMenu = hasMenu;
 
         internal bool HasOptionsMenu { get; private set; }
 
@@ -167,7 +122,5 @@ namespace AndroidX.Fragment.App
         {
             Activity?.StartActivityForResult (intent, requestCode);
         }
-
-        public string GetString (int resId) => Activity?.GetString (resId);
     }
 }

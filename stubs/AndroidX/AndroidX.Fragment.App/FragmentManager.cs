@@ -34,64 +34,13 @@ namespace AndroidX.Fragment.App
 
         public int BackStackEntryCount => backStack.Count;
 
-        public bool IsStateSaved => false;
-
-        public bool IsDestroyed => false;
-
-        public event EventHandler BackStackChanged;
-
         public virtual FragmentTransaction BeginTransaction () => new FragmentTransaction (this);
-
-        public Fragment FindFragmentByTag (string tag) => fragments.LastOrDefault (f => f.Tag == tag && tag != null);
-
-        public Fragment FindFragmentById (int id) => fragments.LastOrDefault (f => f.Id == id);
-
-        public IBackStackEntry GetBackStackEntryAt (int index) => backStack[index];
-
-        public bool ExecutePendingTransactions () => false;
-
-        public void PopBackStack () => PopBackStackImmediate ();
-
-        public bool PopBackStackImmediate ()
-        {
-            if (backStack.Count == 0)
-                return false;
-            var last = backStack[backStack.Count - 1];
-            backStack.RemoveAt (backStack.Count - 1);
-            last.Undo ();
-            BackStackChanged?.Invoke (this, EventArgs.Empty);
-            return true;
-        }
-
-        public void PopBackStack (string name, int flags) => PopBackStackImmediate (name, flags);
-
-        /// <summary>Pops down to the named entry (and that entry too when flags has <see cref="PopBackStackInclusive"/>).</summary>
-        public bool PopBackStackImmediate (string name, int flags)
-        {
-            var index = name == null ? -1 : backStack.FindLastIndex (t => t.Name == name);
-            if (name != null && index < 0)
-                return false;
-            var keep = name == null ? ((flags & PopBackStackInclusive) != 0 ? 0 : backStack.Count - 1)
-                                    : ((flags & PopBackStackInclusive) != 0 ? index : index + 1);
-            if (keep >= backStack.Count)
-                return false;
-            while (backStack.Count > keep) {
-                var last = backStack[backStack.Count - 1];
-                backStack.RemoveAt (backStack.Count - 1);
-                last.Undo ();
-            }
-            BackStackChanged?.Invoke (this, EventArgs.Empty);
-            return true;
-        }
-
-        public const int PopBackStackInclusive = 1;
 
         internal void Commit (FragmentTransaction transaction)
         {
             transaction.Apply ();
             if (transaction.AddedToBackStack) {
                 backStack.Add (transaction);
-                BackStackChanged?.Invoke (this, EventArgs.Empty);
             }
         }
 
@@ -210,31 +159,6 @@ namespace AndroidX.Fragment.App
             return this;
         }
 
-        public FragmentTransaction Show (Fragment fragment)
-        {
-            apply.Add (() => fragment.OnHiddenChanged (false));
-            return this;
-        }
-
-        public FragmentTransaction Hide (Fragment fragment)
-        {
-            apply.Add (() => fragment.OnHiddenChanged (true));
-            return this;
-        }
-
-        public FragmentTransaction Detach (Fragment fragment)
-        {
-            apply.Add (() => fragment.IsDetached = true);
-            undo.Add (() => fragment.IsDetached = false);
-            return this;
-        }
-
-        public FragmentTransaction Attach (Fragment fragment)
-        {
-            apply.Add (() => fragment.IsDetached = false);
-            return this;
-        }
-
         public FragmentTransaction AddToBackStack (string name)
         {
             AddedToBackStack = true;
@@ -242,13 +166,12 @@ namespace AndroidX.Fragment.App
             return this;
         }
 
-        public FragmentTransaction SetCustomAnimations (int enter, int exit) => this;
-
-        public FragmentTransaction SetCustomAnimations (int enter, int exit, int popEnter, int popExit) => this;
-
-        public FragmentTransaction SetTransition (int transit) => this;
-
-        public FragmentTransaction SetReorderingAllowed (bool reorderingAllowed) => this;
+        /// <summary>Marks the transaction as one that must not go on the back stack.</summary>
+        public FragmentTransaction DisallowAddToBackStack ()
+        {
+            AddedToBackStack = false;
+            return this;
+        }
 
         public int Commit ()
         {
@@ -257,12 +180,6 @@ namespace AndroidX.Fragment.App
             manager.Commit (this);
             return Id;
         }
-
-        public int CommitAllowingStateLoss () => Commit ();
-
-        public void CommitNow () => Commit ();
-
-        public void CommitNowAllowingStateLoss () => Commit ();
 
         internal void Apply ()
         {

@@ -11,7 +11,6 @@ namespace AndroidX.Fragment.App
     public abstract class FragmentStatePagerAdapter : AndroidX.ViewPager.Widget.PagerAdapter
     {
         public const int BehaviorSetUserVisibleHint = 0;
-        public const int BehaviorResumeOnlyCurrentFragment = 1;
 
         protected FragmentStatePagerAdapter (FragmentManager fm)
             : this (fm, BehaviorSetUserVisibleHint)
@@ -21,11 +20,6 @@ namespace AndroidX.Fragment.App
         protected FragmentStatePagerAdapter (FragmentManager fm, int behavior)
         {
             Manager = fm;
-        }
-
-        protected FragmentStatePagerAdapter (IntPtr javaReference, JniHandleOwnership transfer)
-            : base (javaReference, transfer)
-        {
         }
 
         internal FragmentManager Manager { get; }
@@ -46,26 +40,5 @@ namespace AndroidX.Fragment.App
         }
 
         public override bool IsViewFromObject (View view, Java.Lang.Object @object) => (@object as Fragment)?.View == view;
-    }
-
-    [Register ("androidx/fragment/app/FragmentPagerAdapter", DoNotGenerateAcw = true)]
-    public abstract class FragmentPagerAdapter : FragmentStatePagerAdapter
-    {
-        protected FragmentPagerAdapter (FragmentManager fm)
-            : base (fm)
-        {
-        }
-
-        protected FragmentPagerAdapter (FragmentManager fm, int behavior)
-            : base (fm, behavior)
-        {
-        }
-
-        protected FragmentPagerAdapter (IntPtr javaReference, JniHandleOwnership transfer)
-            : base (javaReference, transfer)
-        {
-        }
-
-        public virtual long GetItemId (int position) => position;
     }
 }

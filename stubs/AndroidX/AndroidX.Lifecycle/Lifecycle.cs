@@ -43,24 +43,7 @@ namespace AndroidX.Lifecycle
 
             internal Type Attribute { get; }
 
-            public static Event OnCreate { get; } = new Event ("ON_CREATE", typeof (OnCreateAttribute));
-            public static Event OnStart { get; } = new Event ("ON_START", typeof (OnStartAttribute));
-            public static Event OnResume { get; } = new Event ("ON_RESUME", typeof (OnResumeAttribute));
-            public static Event OnPause { get; } = new Event ("ON_PAUSE", typeof (OnPauseAttribute));
-            public static Event OnStop { get; } = new Event ("ON_STOP", typeof (OnStopAttribute));
-            public static Event OnDestroy { get; } = new Event ("ON_DESTROY", typeof (OnDestroyAttribute));
-
             public override string ToString () => Name;
-
-            [AttributeUsage (AttributeTargets.Method)]
-            public sealed class OnCreateAttribute : System.Attribute
-            {
-            }
-
-            [AttributeUsage (AttributeTargets.Method)]
-            public sealed class OnStartAttribute : System.Attribute
-            {
-            }
 
             [AttributeUsage (AttributeTargets.Method)]
             public sealed class OnResumeAttribute : System.Attribute
@@ -69,16 +52,6 @@ namespace AndroidX.Lifecycle
 
             [AttributeUsage (AttributeTargets.Method)]
             public sealed class OnPauseAttribute : System.Attribute
-            {
-            }
-
-            [AttributeUsage (AttributeTargets.Method)]
-            public sealed class OnStopAttribute : System.Attribute
-            {
-            }
-
-            [AttributeUsage (AttributeTargets.Method)]
-            public sealed class OnDestroyAttribute : System.Attribute
             {
             }
         }
@@ -95,12 +68,8 @@ namespace AndroidX.Lifecycle
             public string Name { get; }
 
             internal int Order { get; }
-
-            public static State Destroyed { get; } = new State ("DESTROYED", 0);
             public static State Initialized { get; } = new State ("INITIALIZED", 1);
-            public static State Created { get; } = new State ("CREATED", 2);
             public static State Started { get; } = new State ("STARTED", 3);
-            public static State Resumed { get; } = new State ("RESUMED", 4);
 
             public bool IsAtLeast (State state) => Order >= state.Order;
 
@@ -123,23 +92,6 @@ namespace AndroidX.Lifecycle
         public override void AddObserver (ILifecycleObserver observer) => observers.Add (observer);
 
         public override void RemoveObserver (ILifecycleObserver observer) => observers.Remove (observer);
-
-        public int ObserverCount => observers.Count;
-
-        /// <summary>Moves the lifecycle by the event and calls the observers' methods marked for it.</summary>
-        public virtual void HandleLifecycleEvent (Event @event)
-        {
-            if (@event == Event.OnCreate || @event == Event.OnStop) state = State.Created;
-            else if (@event == Event.OnStart || @event == Event.OnPause) state = State.Started;
-            else if (@event == Event.OnResume) state = State.Resumed;
-            else if (@event == Event.OnDestroy) state = State.Destroyed;
-            foreach (var observer in observers.ToArray ()) {
-                var methods = observer.GetType ().GetMethods (BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
-                    .Where (m => m.IsDefined (@event.Attribute, true) && m.GetParameters ().Length == 0);
-                foreach (var method in methods)
-                    method.Invoke (observer, null);
-            }
-        }
     }
 
     [Register ("androidx/lifecycle/ProcessLifecycleOwner", DoNotGenerateAcw = true)]

@@ -25,18 +25,11 @@ namespace AndroidX.RecyclerView.Widget
             ReverseLayout = reverseLayout;
         }
 
-        protected LinearLayoutManager (IntPtr javaReference, JniHandleOwnership transfer)
-            : base (javaReference, transfer)
-        {
-        }
-
         internal Context Context { get; }
 
         public virtual int Orientation { get; set; }
 
         public virtual bool ReverseLayout { get; set; }
-
-        public virtual bool StackFromEnd { get; set; }
 
         public override bool CanScrollHorizontally () => Orientation == Horizontal;
 
@@ -47,12 +40,6 @@ namespace AndroidX.RecyclerView.Widget
         public virtual int FindFirstCompletelyVisibleItemPosition () => RecyclerView.NoPosition;
 
         public virtual int FindLastVisibleItemPosition () => RecyclerView.NoPosition;
-
-        public virtual int FindLastCompletelyVisibleItemPosition () => RecyclerView.NoPosition;
-
-        public virtual void ScrollToPositionWithOffset (int position, int offset)
-        {
-        }
     }
 
     [Register ("androidx/recyclerview/widget/GridLayoutManager", DoNotGenerateAcw = true)]
@@ -70,14 +57,7 @@ namespace AndroidX.RecyclerView.Widget
             SpanCount = spanCount;
         }
 
-        protected GridLayoutManager (IntPtr javaReference, JniHandleOwnership transfer)
-            : base (javaReference, transfer)
-        {
-        }
-
         public virtual int SpanCount { get; set; }
-
-        public virtual SpanSizeLookup GetSpanSizeLookup () => spanSizeLookup;
 
         public virtual void SetSpanSizeLookup (SpanSizeLookup spanSizeLookup)
         {
@@ -90,11 +70,6 @@ namespace AndroidX.RecyclerView.Widget
         public abstract class SpanSizeLookup : Java.Lang.Object
         {
             protected SpanSizeLookup ()
-            {
-            }
-
-            protected SpanSizeLookup (IntPtr javaReference, JniHandleOwnership transfer)
-                : base (javaReference, transfer)
             {
             }
 

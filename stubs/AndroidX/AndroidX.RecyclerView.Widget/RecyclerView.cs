@@ -17,16 +17,6 @@ namespace AndroidX.RecyclerView.Widget
         readonly List<ItemDecoration> decorations = new List<ItemDecoration> ();
         readonly List<OnScrollListener> scrollListeners = new List<OnScrollListener> ();
 
-        public RecyclerView (Context context)
-            : base (context)
-        {
-        }
-
-        public RecyclerView (Context context, IAttributeSet attrs)
-            : base (context, attrs)
-        {
-        }
-
         public RecyclerView (Context context, IAttributeSet attrs, int defStyleAttr)
             : base (context, attrs, defStyleAttr)
         {
@@ -55,34 +45,13 @@ namespace AndroidX.RecyclerView.Widget
 
         LayoutManager layoutManager;
 
-        public int ItemDecorationCount => decorations.Count;
-
         public virtual void AddItemDecoration (ItemDecoration decor) => decorations.Add (decor);
-
-        public virtual void RemoveItemDecoration (ItemDecoration decor) => decorations.Remove (decor);
-
-        public virtual void AddOnScrollListener (OnScrollListener listener) => scrollListeners.Add (listener);
-
-        public virtual void RemoveOnScrollListener (OnScrollListener listener) => scrollListeners.Remove (listener);
-
-        public virtual void ClearOnScrollListeners () => scrollListeners.Clear ();
-
-        public virtual bool HasFixedSize { get; private set; }
-
-        public virtual void SetHasFixedSize (bool hasFixedSize) => HasFixedSize = hasFixedSize;
-
-        public virtual void ScrollToPosition (int position)
-        {
-        }
 
         public virtual void SmoothScrollToPosition (int position)
         {
         }
 
         public const int NoPosition = -1;
-        public const int ScrollStateIdle = 0;
-        public const int ScrollStateDragging = 1;
-        public const int ScrollStateSettling = 2;
         public const int Horizontal = 0;
         public const int Vertical = 1;
 
@@ -106,13 +75,7 @@ namespace AndroidX.RecyclerView.Widget
 
             public abstract void OnBindViewHolder (ViewHolder holder, int position);
 
-            public virtual void OnBindViewHolder (ViewHolder holder, int position, IList<Java.Lang.Object> payloads) => OnBindViewHolder (holder, position);
-
             public virtual int GetItemViewType (int position) => 0;
-
-            public virtual long GetItemId (int position) => NoId;
-
-            public virtual bool HasStableIds { get; set; }
 
             public virtual void OnViewRecycled (ViewHolder holder)
             {
@@ -122,55 +85,13 @@ namespace AndroidX.RecyclerView.Widget
             {
             }
 
-            public virtual void OnViewDetachedFromWindow (Java.Lang.Object holder)
-            {
-            }
-
-            public virtual void OnAttachedToRecyclerView (RecyclerView recyclerView)
-            {
-            }
-
-            public virtual void OnDetachedFromRecyclerView (RecyclerView recyclerView)
-            {
-            }
-
             public virtual void RegisterAdapterDataObserver (AdapterDataObserver observer) => observers.Add (observer);
-
-            public virtual void UnregisterAdapterDataObserver (AdapterDataObserver observer) => observers.Remove (observer);
 
             public void NotifyDataSetChanged ()
             {
                 foreach (var o in observers.ToArray ()) o.OnChanged ();
             }
-
-            public void NotifyItemChanged (int position) => NotifyItemRangeChanged (position, 1);
-
-            public void NotifyItemRangeChanged (int positionStart, int itemCount)
-            {
-                foreach (var o in observers.ToArray ()) o.OnItemRangeChanged (positionStart, itemCount);
-            }
-
-            public void NotifyItemInserted (int position) => NotifyItemRangeInserted (position, 1);
-
-            public void NotifyItemRangeInserted (int positionStart, int itemCount)
-            {
-                foreach (var o in observers.ToArray ()) o.OnItemRangeInserted (positionStart, itemCount);
-            }
-
-            public void NotifyItemRemoved (int position) => NotifyItemRangeRemoved (position, 1);
-
-            public void NotifyItemRangeRemoved (int positionStart, int itemCount)
-            {
-                foreach (var o in observers.ToArray ()) o.OnItemRangeRemoved (positionStart, itemCount);
-            }
-
-            public void NotifyItemMoved (int fromPosition, int toPosition)
-            {
-                foreach (var o in observers.ToArray ()) o.OnItemRangeMoved (fromPosition, toPosition, 1);
-            }
         }
-
-        public const long NoId = -1;
 
         [Register ("androidx/recyclerview/widget/RecyclerView$ViewHolder", DoNotGenerateAcw = true)]
         public abstract class ViewHolder : Java.Lang.Object
@@ -180,38 +101,16 @@ namespace AndroidX.RecyclerView.Widget
                 ItemView = itemView ?? throw new ArgumentException ("itemView may not be null");
             }
 
-            protected ViewHolder (IntPtr javaReference, JniHandleOwnership transfer)
-                : base (javaReference, transfer)
-            {
-            }
-
             public View ItemView { get; }
 
             /// <summary>Nothing binds holders to positions here: NoPosition, as for a holder not in a list.</summary>
             public int AdapterPosition => NoPosition;
-
-            public int LayoutPosition => NoPosition;
-
-            public int BindingAdapterPosition => NoPosition;
-
-            public int AbsoluteAdapterPosition => NoPosition;
-
-            public int ItemViewType { get; internal set; }
-
-            public bool IsRecyclable { get; private set; } = true;
-
-            public void SetIsRecyclable (bool recyclable) => IsRecyclable = recyclable;
         }
 
         [Register ("androidx/recyclerview/widget/RecyclerView$LayoutManager", DoNotGenerateAcw = true)]
         public abstract class LayoutManager : Java.Lang.Object
         {
             protected LayoutManager ()
-            {
-            }
-
-            protected LayoutManager (IntPtr javaReference, JniHandleOwnership transfer)
-                : base (javaReference, transfer)
             {
             }
 
@@ -222,8 +121,6 @@ namespace AndroidX.RecyclerView.Widget
             public virtual void ScrollToPosition (int position)
             {
             }
-
-            public int ChildCount => 0;
 
             public int ItemCount => 0;
 
@@ -241,19 +138,6 @@ namespace AndroidX.RecyclerView.Widget
             {
             }
 
-            protected ItemDecoration (IntPtr javaReference, JniHandleOwnership transfer)
-                : base (javaReference, transfer)
-            {
-            }
-
-            public virtual void GetItemOffsets (Android.Graphics.Rect outRect, View view, RecyclerView parent, State state)
-            {
-            }
-
-            public virtual void OnDraw (Android.Graphics.Canvas c, RecyclerView parent, State state)
-            {
-            }
-
             public virtual void OnDrawOver (Android.Graphics.Canvas c, RecyclerView parent, State state)
             {
             }
@@ -266,16 +150,7 @@ namespace AndroidX.RecyclerView.Widget
             {
             }
 
-            protected OnScrollListener (IntPtr javaReference, JniHandleOwnership transfer)
-                : base (javaReference, transfer)
-            {
-            }
-
             public virtual void OnScrolled (RecyclerView recyclerView, int dx, int dy)
-            {
-            }
-
-            public virtual void OnScrollStateChanged (RecyclerView recyclerView, int newState)
             {
             }
         }
@@ -287,28 +162,11 @@ namespace AndroidX.RecyclerView.Widget
             {
             }
 
-            protected AdapterDataObserver (IntPtr javaReference, JniHandleOwnership transfer)
-                : base (javaReference, transfer)
-            {
-            }
-
             public virtual void OnChanged ()
             {
             }
 
-            public virtual void OnItemRangeChanged (int positionStart, int itemCount)
-            {
-            }
-
             public virtual void OnItemRangeInserted (int positionStart, int itemCount)
-            {
-            }
-
-            public virtual void OnItemRangeRemoved (int positionStart, int itemCount)
-            {
-            }
-
-            public virtual void OnItemRangeMoved (int fromPosition, int toPosition, int itemCount)
             {
             }
         }
@@ -316,7 +174,6 @@ namespace AndroidX.RecyclerView.Widget
         [Register ("androidx/recyclerview/widget/RecyclerView$State", DoNotGenerateAcw = true)]
         public class State : Java.Lang.Object
         {
-            public int ItemCount { get; internal set; }
         }
     }
 }

@@ -32,16 +32,6 @@ namespace AndroidX.RecyclerView.Widget
             [Register ("androidx/recyclerview/widget/RecyclerView$SmoothScroller$Action", DoNotGenerateAcw = true)]
             public class Action : Java.Lang.Object
             {
-                public Action (int dx, int dy)
-                    : this (dx, dy, int.MinValue, null)
-                {
-                }
-
-                public Action (int dx, int dy, int duration, Android.Views.Animations.IInterpolator interpolator)
-                {
-                    Update (dx, dy, duration, interpolator);
-                }
-
                 public int Dx { get; set; }
 
                 public int Dy { get; set; }
@@ -72,15 +62,9 @@ namespace AndroidX.RecyclerView.Widget
             public abstract bool OnFling (int velocityX, int velocityY);
         }
 
-        public virtual void SmoothScrollBy (int dx, int dy)
-        {
-        }
-
         public virtual void SmoothScrollBy (int dx, int dy, Android.Views.Animations.IInterpolator interpolator)
         {
         }
-
-        public virtual OnFlingListener GetOnFlingListener () => onFlingListener;
 
         public virtual void SetOnFlingListener (OnFlingListener listener) => onFlingListener = listener;
 
@@ -156,8 +140,6 @@ namespace AndroidX.RecyclerView.Widget
             return true;
         }
 
-        public virtual int[] CalculateScrollDistance (int velocityX, int velocityY) => new int[2];
-
         public abstract int[] CalculateDistanceToFinalSnap (RecyclerView.LayoutManager layoutManager, View targetView);
 
         public abstract View FindSnapView (RecyclerView.LayoutManager layoutManager);
@@ -170,9 +152,6 @@ namespace AndroidX.RecyclerView.Widget
     [Register ("androidx/recyclerview/widget/OrientationHelper", DoNotGenerateAcw = true)]
     public abstract class OrientationHelper : Java.Lang.Object
     {
-        public const int Horizontal = 0;
-        public const int Vertical = 1;
-
         readonly bool horizontal;
 
         OrientationHelper (RecyclerView.LayoutManager layoutManager, bool horizontal)
@@ -192,14 +171,6 @@ namespace AndroidX.RecyclerView.Widget
 
         /// <summary>Nothing is laid out: a view's edges are at its (zero) size.</summary>
         public virtual int GetDecoratedEnd (View view) => horizontal ? view?.Width ?? 0 : view?.Height ?? 0;
-
-        public virtual int GetDecoratedMeasurement (View view) => GetDecoratedEnd (view) - GetDecoratedStart (view);
-
-        public virtual int StartAfterPadding => 0;
-
-        public virtual int EndAfterPadding => 0;
-
-        public virtual int TotalSpace => 0;
 
         sealed class Plain : OrientationHelper
         {

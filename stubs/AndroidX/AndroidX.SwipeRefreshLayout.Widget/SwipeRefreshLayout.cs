@@ -12,18 +12,8 @@ namespace AndroidX.SwipeRefreshLayout.Widget
     [Register ("androidx/swiperefreshlayout/widget/SwipeRefreshLayout", DoNotGenerateAcw = true)]
     public class SwipeRefreshLayout : ViewGroup
     {
-        public SwipeRefreshLayout (Context context)
-            : base (context)
-        {
-        }
-
         public SwipeRefreshLayout (Context context, IAttributeSet attrs)
             : base (context, attrs)
-        {
-        }
-
-        public SwipeRefreshLayout (Context context, IAttributeSet attrs, int defStyleAttr)
-            : base (context, attrs, defStyleAttr)
         {
         }
 

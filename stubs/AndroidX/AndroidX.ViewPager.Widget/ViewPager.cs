@@ -21,21 +21,9 @@ namespace AndroidX.ViewPager.Widget
         {
         }
 
-        public ViewPager (Context context, IAttributeSet attrs)
-            : base (context, attrs)
-        {
-        }
-
-        protected ViewPager (IntPtr javaReference, JniHandleOwnership transfer)
-            : base (javaReference, transfer)
-        {
-        }
-
         public virtual PagerAdapter Adapter { get; set; }
 
         public virtual int OffscreenPageLimit { get; set; } = 1;
-
-        public virtual int PageMargin { get; set; }
 
         public virtual int CurrentItem
         {
@@ -60,12 +48,6 @@ namespace AndroidX.ViewPager.Widget
 
         public virtual void RemoveOnPageChangeListener (IOnPageChangeListener listener) => listeners.Remove (listener);
 
-        public virtual void ClearOnPageChangeListeners () => listeners.Clear ();
-
-        public const int ScrollStateIdle = 0;
-        public const int ScrollStateDragging = 1;
-        public const int ScrollStateSettling = 2;
-
         [Register ("androidx/viewpager/widget/ViewPager$OnPageChangeListener", "", "AndroidX.ViewPager.Widget.ViewPager/IOnPageChangeListenerInvoker")]
         public interface IOnPageChangeListener : IJavaObject
         {
@@ -80,15 +62,7 @@ namespace AndroidX.ViewPager.Widget
     [Register ("androidx/viewpager/widget/PagerAdapter", DoNotGenerateAcw = true)]
     public abstract class PagerAdapter : Java.Lang.Object
     {
-        public const int PositionUnchanged = -1;
-        public const int PositionNone = -2;
-
         protected PagerAdapter ()
-        {
-        }
-
-        protected PagerAdapter (IntPtr javaReference, JniHandleOwnership transfer)
-            : base (javaReference, transfer)
         {
         }
 
@@ -100,26 +74,6 @@ namespace AndroidX.ViewPager.Widget
 
         public virtual void DestroyItem (ViewGroup container, int position, Java.Lang.Object @object) => throw new NotSupportedException ("Required method destroyItem was not overridden");
 
-        public virtual int GetItemPosition (Java.Lang.Object @object) => PositionUnchanged;
-
         public virtual Java.Lang.ICharSequence GetPageTitleFormatted (int position) => null;
-
-        public virtual void SetPrimaryItem (ViewGroup container, int position, Java.Lang.Object @object)
-        {
-        }
-
-        public virtual void StartUpdate (ViewGroup container)
-        {
-        }
-
-        public virtual void FinishUpdate (ViewGroup container)
-        {
-        }
-
-        public virtual float GetPageWidth (int position) => 1f;
-
-        public virtual void NotifyDataSetChanged ()
-        {
-        }
     }
 }

@@ -18,36 +18,10 @@ namespace Google.Android.Material.AppBar
         {
         }
 
-        public AppBarLayout (Context context, IAttributeSet attrs)
-            : base (context, attrs)
-        {
-        }
-
-        protected AppBarLayout (IntPtr javaReference, JniHandleOwnership transfer)
-            : base (javaReference, transfer)
-        {
-        }
-
-        public bool Expanded { get; private set; } = true;
-
-        public void SetExpanded (bool expanded) => Expanded = expanded;
-
-        public void SetExpanded (bool expanded, bool animate) => Expanded = expanded;
-
         [Register ("com/google/android/material/appbar/AppBarLayout$Behavior", DoNotGenerateAcw = true)]
-        public new class Behavior : CoordinatorLayout.Behavior
+        public class Behavior : CoordinatorLayout.Behavior
         {
             public Behavior ()
-            {
-            }
-
-            public Behavior (Context context, IAttributeSet attrs)
-                : base (context, attrs)
-            {
-            }
-
-            protected Behavior (IntPtr javaReference, JniHandleOwnership transfer)
-                : base (javaReference, transfer)
             {
             }
 

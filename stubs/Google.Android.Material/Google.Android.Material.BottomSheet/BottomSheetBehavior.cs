@@ -12,35 +12,13 @@ namespace Google.Android.Material.BottomSheet
     [Register ("com/google/android/material/bottomsheet/BottomSheetBehavior", DoNotGenerateAcw = true)]
     public class BottomSheetBehavior : CoordinatorLayout.Behavior
     {
-        public const int StateDragging = 1;
-        public const int StateSettling = 2;
-        public const int StateExpanded = 3;
-        public const int StateCollapsed = 4;
-        public const int StateHidden = 5;
-        public const int StateHalfExpanded = 6;
         public const int PeekHeightAuto = -1;
 
         public BottomSheetBehavior ()
         {
         }
 
-        public BottomSheetBehavior (Context context, IAttributeSet attrs)
-            : base (context, attrs)
-        {
-        }
-
-        protected BottomSheetBehavior (IntPtr javaReference, JniHandleOwnership transfer)
-            : base (javaReference, transfer)
-        {
-        }
-
-        public virtual int State { get; set; } = StateCollapsed;
-
         public virtual int PeekHeight { get; set; } = PeekHeightAuto;
-
-        public virtual bool Hideable { get; set; }
-
-        public virtual bool SkipCollapsed { get; set; }
 
         public virtual bool Draggable { get; set; } = true;
     }

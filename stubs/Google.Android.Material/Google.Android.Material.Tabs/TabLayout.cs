@@ -14,30 +14,13 @@ namespace Google.Android.Material.Tabs
     [Register ("com/google/android/material/tabs/TabLayout", DoNotGenerateAcw = true)]
     public class TabLayout : HorizontalScrollView
     {
-        readonly List<Tab> tabs = new List<Tab> ();
-        ViewPager viewPager;
-
         public TabLayout (Context context)
             : base (context)
         {
         }
 
-        public TabLayout (Context context, IAttributeSet attrs)
-            : base (context, attrs)
-        {
-        }
-
-        public TabLayout (Context context, IAttributeSet attrs, int defStyleAttr)
-            : base (context, attrs, defStyleAttr)
-        {
-        }
-
-        protected TabLayout (IntPtr javaReference, JniHandleOwnership transfer)
-            : base (javaReference, transfer)
-        {
-        }
-
-        public int TabCount => tabs.Count;
+        readonly List<Tab> tabs = new List<Tab> ();
+        ViewPager viewPager;
 
         public int SelectedTabPosition { get; private set; } = -1;
 
@@ -120,14 +103,6 @@ namespace Google.Android.Material.Tabs
             public int Position { get; internal set; } = -1;
 
             public string Text { get; set; }
-
-            public bool IsSelected => parent.SelectedTabPosition == Position;
-
-            public Tab SetText (string text)
-            {
-                Text = text;
-                return this;
-            }
 
             public void Select () => parent.SelectTab (this);
         }

@@ -19,23 +19,9 @@ namespace Android.Animation
             return this;
         }
 
-        public virtual bool IsRunning => false;
-
-        public event EventHandler AnimationStart;
-
         public event EventHandler AnimationEnd;
 
-        public event EventHandler AnimationCancel;
-
         public virtual void Start ()
-        {
-        }
-
-        public virtual void Cancel ()
-        {
-        }
-
-        public virtual void End ()
         {
         }
     }
@@ -46,12 +32,6 @@ namespace Android.Animation
         public virtual int RepeatCount { get; set; }
 
         public virtual ValueAnimatorRepeatMode RepeatMode { get; set; } = ValueAnimatorRepeatMode.Restart;
-
-        public const int Infinite = -1;
-
-        public static ValueAnimator OfFloat (params float[] values) => new ValueAnimator ();
-
-        public static ValueAnimator OfInt (params int[] values) => new ValueAnimator ();
     }
 
     public enum ValueAnimatorRepeatMode
@@ -77,8 +57,6 @@ namespace Android.Animation
         public Java.Lang.Object Target { get; }
 
         public static ObjectAnimator OfPropertyValuesHolder (Java.Lang.Object target, params PropertyValuesHolder[] values) => new ObjectAnimator (target);
-
-        public static ObjectAnimator OfFloat (Java.Lang.Object target, string propertyName, params float[] values) => new ObjectAnimator (target);
     }
 
     [Register ("android/animation/PropertyValuesHolder", DoNotGenerateAcw = true)]

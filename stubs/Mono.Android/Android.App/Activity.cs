@@ -25,10 +25,6 @@ namespace Android.App
 
         public bool IsFinishing { get; private set; }
 
-        public virtual Result ResultCode { get; private set; }
-
-        public virtual Intent ResultData { get; private set; }
-
         public virtual View ContentView { get; private set; }
 
         public virtual Window Window { get; } = new Window ();
@@ -36,8 +32,6 @@ namespace Android.App
         public virtual IWindowManager WindowManager { get; } = new NoScreenWindowManager ();
 
         public override Context ApplicationContext => Application.Context ?? this;
-
-        public Application Application => Application.Context as Application;
 
         protected virtual void OnCreate (Bundle savedInstanceState)
         {
@@ -55,15 +49,7 @@ namespace Android.App
         {
         }
 
-        protected virtual void OnStop ()
-        {
-        }
-
         protected virtual void OnDestroy ()
-        {
-        }
-
-        protected virtual void OnRestart ()
         {
         }
 
@@ -95,10 +81,7 @@ namespace Android.App
         {
         }
 
-        public virtual bool OnOptionsItemSelected (IMenuItem item) => false;
-
         public virtual LayoutInflater LayoutInflater => LayoutInflater.From (this);
-
 
         public virtual void OnBackPressed ()
         {
@@ -113,17 +96,6 @@ namespace Android.App
         public virtual void SetContentView (View view)
         {
             ContentView = view;
-        }
-
-        public void SetResult (Result resultCode)
-        {
-            ResultCode = resultCode;
-        }
-
-        public void SetResult (Result resultCode, Intent data)
-        {
-            ResultCode = resultCode;
-            ResultData = data;
         }
 
         public virtual void Finish ()
@@ -146,7 +118,6 @@ namespace Android.App
     public enum Result
     {
         Canceled = 0,
-        FirstUser = 1,
         Ok = -1,
     }
 }

@@ -135,20 +135,11 @@ namespace Android.App
 
         public class DateSetEventArgs : EventArgs
         {
-            public DateSetEventArgs (int year, int monthOfYear, int dayOfMonth)
-            {
-                Year = year;
-                Month = monthOfYear;
-                DayOfMonth = dayOfMonth;
-            }
-
             public int Year { get; }
 
             public int Month { get; }
 
             public int DayOfMonth { get; }
-
-            public DateTime Date => new DateTime (Year, Month + 1, DayOfMonth);
         }
     }
 
@@ -165,12 +156,6 @@ namespace Android.App
 
         public class TimeSetEventArgs : EventArgs
         {
-            public TimeSetEventArgs (int hourOfDay, int minute)
-            {
-                HourOfDay = hourOfDay;
-                Minute = minute;
-            }
-
             public int HourOfDay { get; }
 
             public int Minute { get; }

@@ -61,24 +61,5 @@ namespace Android.App
         public virtual void OnTerminate ()
         {
         }
-
-        public virtual void OnLowMemory ()
-        {
-        }
-
-        public virtual void OnTrimMemory (TrimMemory level)
-        {
-        }
-    }
-
-    public enum TrimMemory
-    {
-        Complete = 80,
-        Moderate = 60,
-        Background = 40,
-        UiHidden = 20,
-        RunningCritical = 15,
-        RunningLow = 10,
-        RunningModerate = 5,
     }
 }

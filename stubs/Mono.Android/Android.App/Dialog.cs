@@ -21,11 +21,6 @@ namespace Android.App
         {
         }
 
-        protected Dialog (IntPtr javaReference, JniHandleOwnership transfer)
-            : base (javaReference, transfer)
-        {
-        }
-
         public Context Context { get; }
 
         public bool IsShowing { get; private set; }
@@ -40,21 +35,12 @@ namespace Android.App
 
         public event EventHandler CancelEvent;
 
-        public event EventHandler ShowEvent;
-
         public virtual void SetContentView (View view)
         {
             ContentView = view;
         }
 
-        public virtual void SetContentView (int layoutResID)
-        {
-            ContentView = LayoutInflater.From (Context).Inflate (layoutResID, null);
-        }
-
         public View FindViewById (int id) => ContentView?.FindViewById (id);
-
-        public T FindViewById<T> (int id) where T : View => FindViewById (id) as T;
 
         public virtual void SetCancelable (bool flag)
         {
@@ -68,7 +54,6 @@ namespace Android.App
         public virtual void Show ()
         {
             IsShowing = true;
-            ShowEvent?.Invoke (this, EventArgs.Empty);
         }
 
         public virtual void Hide ()
@@ -88,12 +73,6 @@ namespace Android.App
             CancelEvent?.Invoke (this, EventArgs.Empty);
             Dismiss ();
         }
-
-        public virtual void OnBackPressed ()
-        {
-            if (Cancelable)
-                Cancel ();
-        }
     }
 }
 
@@ -102,8 +81,5 @@ namespace Android.App
     public enum DialogFragmentStyle
     {
         Normal = 0,
-        NoTitle = 1,
-        NoFrame = 2,
-        NoInput = 3,
     }
 }

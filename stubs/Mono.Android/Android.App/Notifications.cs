@@ -25,11 +25,7 @@ namespace Android.App
 
         public void Cancel (int id) => posted.Remove (id);
 
-        public void CancelAll () => posted.Clear ();
-
         public void CreateNotificationChannel (NotificationChannel channel) => channels[channel.Id] = channel;
-
-        public NotificationChannel GetNotificationChannel (string channelId) => channels.TryGetValue (channelId, out var c) ? c : null;
 
         internal IReadOnlyDictionary<int, Notification> Posted => posted;
     }
@@ -49,19 +45,11 @@ namespace Android.App
         public string Name { get; }
 
         public NotificationImportance Importance { get; }
-
-        public string Description { get; set; }
     }
 
     public enum NotificationImportance
     {
-        Unspecified = -1000,
-        None = 0,
-        Min = 1,
-        Low = 2,
         Default = 3,
-        High = 4,
-        Max = 5,
     }
 
     [Register ("android/app/PendingIntent", DoNotGenerateAcw = true)]
@@ -81,20 +69,11 @@ namespace Android.App
         internal PendingIntentFlags Flags { get; }
 
         public static PendingIntent GetActivity (Context context, int requestCode, Intent intent, PendingIntentFlags flags) => new PendingIntent (intent, requestCode, flags);
-
-        public static PendingIntent GetService (Context context, int requestCode, Intent intent, PendingIntentFlags flags) => new PendingIntent (intent, requestCode, flags);
-
-        public static PendingIntent GetBroadcast (Context context, int requestCode, Intent intent, PendingIntentFlags flags) => new PendingIntent (intent, requestCode, flags);
     }
 
     [Flags]
     public enum PendingIntentFlags
     {
-        OneShot = 1073741824,
-        NoCreate = 536870912,
-        CancelCurrent = 268435456,
-        UpdateCurrent = 134217728,
         Immutable = 67108864,
-        Mutable = 33554432,
     }
 }

@@ -15,50 +15,24 @@ namespace Android.App
         {
         }
 
-        protected Service (IntPtr javaReference, JniHandleOwnership transfer)
-            : base (javaReference, transfer)
-        {
-        }
-
         public override Context ApplicationContext => Application.Context ?? this;
-
-        public virtual void OnCreate ()
-        {
-        }
 
         public virtual StartCommandResult OnStartCommand (Intent intent, StartCommandFlags flags, int startId) => StartCommandResult.Sticky;
 
         public abstract IBinder OnBind (Intent intent);
 
-        public virtual void OnDestroy ()
-        {
-        }
-
-        public void StopSelf ()
-        {
-        }
-
         public void StartForeground (int id, Notification notification)
-        {
-        }
-
-        public void StopForeground (bool removeNotification)
         {
         }
     }
 
     public enum StartCommandResult
     {
-        StickyCompatibility = 0,
         Sticky = 1,
-        NotSticky = 2,
-        RedeliverIntent = 3,
     }
 
     [Flags]
     public enum StartCommandFlags
     {
-        Redelivery = 1,
-        Retry = 2,
     }
 }

@@ -18,14 +18,6 @@ namespace Android.Bluetooth.LE
         public void StartScan (IList<ScanFilter> filters, ScanSettings settings, ScanCallback callback)
         {
         }
-
-        public void StartScan (ScanCallback callback)
-        {
-        }
-
-        public void StopScan (ScanCallback callback)
-        {
-        }
     }
 
     [Register ("android/bluetooth/le/ScanCallback", DoNotGenerateAcw = true)]
@@ -35,20 +27,7 @@ namespace Android.Bluetooth.LE
         {
         }
 
-        protected ScanCallback (IntPtr javaReference, JniHandleOwnership transfer)
-            : base (javaReference, transfer)
-        {
-        }
-
         public virtual void OnScanResult (ScanCallbackType callbackType, ScanResult result)
-        {
-        }
-
-        public virtual void OnBatchScanResults (IList<ScanResult> results)
-        {
-        }
-
-        public virtual void OnScanFailed (ScanFailure errorCode)
         {
         }
     }
@@ -61,8 +40,6 @@ namespace Android.Bluetooth.LE
         }
 
         public BluetoothDevice Device { get; private set; }
-
-        public int Rssi { get; private set; }
     }
 
     [Register ("android/bluetooth/le/ScanSettings", DoNotGenerateAcw = true)]
@@ -93,21 +70,17 @@ namespace Android.Bluetooth.LE
     [Register ("android/bluetooth/le/ScanFilter", DoNotGenerateAcw = true)]
     public sealed class ScanFilter : Java.Lang.Object
     {
-        ScanFilter (ParcelUuid serviceUuid, string deviceAddress)
+        ScanFilter (ParcelUuid serviceUuid)
         {
             ServiceUuid = serviceUuid;
-            DeviceAddress = deviceAddress;
         }
 
         public ParcelUuid ServiceUuid { get; }
-
-        public string DeviceAddress { get; }
 
         [Register ("android/bluetooth/le/ScanFilter$Builder", DoNotGenerateAcw = true)]
         public sealed class Builder : Java.Lang.Object
         {
             ParcelUuid serviceUuid;
-            string deviceAddress;
 
             public Builder SetServiceUuid (ParcelUuid serviceUuid)
             {
@@ -115,36 +88,17 @@ namespace Android.Bluetooth.LE
                 return this;
             }
 
-            public Builder SetDeviceAddress (string deviceAddress)
-            {
-                this.deviceAddress = deviceAddress;
-                return this;
-            }
-
-            public ScanFilter Build () => new ScanFilter (serviceUuid, deviceAddress);
+            public ScanFilter Build () => new ScanFilter (serviceUuid);
         }
     }
 
     public enum ScanMode
     {
-        Opportunistic = -1,
         LowPower = 0,
-        Balanced = 1,
         LowLatency = 2,
     }
 
     public enum ScanCallbackType
     {
-        AllMatches = 1,
-        FirstMatch = 2,
-        MatchLost = 4,
-    }
-
-    public enum ScanFailure
-    {
-        AlreadyStarted = 1,
-        ApplicationRegistrationFailed = 2,
-        InternalError = 3,
-        FeatureUnsupported = 4,
     }
 }

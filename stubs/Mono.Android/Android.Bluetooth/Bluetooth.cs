@@ -24,8 +24,6 @@ namespace Android.Bluetooth
         public BluetoothAdapter Adapter => null;
 
         public ProfileState GetConnectionState (BluetoothDevice device, ProfileType profile) => ProfileState.Disconnected;
-
-        public IList<BluetoothDevice> GetConnectedDevices (ProfileType profile) => new List<BluetoothDevice> ();
     }
 
     [Register ("android/bluetooth/BluetoothAdapter", DoNotGenerateAcw = true)]
@@ -43,11 +41,6 @@ namespace Android.Bluetooth
         public State State => State.Off;
 
         public Android.Bluetooth.LE.BluetoothLeScanner BluetoothLeScanner => null;
-
-        public ICollection<BluetoothDevice> BondedDevices => new List<BluetoothDevice> ();
-
-        public const string ActionStateChanged = "android.bluetooth.adapter.action.STATE_CHANGED";
-        public const string ExtraState = "android.bluetooth.adapter.extra.STATE";
     }
 
     [Register ("android/bluetooth/BluetoothDevice", DoNotGenerateAcw = true)]
@@ -68,13 +61,8 @@ namespace Android.Bluetooth
 
         public Bond BondState => Bond.None;
 
-        public BluetoothDeviceType Type => BluetoothDeviceType.Unknown;
-
         /// <summary>No Bluetooth here: bonding does not start.</summary>
         public bool CreateBond () => false;
-
-        /// <summary>No Bluetooth here: no connection is made (null, as Android answers when Bluetooth is off).</summary>
-        public BluetoothGatt ConnectGatt (Context context, bool autoConnect, BluetoothGattCallback callback) => null;
 
         /// <summary>No Bluetooth here: no connection is made (null, as Android answers when Bluetooth is off).</summary>
         public BluetoothGatt ConnectGatt (Context context, bool autoConnect, BluetoothGattCallback callback, BluetoothTransports transport) => null;
@@ -89,13 +77,9 @@ namespace Android.Bluetooth
         {
         }
 
-        public BluetoothDevice Device { get; private set; }
-
         public IList<BluetoothGattService> Services => services;
 
         public BluetoothGattService GetService (Java.Util.UUID uuid) => services.FirstOrDefault (s => Equals (s.Uuid, uuid));
-
-        public bool Connect () => false;
 
         public void Disconnect ()
         {
@@ -124,11 +108,6 @@ namespace Android.Bluetooth
     public abstract class BluetoothGattCallback : Java.Lang.Object
     {
         protected BluetoothGattCallback ()
-        {
-        }
-
-        protected BluetoothGattCallback (IntPtr javaReference, JniHandleOwnership transfer)
-            : base (javaReference, transfer)
         {
         }
 
@@ -163,10 +142,6 @@ namespace Android.Bluetooth
         public virtual void OnMtuChanged (BluetoothGatt gatt, int mtu, GattStatus status)
         {
         }
-
-        public virtual void OnReadRemoteRssi (BluetoothGatt gatt, int rssi, GattStatus status)
-        {
-        }
     }
 
     [Register ("android/bluetooth/BluetoothGattService", DoNotGenerateAcw = true)]
@@ -174,21 +149,7 @@ namespace Android.Bluetooth
     {
         readonly List<BluetoothGattCharacteristic> characteristics = new List<BluetoothGattCharacteristic> ();
 
-        public BluetoothGattService (Java.Util.UUID uuid, GattServiceType serviceType)
-        {
-            Uuid = uuid;
-        }
-
         public Java.Util.UUID Uuid { get; }
-
-        public IList<BluetoothGattCharacteristic> Characteristics => characteristics;
-
-        public bool AddCharacteristic (BluetoothGattCharacteristic characteristic)
-        {
-            characteristics.Add (characteristic);
-            characteristic.Service = this;
-            return true;
-        }
 
         public BluetoothGattCharacteristic GetCharacteristic (Java.Util.UUID uuid) => characteristics.FirstOrDefault (c => Equals (c.Uuid, uuid));
     }
@@ -199,24 +160,11 @@ namespace Android.Bluetooth
         readonly List<BluetoothGattDescriptor> descriptors = new List<BluetoothGattDescriptor> ();
         byte[] value;
 
-        public BluetoothGattCharacteristic (Java.Util.UUID uuid, GattProperty properties, GattPermission permissions)
-        {
-            Uuid = uuid;
-        }
-
         public Java.Util.UUID Uuid { get; }
 
         public BluetoothGattService Service { get; internal set; }
 
         public GattWriteType WriteType { get; set; } = GattWriteType.Default;
-
-        public IList<BluetoothGattDescriptor> Descriptors => descriptors;
-
-        public bool AddDescriptor (BluetoothGattDescriptor descriptor)
-        {
-            descriptors.Add (descriptor);
-            return true;
-        }
 
         public BluetoothGattDescriptor GetDescriptor (Java.Util.UUID uuid) => descriptors.FirstOrDefault (d => Equals (d.Uuid, uuid));
 
@@ -267,14 +215,7 @@ namespace Android.Bluetooth
     [Register ("android/bluetooth/BluetoothGattDescriptor", DoNotGenerateAcw = true)]
     public class BluetoothGattDescriptor : Java.Lang.Object
     {
-        public BluetoothGattDescriptor (Java.Util.UUID uuid, GattDescriptorPermission permissions)
-        {
-            Uuid = uuid;
-        }
-
         public Java.Util.UUID Uuid { get; }
-
-        public byte[] GetValue () => value;
 
         byte[] value;
 
@@ -285,45 +226,27 @@ namespace Android.Bluetooth
         }
 
         public static IList<byte> EnableNotificationValue { get; } = Array.AsReadOnly (new byte[] { 0x01, 0x00 });
-        public static IList<byte> EnableIndicationValue { get; } = Array.AsReadOnly (new byte[] { 0x02, 0x00 });
-        public static IList<byte> DisableNotificationValue { get; } = Array.AsReadOnly (new byte[] { 0x00, 0x00 });
     }
 
     public enum GattStatus
     {
         Success = 0,
-        ReadNotPermitted = 2,
-        WriteNotPermitted = 3,
-        InsufficientAuthentication = 5,
-        RequestNotSupported = 6,
-        InvalidOffset = 7,
-        InvalidAttributeLength = 13,
-        InsufficientEncryption = 15,
-        ConnectionCongested = 143,
-        Failure = 257,
     }
 
     public enum ProfileState
     {
         Disconnected = 0,
-        Connecting = 1,
         Connected = 2,
-        Disconnecting = 3,
     }
 
     public enum ProfileType
     {
-        Headset = 1,
-        A2dp = 2,
-        Health = 3,
         Gatt = 7,
-        GattServer = 8,
     }
 
     public enum Bond
     {
         None = 10,
-        Bonding = 11,
         Bonded = 12,
     }
 
@@ -337,17 +260,7 @@ namespace Android.Bluetooth
 
     public enum BluetoothTransports
     {
-        Auto = 0,
-        Bredr = 1,
         Le = 2,
-    }
-
-    public enum BluetoothDeviceType
-    {
-        Unknown = 0,
-        Classic = 1,
-        Le = 2,
-        Dual = 3,
     }
 
     public enum GattFormat
@@ -355,48 +268,11 @@ namespace Android.Bluetooth
         Uint8 = 17,
         Uint16 = 18,
         Uint32 = 20,
-        Sint8 = 33,
-        Sint16 = 34,
-        Sint32 = 36,
-        Sfloat = 50,
-        Float = 52,
     }
 
     public enum GattWriteType
     {
         NoResponse = 1,
         Default = 2,
-        Signed = 4,
-    }
-
-    public enum GattServiceType
-    {
-        Primary = 0,
-        Secondary = 1,
-    }
-
-    [Flags]
-    public enum GattProperty
-    {
-        Broadcast = 1,
-        Read = 2,
-        WriteNoResponse = 4,
-        Write = 8,
-        Notify = 16,
-        Indicate = 32,
-    }
-
-    [Flags]
-    public enum GattPermission
-    {
-        Read = 1,
-        Write = 16,
-    }
-
-    [Flags]
-    public enum GattDescriptorPermission
-    {
-        Read = 1,
-        Write = 16,
     }
 }

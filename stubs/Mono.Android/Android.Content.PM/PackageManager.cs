@@ -9,9 +9,6 @@ namespace Android.Content.PM
     public abstract class PackageManager : Java.Lang.Object
     {
         public const string FeatureBluetoothLe = "android.hardware.bluetooth_le";
-        public const string FeatureBluetooth = "android.hardware.bluetooth";
-        public const string FeatureCamera = "android.hardware.camera";
-        public const string FeatureLocationGps = "android.hardware.location.gps";
 
         internal static PackageManager Instance { get; } = new None ();
 
@@ -44,10 +41,6 @@ namespace Android.Content.PM
         [Register ("android/content/pm/PackageManager$NameNotFoundException", DoNotGenerateAcw = true)]
         public class NameNotFoundException : Android.Util.AndroidException
         {
-            public NameNotFoundException ()
-            {
-            }
-
             public NameNotFoundException (string name)
                 : base (name)
             {
@@ -61,8 +54,6 @@ namespace Android.Content.PM
         public string PackageName { get; set; }
 
         public string VersionName { get; set; }
-
-        public long LongVersionCode { get; set; }
 
         public ApplicationInfo ApplicationInfo { get; set; }
     }
@@ -80,9 +71,5 @@ namespace Android.Content.PM
     [System.Flags]
     public enum PackageInfoFlags
     {
-        None = 0,
-        Activities = 1,
-        MetaData = 128,
-        Signatures = 64,
     }
 }

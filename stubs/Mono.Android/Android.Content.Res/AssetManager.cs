@@ -14,7 +14,5 @@ namespace Android.Content.Res
         }
 
         public Stream Open (string fileName) => throw new FileNotFoundException (fileName);
-
-        public string[] List (string path) => new string[0];
     }
 }

@@ -23,27 +23,13 @@ namespace Android.Content.Res
 
         static Exception Missing (int id) => new NotFoundException ("Resource ID #0x" + id.ToString ("x") + " (no resources on this machine)");
 
-        public string GetString (int id) => throw Missing (id);
-
-        public string GetString (int id, params Java.Lang.Object[] formatArgs) => throw Missing (id);
-
-        public float GetDimension (int id) => throw Missing (id);
-
         public int GetDimensionPixelSize (int id) => throw Missing (id);
-
-        public int GetInteger (int id) => throw Missing (id);
-
-        public string[] GetStringArray (int id) => throw Missing (id);
-
-        public int GetColor (int id) => throw Missing (id);
 
         public int GetColor (int id, Theme theme) => throw Missing (id);
 
         public Android.Graphics.Drawables.Drawable GetDrawable (int id) => throw Missing (id);
 
         public Android.Graphics.Drawables.Drawable GetDrawable (int id, Theme theme) => throw Missing (id);
-
-        public Android.Graphics.Typeface GetFont (int id) => throw Missing (id);
 
         public int GetIdentifier (string name, string defType, string defPackage) => 0;
 
@@ -58,10 +44,6 @@ namespace Android.Content.Res
         [Register ("android/content/res/Resources$NotFoundException", DoNotGenerateAcw = true)]
         public class NotFoundException : Java.Lang.RuntimeException
         {
-            public NotFoundException ()
-            {
-            }
-
             public NotFoundException (string name)
                 : base (name)
             {

@@ -14,11 +14,6 @@ namespace Android.Content
         {
         }
 
-        protected BroadcastReceiver (IntPtr javaReference, JniHandleOwnership transfer)
-            : base (javaReference, transfer)
-        {
-        }
-
         public abstract void OnReceive (Context context, Intent intent);
     }
 
@@ -37,9 +32,5 @@ namespace Android.Content
         }
 
         public void AddAction (string action) => actions.Add (action);
-
-        public bool HasAction (string action) => actions.Contains (action);
-
-        public int CountActions () => actions.Count;
     }
 }

@@ -15,8 +15,6 @@ namespace Android.Content
         }
 
         public virtual ClipData PrimaryClip { get; set; }
-
-        public bool HasPrimaryClip => PrimaryClip != null;
     }
 
     [Register ("android/content/ClipData", DoNotGenerateAcw = true)]
@@ -32,11 +30,7 @@ namespace Android.Content
 
         public string Label { get; }
 
-        public int ItemCount => items.Count;
-
         public Item GetItemAt (int index) => items[index];
-
-        public void AddItem (Item item) => items.Add (item);
 
         public static ClipData NewPlainText (string label, string text) => new ClipData (label, new Item (text));
 

@@ -6,14 +6,5 @@ namespace Android.Content
     [Register ("android/content/ComponentName", DoNotGenerateAcw = true)]
     public sealed class ComponentName : Java.Lang.Object
     {
-        public ComponentName (string pkg, string cls)
-        {
-            PackageName = pkg;
-            ClassName = cls;
-        }
-
-        public string PackageName { get; }
-
-        public string ClassName { get; }
     }
 }

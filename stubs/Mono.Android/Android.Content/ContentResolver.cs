@@ -23,15 +23,6 @@ namespace Android.Content
             throw new Java.IO.FileNotFoundException ("No content provider: " + uri);
         }
 
-        public Stream OpenOutputStream (Android.Net.Uri uri)
-        {
-            if (uri.Scheme == "file")
-                return System.IO.File.Create (uri.Path);
-            throw new Java.IO.FileNotFoundException ("No content provider: " + uri);
-        }
-
         public ICursor Query (Android.Net.Uri uri, string[] projection, string selection, string[] selectionArgs, string sortOrder) => null;
-
-        public string GetType (Android.Net.Uri url) => null;
     }
 }

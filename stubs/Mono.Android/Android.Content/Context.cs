@@ -29,8 +29,6 @@ namespace Android.Content
 
         public virtual Android.Content.Res.AssetManager Assets { get; } = new Android.Content.Res.AssetManager ();
 
-        public string GetString (int resId) => Resources.GetString (resId);
-
         /// <summary>Android is not here to start anything: the request is dropped.</summary>
         public virtual void StartActivity (Intent intent)
         {
@@ -48,10 +46,7 @@ namespace Android.Content
         public const string LayoutInflaterService = "layout_inflater";
         public const string BluetoothService = "bluetooth";
         public const string NotificationService = "notification";
-        public const string LocationService = "location";
-        public const string ConnectivityService = "connectivity";
         public const string TelephonyService = "phone";
-        public const string WindowService = "window";
         public const string ClipboardService = "clipboard";
         public const string PowerService = "power";
 
@@ -101,8 +96,6 @@ namespace Android.Content
 
         public virtual Java.IO.File FilesDir => GetExternalFilesDir (null);
 
-        public virtual Java.IO.File CacheDir => GetExternalFilesDir ("cache");
-
         readonly List<(BroadcastReceiver receiver, IntentFilter filter)> receivers = new List<(BroadcastReceiver, IntentFilter)> ();
 
         /// <summary>Keeps the receiver with its filter; no sticky broadcast is there to return.</summary>
@@ -116,14 +109,6 @@ namespace Android.Content
         {
             if (receivers.RemoveAll (r => r.receiver == receiver) == 0)
                 throw new Java.Lang.IllegalArgumentException ("Receiver not registered: " + receiver);
-        }
-
-        /// <summary>Hands the intent to the receivers registered here whose filter takes its action.</summary>
-        public virtual void SendBroadcast (Intent intent)
-        {
-            foreach (var r in receivers.ToArray ())
-                if (r.filter.HasAction (intent.Action))
-                    r.receiver.OnReceive (this, intent);
         }
     }
 
@@ -142,13 +127,7 @@ namespace Android.Content
 
         public virtual Context BaseContext { get; private set; }
 
-        protected virtual void AttachBaseContext (Context @base)
-        {
-            BaseContext = @base;
-        }
-
         public override Context ApplicationContext => BaseContext?.ApplicationContext ?? this;
-
 
         public override Java.Lang.Object GetSystemService (string name) => BaseContext?.GetSystemService (name) ?? base.GetSystemService (name);
     }

@@ -7,12 +7,6 @@ namespace Android.Content
 {
     public class DialogClickEventArgs : EventArgs
     {
-        public DialogClickEventArgs (int which)
-        {
-            Which = which;
-        }
-
-        public int Which { get; }
     }
 
     public enum DialogButtonType
@@ -26,11 +20,5 @@ namespace Android.Content
     public interface IDialogInterfaceOnCancelListener : IJavaObject
     {
         void OnCancel (IDialogInterface dialog);
-    }
-
-    [Register ("android/content/DialogInterface$OnDismissListener", "", "Android.Content.IDialogInterfaceOnDismissListenerInvoker")]
-    public interface IDialogInterfaceOnDismissListener : IJavaObject
-    {
-        void OnDismiss (IDialogInterface dialog);
     }
 }

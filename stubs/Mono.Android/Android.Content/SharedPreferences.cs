@@ -57,10 +57,6 @@ namespace Android.Content
     public enum FileCreationMode
     {
         Private = 0,
-        WorldReadable = 1,
-        WorldWriteable = 2,
-        Append = 32768,
-        MultiProcess = 4,
     }
 
     sealed class MemorySharedPreferences : Java.Lang.Object, ISharedPreferences

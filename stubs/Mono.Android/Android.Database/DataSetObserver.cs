@@ -9,9 +9,5 @@ namespace Android.Database
         public virtual void OnChanged ()
         {
         }
-
-        public virtual void OnInvalidated ()
-        {
-        }
     }
 }

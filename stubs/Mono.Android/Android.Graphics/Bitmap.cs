@@ -29,11 +29,6 @@ namespace Android.Graphics
             return new Bitmap (dstWidth, dstHeight);
         }
 
-        public static Bitmap CreateBitmap (int width, int height, Config config)
-        {
-            return new Bitmap (width, height);
-        }
-
         public static Bitmap CreateBitmap (Bitmap source, int x, int y, int width, int height)
         {
             return new Bitmap (width, height);
@@ -58,19 +53,6 @@ namespace Android.Graphics
         {
             Jpeg,
             Png,
-            Webp,
-        }
-
-        [Register ("android/graphics/Bitmap$Config", DoNotGenerateAcw = true)]
-        public sealed class Config : Java.Lang.Object
-        {
-            Config ()
-            {
-            }
-
-            public static Config Argb8888 { get; } = new Config ();
-            public static Config Rgb565 { get; } = new Config ();
-            public static Config Alpha8 { get; } = new Config ();
         }
     }
 
@@ -83,14 +65,8 @@ namespace Android.Graphics
         /// <summary>There is no image decoder here: the answer is null and the bounds stay unknown (-1).</summary>
         public static Bitmap DecodeByteArray (byte[] data, int offset, int length, Options opts) => null;
 
-        /// <summary>There is no image decoder here: the answer is null, Android's "could not decode".</summary>
-        public static Bitmap DecodeFile (string pathName) => null;
-
         /// <summary>There is no image decoder here: the answer is null and the bounds stay unknown (-1).</summary>
         public static Bitmap DecodeFile (string pathName, Options opts) => null;
-
-        /// <summary>There is no image decoder here: the answer is null, Android's "could not decode".</summary>
-        public static Bitmap DecodeStream (Stream stream) => null;
 
         /// <summary>There is no image decoder here: the answer is null and the bounds stay unknown (-1).</summary>
         public static Bitmap DecodeStream (Stream stream, Rect outPadding, Options opts) => null;
@@ -108,17 +84,9 @@ namespace Android.Graphics
 
             public int InSampleSize { get; set; }
 
-            public bool InScaled { get; set; } = true;
-
-            public bool InMutable { get; set; }
-
-            public Bitmap.Config InPreferredConfig { get; set; }
-
             public int OutWidth { get; set; } = -1;
 
             public int OutHeight { get; set; } = -1;
-
-            public string OutMimeType { get; set; }
         }
     }
 }

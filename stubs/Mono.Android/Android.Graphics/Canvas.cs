@@ -9,16 +9,6 @@ namespace Android.Graphics
     {
         int saveCount = 1;
 
-        public Canvas ()
-        {
-        }
-
-        public Canvas (Bitmap bitmap)
-        {
-            Width = bitmap?.Width ?? 0;
-            Height = bitmap?.Height ?? 0;
-        }
-
         public int Width { get; }
 
         public int Height { get; }
@@ -35,27 +25,11 @@ namespace Android.Graphics
         {
         }
 
-        public void Scale (float sx, float sy)
-        {
-        }
-
         public void Scale (float sx, float sy, float px, float py)
         {
         }
 
-        public void Rotate (float degrees)
-        {
-        }
-
-        public void Rotate (float degrees, float px, float py)
-        {
-        }
-
         public void DrawColor (Color color)
-        {
-        }
-
-        public void DrawColor (Color color, PorterDuff.Mode mode)
         {
         }
 
@@ -71,31 +45,7 @@ namespace Android.Graphics
         {
         }
 
-        public void DrawArc (float left, float top, float right, float bottom, float startAngle, float sweepAngle, bool useCenter, Paint paint)
-        {
-        }
-
         public void DrawBitmap (Bitmap bitmap, float left, float top, Paint paint)
-        {
-        }
-
-        public void DrawBitmap (Bitmap bitmap, Matrix matrix, Paint paint)
-        {
-        }
-
-        public void DrawBitmap (Bitmap bitmap, Rect src, Rect dst, Paint paint)
-        {
-        }
-
-        public void DrawBitmap (Bitmap bitmap, Rect src, RectF dst, Paint paint)
-        {
-        }
-
-        public void DrawRect (RectF rect, Paint paint)
-        {
-        }
-
-        public void DrawRect (Rect r, Paint paint)
         {
         }
 
@@ -108,10 +58,6 @@ namespace Android.Graphics
         }
 
         public void DrawLine (float startX, float startY, float stopX, float stopY, Paint paint)
-        {
-        }
-
-        public void DrawPath (Path path, Paint paint)
         {
         }
     }

@@ -47,11 +47,7 @@ namespace Android.Graphics
         public static Color Green => new Color (unchecked ((int) 0xFF00FF00));
         public static Color Blue => new Color (unchecked ((int) 0xFF0000FF));
         public static Color Gray => new Color (unchecked ((int) 0xFF888888));
-        public static Color LightGray => new Color (unchecked ((int) 0xFFCCCCCC));
         public static Color DarkGray => new Color (unchecked ((int) 0xFF444444));
-        public static Color Yellow => new Color (unchecked ((int) 0xFFFFFF00));
-
-        public static int GetAlphaComponent (int color) => (color >> 24) & 0xFF;
         public static int GetRedComponent (int color) => (color >> 16) & 0xFF;
         public static int GetGreenComponent (int color) => (color >> 8) & 0xFF;
         public static int GetBlueComponent (int color) => color & 0xFF;

@@ -18,19 +18,6 @@ namespace Android.Graphics
             Flags = flags;
         }
 
-        public Paint (Paint paint)
-        {
-            Flags = paint.Flags;
-            Color = paint.Color;
-            style = paint.style;
-            StrokeWidth = paint.StrokeWidth;
-            StrokeCap = paint.StrokeCap;
-            TextSize = paint.TextSize;
-            Typeface = paint.Typeface;
-            TextAlign = paint.TextAlign;
-            FakeBoldText = paint.FakeBoldText;
-        }
-
         Style style = Style.Fill;
 
         public virtual PaintFlags Flags { get; set; }
@@ -59,27 +46,13 @@ namespace Android.Graphics
 
         public virtual Typeface Typeface { get; set; }
 
-        public virtual Align TextAlign { get; set; } = Align.Left;
-
-        public virtual ColorFilter ColorFilter { get; set; }
-
         public virtual Typeface SetTypeface (Typeface typeface)
         {
             Typeface = typeface;
             return typeface;
         }
 
-        public virtual Style GetStyle () => style;
-
         public virtual void SetStyle (Style style) => this.style = style;
-
-        public virtual void SetARGB (int a, int r, int g, int b) => Color = new Color (r, g, b, a);
-
-        /// <summary>No font is loaded here: text has no measured extent.</summary>
-        public virtual float MeasureText (string text) => 0;
-
-        /// <summary>No font is loaded here: text has no measured extent.</summary>
-        public virtual void GetTextBounds (string text, int start, int end, Rect bounds) => bounds.Set (0, 0, 0, 0);
 
         /// <summary>No font is loaded here: text has no measured extent.</summary>
         public virtual float Ascent () => 0;
@@ -99,7 +72,6 @@ namespace Android.Graphics
 
             public static Style Fill { get; } = new Style ("FILL");
             public static Style Stroke { get; } = new Style ("STROKE");
-            public static Style FillAndStroke { get; } = new Style ("FILL_AND_STROKE");
         }
 
         [Register ("android/graphics/Paint$Cap", DoNotGenerateAcw = true)]
@@ -111,19 +83,6 @@ namespace Android.Graphics
 
             public static Cap Butt { get; } = new Cap ();
             public static Cap Round { get; } = new Cap ();
-            public static Cap Square { get; } = new Cap ();
-        }
-
-        [Register ("android/graphics/Paint$Align", DoNotGenerateAcw = true)]
-        public sealed class Align : Java.Lang.Object
-        {
-            Align ()
-            {
-            }
-
-            public static Align Left { get; } = new Align ();
-            public static Align Center { get; } = new Align ();
-            public static Align Right { get; } = new Align ();
         }
     }
 
@@ -131,11 +90,6 @@ namespace Android.Graphics
     public enum PaintFlags
     {
         AntiAlias = 1,
-        FilterBitmap = 2,
-        Dither = 4,
-        UnderlineText = 8,
-        StrikeThruText = 16,
-        FakeBoldText = 32,
     }
 
     [Register ("android/graphics/ColorFilter", DoNotGenerateAcw = true)]
@@ -169,34 +123,9 @@ namespace Android.Graphics
             }
 
             public string Name { get; }
-
-            public static Mode Clear { get; } = new Mode ("CLEAR");
-            public static Mode Src { get; } = new Mode ("SRC");
             public static Mode SrcIn { get; } = new Mode ("SRC_IN");
-            public static Mode SrcOver { get; } = new Mode ("SRC_OVER");
             public static Mode SrcAtop { get; } = new Mode ("SRC_ATOP");
             public static Mode Multiply { get; } = new Mode ("MULTIPLY");
-            public static Mode Screen { get; } = new Mode ("SCREEN");
-        }
-    }
-
-    [Register ("android/graphics/Path", DoNotGenerateAcw = true)]
-    public class Path : Java.Lang.Object
-    {
-        public void MoveTo (float x, float y)
-        {
-        }
-
-        public void LineTo (float x, float y)
-        {
-        }
-
-        public void Close ()
-        {
-        }
-
-        public void Reset ()
-        {
         }
     }
 }

@@ -6,40 +6,11 @@ namespace Android.Graphics
     [Register ("android/graphics/Rect", DoNotGenerateAcw = true)]
     public sealed class Rect : Java.Lang.Object
     {
-        public Rect ()
-        {
-        }
-
-        public Rect (int left, int top, int right, int bottom)
-        {
-            Set (left, top, right, bottom);
-        }
-
-        public int Left { get; set; }
-        public int Top { get; set; }
-        public int Right { get; set; }
-        public int Bottom { get; set; }
-
-        public int Width () => Right - Left;
-
-        public int Height () => Bottom - Top;
-
-        public void Set (int left, int top, int right, int bottom)
-        {
-            Left = left;
-            Top = top;
-            Right = right;
-            Bottom = bottom;
-        }
     }
 
     [Register ("android/graphics/RectF", DoNotGenerateAcw = true)]
     public sealed class RectF : Java.Lang.Object
     {
-        public RectF ()
-        {
-        }
-
         public RectF (float left, float top, float right, float bottom)
         {
             Set (left, top, right, bottom);
@@ -49,10 +20,6 @@ namespace Android.Graphics
         public float Top { get; set; }
         public float Right { get; set; }
         public float Bottom { get; set; }
-
-        public float Width () => Right - Left;
-
-        public float Height () => Bottom - Top;
 
         public float CenterX () => (Left + Right) / 2;
 

@@ -17,20 +17,9 @@ namespace Android.Graphics
         internal string Source { get; }
 
         public TypefaceStyle Style { get; }
-
-        public bool IsBold => (Style & TypefaceStyle.Bold) != 0;
-
-        public bool IsItalic => (Style & TypefaceStyle.Italic) != 0;
-
-        public static Typeface Default { get; } = new Typeface ("sans-serif", TypefaceStyle.Normal);
         public static Typeface DefaultBold { get; } = new Typeface ("sans-serif", TypefaceStyle.Bold);
-        public static Typeface SansSerif { get; } = new Typeface ("sans-serif", TypefaceStyle.Normal);
-        public static Typeface Serif { get; } = new Typeface ("serif", TypefaceStyle.Normal);
-        public static Typeface Monospace { get; } = new Typeface ("monospace", TypefaceStyle.Normal);
 
         public static Typeface CreateFromAsset (AssetManager mgr, string path) => new Typeface (path, TypefaceStyle.Normal);
-
-        public static Typeface Create (string familyName, TypefaceStyle style) => new Typeface (familyName, style);
 
         public static Typeface Create (Typeface family, TypefaceStyle style) => new Typeface (family?.Source, style);
     }
@@ -40,7 +29,5 @@ namespace Android.Graphics
     {
         Normal = 0,
         Bold = 1,
-        Italic = 2,
-        BoldItalic = 3,
     }
 }

@@ -14,28 +14,14 @@ namespace Android.Locations
         {
         }
 
-        public static bool IsPresent => false;
-
         public IList<Address> GetFromLocation (double latitude, double longitude, int maxResults) => new List<Address> ();
     }
 
     [Register ("android/location/Address", DoNotGenerateAcw = true)]
     public class Address : Java.Lang.Object
     {
-        public Address (Java.Util.Locale locale)
-        {
-        }
-
         public string Locality { get; set; }
 
         public string AdminArea { get; set; }
-
-        public string CountryName { get; set; }
-
-        public string PostalCode { get; set; }
-
-        public double Latitude { get; set; }
-
-        public double Longitude { get; set; }
     }
 }

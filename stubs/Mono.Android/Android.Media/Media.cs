@@ -10,14 +10,9 @@ namespace Android.Media
 {
     public enum Orientation
     {
-        Undefined = 0,
         Normal = 1,
-        FlipHorizontal = 2,
         Rotate180 = 3,
-        FlipVertical = 4,
-        Transpose = 5,
         Rotate90 = 6,
-        Transverse = 7,
         Rotate270 = 8,
     }
 
@@ -25,7 +20,6 @@ namespace Android.Media
     public class ExifInterface : Java.Lang.Object
     {
         public const string TagOrientation = "Orientation";
-        public const string TagDatetime = "DateTime";
 
         public ExifInterface (string filename)
         {
@@ -34,8 +28,6 @@ namespace Android.Media
         public ExifInterface (Stream inputStream)
         {
         }
-
-        public string GetAttribute (string tag) => null;
 
         public int GetAttributeInt (string tag, int defaultValue) => defaultValue;
     }
@@ -57,34 +49,6 @@ namespace Android.Media
 
 namespace Android.Media
 {
-    [Register ("android/media/MediaPlayer", DoNotGenerateAcw = true)]
-    public class MediaPlayer : Java.Lang.Object
-    {
-        public class ErrorEventArgs : EventArgs
-        {
-            public ErrorEventArgs (bool handled, MediaPlayer mp, MediaError what, int extra)
-            {
-                Handled = handled;
-                Mp = mp;
-                What = what;
-                Extra = extra;
-            }
-
-            public bool Handled { get; set; }
-
-            public MediaPlayer Mp { get; }
-
-            public MediaError What { get; }
-
-            public int Extra { get; }
-        }
-    }
-
-    public enum MediaError
-    {
-        Unknown = 1,
-        ServerDied = 100,
-    }
 }
 
 namespace Android.Media
@@ -115,10 +79,6 @@ namespace Android.Media
         public void Play ()
         {
         }
-
-        public void Stop ()
-        {
-        }
     }
 
     [Flags]
@@ -127,6 +87,5 @@ namespace Android.Media
         Ringtone = 1,
         Notification = 2,
         Alarm = 4,
-        All = 7,
     }
 }

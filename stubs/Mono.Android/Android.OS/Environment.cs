@@ -10,29 +10,15 @@ namespace Android.OS
     public class Environment : Java.Lang.Object
     {
         public static string DirectoryPictures => "Pictures";
-        public static string DirectoryDcim => "DCIM";
-        public static string DirectoryDownloads => "Download";
-        public static string DirectoryDocuments => "Documents";
-        public static string DirectoryMovies => "Movies";
 
         public static Java.IO.File DataDirectory => new Java.IO.File (System.Environment.GetFolderPath (System.Environment.SpecialFolder.LocalApplicationData, System.Environment.SpecialFolderOption.Create));
-
-        public static Java.IO.File ExternalStorageDirectory => DataDirectory;
-
-        public static string ExternalStorageState => MediaUnmounted;
-
-        public const string MediaMounted = "mounted";
-        public const string MediaUnmounted = "unmounted";
     }
 
     [Register ("android/os/Build", DoNotGenerateAcw = true)]
     public class Build : Java.Lang.Object
     {
-        public static string Manufacturer => "unknown";
         public static string Model => "unknown";
         public static string Brand => "unknown";
-        public static string Device => "unknown";
-        public static string Product => "unknown";
 
         [Register ("android/os/Build$VERSION", DoNotGenerateAcw = true)]
         public class VERSION : Java.Lang.Object
@@ -46,20 +32,8 @@ namespace Android.OS
 
     public enum BuildVersionCodes
     {
-        Lollipop = 21,
-        LollipopMr1 = 22,
-        M = 23,
-        N = 24,
-        NMr1 = 25,
         O = 26,
-        OMr1 = 27,
-        P = 28,
-        Q = 29,
-        R = 30,
-        S = 31,
-        SV2 = 32,
         Tiramisu = 33,
-        UpsideDownCake = 34,
     }
 
     [Register ("android/os/ParcelUuid", DoNotGenerateAcw = true)]
@@ -71,8 +45,6 @@ namespace Android.OS
         }
 
         public Java.Util.UUID Uuid { get; }
-
-        public static ParcelUuid FromString (string uuid) => new ParcelUuid (Java.Util.UUID.FromString (uuid));
 
         public override string ToString () => Uuid.ToString ();
 

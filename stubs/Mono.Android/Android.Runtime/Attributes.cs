@@ -14,8 +14,6 @@ namespace Android.Runtime
     public sealed class PreserveAttribute : Attribute
     {
         public bool AllMembers { get; set; }
-
-        public bool Conditional { get; set; }
     }
 
     public static class ResourceIdManager

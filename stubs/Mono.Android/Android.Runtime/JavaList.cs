@@ -12,10 +12,6 @@ namespace Android.Runtime
     {
         readonly System.Collections.Generic.List<object> items = new System.Collections.Generic.List<object> ();
 
-        public int Count => items.Count;
-
-        public void Add (object item) => items.Add (item);
-
         public System.Collections.IEnumerator GetEnumerator () => items.GetEnumerator ();
     }
 

@@ -13,7 +13,5 @@ namespace Android.Telephony
         }
 
         public string NetworkOperatorName => null;
-
-        public string SimOperatorName => null;
     }
 }

@@ -34,16 +34,12 @@ namespace Android.Text.Method
     public class PasswordTransformationMethod : Java.Lang.Object, ITransformationMethod
     {
         static readonly PasswordTransformationMethod instance = new PasswordTransformationMethod ();
-
-        public static PasswordTransformationMethod Instance => instance;
     }
 
     [Register ("android/text/method/LinkMovementMethod", DoNotGenerateAcw = true)]
     public class LinkMovementMethod : Java.Lang.Object, IMovementMethod
     {
         static readonly LinkMovementMethod instance = new LinkMovementMethod ();
-
-        public static IMovementMethod Instance => instance;
     }
 
     [Register ("android/text/method/MovementMethod", "", "Android.Text.Method.IMovementMethodInvoker")]

@@ -17,25 +17,6 @@ namespace Android.Text.Style
         public abstract void UpdateMeasureState (TextPaint textPaint);
     }
 
-    [Register ("android/text/style/TypefaceSpan", DoNotGenerateAcw = true)]
-    public class TypefaceSpan : MetricAffectingSpan
-    {
-        public TypefaceSpan (string family)
-        {
-            Family = family;
-        }
-
-        public string Family { get; }
-
-        public override void UpdateDrawState (TextPaint ds)
-        {
-        }
-
-        public override void UpdateMeasureState (TextPaint paint)
-        {
-        }
-    }
-
     [Register ("android/text/style/ForegroundColorSpan", DoNotGenerateAcw = true)]
     public class ForegroundColorSpan : CharacterStyle
     {
@@ -52,11 +33,6 @@ namespace Android.Text.Style
     [Register ("android/text/style/AbsoluteSizeSpan", DoNotGenerateAcw = true)]
     public class AbsoluteSizeSpan : MetricAffectingSpan
     {
-        public AbsoluteSizeSpan (int size)
-            : this (size, false)
-        {
-        }
-
         public AbsoluteSizeSpan (int size, bool dip)
         {
             Size = size;

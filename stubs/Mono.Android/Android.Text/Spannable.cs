@@ -42,32 +42,11 @@ namespace Android.Text
             text = source ?? string.Empty;
         }
 
-        public SpannableString (ICharSequence source)
-            : this (source?.ToString ())
-        {
-        }
-
-        public int Length () => text.Length;
-
         public void SetSpan (Java.Lang.Object what, int start, int end, SpanTypes flags)
         {
             if (start < 0 || end > text.Length || start > end)
                 throw new IndexOutOfRangeException ("setSpan (" + start + " ... " + end + ") ends beyond length " + text.Length);
             spans.Add ((what, start, end, flags));
-        }
-
-        public void RemoveSpan (Java.Lang.Object what) => spans.RemoveAll (s => s.what == what);
-
-        public int GetSpanStart (Java.Lang.Object tag)
-        {
-            var index = spans.FindIndex (s => s.what == tag);
-            return index < 0 ? -1 : spans[index].start;
-        }
-
-        public int GetSpanEnd (Java.Lang.Object tag)
-        {
-            var index = spans.FindIndex (s => s.what == tag);
-            return index < 0 ? -1 : spans[index].end;
         }
 
         public override string ToString () => text;
@@ -76,16 +55,8 @@ namespace Android.Text
     [Flags]
     public enum SpanTypes
     {
-        Composing = 256,
         ExclusiveExclusive = 33,
-        ExclusiveInclusive = 34,
-        InclusiveExclusive = 17,
         InclusiveInclusive = 18,
-        Paragraph = 51,
-        PointMark = 34,
-        MarkMark = 17,
-        MarkPoint = 18,
-        PointPoint = 34,
     }
 
     [Register ("android/text/TextWatcher", "", "Android.Text.ITextWatcherInvoker")]
@@ -130,8 +101,6 @@ namespace Android.Text
     [Register ("android/text/TextUtils", DoNotGenerateAcw = true)]
     public class TextUtils : Java.Lang.Object
     {
-        public static bool IsEmpty (string str) => string.IsNullOrEmpty (str);
-
         [Register ("android/text/TextUtils$TruncateAt", DoNotGenerateAcw = true)]
         public sealed class TruncateAt : Java.Lang.Object
         {
@@ -141,11 +110,7 @@ namespace Android.Text
             }
 
             public string Name { get; }
-
-            public static TruncateAt Start { get; } = new TruncateAt ("START");
-            public static TruncateAt Middle { get; } = new TruncateAt ("MIDDLE");
             public static TruncateAt End { get; } = new TruncateAt ("END");
-            public static TruncateAt Marquee { get; } = new TruncateAt ("MARQUEE");
         }
     }
 }

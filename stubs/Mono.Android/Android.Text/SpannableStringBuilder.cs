@@ -34,10 +34,6 @@ namespace Android.Text
 
         public IEditable Append (string text) => Replace (this.text.Length, this.text.Length, text);
 
-        public IEditable Insert (int where, string text) => Replace (where, where, text);
-
-        public IEditable Delete (int st, int en) => Replace (st, en, string.Empty);
-
         public void Clear () => Replace (0, text.Length, string.Empty);
 
         public void SetSpan (Java.Lang.Object what, int start, int end, SpanTypes flags)

@@ -10,10 +10,5 @@ namespace Android.Text
         public TextPaint ()
         {
         }
-
-        public TextPaint (PaintFlags flags)
-            : base (flags)
-        {
-        }
     }
 }

@@ -18,7 +18,5 @@ namespace Android.Util
         public int HeightPixels { get; set; }
 
         public float Xdpi { get; set; } = 160f;
-
-        public float Ydpi { get; set; } = 160f;
     }
 }

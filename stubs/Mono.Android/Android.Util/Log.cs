@@ -17,15 +17,9 @@ namespace Android.Util
             return 0;
         }
 
-        public static int Debug (string tag, string msg) => Write ("D", tag, msg);
-
         public static int Info (string tag, string msg) => Write ("I", tag, msg);
 
-        public static int Warn (string tag, string msg) => Write ("W", tag, msg);
-
         public static int Error (string tag, string msg) => Write ("E", tag, msg);
-
-        public static int Verbose (string tag, string msg) => Write ("V", tag, msg);
     }
 
     [Register ("android/util/TypedValue", DoNotGenerateAcw = true)]

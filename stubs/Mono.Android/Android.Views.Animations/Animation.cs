@@ -10,9 +10,7 @@ namespace Android.Views.Animations
 {
     public enum Dimension
     {
-        Absolute = 0,
         RelativeToSelf = 1,
-        RelativeToParent = 2,
     }
 
     [Register ("android/view/animation/Animation", DoNotGenerateAcw = true)]
@@ -26,31 +24,7 @@ namespace Android.Views.Animations
 
         public virtual bool FillAfter { get; set; }
 
-        public virtual bool FillBefore { get; set; } = true;
-
-        public virtual long StartOffset { get; set; }
-
-        public virtual int RepeatCount { get; set; }
-
         public virtual IInterpolator Interpolator { get; set; }
-
-        public event EventHandler<AnimationStartEventArgs> AnimationStart;
-
-        public event EventHandler<AnimationEndEventArgs> AnimationEnd;
-
-        public event EventHandler<AnimationRepeatEventArgs> AnimationRepeat;
-
-        public class AnimationStartEventArgs : EventArgs
-        {
-        }
-
-        public class AnimationEndEventArgs : EventArgs
-        {
-        }
-
-        public class AnimationRepeatEventArgs : EventArgs
-        {
-        }
     }
 
     [Register ("android/view/animation/AnimationSet", DoNotGenerateAcw = true)]
@@ -62,18 +36,12 @@ namespace Android.Views.Animations
         {
         }
 
-        public IList<Animation> Animations => animations;
-
         public void AddAnimation (Animation a) => animations.Add (a);
     }
 
     [Register ("android/view/animation/TranslateAnimation", DoNotGenerateAcw = true)]
     public class TranslateAnimation : Animation
     {
-        public TranslateAnimation (float fromXDelta, float toXDelta, float fromYDelta, float toYDelta)
-        {
-        }
-
         public TranslateAnimation (Dimension fromXType, float fromXValue, Dimension toXType, float toXValue,
                                    Dimension fromYType, float fromYValue, Dimension toYType, float toYValue)
         {
@@ -83,14 +51,6 @@ namespace Android.Views.Animations
     [Register ("android/view/animation/ScaleAnimation", DoNotGenerateAcw = true)]
     public class ScaleAnimation : Animation
     {
-        public ScaleAnimation (float fromX, float toX, float fromY, float toY)
-        {
-        }
-
-        public ScaleAnimation (float fromX, float toX, float fromY, float toY, float pivotX, float pivotY)
-        {
-        }
-
         public ScaleAnimation (float fromX, float toX, float fromY, float toY, Dimension pivotXType, float pivotXValue, Dimension pivotYType, float pivotYValue)
         {
         }
@@ -119,12 +79,6 @@ namespace Android.Views.Animations
     public class AccelerateDecelerateInterpolator : Java.Lang.Object, IInterpolator
     {
         public float GetInterpolation (float input) => (float) (Math.Cos ((input + 1) * Math.PI) / 2.0) + 0.5f;
-    }
-
-    [Register ("android/view/animation/LinearInterpolator", DoNotGenerateAcw = true)]
-    public class LinearInterpolator : Java.Lang.Object, IInterpolator
-    {
-        public float GetInterpolation (float input) => input;
     }
 
     [Register ("android/view/animation/AnimationUtils", DoNotGenerateAcw = true)]

@@ -21,16 +21,12 @@ namespace Android.Views.InputMethods
         public void ToggleSoftInput (ShowFlags showFlags, HideSoftInputFlags hideFlags)
         {
         }
-
-        public bool IsActive => false;
     }
 
     [Flags]
     public enum HideSoftInputFlags
     {
         None = 0,
-        ImplicitOnly = 1,
-        NotAlways = 2,
     }
 
     [Flags]
@@ -43,15 +39,6 @@ namespace Android.Views.InputMethods
     [Flags]
     public enum ImeAction
     {
-        ImeNull = 0,
-        Unspecified = 0,
-        None = 1,
-        Go = 2,
-        Search = 3,
-        Send = 4,
-        Next = 5,
         Done = 6,
-        Previous = 7,
-        ImeMaskAction = 255,
     }
 }

@@ -14,22 +14,11 @@ namespace Android.Views
         {
         }
 
-        public ContextThemeWrapper (Context @base, int themeResId)
-            : base (@base)
-        {
-            ThemeResId = themeResId;
-        }
-
         protected ContextThemeWrapper (IntPtr javaReference, JniHandleOwnership transfer)
             : base (javaReference, transfer)
         {
         }
 
         internal int ThemeResId { get; private set; }
-
-        public virtual void SetTheme (int resid)
-        {
-            ThemeResId = resid;
-        }
     }
 }

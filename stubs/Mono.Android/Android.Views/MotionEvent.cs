@@ -22,11 +22,6 @@ namespace Android.Views
 
         public long EventTime { get; }
 
-        /// <summary>An event made in code has one pointer, id 0.</summary>
-        public int PointerCount => 1;
-
-        public int ActionIndex => ((int) Action & (int) MotionEventActions.PointerIndexMask) >> (int) MotionEventActions.PointerIndexShift;
-
         public int GetPointerId (int pointerIndex) => pointerIndex == 0 ? 0 : throw new Java.Lang.IllegalArgumentException ("pointerIndex out of range");
 
         public int FindPointerIndex (int pointerId) => pointerId == 0 ? 0 : -1;
@@ -35,20 +30,11 @@ namespace Android.Views
 
         public float GetY (int pointerIndex) => GetPointerId (pointerIndex) == 0 ? y_ : 0;
 
-        public float RawX => x_;
-
-        public float RawY => y_;
-
         public MotionEventActions Action { get; }
-
-        public MotionEventActions ActionMasked => Action & MotionEventActions.Mask;
 
         public float GetX () => x_;
 
         public float GetY () => y_;
-
-        public static MotionEvent Obtain (long downTime, long eventTime, MotionEventActions action, float x, float y, MetaKeyStates metaState)
-            => new MotionEvent (downTime, eventTime, action, x, y);
     }
 
     [System.Flags]
@@ -58,17 +44,10 @@ namespace Android.Views
         Up = 1,
         Move = 2,
         Cancel = 3,
-        Outside = 4,
         PointerDown = 5,
         PointerUp = 6,
         Mask = 255,
         PointerIndexMask = 65280,
         PointerIndexShift = 8,
-    }
-
-    [System.Flags]
-    public enum MetaKeyStates
-    {
-        None = 0,
     }
 }

@@ -24,10 +24,6 @@ namespace Android.Views
 
         public float ScaleFactor => 1f;
 
-        public float CurrentSpan => 0;
-
-        public float PreviousSpan => 0;
-
         /// <summary>One pointer cannot pinch: the event is taken and no gesture starts.</summary>
         public virtual bool OnTouchEvent (MotionEvent e) => true;
 

@@ -36,8 +36,6 @@ namespace Android.Views
         {
         }
 
-        public const int NoId = -1;
-
         public Context Context { get; }
 
         public Android.Content.Res.Resources Resources => Context?.Resources ?? Android.Content.Res.Resources.System;
@@ -57,8 +55,6 @@ namespace Android.Views
         public virtual bool Enabled { get; set; } = true;
 
         public virtual bool Clickable { get; set; }
-
-        public virtual bool Selected { get; set; }
 
         public virtual float Alpha { get; set; } = 1f;
 
@@ -81,38 +77,7 @@ namespace Android.Views
 
         public virtual float Rotation { get; set; }
 
-        public virtual float RotationX { get; set; }
-
-        public virtual float RotationY { get; set; }
-
-        public virtual float ScaleX { get; set; } = 1f;
-
-        public virtual float ScaleY { get; set; } = 1f;
-
-        public virtual float TranslationX { get; set; }
-
-        public virtual float TranslationY { get; set; }
-
-        public virtual float TranslationZ { get; set; }
-
-        public virtual float PivotX { get; set; }
-
-        public virtual float PivotY { get; set; }
-
-        public virtual float GetX () => Left + TranslationX;
-
-        public virtual float GetY () => Top + TranslationY;
-
-        public virtual void SetX (float x) => TranslationX = x - Left;
-
-        public virtual void SetY (float y) => TranslationY = y - Top;
-
-        /// <summary>Nothing lays the view out: its edges stay where the code puts them (0 by default).</summary>
-        public int Left { get; set; }
-
         public int Top { get; set; }
-
-        public int Right { get; set; }
 
         public int Bottom { get; set; }
 
@@ -129,16 +94,10 @@ namespace Android.Views
             return IsFocused;
         }
 
-        public virtual void ClearFocus () => IsFocused = false;
-
-        public virtual bool LongClickable { get; set; }
-
         public virtual TextAlignment TextAlignment { get; set; }
 
         /// <summary>The view is in no window here: no window token (null), as for a view not attached.</summary>
         public Android.OS.IBinder WindowToken => null;
-
-        public bool IsAttachedToWindow => false;
 
         ViewTreeObserver viewTreeObserver;
 
@@ -154,18 +113,6 @@ namespace Android.Views
 
         public bool WillNotDraw { get; private set; }
 
-        public int ScrollX { get; set; }
-
-        public int ScrollY { get; set; }
-
-        public virtual void ScrollTo (int x, int y)
-        {
-            ScrollX = x;
-            ScrollY = y;
-        }
-
-        public virtual void ScrollBy (int x, int y) => ScrollTo (ScrollX + x, ScrollY + y);
-
         static int lastGeneratedId;
 
         /// <summary>A fresh id for a view made in code, as Android hands them out (1, 2, 3, ...; below the ids of compiled resources).</summary>
@@ -180,10 +127,6 @@ namespace Android.Views
         public int Width => 0;
 
         public int Height => 0;
-
-        public int MeasuredWidth => 0;
-
-        public int MeasuredHeight => 0;
 
         public int PaddingLeft { get; private set; }
 
@@ -209,18 +152,6 @@ namespace Android.Views
 
         public event EventHandler Click;
 
-        public virtual bool PerformClick ()
-        {
-            var handler = Click;
-            handler?.Invoke (this, EventArgs.Empty);
-            return handler != null;
-        }
-
-        public virtual void SetOnClickListener (IOnClickListener l)
-        {
-            OnClickListener = l;
-        }
-
         internal IOnClickListener OnClickListener { get; private set; }
 
         /// <summary>Nothing is drawn here: the animation is kept as the view's animation and does not run.</summary>
@@ -231,16 +162,7 @@ namespace Android.Views
 
         public Android.Views.Animations.Animation Animation { get; set; }
 
-        public virtual void ClearAnimation ()
-        {
-            Animation = null;
-        }
-
         public virtual void Invalidate ()
-        {
-        }
-
-        public virtual void RequestLayout ()
         {
         }
 
@@ -250,15 +172,7 @@ namespace Android.Views
             return true;
         }
 
-        protected virtual void OnMeasure (int widthMeasureSpec, int heightMeasureSpec)
-        {
-        }
-
         protected virtual void OnLayout (bool changed, int left, int top, int right, int bottom)
-        {
-        }
-
-        protected virtual void OnSizeChanged (int w, int h, int oldw, int oldh)
         {
         }
 
@@ -274,15 +188,9 @@ namespace Android.Views
         {
         }
 
-        protected virtual void OnFinishInflate ()
-        {
-        }
-
         public virtual bool OnTouchEvent (MotionEvent e) => false;
 
         public event EventHandler<TouchEventArgs> Touch;
-
-        public event EventHandler LongClick;
 
         /// <summary>Hands a touch to the view as a finger would: its Touch handlers first, else OnTouchEvent.</summary>
         public virtual bool DispatchTouchEvent (MotionEvent e)
@@ -294,13 +202,6 @@ namespace Android.Views
                     return true;
             }
             return OnTouchEvent (e);
-        }
-
-        public virtual bool PerformLongClick ()
-        {
-            var handler = LongClick;
-            handler?.Invoke (this, EventArgs.Empty);
-            return handler != null;
         }
 
         public class TouchEventArgs : EventArgs
@@ -327,19 +228,11 @@ namespace Android.Views
     {
         Ltr = 0,
         Rtl = 1,
-        Inherit = 2,
-        Locale = 3,
     }
 
     public enum TextAlignment
     {
-        Inherit = 0,
-        Gravity = 1,
-        TextStart = 2,
-        TextEnd = 3,
         Center = 4,
-        ViewStart = 5,
-        ViewEnd = 6,
     }
 
     public enum ViewStates

@@ -12,7 +12,6 @@ namespace Android.Views
     {
         BeforeDescendants = 131072,
         AfterDescendants = 262144,
-        BlockDescendants = 393216,
     }
 
     [Register ("android/view/ViewGroup", DoNotGenerateAcw = true)]
@@ -49,8 +48,6 @@ namespace Android.Views
 
         public View GetChildAt (int index) => index >= 0 && index < children.Count ? children[index] : null;
 
-        public int IndexOfChild (View child) => children.IndexOf (child);
-
         public virtual void AddView (View child) => AddView (child, -1);
 
         public virtual void AddView (View child, int index)
@@ -62,27 +59,11 @@ namespace Android.Views
             child.Parent = this;
         }
 
-        public virtual void AddView (View child, LayoutParams @params)
-        {
-            child.LayoutParameters = @params;
-            AddView (child, -1);
-        }
-
-        public virtual void AddView (View child, int index, LayoutParams @params)
-        {
-            child.LayoutParameters = @params;
-            AddView (child, index);
-        }
-
-        public virtual void AddView (View child, int width, int height) => AddView (child, new LayoutParams (width, height));
-
         public virtual void RemoveView (View view)
         {
             if (children.Remove (view))
                 view.Parent = null;
         }
-
-        public virtual void RemoveViewAt (int index) => RemoveView (GetChildAt (index));
 
         public virtual void RemoveAllViews ()
         {
@@ -115,18 +96,12 @@ namespace Android.Views
         public class LayoutParams : Java.Lang.Object
         {
             public const int MatchParent = -1;
-            public const int FillParent = -1;
             public const int WrapContent = -2;
 
             public LayoutParams (int width, int height)
             {
                 Width = width;
                 Height = height;
-            }
-
-            public LayoutParams (LayoutParams source)
-                : this (source.Width, source.Height)
-            {
             }
 
             public int Width { get; set; }
@@ -140,13 +115,6 @@ namespace Android.Views
             public MarginLayoutParams (int width, int height)
                 : base (width, height)
             {
-            }
-
-            public MarginLayoutParams (LayoutParams source)
-                : base (source)
-            {
-                if (source is MarginLayoutParams m)
-                    SetMargins (m.LeftMargin, m.TopMargin, m.RightMargin, m.BottomMargin);
             }
 
             public int LeftMargin { get; set; }

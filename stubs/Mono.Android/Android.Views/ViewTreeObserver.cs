@@ -14,13 +14,9 @@ namespace Android.Views
         {
         }
 
-        public bool IsAlive => true;
-
         public void AddOnGlobalLayoutListener (IOnGlobalLayoutListener listener) => globalLayoutListeners.Add (listener);
 
         public void RemoveOnGlobalLayoutListener (IOnGlobalLayoutListener victim) => globalLayoutListeners.Remove (victim);
-
-        public void RemoveGlobalOnLayoutListener (IOnGlobalLayoutListener victim) => globalLayoutListeners.Remove (victim);
 
         [Register ("android/view/ViewTreeObserver$OnGlobalLayoutListener", "", "Android.Views.ViewTreeObserver/IOnGlobalLayoutListenerInvoker")]
         public interface IOnGlobalLayoutListener : IJavaObject

@@ -25,13 +25,9 @@ namespace Android.Views
 
         internal SoftInput SoftInputMode { get; private set; }
 
-        public virtual View DecorView { get; internal set; }
-
         public virtual void AddFlags (WindowManagerFlags flags) => Flags |= flags;
 
         public virtual void ClearFlags (WindowManagerFlags flags) => Flags &= ~flags;
-
-        public virtual void SetFlags (WindowManagerFlags flags, WindowManagerFlags mask) => Flags = (Flags & ~mask) | (flags & mask);
 
         public virtual void SetLayout (int width, int height)
         {
@@ -43,27 +39,14 @@ namespace Android.Views
 
         public virtual void SetBackgroundDrawable (Android.Graphics.Drawables.Drawable drawable) => Background = drawable;
 
-        public virtual void SetSoftInputMode (SoftInput mode) => SoftInputMode = mode;
-
-        public virtual void SetStatusBarColor (Android.Graphics.Color color) => StatusBarColor = color;
-
         internal Android.Graphics.Color StatusBarColor { get; private set; }
     }
 
     [Flags]
     public enum WindowManagerFlags
     {
-        AllowLockWhileScreenOn = 1,
         DimBehind = 2,
-        NotFocusable = 8,
-        NotTouchable = 16,
         KeepScreenOn = 128,
-        LayoutNoLimits = 512,
-        Fullscreen = 1024,
-        Secure = 8192,
-        TranslucentStatus = 67108864,
-        TranslucentNavigation = 134217728,
-        DrawsSystemBarBackgrounds = -2147483648,
     }
 
     [Register ("android/view/WindowManager", "", "Android.Views.IWindowManagerInvoker")]
@@ -79,20 +62,6 @@ namespace Android.Views
         public void GetMetrics (Android.Util.DisplayMetrics outMetrics)
         {
         }
-
-        public void GetSize (Android.Graphics.Point outSize)
-        {
-        }
-
-        public SurfaceOrientation Rotation => SurfaceOrientation.Rotation0;
-    }
-
-    public enum SurfaceOrientation
-    {
-        Rotation0 = 0,
-        Rotation90 = 1,
-        Rotation180 = 2,
-        Rotation270 = 3,
     }
 
     internal sealed class NoScreenWindowManager : Java.Lang.Object, IWindowManager

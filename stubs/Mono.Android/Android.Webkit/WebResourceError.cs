@@ -16,10 +16,5 @@ namespace Android.Webkit
 
     public enum ClientError
     {
-        Unknown = -1,
-        HostLookup = -2,
-        Connect = -6,
-        Timeout = -8,
-        BadUrl = -12,
     }
 }

@@ -33,11 +33,6 @@ namespace Android.Widget
         {
         }
 
-        protected BaseAdapter (IntPtr javaReference, JniHandleOwnership transfer)
-            : base (javaReference, transfer)
-        {
-        }
-
         public abstract int Count { get; }
 
         public abstract Java.Lang.Object GetItem (int position);
@@ -45,12 +40,6 @@ namespace Android.Widget
         public abstract long GetItemId (int position);
 
         public abstract View GetView (int position, View convertView, ViewGroup parent);
-
-        public virtual bool HasStableIds => false;
-
-        public virtual int ViewTypeCount => 1;
-
-        public virtual int GetItemViewType (int position) => 0;
 
         public virtual void RegisterDataSetObserver (DataSetObserver observer) => observers.Add (observer);
 
@@ -61,22 +50,11 @@ namespace Android.Widget
             foreach (var o in observers.ToArray ())
                 o.OnChanged ();
         }
-
-        public virtual void NotifyDataSetInvalidated ()
-        {
-            foreach (var o in observers.ToArray ())
-                o.OnInvalidated ();
-        }
     }
 
     public abstract class BaseAdapter<T> : BaseAdapter
     {
         protected BaseAdapter ()
-        {
-        }
-
-        protected BaseAdapter (IntPtr javaReference, JniHandleOwnership transfer)
-            : base (javaReference, transfer)
         {
         }
 

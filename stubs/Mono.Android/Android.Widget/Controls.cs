@@ -50,8 +50,6 @@ namespace Android.Widget
             }
         }
 
-        public virtual void Toggle () => Checked = !Checked;
-
         public event EventHandler<CheckedChangeEventArgs> CheckedChange;
 
         public class CheckedChangeEventArgs : EventArgs
@@ -70,55 +68,6 @@ namespace Android.Widget
     {
         public Switch (Context context)
             : base (context)
-        {
-        }
-
-        public Switch (Context context, IAttributeSet attrs)
-            : base (context, attrs)
-        {
-        }
-
-        public Switch (Context context, IAttributeSet attrs, int defStyleAttr)
-            : base (context, attrs, defStyleAttr)
-        {
-        }
-
-        public Switch (Context context, IAttributeSet attrs, int defStyleAttr, int defStyleRes)
-            : base (context, attrs, defStyleAttr, defStyleRes)
-        {
-        }
-
-        protected Switch (IntPtr javaReference, JniHandleOwnership transfer)
-            : base (javaReference, transfer)
-        {
-        }
-    }
-
-    [Register ("android/widget/CheckBox", DoNotGenerateAcw = true)]
-    public class CheckBox : CompoundButton
-    {
-        public CheckBox (Context context)
-            : base (context)
-        {
-        }
-
-        public CheckBox (Context context, IAttributeSet attrs)
-            : base (context, attrs)
-        {
-        }
-
-        public CheckBox (Context context, IAttributeSet attrs, int defStyleAttr)
-            : base (context, attrs, defStyleAttr)
-        {
-        }
-
-        public CheckBox (Context context, IAttributeSet attrs, int defStyleAttr, int defStyleRes)
-            : base (context, attrs, defStyleAttr, defStyleRes)
-        {
-        }
-
-        protected CheckBox (IntPtr javaReference, JniHandleOwnership transfer)
-            : base (javaReference, transfer)
         {
         }
     }
@@ -160,23 +109,8 @@ namespace Android.Widget
         {
         }
 
-        public ProgressBar (Context context, IAttributeSet attrs)
-            : base (context, attrs)
-        {
-        }
-
         public ProgressBar (Context context, IAttributeSet attrs, int defStyleAttr)
             : base (context, attrs, defStyleAttr)
-        {
-        }
-
-        public ProgressBar (Context context, IAttributeSet attrs, int defStyleAttr, int defStyleRes)
-            : base (context, attrs, defStyleAttr, defStyleRes)
-        {
-        }
-
-        protected ProgressBar (IntPtr javaReference, JniHandleOwnership transfer)
-            : base (javaReference, transfer)
         {
         }
 
@@ -197,8 +131,6 @@ namespace Android.Widget
         public virtual Android.Graphics.Drawables.Drawable IndeterminateDrawable { get; set; }
 
         public virtual Android.Graphics.Drawables.Drawable ProgressDrawable { get; set; }
-
-        public virtual void SetProgress (int progress, bool animate) => Progress = progress;
     }
 }
 
@@ -215,17 +147,10 @@ namespace Android.Widget
         {
         }
 
-        public RadioGroup (Context context, IAttributeSet attrs)
-            : base (context, attrs)
-        {
-        }
-
         protected RadioGroup (IntPtr javaReference, JniHandleOwnership transfer)
             : base (javaReference, transfer)
         {
         }
-
-        public int CheckedRadioButtonId => checkedId;
 
         public event EventHandler<CheckedChangeEventArgs> CheckedChange;
 
@@ -238,16 +163,6 @@ namespace Android.Widget
                         SetChecked (button.Id);
                 };
         }
-
-        public void Check (int id)
-        {
-            for (int i = 0; i < ChildCount; i++)
-                if (GetChildAt (i) is RadioButton button && button.Id == id)
-                    button.Checked = true;
-            SetChecked (id);
-        }
-
-        public void ClearCheck () => Check (-1);
 
         void SetChecked (int id)
         {

@@ -15,11 +15,9 @@ namespace Android.Widget
         RightOf = 1,
         Above = 2,
         Below = 3,
-        AlignBaseline = 4,
         AlignLeft = 5,
         AlignTop = 6,
         AlignRight = 7,
-        AlignBottom = 8,
         AlignParentLeft = 9,
         AlignParentTop = 10,
         AlignParentRight = 11,
@@ -27,12 +25,6 @@ namespace Android.Widget
         CenterInParent = 13,
         CenterHorizontal = 14,
         CenterVertical = 15,
-        StartOf = 16,
-        EndOf = 17,
-        AlignStart = 18,
-        AlignEnd = 19,
-        AlignParentStart = 20,
-        AlignParentEnd = 21,
     }
 }
 
@@ -41,7 +33,6 @@ namespace Android.Views
     [Flags]
     public enum GravityFlags
     {
-        NoGravity = 0,
         Left = 3,
         Right = 5,
         Top = 48,
@@ -50,9 +41,5 @@ namespace Android.Views
         CenterVertical = 16,
         Center = 17,
         FillHorizontal = 7,
-        FillVertical = 112,
-        Fill = 119,
-        Start = 8388611,
-        End = 8388613,
     }
 }

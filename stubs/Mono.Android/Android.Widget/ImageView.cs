@@ -21,16 +21,6 @@ namespace Android.Widget
         {
         }
 
-        public ImageView (Context context, IAttributeSet attrs, int defStyleAttr)
-            : base (context, attrs, defStyleAttr)
-        {
-        }
-
-        public ImageView (Context context, IAttributeSet attrs, int defStyleAttr, int defStyleRes)
-            : base (context, attrs, defStyleAttr, defStyleRes)
-        {
-        }
-
         protected ImageView (IntPtr javaReference, JniHandleOwnership transfer)
             : base (javaReference, transfer)
         {
@@ -67,10 +57,6 @@ namespace Android.Widget
 
         public void SetColorFilter (Android.Graphics.Color color, Android.Graphics.PorterDuff.Mode mode) => ColorFilter = new Android.Graphics.PorterDuffColorFilter (color, mode);
 
-        public virtual void SetColorFilter (Android.Graphics.ColorFilter cf) => ColorFilter = cf;
-
-        public void ClearColorFilter () => ColorFilter = null;
-
         public virtual void SetScaleType (ScaleType scaleType)
         {
             ScaleTypeValue = scaleType;
@@ -93,9 +79,7 @@ namespace Android.Widget
             public static ScaleType CenterInside { get; } = new ScaleType ("CENTER_INSIDE");
             public static ScaleType FitCenter { get; } = new ScaleType ("FIT_CENTER");
             public static ScaleType FitEnd { get; } = new ScaleType ("FIT_END");
-            public static ScaleType FitStart { get; } = new ScaleType ("FIT_START");
             public static ScaleType FitXy { get; } = new ScaleType ("FIT_XY");
-            public static ScaleType Matrix { get; } = new ScaleType ("MATRIX");
 
             public override string ToString () => Name;
         }
@@ -106,26 +90,6 @@ namespace Android.Widget
     {
         public ImageButton (Context context)
             : base (context)
-        {
-        }
-
-        public ImageButton (Context context, IAttributeSet attrs)
-            : base (context, attrs)
-        {
-        }
-
-        public ImageButton (Context context, IAttributeSet attrs, int defStyleAttr)
-            : base (context, attrs, defStyleAttr)
-        {
-        }
-
-        public ImageButton (Context context, IAttributeSet attrs, int defStyleAttr, int defStyleRes)
-            : base (context, attrs, defStyleAttr, defStyleRes)
-        {
-        }
-
-        protected ImageButton (IntPtr javaReference, JniHandleOwnership transfer)
-            : base (javaReference, transfer)
         {
         }
     }

@@ -44,11 +44,6 @@ namespace Android.Widget
             {
             }
 
-            public LayoutParams (ViewGroup.LayoutParams source)
-                : base (source)
-            {
-            }
-
             public LayoutParams (int width, int height, GravityFlags gravity)
                 : base (width, height)
             {
@@ -77,19 +72,12 @@ namespace Android.Widget
         {
         }
 
-        public LinearLayout (Context context, IAttributeSet attrs, int defStyleAttr, int defStyleRes)
-            : base (context, attrs, defStyleAttr, defStyleRes)
-        {
-        }
-
         protected LinearLayout (IntPtr javaReference, JniHandleOwnership transfer)
             : base (javaReference, transfer)
         {
         }
 
         public virtual Orientation Orientation { get; set; }
-
-        public virtual float WeightSum { get; set; }
 
         public virtual void SetGravity (GravityFlags gravity)
         {
@@ -104,17 +92,6 @@ namespace Android.Widget
             public LayoutParams (int width, int height)
                 : base (width, height)
             {
-            }
-
-            public LayoutParams (ViewGroup.LayoutParams source)
-                : base (source)
-            {
-            }
-
-            public LayoutParams (int width, int height, float weight)
-                : base (width, height)
-            {
-                Weight = weight;
             }
 
             public float Weight { get; set; }
@@ -159,26 +136,11 @@ namespace Android.Widget
             {
             }
 
-            public LayoutParams (ViewGroup.LayoutParams source)
-                : base (source)
-            {
-            }
-
             readonly System.Collections.Generic.Dictionary<LayoutRules, int> rules = new System.Collections.Generic.Dictionary<LayoutRules, int> ();
 
             public void AddRule (LayoutRules verb) => rules[verb] = -1;
 
             public void AddRule (LayoutRules verb, int subject) => rules[verb] = subject;
-
-            public void RemoveRule (LayoutRules verb) => rules.Remove (verb);
-
-            public int[] GetRules ()
-            {
-                var all = new int[22];
-                foreach (var pair in rules)
-                    all[(int) pair.Key] = pair.Value;
-                return all;
-            }
         }
     }
 }

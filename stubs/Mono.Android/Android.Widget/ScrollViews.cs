@@ -8,37 +8,6 @@ using Android.Views;
 
 namespace Android.Widget
 {
-    [Register ("android/widget/ScrollView", DoNotGenerateAcw = true)]
-    public class ScrollView : FrameLayout
-    {
-        public ScrollView (Context context)
-            : base (context)
-        {
-        }
-
-        public ScrollView (Context context, IAttributeSet attrs)
-            : base (context, attrs)
-        {
-        }
-
-        public ScrollView (Context context, IAttributeSet attrs, int defStyleAttr)
-            : base (context, attrs, defStyleAttr)
-        {
-        }
-
-        public ScrollView (Context context, IAttributeSet attrs, int defStyleAttr, int defStyleRes)
-            : base (context, attrs, defStyleAttr, defStyleRes)
-        {
-        }
-
-        protected ScrollView (IntPtr javaReference, JniHandleOwnership transfer)
-            : base (javaReference, transfer)
-        {
-        }
-
-        public void SmoothScrollTo (int x, int y) => ScrollTo (x, y);
-    }
-
     [Register ("android/widget/HorizontalScrollView", DoNotGenerateAcw = true)]
     public class HorizontalScrollView : FrameLayout
     {
@@ -46,27 +15,5 @@ namespace Android.Widget
             : base (context)
         {
         }
-
-        public HorizontalScrollView (Context context, IAttributeSet attrs)
-            : base (context, attrs)
-        {
-        }
-
-        public HorizontalScrollView (Context context, IAttributeSet attrs, int defStyleAttr)
-            : base (context, attrs, defStyleAttr)
-        {
-        }
-
-        public HorizontalScrollView (Context context, IAttributeSet attrs, int defStyleAttr, int defStyleRes)
-            : base (context, attrs, defStyleAttr, defStyleRes)
-        {
-        }
-
-        protected HorizontalScrollView (IntPtr javaReference, JniHandleOwnership transfer)
-            : base (javaReference, transfer)
-        {
-        }
-
-        public void SmoothScrollTo (int x, int y) => ScrollTo (x, y);
     }
 }

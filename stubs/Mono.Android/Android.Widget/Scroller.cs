@@ -9,10 +9,6 @@ namespace Android.Widget
     [Register ("android/widget/Scroller", DoNotGenerateAcw = true)]
     public class Scroller : Java.Lang.Object
     {
-        public Scroller (Context context)
-        {
-        }
-
         public Scroller (Context context, IInterpolator interpolator)
         {
         }
@@ -21,16 +17,10 @@ namespace Android.Widget
 
         public int FinalY { get; private set; }
 
-        public bool IsFinished => true;
-
         public void Fling (int startX, int startY, int velocityX, int velocityY, int minX, int maxX, int minY, int maxY)
         {
             FinalX = startX;
             FinalY = startY;
-        }
-
-        public void ForceFinished (bool finished)
-        {
         }
     }
 }

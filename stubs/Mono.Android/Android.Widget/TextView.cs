@@ -63,25 +63,14 @@ namespace Android.Widget
             formatted = null;
             foreach (var w in watchers.ToArray ())
                 w.BeforeTextChanged (new Java.Lang.String (old), 0, old.Length, next.Length);
-            BeforeTextChanged?.Invoke (this, new Android.Text.TextChangedEventArgs (old, 0, old.Length, next.Length));
             text = next;
             foreach (var w in watchers.ToArray ())
                 w.OnTextChanged (new Java.Lang.String (next), 0, old.Length, next.Length);
-            TextChanged?.Invoke (this, new Android.Text.TextChangedEventArgs (next, 0, old.Length, next.Length));
             var editable = new ViewEditable (this, next);
             foreach (var w in watchers.ToArray ())
                 w.AfterTextChanged (editable);
             AfterTextChanged?.Invoke (this, new Android.Text.AfterTextChangedEventArgs (editable));
         }
-
-        public void SetText (Java.Lang.ICharSequence value, BufferType type)
-        {
-            SetText (value?.ToString (), type);
-            formatted = value as Android.Text.ISpanned;
-        }
-
-        /// <summary>No resources are compiled here: the text is the resource's string (see Resources).</summary>
-        public virtual void SetText (int resid) => Text = Context.Resources.GetString (resid);
 
         /// <summary>The editable seen by watchers: replacing its text sets the view's text.</summary>
         sealed class ViewEditable : Android.Text.SpannableStringBuilder
@@ -97,23 +86,9 @@ namespace Android.Widget
             protected override void OnChanged () => owner.Text = ToString ();
         }
 
-        public event EventHandler<Android.Text.TextChangedEventArgs> BeforeTextChanged;
-
-        public event EventHandler<Android.Text.TextChangedEventArgs> TextChanged;
-
         public event EventHandler<Android.Text.AfterTextChangedEventArgs> AfterTextChanged;
 
-        public event EventHandler<EditorActionEventArgs> EditorAction;
-
         public void AddTextChangedListener (Android.Text.ITextWatcher watcher) => watchers.Add (watcher);
-
-        public void RemoveTextChangedListener (Android.Text.ITextWatcher watcher) => watchers.Remove (watcher);
-
-        /// <summary>Raises the editor action, as the keyboard's action key would.</summary>
-        public virtual void OnEditorAction (Android.Views.InputMethods.ImeAction actionCode)
-        {
-            EditorAction?.Invoke (this, new EditorActionEventArgs (false, this, actionCode, null));
-        }
 
         public virtual string Hint { get; set; }
 
@@ -133,10 +108,6 @@ namespace Android.Widget
 
         public virtual Android.Text.Method.IKeyListener KeyListener { get; set; }
 
-        public virtual Android.Text.Method.ITransformationMethod TransformationMethod { get; set; }
-
-        public virtual Android.Text.Method.IMovementMethod MovementMethod { get; set; }
-
         public virtual Android.Text.TextUtils.TruncateAt Ellipsize { get; set; }
 
         public virtual int MaxLines { get; private set; } = int.MaxValue;
@@ -150,10 +121,6 @@ namespace Android.Widget
         internal int? FixedHeight { get; private set; }
 
         public virtual void SetMaxLines (int maxLines) => MaxLines = maxLines;
-
-        public virtual void SetLines (int lines) => MaxLines = lines;
-
-        public virtual void SetSingleLine (bool singleLine) => MaxLines = singleLine ? 1 : int.MaxValue;
 
         public bool AllCaps { get; private set; }
 
@@ -183,35 +150,9 @@ namespace Android.Widget
             Typeface = Android.Graphics.Typeface.Create (tf, style);
         }
 
-        public virtual void SetTypeface (Android.Graphics.Typeface tf)
-        {
-            Typeface = tf;
-        }
-
-        public class EditorActionEventArgs : EventArgs
-        {
-            public EditorActionEventArgs (bool handled, TextView v, Android.Views.InputMethods.ImeAction actionId, KeyEvent e)
-            {
-                Handled = handled;
-                V = v;
-                ActionId = actionId;
-                Event = e;
-            }
-
-            public bool Handled { get; set; }
-
-            public TextView V { get; }
-
-            public Android.Views.InputMethods.ImeAction ActionId { get; }
-
-            public KeyEvent Event { get; }
-        }
-
         public enum BufferType
         {
             Normal = 0,
-            Spannable = 1,
-            Editable = 2,
         }
     }
 
@@ -235,11 +176,6 @@ namespace Android.Widget
 
         public EditText (Context context, IAttributeSet attrs, int defStyleAttr, int defStyleRes)
             : base (context, attrs, defStyleAttr, defStyleRes)
-        {
-        }
-
-        protected EditText (IntPtr javaReference, JniHandleOwnership transfer)
-            : base (javaReference, transfer)
         {
         }
     }

@@ -28,8 +28,6 @@ namespace Android.Widget
 
         public static Toast MakeText (Context context, string text, ToastLength duration) => new Toast (context) { Text = text, Duration = duration };
 
-        public static Toast MakeText (Context context, int resId, ToastLength duration) => MakeText (context, context.Resources.GetString (resId), duration);
-
         public virtual void SetText (string s) => Text = s;
 
         public virtual void SetGravity (GravityFlags gravity, int xOffset, int yOffset) => Gravity = gravity;

@@ -18,5 +18,24 @@ namespace Android
             public const int ProgressBarStyle = 0x01010077;
             public const int ProgressBarStyleHorizontal = 0x01010078;
         }
+
+        public sealed class Id
+        {
+            Id ()
+            {
+            }
+
+            public const int Text1 = 0x01020014;
+            public const int Text2 = 0x01020015;
+        }
+
+        public sealed class Layout
+        {
+            Layout ()
+            {
+            }
+
+            public const int SimpleListItem2 = 0x01090004;
+        }
     }
 }

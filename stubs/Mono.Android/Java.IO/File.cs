@@ -29,15 +29,7 @@ namespace Java.IO
 
         public string Name => System.IO.Path.GetFileName (Path);
 
-        public string Parent => System.IO.Path.GetDirectoryName (Path);
-
-        public File ParentFile => Parent == null ? null : new File (Parent);
-
         public bool Exists () => System.IO.File.Exists (Path) || Directory.Exists (Path);
-
-        public bool IsDirectory => Directory.Exists (Path);
-
-        public long Length () => System.IO.File.Exists (Path) ? new FileInfo (Path).Length : 0;
 
         public bool Mkdirs ()
         {
@@ -45,15 +37,6 @@ namespace Java.IO
                 return false;
             Directory.CreateDirectory (Path);
             return true;
-        }
-
-        public bool Delete ()
-        {
-            if (System.IO.File.Exists (Path)) {
-                System.IO.File.Delete (Path);
-                return true;
-            }
-            return false;
         }
 
         public Java.Net.URI ToURI () => new Java.Net.URI (new System.Uri (AbsolutePath).AbsoluteUri);

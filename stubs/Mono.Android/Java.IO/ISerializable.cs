@@ -28,10 +28,6 @@ namespace Java.IO
     [Register ("java/io/FileNotFoundException", DoNotGenerateAcw = true)]
     public class FileNotFoundException : IOException
     {
-        public FileNotFoundException ()
-        {
-        }
-
         public FileNotFoundException (string message)
             : base (message)
         {

@@ -18,13 +18,9 @@ namespace Java.Lang
 
         public string Name => Type.FullName;
 
-        public string SimpleName => Type.Name;
-
         public static Class FromType (Type type) => new Class (type);
 
         public Java.Lang.Reflect.Method GetMethod (string name, params Class[] parameterTypes) => throw new NoSuchMethodException (Name + "." + name);
-
-        public Java.Lang.Reflect.Method GetDeclaredMethod (string name, params Class[] parameterTypes) => throw new NoSuchMethodException (Name + "." + name);
     }
 
     [Register ("java/lang/ReflectiveOperationException", DoNotGenerateAcw = true)]
@@ -54,8 +50,6 @@ namespace Java.Lang.Reflect
         Method ()
         {
         }
-
-        public string Name { get; private set; }
 
         public Java.Lang.Object Invoke (Java.Lang.Object receiver, params Java.Lang.Object[] args) => throw new NotSupportedException ("There is no Java VM here.");
     }

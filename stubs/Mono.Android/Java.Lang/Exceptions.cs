@@ -17,11 +17,6 @@ namespace Java.Lang
         {
         }
 
-        public Throwable (string message, Throwable cause)
-            : base (message, cause)
-        {
-        }
-
         public IntPtr Handle => IntPtr.Zero;
 
         public void Dispose ()
@@ -58,10 +53,6 @@ namespace Java.Lang
     [Register ("java/lang/IllegalStateException", DoNotGenerateAcw = true)]
     public class IllegalStateException : RuntimeException
     {
-        public IllegalStateException ()
-        {
-        }
-
         public IllegalStateException (string message)
             : base (message)
         {
@@ -71,10 +62,6 @@ namespace Java.Lang
     [Register ("java/lang/IllegalArgumentException", DoNotGenerateAcw = true)]
     public class IllegalArgumentException : RuntimeException
     {
-        public IllegalArgumentException ()
-        {
-        }
-
         public IllegalArgumentException (string message)
             : base (message)
         {
@@ -90,23 +77,10 @@ namespace Java.Lang
         public Error ()
         {
         }
-
-        public Error (string message)
-            : base (message)
-        {
-        }
     }
 
     [Register ("java/lang/OutOfMemoryError", DoNotGenerateAcw = true)]
     public class OutOfMemoryError : Error
     {
-        public OutOfMemoryError ()
-        {
-        }
-
-        public OutOfMemoryError (string message)
-            : base (message)
-        {
-        }
     }
 }

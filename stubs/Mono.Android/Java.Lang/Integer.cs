@@ -14,11 +14,7 @@ namespace Java.Lang
             this.value = value;
         }
 
-        public int IntValue () => value;
-
         public sbyte ByteValue () => (sbyte) value;
-
-        public long LongValue () => value;
 
         public override string ToString () => value.ToString ();
 

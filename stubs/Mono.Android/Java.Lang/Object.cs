@@ -59,10 +59,6 @@ namespace Java.Lang
         /// <summary>A C# value handed to Java is boxed in its Java class, as the binding does.</summary>
         public static implicit operator Object (int value) => new Integer (value);
 
-        public static implicit operator Object (string value) => value == null ? null : new String (value);
-
         public static explicit operator int (Object value) => (int) (Integer) value;
-
-        public static explicit operator string (Object value) => value?.ToString ();
     }
 }

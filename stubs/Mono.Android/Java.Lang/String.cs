@@ -19,8 +19,6 @@ namespace Java.Lang
             this.value = value ?? string.Empty;
         }
 
-        public int Length () => value.Length;
-
         public override string ToString () => value;
     }
 }

@@ -22,8 +22,6 @@ namespace Java.Util
             return new UUID (guid);
         }
 
-        public static UUID RandomUUID () => new UUID (Guid.NewGuid ());
-
         public override string ToString () => value.ToString ("D");
 
         public override bool Equals (object obj) => obj is UUID other && other.value == value;
@@ -43,8 +41,6 @@ namespace Java.Util
 
         /// <summary>The locale of this process (its current culture).</summary>
         public static Locale Default => new Locale (System.Globalization.CultureInfo.CurrentCulture.Name);
-
-        public static Locale Us { get; } = new Locale ("en-US");
 
         public override string ToString () => Name.Replace ('-', '_');
     }

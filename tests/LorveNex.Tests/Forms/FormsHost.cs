@@ -14,6 +14,7 @@ using MvvmCross.ViewModels;
 using PelraRio;
 using PelraRio.Common.AppStart.Config;
 using PelraRio.Common.ServiceDefinition;
+using PelraRio.Common.Services.Sync;
 using PelraRio.OldModels;
 using Wellaro.Xamarin.Images;
 using Xamarin.Forms;
@@ -36,6 +37,8 @@ namespace LorveNex.Tests.Forms
             {
                 if (started) return;
                 new Setup().Initialize();
+                // The pages a job opens are those of a signed-in angler.
+                LoginManager.SaveLoginKeyLocally("jwt", Guid.NewGuid().ToString(), "angler@example.com", "angler", "refresh");
                 Xamarin.Forms.Forms.Init(null, null);
                 Application.Current = new PelraRio.Forms.App();
                 started = true;
@@ -61,9 +64,30 @@ namespace LorveNex.Tests.Forms
                     yield return e;
         }
 
-        public static IEnumerable<string> Texts(Element root) =>
-            Tree(root).Select(e => e is Label l ? l.Text ?? l.FormattedText?.ToString() : e is InputView i ? i.Text : e is Button b ? b.Text : null)
-                      .Where(t => t != null);
+        /// <summary>
+        /// The texts a person would read: labels, entries and buttons, including the rows a list makes
+        /// from its item template for each item (there is no renderer to make them here).
+        /// </summary>
+        public static IEnumerable<string> Texts(Element root)
+        {
+            foreach (var e in Tree(root))
+            {
+                var text = e is Label l ? l.Text ?? l.FormattedText?.ToString() : e is InputView i ? i.Text : (e as Button)?.Text;
+                if (text != null)
+                    yield return text;
+                if (!(e is ItemsView list) || list.ItemsSource == null || list.ItemTemplate == null)
+                    continue;
+                foreach (var item in list.ItemsSource)
+                {
+                    var template = list.ItemTemplate is DataTemplateSelector selector ? selector.SelectTemplate(item, list) : list.ItemTemplate;
+                    var row = (View)template.CreateContent();
+                    row.Parent = list;
+                    row.BindingContext = item;
+                    foreach (var rowText in Texts(row))
+                        yield return rowText;
+                }
+            }
+        }
 
         sealed class Setup : MvxSetup<PelraRio.Common.AppStart.App>
         {
@@ -87,6 +111,17 @@ namespace LorveNex.Tests.Forms
             static void RegisterFake<T>(IMvxIoCProvider ioc) where T : class => ioc.RegisterSingleton(DispatchProxy.Create<T, DefaultsProxy>());
 
             protected override IMvxViewPresenter CreateViewPresenter() => new Presenter();
+
+            /// <summary>
+            /// The image sync service allows one instance per process; when another test made it
+            /// already, the app gets that one.
+            /// </summary>
+            protected override void InitializeLastChance(IMvxIoCProvider ioc)
+            {
+                var existing = (ImageSyncService)typeof(ImageSyncService).GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+                if (existing != null)
+                    ioc.RegisterSingleton(existing);
+            }
         }
 
         public class DefaultsProxy : DispatchProxy

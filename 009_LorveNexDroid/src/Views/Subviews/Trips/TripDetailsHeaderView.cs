@@ -149,14 +149,6 @@ namespace LorveNex.Droid.Views.Subviews.Trips
                         _modeImageView.SetImageDrawable(ResourcesCompat.GetDrawable(Context.Resources, Resource.Drawable.fishing_rod_icon, null));
                         break;
 
-                    case JalvoTro.Shared.Enums.TripMode.Birding:
-                        _modeImageView.SetImageDrawable(ResourcesCompat.GetDrawable(Context.Resources, Resource.Drawable.bird_watching_icon, null));
-                        break;
-
-                    case JalvoTro.Shared.Enums.TripMode.Hunting:
-                        _modeImageView.SetImageDrawable(ResourcesCompat.GetDrawable(Context.Resources, Resource.Drawable.hunting_icon, null));
-                        break;
-
                     // Modes without an icon clear the image rather than keep the previous one.
                     default:
                         _modeImageView.SetImageDrawable(null);
