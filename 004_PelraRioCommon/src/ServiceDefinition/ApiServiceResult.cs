@@ -80,6 +80,14 @@ namespace PelraRio.Common.ServiceDefinition
                 ApiServiceResult.IsFailure(result.FailureMessage, result.StatusCode, result.Exception);
         }
 
+        /// <summary>
+        /// A sent request's result: success follows the response's status, not only the transport.
+        /// </summary>
+        public static ApiServiceResult From(ApiServiceResult<HttpResponseMessage> result) {
+            return result.Success && result.Payload != null ? From(result.Payload) :
+                ApiServiceResult.IsFailure(result.FailureMessage, result.StatusCode, result.Exception);
+        }
+
         public static ApiServiceResult From(ServiceResult result) {
             // A successful plain result is reported as OK although no HTTP call produced it.
             return result.Success ? ApiServiceResult.IsSuccess(HttpStatusCode.OK) : ApiServiceResult.IsFailure(result.FailureMessage, null, result.Exception);

@@ -1,6 +1,5 @@
-// Stand-in for AndroidX.AppCompat.App (AndroidX AppCompat): AppCompatActivity, AppCompatDialog,
-// AppCompatDialogFragment and the support action bar. They keep what the code sets (toolbar, title)
-// and hand it back.
+// Stand-in for AndroidX.AppCompat.App (AndroidX AppCompat): AppCompatActivity, AppCompatDialog and
+// AppCompatDialogFragment. They are the activity, dialog and dialog fragment they derive from.
 using System;
 using Android.Content;
 using Android.Runtime;

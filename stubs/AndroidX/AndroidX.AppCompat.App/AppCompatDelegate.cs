@@ -7,7 +7,7 @@ namespace AndroidX.AppCompat.App
     [Register ("androidx/appcompat/app/AppCompatDelegate", DoNotGenerateAcw = true)]
     public abstract class AppCompatDelegate : Java.Lang.Object
     {
-        public const int ModeNightFollowSystem = -1;
+        internal const int ModeNightFollowSystem = -1;
         public const int ModeNightNo = 1;
 
         public static int DefaultNightMode { get; set; } = ModeNightFollowSystem;

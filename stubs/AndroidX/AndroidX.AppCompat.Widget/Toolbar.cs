@@ -1,9 +1,7 @@
-// Stand-in for AndroidX.AppCompat.Widget.Toolbar (AndroidX AppCompat): the app bar view. It keeps its
-// title and navigation icon.
-using System;
+// Stand-in for AndroidX.AppCompat.Widget.Toolbar (AndroidX AppCompat): the app bar view, a view group as
+// the code looks it up.
 using Android.Content;
 using Android.Runtime;
-using Android.Util;
 using Android.Views;
 
 namespace AndroidX.AppCompat.Widget

@@ -21,7 +21,5 @@ namespace AndroidX.CardView.Widget
             : base (context, attrs)
         {
         }
-
-        internal Android.Graphics.Color CardBackgroundColor { get; private set; }
     }
 }

@@ -42,8 +42,6 @@ namespace AndroidX.ConstraintLayout.Widget
             }
         }
 
-        internal IReadOnlyDictionary<int, Constraint> Constraints => constraints;
-
         Constraint For (int viewId) => constraints.TryGetValue (viewId, out var c) ? c : (constraints[viewId] = new Constraint ());
 
         /// <summary>Takes the constraints the layout keeps (those last applied to it).</summary>
@@ -55,7 +53,7 @@ namespace AndroidX.ConstraintLayout.Widget
                     constraints[pair.Key] = pair.Value.Copy ();
         }
 
-        public virtual void Clone (ConstraintSet set)
+        internal virtual void Clone (ConstraintSet set)
         {
             constraints.Clear ();
             foreach (var pair in set.constraints)

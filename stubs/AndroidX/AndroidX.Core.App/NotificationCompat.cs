@@ -12,8 +12,8 @@ namespace AndroidX.Core.App
     {
         public const int BadgeIconNone = 0;
 
-        public const string ExtraTitle = "android.title";
-        public const string ExtraText = "android.text";
+        internal const string ExtraTitle = "android.title";
+        internal const string ExtraText = "android.text";
 
         [Register ("androidx/core/app/NotificationCompat$Builder", DoNotGenerateAcw = true)]
         public class Builder : Java.Lang.Object

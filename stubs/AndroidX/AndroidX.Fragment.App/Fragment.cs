@@ -33,17 +33,17 @@ namespace AndroidX.Fragment.App
 
         public virtual View View { get; internal set; }
 
-        public string Tag { get; internal set; }
+        internal string Tag { get; set; }
 
-        public int Id { get; internal set; }
+        internal int Id { get; set; }
 
-        public bool IsAdded => FragmentManager != null;
+        internal bool IsAdded => FragmentManager != null;
 
         public bool IsVisible => IsAdded && View != null && View.Visibility == ViewStates.Visible;
 
-        public bool IsResumed { get; internal set; }
+        internal bool IsResumed { get; set; }
 
-        public bool IsRemoving { get; internal set; }
+        internal bool IsRemoving { get; set; }
 
         public FragmentManager FragmentManager { get; internal set; }
 
@@ -51,7 +51,7 @@ namespace AndroidX.Fragment.App
 
         public LayoutInflater LayoutInflater => LayoutInflater.From (Activity);
 
-        public virtual void OnAttach (Context context)
+        internal virtual void OnAttach (Context context)
         {
         }
 
@@ -65,7 +65,7 @@ namespace AndroidX.Fragment.App
         {
         }
 
-        public virtual void OnActivityCreated (Bundle savedInstanceState)
+        internal virtual void OnActivityCreated (Bundle savedInstanceState)
         {
         }
 
@@ -93,7 +93,7 @@ namespace AndroidX.Fragment.App
         {
         }
 
-        public virtual void OnDetach ()
+        internal virtual void OnDetach ()
         {
         }
 
@@ -108,8 +108,6 @@ namespace AndroidX.Fragment.App
         public virtual void OnRequestPermissionsResult (int requestCode, string[] permissions, [GeneratedEnum] Android.Content.PM.Permission[] grantResults)
         {
         }
-
-        internal bool HasOptionsMenu { get; private set; }
 
         public Android.Content.Res.Resources Resources => (Activity ?? throw new Java.Lang.IllegalStateException ("Fragment " + this + " not attached to a context.")).Resources;
 

@@ -1,8 +1,8 @@
 // Stand-in for AndroidX.Fragment.App.FragmentManager and FragmentTransaction (AndroidX Fragment). Plain
 // bookkeeping as the code relies on it: a manager keeps the fragments added to it (with their container
-// id and tag) and the back stack of committed transactions that asked to be on it; popping undoes the
-// last such transaction. A fragment is attached and created when added, and gets a view when its host
-// activity has a view for its container id. Nothing is drawn and no animation runs.
+// id and tag) and counts the committed transactions that asked to go on the back stack. A fragment is
+// attached and created when added, and gets a view when its host activity has a view for its container
+// id; a fragment replaced or removed is taken down. Nothing is drawn and no animation runs.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -15,7 +15,7 @@ namespace AndroidX.Fragment.App
     public class FragmentManager : Java.Lang.Object
     {
         readonly List<Fragment> fragments = new List<Fragment> ();
-        readonly List<FragmentTransaction> backStack = new List<FragmentTransaction> ();
+        int backStackEntryCount;
 
         readonly FragmentActivity host;
 
@@ -32,16 +32,15 @@ namespace AndroidX.Fragment.App
 
         public IList<Fragment> Fragments => fragments.ToList ();
 
-        public int BackStackEntryCount => backStack.Count;
+        public int BackStackEntryCount => backStackEntryCount;
 
         public virtual FragmentTransaction BeginTransaction () => new FragmentTransaction (this);
 
         internal void Commit (FragmentTransaction transaction)
         {
             transaction.Apply ();
-            if (transaction.AddedToBackStack) {
-                backStack.Add (transaction);
-            }
+            if (transaction.AddedToBackStack)
+                backStackEntryCount++;
         }
 
         internal void AddFragment (Fragment fragment, int containerViewId, string tag)
@@ -87,32 +86,20 @@ namespace AndroidX.Fragment.App
         }
 
         internal IEnumerable<Fragment> InContainer (int containerViewId) => fragments.Where (f => f.Id == containerViewId).ToList ();
-
-        [Register ("androidx/fragment/app/FragmentManager$BackStackEntry", "", "AndroidX.Fragment.App.FragmentManager/IBackStackEntryInvoker")]
-        public interface IBackStackEntry : IJavaObject
-        {
-            string Name { get; }
-
-            int Id { get; }
-        }
     }
 
     [Register ("androidx/fragment/app/FragmentTransaction", DoNotGenerateAcw = true)]
-    public class FragmentTransaction : Java.Lang.Object, FragmentManager.IBackStackEntry
+    public class FragmentTransaction : Java.Lang.Object
     {
         readonly FragmentManager manager;
         readonly List<Action> apply = new List<Action> ();
-        readonly List<Action> undo = new List<Action> ();
         static int lastId;
+        int id = -1;
 
         internal FragmentTransaction (FragmentManager manager)
         {
             this.manager = manager;
         }
-
-        public string Name { get; private set; }
-
-        public int Id { get; private set; } = -1;
 
         internal bool AddedToBackStack { get; private set; }
 
@@ -123,7 +110,6 @@ namespace AndroidX.Fragment.App
         public FragmentTransaction Add (int containerViewId, Fragment fragment, string tag)
         {
             apply.Add (() => manager.AddFragment (fragment, containerViewId, tag));
-            undo.Add (() => manager.RemoveFragment (fragment));
             return this;
         }
 
@@ -131,38 +117,23 @@ namespace AndroidX.Fragment.App
 
         public FragmentTransaction Replace (int containerViewId, Fragment fragment, string tag)
         {
-            List<(Fragment fragment, string tag)> replaced = null;
             apply.Add (() => {
-                replaced = manager.InContainer (containerViewId).Select (f => (f, f.Tag)).ToList ();
-                foreach (var old in replaced)
-                    manager.RemoveFragment (old.fragment);
+                foreach (var old in manager.InContainer (containerViewId))
+                    manager.RemoveFragment (old);
                 manager.AddFragment (fragment, containerViewId, tag);
-            });
-            undo.Add (() => {
-                manager.RemoveFragment (fragment);
-                foreach (var old in replaced)
-                    manager.AddFragment (old.fragment, containerViewId, old.tag);
             });
             return this;
         }
 
         public FragmentTransaction Remove (Fragment fragment)
         {
-            int id = 0;
-            string tag = null;
-            apply.Add (() => {
-                id = fragment.Id;
-                tag = fragment.Tag;
-                manager.RemoveFragment (fragment);
-            });
-            undo.Add (() => manager.AddFragment (fragment, id, tag));
+            apply.Add (() => manager.RemoveFragment (fragment));
             return this;
         }
 
         public FragmentTransaction AddToBackStack (string name)
         {
             AddedToBackStack = true;
-            Name = name;
             return this;
         }
 
@@ -176,21 +147,15 @@ namespace AndroidX.Fragment.App
         public int Commit ()
         {
             if (AddedToBackStack)
-                Id = ++lastId;
+                id = ++lastId;
             manager.Commit (this);
-            return Id;
+            return id;
         }
 
         internal void Apply ()
         {
             foreach (var step in apply)
                 step ();
-        }
-
-        internal void Undo ()
-        {
-            for (int i = undo.Count - 1; i >= 0; i--)
-                undo[i] ();
         }
     }
 }

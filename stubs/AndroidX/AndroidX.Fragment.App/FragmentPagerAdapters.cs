@@ -10,7 +10,7 @@ namespace AndroidX.Fragment.App
     [Register ("androidx/fragment/app/FragmentStatePagerAdapter", DoNotGenerateAcw = true)]
     public abstract class FragmentStatePagerAdapter : AndroidX.ViewPager.Widget.PagerAdapter
     {
-        public const int BehaviorSetUserVisibleHint = 0;
+        internal const int BehaviorSetUserVisibleHint = 0;
 
         protected FragmentStatePagerAdapter (FragmentManager fm)
             : this (fm, BehaviorSetUserVisibleHint)

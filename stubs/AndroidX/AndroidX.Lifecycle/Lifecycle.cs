@@ -1,11 +1,9 @@
-// Stand-in for AndroidX.Lifecycle (AndroidX Lifecycle): Lifecycle, its events and the attributes that
-// mark an observer's methods for them, and ProcessLifecycleOwner, the lifecycle of the whole app. The
-// lifecycle keeps its observers; an event handed to it (by the host, as Android would on the app going
-// to the background or coming back) calls each observer's methods marked for that event.
+// Stand-in for AndroidX.Lifecycle (AndroidX Lifecycle): Lifecycle with its states and the attributes that
+// mark an observer's methods for its events, and ProcessLifecycleOwner, the lifecycle of the whole app.
+// No activity is ever on a screen here, so the app's lifecycle stays initialized (never started) and
+// sends its observers no events; the observers added are kept.
 using System;
 using System.Collections.Generic;
-using System.Linq;
-using System.Reflection;
 using Android.Runtime;
 
 namespace AndroidX.Lifecycle
@@ -33,17 +31,9 @@ namespace AndroidX.Lifecycle
         [Register ("androidx/lifecycle/Lifecycle$Event", DoNotGenerateAcw = true)]
         public sealed class Event : Java.Lang.Object
         {
-            Event (string name, Type attribute)
+            Event ()
             {
-                Name = name;
-                Attribute = attribute;
             }
-
-            public string Name { get; }
-
-            internal Type Attribute { get; }
-
-            public override string ToString () => Name;
 
             [AttributeUsage (AttributeTargets.Method)]
             public sealed class OnResumeAttribute : System.Attribute
@@ -59,39 +49,23 @@ namespace AndroidX.Lifecycle
         [Register ("androidx/lifecycle/Lifecycle$State", DoNotGenerateAcw = true)]
         public sealed class State : Java.Lang.Object
         {
+            readonly string name;
+            readonly int order;
+
             State (string name, int order)
             {
-                Name = name;
-                Order = order;
+                this.name = name;
+                this.order = order;
             }
 
-            public string Name { get; }
+            internal static State Initialized { get; } = new State ("INITIALIZED", 1);
 
-            internal int Order { get; }
-            public static State Initialized { get; } = new State ("INITIALIZED", 1);
             public static State Started { get; } = new State ("STARTED", 3);
 
-            public bool IsAtLeast (State state) => Order >= state.Order;
+            public bool IsAtLeast (State state) => order >= state.order;
 
-            public override string ToString () => Name;
+            public override string ToString () => name;
         }
-    }
-
-    [Register ("androidx/lifecycle/LifecycleRegistry", DoNotGenerateAcw = true)]
-    public class LifecycleRegistry : Lifecycle
-    {
-        readonly List<ILifecycleObserver> observers = new List<ILifecycleObserver> ();
-        State state = State.Initialized;
-
-        public LifecycleRegistry (ILifecycleOwner provider)
-        {
-        }
-
-        public override State CurrentState => state;
-
-        public override void AddObserver (ILifecycleObserver observer) => observers.Add (observer);
-
-        public override void RemoveObserver (ILifecycleObserver observer) => observers.Remove (observer);
     }
 
     [Register ("androidx/lifecycle/ProcessLifecycleOwner", DoNotGenerateAcw = true)]
@@ -101,13 +75,21 @@ namespace AndroidX.Lifecycle
 
         ProcessLifecycleOwner ()
         {
-            Registry = new LifecycleRegistry (this);
         }
 
         public static ILifecycleOwner Get () => instance;
 
-        internal LifecycleRegistry Registry { get; }
+        public Lifecycle Lifecycle { get; } = new AppLifecycle ();
 
-        public Lifecycle Lifecycle => Registry;
+        sealed class AppLifecycle : Lifecycle
+        {
+            readonly List<ILifecycleObserver> observers = new List<ILifecycleObserver> ();
+
+            public override State CurrentState => State.Initialized;
+
+            public override void AddObserver (ILifecycleObserver observer) => observers.Add (observer);
+
+            public override void RemoveObserver (ILifecycleObserver observer) => observers.Remove (observer);
+        }
     }
 }

@@ -29,7 +29,7 @@ namespace AndroidX.RecyclerView.Widget
 
         public virtual int Orientation { get; set; }
 
-        public virtual bool ReverseLayout { get; set; }
+        internal virtual bool ReverseLayout { get; set; }
 
         public override bool CanScrollHorizontally () => Orientation == Horizontal;
 
@@ -77,7 +77,7 @@ namespace AndroidX.RecyclerView.Widget
         }
 
         [Register ("androidx/recyclerview/widget/GridLayoutManager$DefaultSpanSizeLookup", DoNotGenerateAcw = true)]
-        public sealed class DefaultSpanSizeLookup : SpanSizeLookup
+        internal sealed class DefaultSpanSizeLookup : SpanSizeLookup
         {
             public override int GetSpanSize (int position) => 1;
         }

@@ -15,7 +15,6 @@ namespace AndroidX.RecyclerView.Widget
     public partial class RecyclerView : ViewGroup
     {
         readonly List<ItemDecoration> decorations = new List<ItemDecoration> ();
-        readonly List<OnScrollListener> scrollListeners = new List<OnScrollListener> ();
 
         public RecyclerView (Context context, IAttributeSet attrs, int defStyleAttr)
             : base (context, attrs, defStyleAttr)
@@ -51,7 +50,7 @@ namespace AndroidX.RecyclerView.Widget
         {
         }
 
-        public const int NoPosition = -1;
+        internal const int NoPosition = -1;
         public const int Horizontal = 0;
         public const int Vertical = 1;
 
@@ -162,7 +161,7 @@ namespace AndroidX.RecyclerView.Widget
             {
             }
 
-            public virtual void OnChanged ()
+            internal virtual void OnChanged ()
             {
             }
 

@@ -19,7 +19,7 @@ namespace AndroidX.RecyclerView.Widget
             {
             }
 
-            public int TargetPosition { get; set; } = NoPosition;
+            internal int TargetPosition { get; set; } = NoPosition;
 
             protected abstract void OnStart ();
 
@@ -32,13 +32,13 @@ namespace AndroidX.RecyclerView.Widget
             [Register ("androidx/recyclerview/widget/RecyclerView$SmoothScroller$Action", DoNotGenerateAcw = true)]
             public class Action : Java.Lang.Object
             {
-                public int Dx { get; set; }
+                internal int Dx { get; set; }
 
-                public int Dy { get; set; }
+                internal int Dy { get; set; }
 
-                public int Duration { get; set; }
+                internal int Duration { get; set; }
 
-                public Android.Views.Animations.IInterpolator Interpolator { get; set; }
+                internal Android.Views.Animations.IInterpolator Interpolator { get; set; }
 
                 public void Update (int dx, int dy, int duration, Android.Views.Animations.IInterpolator interpolator)
                 {
@@ -66,7 +66,7 @@ namespace AndroidX.RecyclerView.Widget
         {
         }
 
-        public virtual void SetOnFlingListener (OnFlingListener listener) => onFlingListener = listener;
+        internal virtual void SetOnFlingListener (OnFlingListener listener) => onFlingListener = listener;
 
         OnFlingListener onFlingListener;
     }
@@ -101,7 +101,7 @@ namespace AndroidX.RecyclerView.Widget
 
         protected virtual float CalculateSpeedPerPixel (DisplayMetrics displayMetrics) => MillisecondsPerInch / displayMetrics.DensityDpi;
 
-        protected virtual int CalculateTimeForScrolling (int dx) => (int) Math.Ceiling (Math.Abs (dx) * CalculateSpeedPerPixel (metrics));
+        internal virtual int CalculateTimeForScrolling (int dx) => (int) Math.Ceiling (Math.Abs (dx) * CalculateSpeedPerPixel (metrics));
 
         protected virtual int CalculateTimeForDeceleration (int dx) => (int) Math.Ceiling (CalculateTimeForScrolling (dx) / .3356);
     }
@@ -113,7 +113,7 @@ namespace AndroidX.RecyclerView.Widget
         {
         }
 
-        protected RecyclerView AttachedRecyclerView { get; private set; }
+        internal RecyclerView AttachedRecyclerView { get; private set; }
 
         public virtual void AttachToRecyclerView (RecyclerView recyclerView)
         {
@@ -160,7 +160,7 @@ namespace AndroidX.RecyclerView.Widget
             this.horizontal = horizontal;
         }
 
-        protected RecyclerView.LayoutManager LayoutManager { get; }
+        internal RecyclerView.LayoutManager LayoutManager { get; }
 
         public static OrientationHelper CreateHorizontalHelper (RecyclerView.LayoutManager layoutManager) => new Plain (layoutManager, true);
 

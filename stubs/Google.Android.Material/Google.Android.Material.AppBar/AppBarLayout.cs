@@ -25,7 +25,7 @@ namespace Google.Android.Material.AppBar
             {
             }
 
-            public DragCallback Callback { get; private set; }
+            internal DragCallback Callback { get; private set; }
 
             public virtual void SetDragCallback (DragCallback callback) => Callback = callback;
 

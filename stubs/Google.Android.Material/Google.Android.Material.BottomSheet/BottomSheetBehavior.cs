@@ -12,7 +12,7 @@ namespace Google.Android.Material.BottomSheet
     [Register ("com/google/android/material/bottomsheet/BottomSheetBehavior", DoNotGenerateAcw = true)]
     public class BottomSheetBehavior : CoordinatorLayout.Behavior
     {
-        public const int PeekHeightAuto = -1;
+        internal const int PeekHeightAuto = -1;
 
         public BottomSheetBehavior ()
         {

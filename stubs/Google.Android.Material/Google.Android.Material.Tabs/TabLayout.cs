@@ -22,13 +22,11 @@ namespace Google.Android.Material.Tabs
         readonly List<Tab> tabs = new List<Tab> ();
         ViewPager viewPager;
 
-        public int SelectedTabPosition { get; private set; } = -1;
+        internal int SelectedTabPosition { get; private set; } = -1;
 
-        public event EventHandler<TabSelectedEventArgs> TabSelected;
+        internal Tab NewTab () => new Tab (this);
 
-        public Tab NewTab () => new Tab (this);
-
-        public void AddTab (Tab tab)
+        internal void AddTab (Tab tab)
         {
             tab.Position = tabs.Count;
             tabs.Add (tab);
@@ -36,7 +34,7 @@ namespace Google.Android.Material.Tabs
                 SelectedTabPosition = tab.Position;
         }
 
-        public void RemoveAllTabs ()
+        internal void RemoveAllTabs ()
         {
             tabs.Clear ();
             SelectedTabPosition = -1;
@@ -65,7 +63,6 @@ namespace Google.Android.Material.Tabs
             if (SelectedTabPosition == tab.Position)
                 return;
             SelectedTabPosition = tab.Position;
-            TabSelected?.Invoke (this, new TabSelectedEventArgs (tab));
             if (viewPager != null && viewPager.CurrentItem != tab.Position)
                 viewPager.CurrentItem = tab.Position;
         }
@@ -100,21 +97,11 @@ namespace Google.Android.Material.Tabs
                 this.parent = parent;
             }
 
-            public int Position { get; internal set; } = -1;
+            internal int Position { get; set; } = -1;
 
-            public string Text { get; set; }
+            internal string Text { get; set; }
 
             public void Select () => parent.SelectTab (this);
-        }
-
-        public class TabSelectedEventArgs : EventArgs
-        {
-            public TabSelectedEventArgs (Tab tab)
-            {
-                Tab = tab;
-            }
-
-            public Tab Tab { get; }
         }
     }
 }

@@ -9,7 +9,7 @@ namespace Android.Animation
     [Register ("android/animation/Animator", DoNotGenerateAcw = true)]
     public abstract class Animator : Java.Lang.Object
     {
-        public virtual long Duration { get; set; }
+        internal virtual long Duration { get; set; }
 
         public virtual long StartDelay { get; set; }
 
@@ -43,18 +43,18 @@ namespace Android.Animation
     [Register ("android/animation/ObjectAnimator", DoNotGenerateAcw = true)]
     public sealed class ObjectAnimator : ValueAnimator
     {
+        ObjectAnimator (Java.Lang.Object target)
+        {
+            Target = target;
+        }
+
         public override Animator SetDuration (long duration)
         {
             Duration = duration;
             return this;
         }
 
-        ObjectAnimator (Java.Lang.Object target)
-        {
-            Target = target;
-        }
-
-        public Java.Lang.Object Target { get; }
+        internal Java.Lang.Object Target { get; }
 
         public static ObjectAnimator OfPropertyValuesHolder (Java.Lang.Object target, params PropertyValuesHolder[] values) => new ObjectAnimator (target);
     }
@@ -67,7 +67,7 @@ namespace Android.Animation
             PropertyName = propertyName;
         }
 
-        public string PropertyName { get; }
+        internal string PropertyName { get; }
 
         public static PropertyValuesHolder OfFloat (string propertyName, params float[] values) => new PropertyValuesHolder (propertyName);
     }

@@ -1,6 +1,6 @@
 // Stand-in for Android.App.Activity (Mono.Android): one screen of the app. Android is not on these
 // machines: nothing drives the lifecycle but the host that creates the activity; what the code sets
-// (content view, intent, result, title) is kept and handed back.
+// (content view, intent) is kept and handed back, and nothing is started from it.
 using System;
 using Android.Content;
 using Android.OS;
@@ -23,7 +23,7 @@ namespace Android.App
 
         public virtual Intent Intent { get; set; }
 
-        public bool IsFinishing { get; private set; }
+        internal bool IsFinishing { get; private set; }
 
         public virtual View ContentView { get; private set; }
 

@@ -36,9 +36,9 @@ namespace Android.App
 
         public void SetMessage (string message) => Message = message;
 
-        public void SetView (View view) => View = view;
+        internal void SetView (View view) => View = view;
 
-        public void SetButton (DialogButtonType whichButton, string text, EventHandler<DialogClickEventArgs> handler) => buttons[whichButton] = (text, handler);
+        internal void SetButton (DialogButtonType whichButton, string text, EventHandler<DialogClickEventArgs> handler) => buttons[whichButton] = (text, handler);
 
         public void SetButton (string text, EventHandler<DialogClickEventArgs> handler) => SetButton (DialogButtonType.Positive, text, handler);
 
@@ -54,11 +54,6 @@ namespace Android.App
             readonly List<Action<AlertDialog>> steps = new List<Action<AlertDialog>> ();
             bool cancelable = true;
             IDialogInterfaceOnCancelListener cancelListener;
-
-            public Builder (Context context)
-                : this (context, 0)
-            {
-            }
 
             public Builder (Context context, int themeResId)
             {
@@ -105,11 +100,6 @@ namespace Android.App
     [Register ("android/app/ProgressDialog", DoNotGenerateAcw = true)]
     public class ProgressDialog : AlertDialog
     {
-        public ProgressDialog (Context context)
-            : base (context)
-        {
-        }
-
         public ProgressDialog (Context context, int theme)
             : base (context, theme)
         {

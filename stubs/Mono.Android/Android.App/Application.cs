@@ -4,7 +4,6 @@
 // is read from the subclass's assembly, where the head embeds it as the resource "AndroidManifest.xml";
 // without it the app has no package name.
 using System;
-using System.Linq;
 using System.Xml.Linq;
 using Android.Content;
 using Android.Content.PM;

@@ -1,6 +1,6 @@
 // Stand-in for the manifest attributes of Android.App (Mono.Android): [Activity], [Application],
-// [Service], [IntentFilter], [MetaData]. On Android the build turns them into AndroidManifest.xml; here
-// they only record what they say (the head's manifest is written by hand from them).
+// [Service], [IntentFilter], and the enums they take. On Android the build turns them into
+// AndroidManifest.xml; here they only record what they say (the head's manifest is written from them).
 using System;
 using Android.Content.PM;
 
@@ -38,7 +38,7 @@ namespace Android.App
             Actions = actions;
         }
 
-        public string[] Actions { get; }
+        internal string[] Actions { get; }
         public string[] Categories { get; set; }
         public string[] DataSchemes { get; set; }
         public string[] DataHosts { get; set; }
@@ -73,13 +73,5 @@ namespace Android.Content.PM
     {
         Denied = -1,
         Granted = 0,
-    }
-}
-
-namespace Android.Views
-{
-    [Flags]
-    public enum SoftInput
-    {
     }
 }

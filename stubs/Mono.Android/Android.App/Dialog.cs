@@ -21,7 +21,7 @@ namespace Android.App
         {
         }
 
-        public Context Context { get; }
+        internal Context Context { get; }
 
         public bool IsShowing { get; private set; }
 

@@ -1,6 +1,6 @@
 // Stand-in for Android.App's NotificationManager, NotificationChannel and PendingIntent (Mono.Android).
 // No notification is posted on a device here: the manager keeps the notifications the code posts
-// (by id) and the channels it creates, and hands them back; a pending intent keeps its intent.
+// (by id) and the channels it creates; a pending intent keeps its intent.
 using System;
 using System.Collections.Generic;
 using Android.Content;
@@ -26,8 +26,6 @@ namespace Android.App
         public void Cancel (int id) => posted.Remove (id);
 
         public void CreateNotificationChannel (NotificationChannel channel) => channels[channel.Id] = channel;
-
-        internal IReadOnlyDictionary<int, Notification> Posted => posted;
     }
 
     [Register ("android/app/NotificationChannel", DoNotGenerateAcw = true)]
@@ -40,11 +38,11 @@ namespace Android.App
             Importance = importance;
         }
 
-        public string Id { get; }
+        internal string Id { get; }
 
-        public string Name { get; }
+        internal string Name { get; }
 
-        public NotificationImportance Importance { get; }
+        internal NotificationImportance Importance { get; }
     }
 
     public enum NotificationImportance

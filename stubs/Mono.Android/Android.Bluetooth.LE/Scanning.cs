@@ -50,7 +50,7 @@ namespace Android.Bluetooth.LE
             ScanMode = mode;
         }
 
-        public ScanMode ScanMode { get; }
+        internal ScanMode ScanMode { get; }
 
         [Register ("android/bluetooth/le/ScanSettings$Builder", DoNotGenerateAcw = true)]
         public sealed class Builder : Java.Lang.Object
@@ -75,7 +75,7 @@ namespace Android.Bluetooth.LE
             ServiceUuid = serviceUuid;
         }
 
-        public ParcelUuid ServiceUuid { get; }
+        internal ParcelUuid ServiceUuid { get; }
 
         [Register ("android/bluetooth/le/ScanFilter$Builder", DoNotGenerateAcw = true)]
         public sealed class Builder : Java.Lang.Object

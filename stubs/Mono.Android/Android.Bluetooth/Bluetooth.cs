@@ -215,7 +215,7 @@ namespace Android.Bluetooth
     [Register ("android/bluetooth/BluetoothGattDescriptor", DoNotGenerateAcw = true)]
     public class BluetoothGattDescriptor : Java.Lang.Object
     {
-        public Java.Util.UUID Uuid { get; }
+        internal Java.Util.UUID Uuid { get; }
 
         byte[] value;
 

@@ -20,7 +20,7 @@ namespace Android.Content.PM
             return own?.PackageName != null && own.PackageName == packageName ? own : null;
         }
 
-        public PackageInfo GetPackageInfo (string packageName, PackageInfoFlags flags)
+        internal PackageInfo GetPackageInfo (string packageName, PackageInfoFlags flags)
         {
             var own = Own (packageName) ?? throw new NameNotFoundException (packageName);
             return new PackageInfo { PackageName = own.PackageName, VersionName = own.VersionName, ApplicationInfo = own };
@@ -51,19 +51,19 @@ namespace Android.Content.PM
     [Register ("android/content/pm/PackageInfo", DoNotGenerateAcw = true)]
     public class PackageInfo : Java.Lang.Object
     {
-        public string PackageName { get; set; }
+        internal string PackageName { get; set; }
 
         public string VersionName { get; set; }
 
-        public ApplicationInfo ApplicationInfo { get; set; }
+        internal ApplicationInfo ApplicationInfo { get; set; }
     }
 
     [Register ("android/content/pm/ApplicationInfo", DoNotGenerateAcw = true)]
     public class ApplicationInfo : Java.Lang.Object
     {
-        public string PackageName { get; set; }
+        internal string PackageName { get; set; }
 
-        public string NonLocalizedLabel { get; set; }
+        internal string NonLocalizedLabel { get; set; }
 
         internal string VersionName { get; set; }
     }

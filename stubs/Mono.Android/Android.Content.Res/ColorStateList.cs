@@ -13,7 +13,7 @@ namespace Android.Content.Res
             DefaultColor = colors != null && colors.Length > 0 ? colors[colors.Length - 1] : 0;
         }
 
-        public int DefaultColor { get; }
+        internal int DefaultColor { get; }
 
         public static ColorStateList ValueOf (Color color) => new ColorStateList (new[] { new int[0] }, new[] { color.ToArgb () });
     }

@@ -15,7 +15,7 @@ namespace Android.Content.Res
         {
         }
 
-        public static Resources System { get; } = new Resources ();
+        internal static Resources System { get; } = new Resources ();
 
         public DisplayMetrics DisplayMetrics { get; } = new DisplayMetrics ();
 

@@ -1,6 +1,6 @@
 // Stand-in for Android.Content's BroadcastReceiver and IntentFilter (Mono.Android): a receiver of
-// broadcast intents and the actions it listens for. The filter keeps its actions; a context hands a
-// broadcast to the receivers registered with it (see Context).
+// broadcast intents and the actions it listens for. The filter keeps its actions; a context keeps the
+// receivers registered with it (see Context). Nothing broadcasts here.
 using System;
 using System.Collections.Generic;
 using Android.Runtime;
@@ -31,6 +31,6 @@ namespace Android.Content
             AddAction (action);
         }
 
-        public void AddAction (string action) => actions.Add (action);
+        internal void AddAction (string action) => actions.Add (action);
     }
 }

@@ -28,7 +28,7 @@ namespace Android.Content
             items.Add (item);
         }
 
-        public string Label { get; }
+        internal string Label { get; }
 
         public Item GetItemAt (int index) => items[index];
 

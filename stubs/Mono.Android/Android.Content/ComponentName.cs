@@ -1,4 +1,5 @@
-// Stand-in for Android.Content.ComponentName (Mono.Android): the package and class of a component.
+// Stand-in for Android.Content.ComponentName (Mono.Android): the component a started service names (as
+// nothing is started here, none is handed out).
 using Android.Runtime;
 
 namespace Android.Content

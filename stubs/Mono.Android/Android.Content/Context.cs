@@ -1,8 +1,9 @@
 // Stand-in for Android.Content.Context and ContextWrapper (Mono.Android): the Android context the app
 // hands to views, services and libraries. Android is not on these machines: nothing is started by a
 // context; of the system services only the plain ones exist (layout inflater, input method manager,
-// and a Bluetooth manager with no adapter); no system feature is present; the app's external files
-// live in a folder of this machine's local application data; registered receivers are kept.
+// notification manager, clipboard, power manager, and a Bluetooth manager with no adapter); the app's
+// external files live in a folder of this machine's local application data; registered receivers and
+// shared preferences are kept.
 using System;
 using System.Collections.Generic;
 using Android.Runtime;
@@ -125,7 +126,7 @@ namespace Android.Content
         {
         }
 
-        public virtual Context BaseContext { get; private set; }
+        internal virtual Context BaseContext { get; private set; }
 
         public override Context ApplicationContext => BaseContext?.ApplicationContext ?? this;
 

@@ -6,7 +6,7 @@ namespace Android.Database
     [Register ("android/database/DataSetObserver", DoNotGenerateAcw = true)]
     public abstract class DataSetObserver : Java.Lang.Object
     {
-        public virtual void OnChanged ()
+        internal virtual void OnChanged ()
         {
         }
     }

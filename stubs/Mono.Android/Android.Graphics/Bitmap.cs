@@ -22,7 +22,7 @@ namespace Android.Graphics
 
         public int Height { get; }
 
-        public bool IsRecycled { get; private set; }
+        internal bool IsRecycled { get; private set; }
 
         public static Bitmap CreateScaledBitmap (Bitmap src, int dstWidth, int dstHeight, bool filter)
         {
@@ -73,9 +73,6 @@ namespace Android.Graphics
 
         /// <summary>No resources are compiled here: the answer is null, Android's "could not decode".</summary>
         public static Bitmap DecodeResource (Resources res, int id) => null;
-
-        /// <summary>No resources are compiled here: the answer is null, Android's "could not decode".</summary>
-        public static Bitmap DecodeResource (Resources res, int id, Options opts) => null;
 
         [Register ("android/graphics/BitmapFactory$Options", DoNotGenerateAcw = true)]
         public class Options : Java.Lang.Object

@@ -1,5 +1,5 @@
 // Stand-in for Android.Graphics.Canvas (Mono.Android): what a view draws on. Nothing is drawn here:
-// the draw calls do nothing. A canvas over a bitmap has the bitmap's size; a view's canvas has none.
+// the draw calls do nothing, and as nothing is laid out a canvas has no size (0).
 using Android.Runtime;
 
 namespace Android.Graphics

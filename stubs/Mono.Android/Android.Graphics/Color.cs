@@ -38,7 +38,7 @@ namespace Android.Graphics
         public byte G => (byte) (argb >> 8);
         public byte B => (byte) argb;
 
-        public int ToArgb () => argb;
+        internal int ToArgb () => argb;
 
         public static Color Transparent => new Color (0);
         public static Color Black => new Color (unchecked ((int) 0xFF000000));

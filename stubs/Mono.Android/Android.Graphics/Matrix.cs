@@ -1,5 +1,5 @@
 // Stand-in for Android.Graphics.Matrix (Mono.Android): a 3x3 affine transform. The arithmetic is plain
-// and done for real, as callers compose rotations and scales and read the values back.
+// and done for real as callers compose rotations and scales.
 using System;
 using Android.Runtime;
 
@@ -34,9 +34,6 @@ namespace Android.Graphics
         }
 
         static float[] Scaling (float sx, float sy, float px, float py) => new float[] { sx, 0, px - sx * px, 0, sy, py - sy * py, 0, 0, 1 };
-
-        static float[] Translation (float dx, float dy) => new float[] { 1, 0, dx, 0, 1, dy, 0, 0, 1 };
-
         public void SetRotate (float degrees) => v = Rotation (degrees, 0, 0);
 
         public void SetScale (float sx, float sy) => v = Scaling (sx, sy, 0, 0);

@@ -44,7 +44,7 @@ namespace Android.Graphics
 
         public virtual float TextSize { get; set; } = 12f;
 
-        public virtual Typeface Typeface { get; set; }
+        internal virtual Typeface Typeface { get; set; }
 
         public virtual Typeface SetTypeface (Typeface typeface)
         {
@@ -68,7 +68,7 @@ namespace Android.Graphics
                 Name = name;
             }
 
-            public string Name { get; }
+            internal string Name { get; }
 
             public static Style Fill { get; } = new Style ("FILL");
             public static Style Stroke { get; } = new Style ("STROKE");
@@ -81,7 +81,7 @@ namespace Android.Graphics
             {
             }
 
-            public static Cap Butt { get; } = new Cap ();
+            internal static Cap Butt { get; } = new Cap ();
             public static Cap Round { get; } = new Cap ();
         }
     }
@@ -122,7 +122,7 @@ namespace Android.Graphics
                 Name = name;
             }
 
-            public string Name { get; }
+            internal string Name { get; }
             public static Mode SrcIn { get; } = new Mode ("SRC_IN");
             public static Mode SrcAtop { get; } = new Mode ("SRC_ATOP");
             public static Mode Multiply { get; } = new Mode ("MULTIPLY");

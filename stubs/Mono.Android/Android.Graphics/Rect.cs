@@ -1,4 +1,5 @@
-// Stand-in for Android.Graphics.Rect and RectF (Mono.Android): a rectangle, its four edges as set.
+// Stand-in for Android.Graphics.Rect and RectF (Mono.Android): rectangles. A RectF keeps its four edges as
+// made; a Rect is only passed along (no decoder fills it here).
 using Android.Runtime;
 
 namespace Android.Graphics
@@ -16,16 +17,16 @@ namespace Android.Graphics
             Set (left, top, right, bottom);
         }
 
-        public float Left { get; set; }
-        public float Top { get; set; }
-        public float Right { get; set; }
-        public float Bottom { get; set; }
+        internal float Left { get; set; }
+        internal float Top { get; set; }
+        internal float Right { get; set; }
+        internal float Bottom { get; set; }
 
         public float CenterX () => (Left + Right) / 2;
 
         public float CenterY () => (Top + Bottom) / 2;
 
-        public void Set (float left, float top, float right, float bottom)
+        internal void Set (float left, float top, float right, float bottom)
         {
             Left = left;
             Top = top;

@@ -16,12 +16,12 @@ namespace Android.Graphics
 
         internal string Source { get; }
 
-        public TypefaceStyle Style { get; }
+        internal TypefaceStyle Style { get; }
         public static Typeface DefaultBold { get; } = new Typeface ("sans-serif", TypefaceStyle.Bold);
 
         public static Typeface CreateFromAsset (AssetManager mgr, string path) => new Typeface (path, TypefaceStyle.Normal);
 
-        public static Typeface Create (Typeface family, TypefaceStyle style) => new Typeface (family?.Source, style);
+        internal static Typeface Create (Typeface family, TypefaceStyle style) => new Typeface (family?.Source, style);
     }
 
     [System.Flags]

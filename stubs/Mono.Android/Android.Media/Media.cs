@@ -1,6 +1,7 @@
-// Stand-in for Android.Media (Mono.Android): EXIF orientation values, the platform ExifInterface and the
-// media scanner. Android's EXIF reader and media database are not here: no tag is read (every tag is
-// absent: null, or the caller's default) and scanning a file adds it to no gallery.
+// Stand-in for Android.Media (Mono.Android): EXIF orientation values, the platform ExifInterface, the
+// media scanner and the ringtones. Android's EXIF reader, media database and audio are not here: no tag
+// is read (every tag gives the caller's default), scanning a file adds it to no gallery, and no
+// ringtone can be played.
 using System;
 using System.IO;
 using Android.Content;
@@ -45,10 +46,6 @@ namespace Android.Media
             void OnScanCompleted (string path, Android.Net.Uri uri);
         }
     }
-}
-
-namespace Android.Media
-{
 }
 
 namespace Android.Media

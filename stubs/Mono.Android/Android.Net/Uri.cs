@@ -21,9 +21,9 @@ namespace Android.Net
 
         System.Uri Parsed => System.Uri.TryCreate (text, UriKind.Absolute, out var u) ? u : null;
 
-        public string Scheme => Parsed?.Scheme;
+        internal string Scheme => Parsed?.Scheme;
 
-        public string Path => Parsed == null ? text : System.Uri.UnescapeDataString (Parsed.AbsolutePath);
+        internal string Path => Parsed == null ? text : System.Uri.UnescapeDataString (Parsed.AbsolutePath);
 
         public override string ToString () => text;
 

@@ -22,13 +22,13 @@ namespace Android.OS
         }
 
         public void PutString (string key, string value) => Put (key, value);
-        public int GetInt (string key, int defaultValue) => Get (key, defaultValue);
+        internal int GetInt (string key, int defaultValue) => Get (key, defaultValue);
 
         public void PutBundle (string key, Bundle value) => Put (key, value);
         public Bundle GetBundle (string key) => Get<Bundle> (key, null);
 
-        public void PutParcelable (string key, IParcelable value) => Put (key, value);
-        public Java.Lang.Object GetParcelable (string key) => Get<IParcelable> (key, null) as Java.Lang.Object;
+        internal void PutParcelable (string key, IParcelable value) => Put (key, value);
+        internal Java.Lang.Object GetParcelable (string key) => Get<IParcelable> (key, null) as Java.Lang.Object;
     }
 
     [Register ("android/os/Parcelable", "", "Android.OS.IParcelableInvoker")]

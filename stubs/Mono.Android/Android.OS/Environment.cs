@@ -44,7 +44,7 @@ namespace Android.OS
             Uuid = uuid;
         }
 
-        public Java.Util.UUID Uuid { get; }
+        internal Java.Util.UUID Uuid { get; }
 
         public override string ToString () => Uuid.ToString ();
 

@@ -1,6 +1,6 @@
 // Stand-in for Android.Runtime.JavaList and JavaList<T> (Mono.Android): a java.util.List seen from C#.
 // No Java list exists here: a handle (always the null reference) gives null, as a null java.util.List
-// does, and a JavaList made in code holds what is added to it.
+// does, and no Java call hands back a JavaList with items in it.
 using System;
 using System.Collections.Generic;
 

@@ -18,32 +18,10 @@ namespace Android.Text.Method
             Accepted = accepted;
         }
 
-        public string Accepted { get; }
+        internal string Accepted { get; }
 
         public InputTypes InputType => InputTypes.ClassNumber | InputTypes.NumberFlagDecimal;
 
         public static DigitsKeyListener GetInstance (string accepted) => new DigitsKeyListener (accepted);
-    }
-
-    [Register ("android/text/method/TransformationMethod", "", "Android.Text.Method.ITransformationMethodInvoker")]
-    public interface ITransformationMethod : IJavaObject
-    {
-    }
-
-    [Register ("android/text/method/PasswordTransformationMethod", DoNotGenerateAcw = true)]
-    public class PasswordTransformationMethod : Java.Lang.Object, ITransformationMethod
-    {
-        static readonly PasswordTransformationMethod instance = new PasswordTransformationMethod ();
-    }
-
-    [Register ("android/text/method/LinkMovementMethod", DoNotGenerateAcw = true)]
-    public class LinkMovementMethod : Java.Lang.Object, IMovementMethod
-    {
-        static readonly LinkMovementMethod instance = new LinkMovementMethod ();
-    }
-
-    [Register ("android/text/method/MovementMethod", "", "Android.Text.Method.IMovementMethodInvoker")]
-    public interface IMovementMethod : IJavaObject
-    {
     }
 }

@@ -25,7 +25,7 @@ namespace Android.Text.Style
             ForegroundColor = color.ToArgb ();
         }
 
-        public int ForegroundColor { get; }
+        internal int ForegroundColor { get; }
 
         public override void UpdateDrawState (TextPaint ds) => ds.Color = new Color (ForegroundColor);
     }
@@ -39,9 +39,9 @@ namespace Android.Text.Style
             Dip = dip;
         }
 
-        public int Size { get; }
+        internal int Size { get; }
 
-        public bool Dip { get; }
+        internal bool Dip { get; }
 
         public override void UpdateDrawState (TextPaint ds) => ds.TextSize = Size;
 
@@ -56,7 +56,7 @@ namespace Android.Text.Style
             Style = style;
         }
 
-        public TypefaceStyle Style { get; }
+        internal TypefaceStyle Style { get; }
 
         public override void UpdateDrawState (TextPaint ds)
         {

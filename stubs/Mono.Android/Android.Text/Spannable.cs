@@ -76,26 +76,7 @@ namespace Android.Text
             Editable = editable;
         }
 
-        public IEditable Editable { get; }
-    }
-
-    public class TextChangedEventArgs : EventArgs
-    {
-        public TextChangedEventArgs (IEnumerable<char> text, int start, int beforeCount, int afterCount)
-        {
-            Text = text;
-            Start = start;
-            BeforeCount = beforeCount;
-            AfterCount = afterCount;
-        }
-
-        public IEnumerable<char> Text { get; }
-
-        public int Start { get; }
-
-        public int BeforeCount { get; }
-
-        public int AfterCount { get; }
+        internal IEditable Editable { get; }
     }
 
     [Register ("android/text/TextUtils", DoNotGenerateAcw = true)]
@@ -109,7 +90,7 @@ namespace Android.Text
                 Name = name;
             }
 
-            public string Name { get; }
+            internal string Name { get; }
             public static TruncateAt End { get; } = new TruncateAt ("END");
         }
     }

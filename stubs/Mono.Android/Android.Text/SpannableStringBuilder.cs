@@ -41,7 +41,7 @@ namespace Android.Text
         }
 
         /// <summary>Called after the characters change.</summary>
-        protected virtual void OnChanged ()
+        internal virtual void OnChanged ()
         {
         }
 

@@ -17,6 +17,6 @@ namespace Android.Util
 
         public int HeightPixels { get; set; }
 
-        public float Xdpi { get; set; } = 160f;
+        internal float Xdpi { get; set; } = 160f;
     }
 }

@@ -18,7 +18,5 @@ namespace Android.Views
             : base (javaReference, transfer)
         {
         }
-
-        internal int ThemeResId { get; private set; }
     }
 }

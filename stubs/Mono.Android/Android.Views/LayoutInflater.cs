@@ -14,7 +14,7 @@ namespace Android.Views
             Context = context;
         }
 
-        public Context Context { get; }
+        internal Context Context { get; }
 
         public static LayoutInflater From (Context context) => new LayoutInflater (context);
 

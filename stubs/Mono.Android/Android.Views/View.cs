@@ -81,11 +81,11 @@ namespace Android.Views
 
         public int Bottom { get; set; }
 
-        public virtual bool Focusable { get; set; }
+        internal virtual bool Focusable { get; set; }
 
         public virtual bool FocusableInTouchMode { get; set; }
 
-        public bool IsFocused { get; private set; }
+        internal bool IsFocused { get; private set; }
 
         /// <summary>Takes the focus when the view may have it, as Android does for a focusable view.</summary>
         public bool RequestFocus ()
@@ -111,7 +111,7 @@ namespace Android.Views
 
         public void SetWillNotDraw (bool willNotDraw) => WillNotDraw = willNotDraw;
 
-        public bool WillNotDraw { get; private set; }
+        internal bool WillNotDraw { get; private set; }
 
         static int lastGeneratedId;
 
@@ -152,15 +152,13 @@ namespace Android.Views
 
         public event EventHandler Click;
 
-        internal IOnClickListener OnClickListener { get; private set; }
-
         /// <summary>Nothing is drawn here: the animation is kept as the view's animation and does not run.</summary>
         public virtual void StartAnimation (Android.Views.Animations.Animation animation)
         {
             Animation = animation;
         }
 
-        public Android.Views.Animations.Animation Animation { get; set; }
+        internal Android.Views.Animations.Animation Animation { get; set; }
 
         public virtual void Invalidate ()
         {
@@ -212,7 +210,7 @@ namespace Android.Views
                 Event = e;
             }
 
-            public bool Handled { get; set; }
+            internal bool Handled { get; set; }
 
             public MotionEvent Event { get; }
         }

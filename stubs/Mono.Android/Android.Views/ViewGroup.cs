@@ -50,7 +50,7 @@ namespace Android.Views
 
         public virtual void AddView (View child) => AddView (child, -1);
 
-        public virtual void AddView (View child, int index)
+        internal virtual void AddView (View child, int index)
         {
             if (index < 0 || index > children.Count)
                 children.Add (child);
@@ -123,7 +123,7 @@ namespace Android.Views
 
             public int RightMargin { get; set; }
 
-            public int BottomMargin { get; set; }
+            internal int BottomMargin { get; set; }
 
             public virtual void SetMargins (int left, int top, int right, int bottom)
             {

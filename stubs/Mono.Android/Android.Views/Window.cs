@@ -13,7 +13,7 @@ namespace Android.Views
         {
         }
 
-        public WindowManagerFlags Flags { get; private set; }
+        internal WindowManagerFlags Flags { get; private set; }
 
         internal int LayoutWidth { get; private set; } = ViewGroup.LayoutParams.MatchParent;
 
@@ -22,8 +22,6 @@ namespace Android.Views
         internal GravityFlags Gravity { get; private set; }
 
         internal Android.Graphics.Drawables.Drawable Background { get; private set; }
-
-        internal SoftInput SoftInputMode { get; private set; }
 
         public virtual void AddFlags (WindowManagerFlags flags) => Flags |= flags;
 
@@ -38,8 +36,6 @@ namespace Android.Views
         public virtual void SetGravity (GravityFlags gravity) => Gravity = gravity;
 
         public virtual void SetBackgroundDrawable (Android.Graphics.Drawables.Drawable drawable) => Background = drawable;
-
-        internal Android.Graphics.Color StatusBarColor { get; private set; }
     }
 
     [Flags]

@@ -1,6 +1,6 @@
-// Stand-in for Android.Widget's controls (Mono.Android): CompoundButton, Switch, CheckBox, RadioButton,
-// RadioGroup, ProgressBar. They keep their checked state and progress as the code sets them and raise
-// their change events when it changes; no finger touches them here.
+// Stand-in for Android.Widget's controls (Mono.Android): CompoundButton, Switch, RadioButton, RadioGroup,
+// ProgressBar. They keep their checked state and progress as the code sets them, and a radio group
+// keeps one of its buttons checked and tells of the change; no finger touches them here.
 using System;
 using Android.Content;
 using Android.Runtime;
@@ -50,7 +50,7 @@ namespace Android.Widget
             }
         }
 
-        public event EventHandler<CheckedChangeEventArgs> CheckedChange;
+        internal event EventHandler<CheckedChangeEventArgs> CheckedChange;
 
         public class CheckedChangeEventArgs : EventArgs
         {
@@ -59,7 +59,7 @@ namespace Android.Widget
                 IsChecked = isChecked;
             }
 
-            public bool IsChecked { get; }
+            internal bool IsChecked { get; }
         }
     }
 
@@ -118,7 +118,7 @@ namespace Android.Widget
 
         public virtual int Max { get; set; } = 100;
 
-        public virtual int Min { get; set; }
+        internal virtual int Min { get; set; }
 
         public virtual int Progress
         {
@@ -154,7 +154,7 @@ namespace Android.Widget
 
         public event EventHandler<CheckedChangeEventArgs> CheckedChange;
 
-        public override void AddView (View child, int index)
+        internal override void AddView (View child, int index)
         {
             base.AddView (child, index);
             if (child is RadioButton button)

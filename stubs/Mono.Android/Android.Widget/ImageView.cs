@@ -53,7 +53,7 @@ namespace Android.Widget
 
         public virtual Android.Graphics.Drawables.Drawable Drawable { get; private set; }
 
-        public Android.Graphics.ColorFilter ColorFilter { get; private set; }
+        internal Android.Graphics.ColorFilter ColorFilter { get; private set; }
 
         public void SetColorFilter (Android.Graphics.Color color, Android.Graphics.PorterDuff.Mode mode) => ColorFilter = new Android.Graphics.PorterDuffColorFilter (color, mode);
 
@@ -72,7 +72,7 @@ namespace Android.Widget
                 Name = name;
             }
 
-            public string Name { get; }
+            internal string Name { get; }
 
             public static ScaleType Center { get; } = new ScaleType ("CENTER");
             public static ScaleType CenterCrop { get; } = new ScaleType ("CENTER_CROP");

@@ -50,7 +50,7 @@ namespace Android.Widget
                 Gravity = gravity;
             }
 
-            public GravityFlags Gravity { get; set; }
+            internal GravityFlags Gravity { get; set; }
         }
     }
 

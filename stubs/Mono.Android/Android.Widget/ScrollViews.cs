@@ -1,5 +1,5 @@
-// Stand-in for Android.Widget's ScrollView and HorizontalScrollView (Mono.Android): frames whose content
-// scrolls. They keep their scroll position as the code sets it; no finger scrolls them here.
+// Stand-in for Android.Widget.HorizontalScrollView (Mono.Android): a frame whose content scrolls
+// sideways; no finger scrolls it here.
 using System;
 using Android.Content;
 using Android.Runtime;

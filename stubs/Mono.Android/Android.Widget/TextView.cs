@@ -44,19 +44,19 @@ namespace Android.Widget
         public virtual string Text
         {
             get => text;
-            set => SetText (value, BufferType.Normal);
+            set => SetText (value);
         }
 
         public Java.Lang.ICharSequence TextFormatted
         {
             get => (Java.Lang.ICharSequence) formatted ?? new Java.Lang.String (text);
             set {
-                SetText (value?.ToString (), BufferType.Normal);
+                SetText (value?.ToString ());
                 formatted = value as Android.Text.ISpanned;
             }
         }
 
-        public virtual void SetText (string value, BufferType type)
+        void SetText (string value)
         {
             var old = text;
             var next = value ?? string.Empty;
@@ -83,7 +83,7 @@ namespace Android.Widget
                 this.owner = owner;
             }
 
-            protected override void OnChanged () => owner.Text = ToString ();
+            internal override void OnChanged () => owner.Text = ToString ();
         }
 
         public event EventHandler<Android.Text.AfterTextChangedEventArgs> AfterTextChanged;
@@ -110,7 +110,7 @@ namespace Android.Widget
 
         public virtual Android.Text.TextUtils.TruncateAt Ellipsize { get; set; }
 
-        public virtual int MaxLines { get; private set; } = int.MaxValue;
+        internal virtual int MaxLines { get; private set; } = int.MaxValue;
 
         public virtual void SetWidth (int pixels) => FixedWidth = pixels;
 
@@ -122,7 +122,7 @@ namespace Android.Widget
 
         public virtual void SetMaxLines (int maxLines) => MaxLines = maxLines;
 
-        public bool AllCaps { get; private set; }
+        internal bool AllCaps { get; private set; }
 
         public virtual void SetAllCaps (bool allCaps) => AllCaps = allCaps;
 
@@ -138,7 +138,7 @@ namespace Android.Widget
             CurrentHintTextColor = color.ToArgb ();
         }
 
-        public int CurrentHintTextColor { get; private set; }
+        internal int CurrentHintTextColor { get; private set; }
 
         public virtual void SetTextSize (ComplexUnitType unit, float size)
         {
@@ -148,11 +148,6 @@ namespace Android.Widget
         public virtual void SetTypeface (Android.Graphics.Typeface tf, Android.Graphics.TypefaceStyle style)
         {
             Typeface = Android.Graphics.Typeface.Create (tf, style);
-        }
-
-        public enum BufferType
-        {
-            Normal = 0,
         }
     }
 
@@ -164,18 +159,8 @@ namespace Android.Widget
         {
         }
 
-        public EditText (Context context, IAttributeSet attrs)
-            : base (context, attrs)
-        {
-        }
-
         public EditText (Context context, IAttributeSet attrs, int defStyleAttr)
             : base (context, attrs, defStyleAttr)
-        {
-        }
-
-        public EditText (Context context, IAttributeSet attrs, int defStyleAttr, int defStyleRes)
-            : base (context, attrs, defStyleAttr, defStyleRes)
         {
         }
     }

@@ -23,9 +23,7 @@ namespace Android.Widget
 
         public virtual void SetVideoURI (Android.Net.Uri uri) => videoUri = uri;
 
-        internal Android.Net.Uri VideoUri => videoUri;
-
-        public virtual int CurrentPosition { get; private set; }
+        internal virtual int CurrentPosition { get; private set; }
 
         public virtual void Start ()
         {

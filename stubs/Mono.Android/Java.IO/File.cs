@@ -6,7 +6,7 @@ using Android.Runtime;
 namespace Java.IO
 {
     [Register ("java/io/File", DoNotGenerateAcw = true)]
-    public class File : Java.Lang.Object, ISerializable
+    public class File : Java.Lang.Object
     {
         public File (string pathname)
         {
@@ -23,7 +23,7 @@ namespace Java.IO
         {
         }
 
-        public string Path { get; }
+        internal string Path { get; }
 
         public string AbsolutePath => System.IO.Path.GetFullPath (Path);
 

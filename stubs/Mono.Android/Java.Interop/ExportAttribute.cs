@@ -1,5 +1,5 @@
-// Stand-in for Java.Interop.ExportAttribute (Mono.Android): exports a method to Java under a name (for
-// android:onClick and the like). It only records the name.
+// Stand-in for Java.Interop.ExportAttribute (Mono.Android): exports a method to Java (for android:onClick,
+// lifecycle annotations and the like). There is no Java here; it only marks the method.
 using System;
 
 namespace Java.Interop

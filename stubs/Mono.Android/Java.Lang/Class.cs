@@ -16,9 +16,9 @@ namespace Java.Lang
 
         internal Type Type { get; }
 
-        public string Name => Type.FullName;
+        internal string Name => Type.FullName;
 
-        public static Class FromType (Type type) => new Class (type);
+        internal static Class FromType (Type type) => new Class (type);
 
         public Java.Lang.Reflect.Method GetMethod (string name, params Class[] parameterTypes) => throw new NoSuchMethodException (Name + "." + name);
     }

@@ -113,14 +113,21 @@ namespace LorveNex.Tests.Forms
             protected override IMvxViewPresenter CreateViewPresenter() => new Presenter();
 
             /// <summary>
-            /// The image sync service allows one instance per process; when another test made it
-            /// already, the app gets that one.
+            /// The image sync service allows one instance per process, bound to the API client of
+            /// the container that made it. These pages get their own and leave the process's slot as
+            /// they found it, so the other tests' service, made before or after, stays theirs.
             /// </summary>
             protected override void InitializeLastChance(IMvxIoCProvider ioc)
             {
-                var existing = (ImageSyncService)typeof(ImageSyncService).GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
-                if (existing != null)
-                    ioc.RegisterSingleton(existing);
+                var slot = typeof(ImageSyncService).GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static);
+                ioc.RegisterSingleton(() =>
+                {
+                    var before = slot.GetValue(null);
+                    slot.SetValue(null, null);
+                    var own = ioc.IoCConstruct<ImageSyncService>();
+                    slot.SetValue(null, before);
+                    return own;
+                });
             }
         }
 

@@ -1,6 +1,5 @@
-// Stand-in for Android.Graphics.Drawables (Mono.Android): Drawable, ColorDrawable, GradientDrawable,
-// BitmapDrawable. Nothing is drawn; a drawable keeps the colours, corners, stroke, bounds, alpha and
-// colour filter the code sets.
+// Stand-in for Android.Graphics.Drawables (Mono.Android): Drawable, ColorDrawable, GradientDrawable.
+// Nothing is drawn; a drawable keeps the colours, shape, corners, tint and colour filter the code sets.
 using Android.Runtime;
 
 namespace Android.Graphics.Drawables
@@ -8,13 +7,9 @@ namespace Android.Graphics.Drawables
     [Register ("android/graphics/drawable/Drawable", DoNotGenerateAcw = true)]
     public abstract class Drawable : Java.Lang.Object
     {
-        public virtual int IntrinsicWidth => -1;
+        internal ColorFilter ColorFilter { get; private set; }
 
-        public virtual int IntrinsicHeight => -1;
-
-        public ColorFilter ColorFilter { get; private set; }
-
-        public virtual void SetColorFilter (ColorFilter colorFilter) => ColorFilter = colorFilter;
+        internal virtual void SetColorFilter (ColorFilter colorFilter) => ColorFilter = colorFilter;
 
         public void SetColorFilter (Color color, PorterDuff.Mode mode) => SetColorFilter (new PorterDuffColorFilter (color, mode));
 
@@ -31,17 +26,7 @@ namespace Android.Graphics.Drawables
             Color = color;
         }
 
-        public virtual Color Color { get; set; }
-    }
-
-    [Register ("android/graphics/drawable/BitmapDrawable", DoNotGenerateAcw = true)]
-    public class BitmapDrawable : Drawable
-    {
-        public Bitmap Bitmap { get; }
-
-        public override int IntrinsicWidth => Bitmap?.Width ?? -1;
-
-        public override int IntrinsicHeight => Bitmap?.Height ?? -1;
+        internal virtual Color Color { get; set; }
     }
 
     [Register ("android/graphics/drawable/GradientDrawable", DoNotGenerateAcw = true)]
@@ -57,19 +42,15 @@ namespace Android.Graphics.Drawables
             Colors = colors;
         }
 
-        public Orientation GradientOrientation { get; private set; }
+        internal Orientation GradientOrientation { get; private set; }
 
-        public int[] Colors { get; private set; }
+        internal int[] Colors { get; private set; }
 
         internal Color? SolidColor { get; private set; }
 
         internal ShapeType Shape { get; private set; }
 
         internal float[] CornerRadii { get; private set; }
-
-        internal int StrokeWidth { get; private set; }
-
-        internal Color StrokeColor { get; private set; }
 
         public virtual void SetColor (int argb) => SolidColor = new Color (argb);
 
@@ -85,7 +66,7 @@ namespace Android.Graphics.Drawables
                 Name = name;
             }
 
-            public string Name { get; }
+            internal string Name { get; }
             public static Orientation LeftRight { get; } = new Orientation ("LEFT_RIGHT");
         }
     }

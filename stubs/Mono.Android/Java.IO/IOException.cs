@@ -1,14 +1,6 @@
-// Stand-in for Java.IO.ISerializable (Mono.Android): java.io.Serializable, the marker of values a Bundle
-// or Intent may carry.
+// Stand-in for Java.IO's IOException and FileNotFoundException (Mono.Android): the Java I/O errors the
+// code may meet. Each keeps its message.
 using Android.Runtime;
-
-namespace Java.IO
-{
-    [Register ("java/io/Serializable", "", "Java.IO.ISerializableInvoker")]
-    public interface ISerializable : IJavaObject
-    {
-    }
-}
 
 namespace Java.IO
 {

@@ -1,0 +1,566 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Diagnostics;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Runtime.ExceptionServices;
+using System.Text;
+using System.Threading;
+using System.Threading.Tasks;
+using System.Windows.Input;
+using Android.Runtime;
+using LorveNex.Droid;
+using LorveNex.Droid.Views.FormsFragments;
+using MvvmCross;
+using MvvmCross.Commands;
+using MvvmCross.Platforms.Android.Presenters;
+using MvvmCross.Plugin.Location;
+using MvvmCross.Presenters;
+using MvvmCross.ViewModels;
+using PelraRio.Common.ViewModels;
+using Xamarin.Forms;
+
+namespace LorveNex.Example
+{
+    /// <summary>
+    /// Does Android's part for the head and is its screen: creates MainApplication and calls OnCreate,
+    /// then shows what is on screen (the presenter's visible views, their view models, their Forms
+    /// pages) and takes the user's typing and taps. What the head's views would show as dialogs
+    /// (the view models' interactions and messages) waits here for an answer.
+    /// </summary>
+    public sealed class AppHost
+    {
+        /// <summary>The folder of the app's files and database; without it, a new temporary folder.</summary>
+        public const string DataFolderSetting = "LORVENEX_DATA_DIR";
+
+        const int ItemsShown = 5;
+        readonly List<object> _items = new List<object>();
+        readonly List<object> _dialogs = new List<object>();
+        readonly List<string> _notices = new List<string>();
+        readonly HashSet<object> _watched = new HashSet<object>(ReferenceEqualityComparer.Instance);
+        int _changes;
+
+        AppHost(string dataFolder) => DataFolder = dataFolder;
+
+        public string DataFolder { get; }
+
+        public MainApplication Application { get; private set; }
+
+        /// <summary>How long a tap may run before the screen is shown anyway.</summary>
+        public TimeSpan Timeout { get; set; } = TimeSpan.FromSeconds(20);
+
+        /// <summary>How long the screen must stay unchanged to count as settled.</summary>
+        public TimeSpan Quiet { get; set; } = TimeSpan.FromMilliseconds(400);
+
+        public MvxAndroidViewPresenter Presenter => (MvxAndroidViewPresenter)Mvx.IoCProvider.Resolve<IMvxViewPresenter>();
+
+        /// <summary>The views on screen, newest first.</summary>
+        public IReadOnlyList<MvxShownView> Visible => Presenter.VisibleViews.Reverse().ToList();
+
+        public IReadOnlyList<object> Dialogs => _dialogs.ToList();
+
+        /// <summary>Starts the app as Android does, once per process, and waits for its first screen.</summary>
+        /// <param name="log">Given, it receives a writer to the app's log (logcat.txt in the data folder).</param>
+        public static async Task<AppHost> StartAsync(string dataFolder = null, Action<TextWriter> log = null)
+        {
+            dataFolder = dataFolder ?? Environment.GetEnvironmentVariable(DataFolderSetting);
+            if (string.IsNullOrWhiteSpace(dataFolder))
+                dataFolder = Path.Combine(Path.GetTempPath(), "lorvenex-" + Guid.NewGuid().ToString("N"));
+            var host = new AppHost(Path.GetFullPath(dataFolder));
+            Directory.CreateDirectory(host.DataFolder);
+            if (log != null)
+            {
+                var writer = TextWriter.Synchronized(new StreamWriter(Path.Combine(host.DataFolder, "logcat.txt"), true) { AutoFlush = true });
+                log(writer);
+                Trace.Listeners.Add(new TextWriterTraceListener(writer));
+                Trace.AutoFlush = true;
+            }
+            // The Android stand-in keeps the app's files under this machine's local application data.
+            Environment.SetEnvironmentVariable("XDG_DATA_HOME", host.DataFolder);
+            // An exception nothing catches (from an async void handler) is shown, as a crash report would be, and the app goes on.
+            ExceptionHandling.SetUnhandledExceptionHandler(e => { host.Report(e); return true; });
+
+            host.Application = new MainApplication(IntPtr.Zero, JniHandleOwnership.DoNotTransfer);
+            host.Application.OnCreate();
+            host.Presenter.ShownViewsChanged += (s, e) => { Interlocked.Increment(ref host._changes); host.Watch(); };
+            host.Watch();
+            await host.Settle(host.Application.StartTask);
+            return host;
+        }
+
+        /// <summary>Runs one typed command and returns what the screen shows for it.</summary>
+        public async Task<string> Execute(string line)
+        {
+            line = (line ?? string.Empty).Trim();
+            var words = line.Split((char[])null, StringSplitOptions.RemoveEmptyEntries);
+            if (words.Length == 0)
+                return string.Empty;
+            var parts = line.Split((char[])null, 3, StringSplitOptions.RemoveEmptyEntries);
+            string Arg(int i) => parts.Length > i ? parts[i].Trim() : null;
+            var output = new StringBuilder();
+            try
+            {
+                switch (words[0].ToLowerInvariant())
+                {
+                    case "screen": output.Append(Screen(words.ElementAtOrDefault(1))); break;
+                    case "screens": output.Append(Screens()); break;
+                    case "set": await Set(Arg(1), Arg(2)); break;
+                    case "tap": await Tap(Arg(1), Arg(2)); break;
+                    case "answer": await Answer(line.Substring(words[0].Length).Trim()); break;
+                    case "back": await Back(); break;
+                    case "location": await Location(Number(words.ElementAtOrDefault(1)), Number(words.ElementAtOrDefault(2)), words.Length > 3 ? Number(words[3]) : 5); break;
+                    case "wait": await Task.Delay(TimeSpan.FromSeconds(Number(words.ElementAtOrDefault(1)))); break;
+                    default:
+                        return "commands: screen [Screen|path], screens, set <path> <value>, tap <path> [#n|value], answer [text|n], back, location <lat> <lon> [accuracy], wait <seconds>, quit\n"
+                            + "a path names a property or command: Name (of the newest screen that has it), Screen.Name (e.g. BottomNavBar.SelectedTabIndex), n.Name (of item n)\n";
+                }
+            }
+            catch (Exception e) when (!(e is OutOfMemoryException))
+            {
+                output.AppendLine("error: " + (e is TargetInvocationException t ? t.InnerException : e).Message);
+            }
+            return output.Append(Notices()).ToString();
+        }
+
+        // What the screen shows
+
+        /// <summary>
+        /// The current screen (the newest view on screen): its view model's properties and commands, its page;
+        /// then the other views on screen (see one with "screen Name") and the open dialogs.
+        /// </summary>
+        public string Screen(string name = null)
+        {
+            var visible = Visible;
+            var shown = name == null ? visible.FirstOrDefault() : visible.FirstOrDefault(s => Names(s).Contains(name, StringComparer.OrdinalIgnoreCase));
+            if (shown == null)
+                return name == null ? "nothing is shown\n" : Describe(Value(name), "  ");
+            _items.Clear();
+            var text = new StringBuilder();
+            var page = PageOf(shown);
+            text.AppendLine($"{shown.ViewType.Name} ({shown.ViewModel?.GetType().Name})" + (page == null ? string.Empty : $" page {page.GetType().Name}"));
+            if (shown.ViewModel != null)
+                text.Append(Describe(shown.ViewModel, "  "));
+            if (page != null)
+                foreach (var pageText in PageTexts(page).Take(40))
+                    text.AppendLine("  | " + pageText);
+            if (visible.Count > 1)
+                text.AppendLine("also on screen: " + string.Join(", ", visible.Where(s => s != shown).Select(s => s.ToString())));
+            for (var i = 0; i < _dialogs.Count; i++)
+                text.AppendLine($"dialog {i + 1}: {Brief(_dialogs[i], 8)}");
+            return text.ToString();
+        }
+
+        /// <summary>The stack of shown views, oldest first; * marks those on screen.</summary>
+        public string Screens()
+        {
+            var text = new StringBuilder();
+            foreach (var shown in Presenter.ShownViews)
+            {
+                var depth = 0;
+                for (var host = shown.Host; host != null; host = host.Host) depth++;
+                text.AppendLine($"{(shown.IsVisible ? "*" : " ")} {new string(' ', depth * 2)}{shown.ViewType.Name} ({shown.ViewModel?.GetType().Name})");
+            }
+            return text.ToString();
+        }
+
+        /// <summary>An object's properties with values (collections: count and first items, numbered) and its commands.</summary>
+        string Describe(object target, string indent)
+        {
+            var text = new StringBuilder();
+            if (target == null || IsSimple(target.GetType()))
+                return indent + Brief(target, 0) + "\n";
+            if (target is IEnumerable items)
+            {
+                foreach (var item in items.Cast<object>().Take(ItemsShown * 4))
+                {
+                    _items.Add(item);
+                    text.AppendLine($"{indent}[{_items.Count}] {Brief(item, 4)}");
+                }
+                return text.ToString();
+            }
+            var commands = new List<string>();
+            var common = new List<string>();
+            foreach (var property in Readable(target.GetType()))
+            {
+                if (property.DeclaringType.Assembly == typeof(MvxViewModel).Assembly)
+                    continue;
+                object value;
+                try { value = property.GetValue(target); }
+                catch (Exception e) { text.AppendLine($"{indent}{property.Name} = !{(e.InnerException ?? e).GetType().Name}"); continue; }
+                if (value is ICommand command)
+                    (property.DeclaringType == typeof(ViewModelBase) ? common : commands).Add($"{property.Name}{(CanExecute(command) ? string.Empty : " (disabled)")}");
+                else if (typeof(ICommand).IsAssignableFrom(property.PropertyType) || IsInteraction(property.PropertyType) || property.PropertyType.Namespace?.EndsWith(".Style") == true)
+                    continue;
+                else if (value is IEnumerable list && !(value is string))
+                {
+                    var all = list.Cast<object>().ToList();
+                    text.AppendLine($"{indent}{property.Name} ({all.Count})");
+                    foreach (var item in all.Take(ItemsShown))
+                    {
+                        _items.Add(item);
+                        text.AppendLine($"{indent}  [{_items.Count}] {Brief(item, 4)}");
+                    }
+                }
+                else
+                    text.AppendLine($"{indent}{property.Name} = {Brief(value, 3)}");
+            }
+            if (commands.Count > 0)
+                text.AppendLine($"{indent}commands: {string.Join(", ", commands)}");
+            if (common.Count > 0)
+                text.AppendLine($"{indent}commands of every screen: {string.Join(", ", common)}");
+            return text.ToString();
+        }
+
+        static IEnumerable<PropertyInfo> Readable(Type type)
+            => type.GetProperties(BindingFlags.Public | BindingFlags.Instance)
+                .Where(p => p.CanRead && p.GetIndexParameters().Length == 0)
+                .GroupBy(p => p.Name).Select(g => g.First())
+                .OrderBy(p => p.Name, StringComparer.Ordinal);
+
+        static bool IsInteraction(Type type)
+            => typeof(IMvxInteraction).IsAssignableFrom(type) || InteractionOf(type) != null;
+
+        static Type InteractionOf(Type type)
+            => type.GetInterfaces().Append(type).FirstOrDefault(i => i.IsGenericType && i.GetGenericTypeDefinition() == typeof(IMvxInteraction<>));
+
+        static bool CanExecute(ICommand command)
+        {
+            try { return command.CanExecute(null); }
+            catch (Exception) { return false; }
+        }
+
+        static bool IsSimple(Type type)
+        {
+            type = Nullable.GetUnderlyingType(type) ?? type;
+            return type.IsPrimitive || type.IsEnum || type == typeof(string) || type == typeof(decimal) || type == typeof(DateTime)
+                   || type == typeof(DateTimeOffset) || type == typeof(TimeSpan) || type == typeof(Guid);
+        }
+
+        /// <summary>A value in one line: simple values as they are, objects with their first few simple properties.</summary>
+        static string Brief(object value, int properties)
+        {
+            switch (value)
+            {
+                case null: return "null";
+                case string s: return "\"" + (s.Length > 80 ? s.Substring(0, 77) + "..." : s).Replace("\n", "\\n") + "\"";
+                case IFormattable f when IsSimple(value.GetType()): return f.ToString(null, CultureInfo.InvariantCulture);
+                case IEnumerable list: return $"[{list.Cast<object>().Count()} items]";
+                case MvxGeoLocation fix: return $"({fix.Coordinates?.Latitude.ToString(CultureInfo.InvariantCulture)}, {fix.Coordinates?.Longitude.ToString(CultureInfo.InvariantCulture)}) at {fix.Timestamp:u}";
+            }
+            var type = value.GetType();
+            if (IsSimple(type) || type.GetMethod(nameof(ToString), Type.EmptyTypes)?.DeclaringType != typeof(object) && !(value is MvxNotifyPropertyChanged))
+                return value.ToString();
+            var shown = Readable(type).Where(p => IsSimple(p.PropertyType))
+                .OrderBy(p => new[] { "Name", "Title", "Text", "Label", "Message" }.Any(p.Name.Contains) ? 0 : 1)
+                .Select(p => { try { return (p.Name, Value: p.GetValue(value)); } catch (Exception) { return (p.Name, Value: null); } })
+                .Where(p => p.Value != null && !(p.Value is string s && s.Length == 0)).Take(properties)
+                .Select(p => $"{p.Name}={Brief(p.Value, 0)}");
+            return $"{type.Name} {{{string.Join(", ", shown)}}}";
+        }
+
+        // Forms pages
+
+        /// <summary>
+        /// The Forms page of a view hosted by FormsFragmentBase or FormsActivityBase, built as the head
+        /// builds it (Forms set up first, then the page with the view's view model), once per view.
+        /// </summary>
+        public static Page PageOf(MvxShownView shown)
+        {
+            var host = BaseOf(shown.ViewType, typeof(FormsFragmentBase<,>)) ?? BaseOf(shown.ViewType, typeof(FormsActivityBase<,>));
+            if (host == null)
+                return null;
+            typeof(FormsFragmentBase<,>).MakeGenericType(host.GetGenericArguments())
+                .GetMethod("SetupForms", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, new object[] { null });
+            return (Page)host.GetProperty("Page", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(shown.View);
+        }
+
+        static Type BaseOf(Type type, Type genericDefinition)
+        {
+            for (; type != null; type = type.BaseType)
+                if (type.IsGenericType && type.GetGenericTypeDefinition() == genericDefinition)
+                    return type;
+            return null;
+        }
+
+        /// <summary>The page's visible labels, entries and buttons with their bound values, also in the rows a list makes from its template.</summary>
+        public static IEnumerable<string> PageTexts(Element element)
+        {
+            if (element is VisualElement visual && !visual.IsVisible)
+                yield break;
+            switch (element)
+            {
+                case Label label when !string.IsNullOrEmpty(label.Text ?? label.FormattedText?.ToString()):
+                    yield return $"Label \"{label.Text ?? label.FormattedText?.ToString()}\""; break;
+                case InputView input:
+                    yield return $"{input.GetType().Name} \"{(input as Entry)?.Placeholder ?? (input as SearchBar)?.Placeholder}\": \"{input.Text}\""; break;
+                case Button button:
+                    yield return $"Button \"{button.Text}\""; break;
+                case View view when !(view is Label) && (view.GetType().GetProperty("Label") ?? view.GetType().GetProperty("Text"))?.GetValue(view) is string caption && caption.Length > 0:
+                    yield return $"{view.GetType().Name} \"{caption}\""; break;
+            }
+            foreach (var child in ((IElementController)element).LogicalChildren)
+                foreach (var text in PageTexts(child))
+                    yield return text;
+            var source = (element as ItemsView)?.ItemsSource ?? (element as ListView)?.ItemsSource;
+            var template = (element as ItemsView)?.ItemTemplate ?? (element as ListView)?.ItemTemplate;
+            if (source == null || template == null)
+                yield break;
+            foreach (var item in source.Cast<object>().Take(ItemsShown))
+            {
+                var rowTemplate = template is DataTemplateSelector selector ? selector.SelectTemplate(item, element) : template;
+                var content = rowTemplate.CreateContent();
+                var row = content as View ?? (content as ViewCell)?.View;
+                if (row == null)
+                    continue;
+                row.Parent = element;
+                row.BindingContext = item;
+                foreach (var text in PageTexts(row))
+                    yield return "  " + text;
+            }
+        }
+
+        // The user's input
+
+        /// <summary>Types into a property (of the newest view model on screen that has it, or a path such as 3.Name).</summary>
+        public async Task Set(string path, string value)
+        {
+            var target = Resolve(path, out var name);
+            var property = Property(target, name);
+            property.SetValue(target, Convert(value, property.PropertyType));
+            await Settle(null);
+        }
+
+        /// <summary>Taps a command; its argument may be #n (a numbered item of the screen) or a value.</summary>
+        public async Task Tap(string path, string argument)
+        {
+            var target = Resolve(path, out var name);
+            var command = Property(target, name).GetValue(target) as ICommand ?? throw new InvalidOperationException($"{name} is not a command");
+            var parameterType = command.GetType().GetInterfaces()
+                .FirstOrDefault(i => i.IsGenericType && i.GetGenericTypeDefinition() == typeof(IMvxCommand<>))?.GetGenericArguments()[0];
+            var parameter = argument == null ? null : Convert(argument, parameterType ?? typeof(object));
+            if (!command.CanExecute(parameter))
+                throw new InvalidOperationException($"{name} cannot execute now");
+            var executeAsync = command.GetType().GetMethods().FirstOrDefault(m => m.Name == "ExecuteAsync" && m.GetParameters().Length == 1
+                && (parameterType == null || m.GetParameters()[0].ParameterType == parameterType));
+            Task work = null;
+            if (executeAsync != null)
+                work = (Task)executeAsync.Invoke(command, new[] { parameter });
+            else
+                command.Execute(parameter);
+            await Settle(work);
+        }
+
+        /// <summary>Answers the newest dialog: a button's text, the typed text, an action's number, yes/no, a photo's file; nothing cancels.</summary>
+        public async Task Answer(string text)
+        {
+            var dialog = _dialogs.LastOrDefault() ?? throw new InvalidOperationException("no dialog is open");
+            _dialogs.Remove(dialog);
+            if (Member(dialog, "ActionItems") is Array actions && int.TryParse(text, out var n))
+                ((Action)Member(actions.GetValue(n - 1), "Callback"))?.Invoke();
+            else if (string.IsNullOrEmpty(text) && (Member(dialog, "Cancelled") ?? Member(dialog, "OnCancelled")) is Action cancel)
+                cancel();
+            else if (Member(dialog, "TaskCompletionSource") is object completion)
+                completion.GetType().GetMethod("TrySetResult").Invoke(completion, new[] { Convert(text, completion.GetType().GetGenericArguments()[0]) });
+            else if (Member(dialog, "Callback") is Delegate callback)
+                callback.DynamicInvoke(callback.Method.GetParameters().Select(p => Convert(text, p.ParameterType)).ToArray());
+            await Settle(null);
+        }
+
+        /// <summary>The system back button.</summary>
+        public async Task Back()
+        {
+            (Presenter.CurrentActivity ?? throw new InvalidOperationException("no activity is shown")).OnBackPressed();
+            await Settle(null);
+        }
+
+        /// <summary>The device reports a position fix to the location watcher.</summary>
+        public async Task Location(double latitude, double longitude, double accuracy = 5)
+        {
+            ((MvxLocationWatcher)Mvx.IoCProvider.Resolve<IMvxLocationWatcher>()).OnLocation(new MvxGeoLocation
+            {
+                Coordinates = new MvxCoordinates { Latitude = latitude, Longitude = longitude, Accuracy = accuracy },
+                Timestamp = DateTimeOffset.Now,
+            });
+            await Settle(null);
+        }
+
+        /// <summary>
+        /// The object a path names, and the member left at its end: "Name" is on the newest view model on
+        /// screen that has it; "3.Name" on item 3; "Prop.Name" on that property's value.
+        /// </summary>
+        public object Resolve(string path, out string member)
+        {
+            if (string.IsNullOrWhiteSpace(path))
+                throw new ArgumentException("say which property or command");
+            var parts = path.Split('.');
+            member = parts[parts.Length - 1];
+            if (parts.Length == 1 && int.TryParse(member, out var alone))
+                return Item(alone);
+            var first = parts.Length == 1 ? member : parts[0];
+            var screen = parts.Length == 1 ? null : Visible.FirstOrDefault(s => Names(s).Contains(first, StringComparer.OrdinalIgnoreCase))?.ViewModel;
+            object target = int.TryParse(first, out var n) ? Item(n)
+                : screen ?? Visible.Select(s => (object)s.ViewModel).FirstOrDefault(vm => vm != null && FindProperty(vm, first) != null)
+                  ?? throw new InvalidOperationException($"nothing on screen has {first}");
+            if (parts.Length == 1)
+                return target;
+            if (screen == null && !int.TryParse(first, out _))
+                target = Property(target, first).GetValue(target);
+            foreach (var part in parts.Skip(1).Take(parts.Length - 2))
+                target = Property(target, part).GetValue(target);
+            return target;
+        }
+
+        /// <summary>What a path names: a numbered item, or a property's value.</summary>
+        public object Value(string path)
+        {
+            var target = Resolve(path, out var member);
+            return int.TryParse(member, out _) && !path.Contains('.') ? target : Property(target, member).GetValue(target);
+        }
+
+        /// <summary>The names a view on screen goes by: its view's and view model's, with and without their suffix.</summary>
+        static IEnumerable<string> Names(MvxShownView shown)
+            => new[] { shown.ViewType.Name, shown.ViewModel?.GetType().Name ?? string.Empty }
+                .SelectMany(name => new[] { name, name.Replace("ViewModel", string.Empty).Replace("Fragment", string.Empty).Replace("Activity", string.Empty) });
+
+        object Item(int number)
+        {
+            if (_items.Count == 0)
+                Screen();
+            return number >= 1 && number <= _items.Count ? _items[number - 1] : throw new InvalidOperationException($"no item {number} is shown");
+        }
+
+        static PropertyInfo FindProperty(object target, string name)
+            => target?.GetType().GetProperties(BindingFlags.Public | BindingFlags.Instance)
+                .Where(p => p.GetIndexParameters().Length == 0)
+                .OrderBy(p => p.Name == name ? 0 : 1)
+                .FirstOrDefault(p => string.Equals(p.Name, name, StringComparison.OrdinalIgnoreCase));
+
+        static PropertyInfo Property(object target, string name)
+            => FindProperty(target, name) ?? throw new InvalidOperationException($"{target?.GetType().Name ?? "null"} has no {name}");
+
+        static object Member(object target, string name)
+            => target?.GetType().GetProperty(name)?.GetValue(target) ?? target?.GetType().GetField(name)?.GetValue(target);
+
+        /// <summary>Typed text as a value of the type: #n (or n, for a type that is no simple value) is a numbered item.</summary>
+        object Convert(string text, Type type)
+        {
+            if (string.IsNullOrEmpty(text) || text == "null")
+                return type.IsValueType && Nullable.GetUnderlyingType(type) == null ? Activator.CreateInstance(type) : null;
+            if (text.StartsWith("#") && int.TryParse(text.Substring(1), out var numbered))
+                return Item(numbered);
+            if (type == typeof(byte[]))
+                return File.ReadAllBytes(text);
+            var plain = Nullable.GetUnderlyingType(type) ?? type;
+            if (plain == typeof(bool) && (text == "yes" || text == "no"))
+                return text == "yes";
+            if (IsSimple(plain))
+                return TypeDescriptor.GetConverter(plain).ConvertFromInvariantString(text);
+            if (int.TryParse(text, out var n) && type != typeof(object))
+                return Item(n);
+            return type.IsInstanceOfType(text) ? text : throw new InvalidOperationException($"\"{text}\" is no {type.Name}");
+        }
+
+        static double Number(string text)
+            => double.TryParse(text, NumberStyles.Float, CultureInfo.InvariantCulture, out var n) ? n : throw new ArgumentException($"\"{text}\" is no number");
+
+        // Background: dialogs, messages, settling
+
+        /// <summary>Listens to the interactions and events of each shown view model, as the head's views bind them.</summary>
+        void Watch()
+        {
+            foreach (var viewModel in Presenter.ShownViews.Select(s => (object)s.ViewModel).Where(vm => vm != null).ToList())
+            {
+                lock (_watched)
+                    if (!_watched.Add(viewModel))
+                        continue;
+                foreach (var property in Readable(viewModel.GetType()).Where(p => InteractionOf(p.PropertyType) != null))
+                    if (property.GetValue(viewModel) is object interaction)
+                        Listen(interaction, interaction.GetType().GetEvent("Requested"), property.Name);
+                foreach (var e in viewModel.GetType().GetEvents())
+                    if (e.EventHandlerType == typeof(EventHandler) || e.EventHandlerType.IsGenericType && e.EventHandlerType.GetGenericTypeDefinition() == typeof(EventHandler<>))
+                        Listen(viewModel, e, e.Name);
+            }
+        }
+
+        void Listen(object source, EventInfo e, string name)
+        {
+            var argumentType = e.EventHandlerType.IsGenericType ? e.EventHandlerType.GetGenericArguments()[0] : typeof(EventArgs);
+            var relay = Activator.CreateInstance(typeof(Relay<>).MakeGenericType(argumentType), (Action<object>)(value => Raised(name, value)));
+            e.AddEventHandler(source, Delegate.CreateDelegate(e.EventHandlerType, relay, "Invoke"));
+        }
+
+        sealed class Relay<T>
+        {
+            readonly Action<object> _raised;
+            public Relay(Action<object> raised) => _raised = raised;
+            public void Invoke(object sender, T value) => _raised(value);
+        }
+
+        /// <summary>A request that takes an answer becomes a dialog; anything else is a notice.</summary>
+        void Raised(string name, object value)
+        {
+            value = Member(value, "Value") is object inner && value.GetType().Name.StartsWith("MvxValueEventArgs") ? inner : value;
+            lock (_notices)
+            {
+                if (new[] { "Callback", "TaskCompletionSource", "ActionItems" }.Any(m => Member(value, m) != null))
+                {
+                    _dialogs.Add(value);
+                    _notices.Add($"dialog {_dialogs.Count}: {Brief(value, 8)}");
+                }
+                else
+                    _notices.Add($"{name}: {(value?.GetType() == typeof(EventArgs) ? string.Empty : Brief(value, 6))}");
+            }
+            Interlocked.Increment(ref _changes);
+        }
+
+        /// <summary>An exception nothing caught: its message on screen, where it was thrown in the log.</summary>
+        void Report(Exception e)
+        {
+            e = e.GetBaseException();
+            Console.WriteLine("unhandled: " + e);
+            lock (_notices)
+                _notices.Add($"unhandled: {e.Message} ({e.TargetSite?.DeclaringType?.Name}.{e.TargetSite?.Name})");
+        }
+
+        string Notices()
+        {
+            var text = new StringBuilder();
+            lock (_notices)
+            {
+                foreach (var notice in _notices)
+                    text.AppendLine(notice);
+                _notices.Clear();
+            }
+            var current = Presenter.VisibleViews.LastOrDefault();
+            return text.Append(current == null ? string.Empty : $"now: {current}\n").ToString();
+        }
+
+        /// <summary>Waits for the work to finish, or for the screen to change and stay quiet (the work then waits on the new screen).</summary>
+        async Task Settle(Task work)
+        {
+            var start = _changes;
+            var seen = start;
+            var quietSince = DateTime.UtcNow;
+            var deadline = DateTime.UtcNow + Timeout;
+            while (DateTime.UtcNow < deadline)
+            {
+                if (_changes != seen)
+                {
+                    seen = _changes;
+                    quietSince = DateTime.UtcNow;
+                }
+                var quiet = DateTime.UtcNow - quietSince >= Quiet;
+                if (quiet && (work == null || work.IsCompleted || seen != start))
+                    break;
+                await Task.Delay(50);
+            }
+            if (work?.IsFaulted == true)
+                Report(work.Exception);
+            Watch();
+        }
+    }
+}
