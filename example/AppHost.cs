@@ -38,11 +38,14 @@ namespace LorveNex.Example
         public const string DataFolderSetting = "LORVENEX_DATA_DIR";
 
         const int ItemsShown = 5;
+        static readonly object Gate = new object();
+        static Task<AppHost> _start;
         readonly List<object> _items = new List<object>();
         readonly List<object> _dialogs = new List<object>();
         readonly List<string> _notices = new List<string>();
         readonly HashSet<object> _watched = new HashSet<object>(ReferenceEqualityComparer.Instance);
         int _changes;
+        volatile bool _itemsStale;
 
         AppHost(string dataFolder) => DataFolder = dataFolder;
 
@@ -61,11 +64,31 @@ namespace LorveNex.Example
         /// <summary>The views on screen, newest first.</summary>
         public IReadOnlyList<MvxShownView> Visible => Presenter.VisibleViews.Reverse().ToList();
 
+        /// <summary>
+        /// The current screen: the newest view on screen, a dialog first, then a fragment (a back-stacked one before a
+        /// bar that stays), then the activity.
+        /// </summary>
+        public MvxShownView Current
+        {
+            get
+            {
+                var visible = Visible;
+                return visible.FirstOrDefault(s => s.IsDialog) ?? visible.FirstOrDefault(s => !s.IsActivity && s.AddedToBackStack)
+                       ?? visible.FirstOrDefault(s => !s.IsActivity) ?? visible.FirstOrDefault();
+            }
+        }
+
         public IReadOnlyList<object> Dialogs => _dialogs.ToList();
 
         /// <summary>Starts the app as Android does, once per process, and waits for its first screen.</summary>
         /// <param name="log">Given, it receives a writer to the app's log (logcat.txt in the data folder).</param>
-        public static async Task<AppHost> StartAsync(string dataFolder = null, Action<TextWriter> log = null)
+        public static Task<AppHost> StartAsync(string dataFolder = null, Action<TextWriter> log = null)
+        {
+            lock (Gate)
+                return _start ?? (_start = Start(dataFolder, log));
+        }
+
+        static async Task<AppHost> Start(string dataFolder, Action<TextWriter> log)
         {
             dataFolder = dataFolder ?? Environment.GetEnvironmentVariable(DataFolderSetting);
             if (string.IsNullOrWhiteSpace(dataFolder))
@@ -86,7 +109,8 @@ namespace LorveNex.Example
 
             host.Application = new MainApplication(IntPtr.Zero, JniHandleOwnership.DoNotTransfer);
             host.Application.OnCreate();
-            host.Presenter.ShownViewsChanged += (s, e) => { Interlocked.Increment(ref host._changes); host.Watch(); };
+            // Numbers shown for items hold until the screen changes; then they count on the new screen.
+            host.Presenter.ShownViewsChanged += (s, e) => { Interlocked.Increment(ref host._changes); host._itemsStale = true; host.Watch(); };
             host.Watch();
             await host.Settle(host.Application.StartTask);
             return host;
@@ -135,10 +159,11 @@ namespace LorveNex.Example
         public string Screen(string name = null)
         {
             var visible = Visible;
-            var shown = name == null ? visible.FirstOrDefault() : visible.FirstOrDefault(s => Names(s).Contains(name, StringComparer.OrdinalIgnoreCase));
+            var shown = name == null ? Current : visible.FirstOrDefault(s => Names(s).Contains(name, StringComparer.OrdinalIgnoreCase));
             if (shown == null)
                 return name == null ? "nothing is shown\n" : Describe(Value(name), "  ");
             _items.Clear();
+            _itemsStale = false;
             var text = new StringBuilder();
             var page = PageOf(shown);
             text.AppendLine($"{shown.ViewType.Name} ({shown.ViewModel?.GetType().Name})" + (page == null ? string.Empty : $" page {page.GetType().Name}"));
@@ -365,7 +390,7 @@ namespace LorveNex.Example
                 cancel();
             else if (Member(dialog, "TaskCompletionSource") is object completion)
                 completion.GetType().GetMethod("TrySetResult").Invoke(completion, new[] { Convert(text, completion.GetType().GetGenericArguments()[0]) });
-            else if (Member(dialog, "Callback") is Delegate callback)
+            else if ((Member(dialog, "Callback") ?? Answers(dialog).OfType<Delegate>().FirstOrDefault()) is Delegate callback)
                 callback.DynamicInvoke(callback.Method.GetParameters().Select(p => Convert(text, p.ParameterType)).ToArray());
             await Settle(null);
         }
@@ -428,7 +453,7 @@ namespace LorveNex.Example
 
         object Item(int number)
         {
-            if (_items.Count == 0)
+            if (_items.Count == 0 || _itemsStale)
                 Screen();
             return number >= 1 && number <= _items.Count ? _items[number - 1] : throw new InvalidOperationException($"no item {number} is shown");
         }
@@ -441,6 +466,14 @@ namespace LorveNex.Example
 
         static PropertyInfo Property(object target, string name)
             => FindProperty(target, name) ?? throw new InvalidOperationException($"{target?.GetType().Name ?? "null"} has no {name}");
+
+        /// <summary>What a request takes its answer through: its callbacks, its completion source, its actions.</summary>
+        static IEnumerable<object> Answers(object request)
+            => request == null ? Enumerable.Empty<object>()
+                : request.GetType().GetProperties().Where(p => p.GetIndexParameters().Length == 0).Select(p => (p.Name, p.PropertyType))
+                    .Concat(request.GetType().GetFields().Select(f => (f.Name, Type: f.FieldType)))
+                    .Where(m => typeof(Delegate).IsAssignableFrom(m.Item2) || m.Item2.Name.StartsWith("TaskCompletionSource") || m.Item1 == "ActionItems")
+                    .Select(m => Member(request, m.Item1)).Where(v => v != null);
 
         static object Member(object target, string name)
             => target?.GetType().GetProperty(name)?.GetValue(target) ?? target?.GetType().GetField(name)?.GetValue(target);
@@ -506,7 +539,7 @@ namespace LorveNex.Example
             value = Member(value, "Value") is object inner && value.GetType().Name.StartsWith("MvxValueEventArgs") ? inner : value;
             lock (_notices)
             {
-                if (new[] { "Callback", "TaskCompletionSource", "ActionItems" }.Any(m => Member(value, m) != null))
+                if (Answers(value).Any())
                 {
                     _dialogs.Add(value);
                     _notices.Add($"dialog {_dialogs.Count}: {Brief(value, 8)}");
@@ -535,7 +568,7 @@ namespace LorveNex.Example
                     text.AppendLine(notice);
                 _notices.Clear();
             }
-            var current = Presenter.VisibleViews.LastOrDefault();
+            var current = Current;
             return text.Append(current == null ? string.Empty : $"now: {current}\n").ToString();
         }
 

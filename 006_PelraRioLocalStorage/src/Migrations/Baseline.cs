@@ -20,6 +20,8 @@ namespace PelraRio.LocalStorage.Migrations
             // The resource name must match the embedded file, or the migration fails.
             string content = typeof(Baseline).Assembly.GetEmbeddedResourceString("Migrations.001_Baseline.sql");
             Execute.Sql(content);
+            // The subscription cache keeps a single row that is only ever read and updated.
+            Insert.IntoTable("Subscriptions").Row(new { SubscriptionLevel = 0 });
         }
     }
 }

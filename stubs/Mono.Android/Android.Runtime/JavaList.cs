@@ -1,6 +1,6 @@
 // Stand-in for Android.Runtime.JavaList and JavaList<T> (Mono.Android): a java.util.List seen from C#.
-// No Java list exists here: a handle (always the null reference) gives null, as a null java.util.List
-// does, and no Java call hands back a JavaList with items in it.
+// No Java list exists here: the null reference gives null, as a null java.util.List does; the empty
+// list a call hands back (see Java.Interop's JniPeerMembers) gives an empty list.
 using System;
 using System.Collections.Generic;
 
@@ -17,6 +17,7 @@ namespace Android.Runtime
 
     public class JavaList<T> : Java.Lang.Object
     {
-        public static IList<T> FromJniHandle (IntPtr handle, JniHandleOwnership transfer) => null;
+        public static IList<T> FromJniHandle (IntPtr handle, JniHandleOwnership transfer)
+            => Java.Interop.JavaObjects.Get (handle) == null ? null : new System.Collections.Generic.List<T> ();
     }
 }

@@ -4,9 +4,14 @@ using System;
 
 namespace Java.Interop
 {
-    /// <summary>A reference to a Java object. No Java object exists here, so it is always the null reference.</summary>
+    /// <summary>A reference to a Java object: the null reference, or one of the few objects JniPeerMembers hands back.</summary>
     public struct JniObjectReference
     {
+        public JniObjectReference (IntPtr handle)
+        {
+            Handle = handle;
+        }
+
         public IntPtr Handle { get; }
     }
 

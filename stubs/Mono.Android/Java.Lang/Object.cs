@@ -1,6 +1,6 @@
 // Stand-in for Java.Lang.Object (Mono.Android): the base of every bound Java type. It keeps the
-// handle it is given; no Java object stands behind it (handles are the null reference here), so
-// looking up the managed peer of a handle finds none.
+// handle it is given; no Java object stands behind it, so looking up the managed peer of a handle
+// finds only the few objects Java.Interop's JniPeerMembers hands back.
 using System;
 using Android.Runtime;
 using Java.Interop;
@@ -45,11 +45,11 @@ namespace Java.Lang
             return null;
         }
 
-        /// <summary>No Java object exists, so no handle has a managed peer: the answer is null.</summary>
+        /// <summary>The managed peer of a handle JniPeerMembers handed back; any other handle has none.</summary>
         public static T GetObject<T> (IntPtr handle, JniHandleOwnership transfer)
             where T : class, IJavaObject
         {
-            return null;
+            return JavaObjects.Get (handle) as T;
         }
 
         public void Dispose ()

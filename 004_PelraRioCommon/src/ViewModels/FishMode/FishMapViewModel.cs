@@ -162,8 +162,9 @@ namespace PelraRio.Common.ViewModels.FishMode
 
         public FishMapViewModel(IDevicesService devicesService, IDeviceSpecific deviceSpecific,
             CurrentGearService currentGearService, SubscriptionDataService subscriptionDataService,
-            IAppConfig appConfig, MediaService mediaService, IBadgesService badgesService, PackRepository packRepository, IShareService shareService, Services.Data.Gear.UserGear.UserRigDataService userRigDataService)
+            IAppConfig appConfig, MediaService mediaService, IBadgesService badgesService, PackRepository packRepository, IShareService shareService, Services.Data.Gear.UserGear.UserRigDataService userRigDataService, IMapService mapService)
         {
+            MapService = mapService;
             _subscriptionDataService = subscriptionDataService;
             _appConfig = appConfig;
             _currentGearService = currentGearService;
