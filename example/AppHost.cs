@@ -45,6 +45,7 @@ namespace LorveNex.Example
         readonly List<string> _notices = new List<string>();
         readonly HashSet<object> _watched = new HashSet<object>(ReferenceEqualityComparer.Instance);
         int _changes;
+        int _screenChanges;
         volatile bool _itemsStale;
 
         AppHost(string dataFolder) => DataFolder = dataFolder;
@@ -110,7 +111,7 @@ namespace LorveNex.Example
             host.Application = new MainApplication(IntPtr.Zero, JniHandleOwnership.DoNotTransfer);
             host.Application.OnCreate();
             // Numbers shown for items hold until the screen changes; then they count on the new screen.
-            host.Presenter.ShownViewsChanged += (s, e) => { Interlocked.Increment(ref host._changes); host._itemsStale = true; host.Watch(); };
+            host.Presenter.ShownViewsChanged += (s, e) => { Interlocked.Increment(ref host._changes); Interlocked.Increment(ref host._screenChanges); host._itemsStale = true; host.Watch(); };
             host.Watch();
             await host.Settle(host.Application.StartTask);
             return host;
@@ -160,8 +161,16 @@ namespace LorveNex.Example
         {
             var visible = Visible;
             var shown = name == null ? Current : visible.FirstOrDefault(s => Names(s).Contains(name, StringComparer.OrdinalIgnoreCase));
+            if (shown == null && name != null)
+            {
+                // The items of the path are numbered from 1, as shown.
+                var value = Value(name);
+                _items.Clear();
+                _itemsStale = false;
+                return Describe(value, "  ");
+            }
             if (shown == null)
-                return name == null ? "nothing is shown\n" : Describe(Value(name), "  ");
+                return "nothing is shown\n";
             _items.Clear();
             _itemsStale = false;
             var text = new StringBuilder();
@@ -372,11 +381,13 @@ namespace LorveNex.Example
             var executeAsync = command.GetType().GetMethods().FirstOrDefault(m => m.Name == "ExecuteAsync" && m.GetParameters().Length == 1
                 && (parameterType == null || m.GetParameters()[0].ParameterType == parameterType));
             Task work = null;
+            var dialogs = _dialogs.Count;
+            var screens = _screenChanges;
             if (executeAsync != null)
                 work = (Task)executeAsync.Invoke(command, new[] { parameter });
             else
                 command.Execute(parameter);
-            await Settle(work);
+            await Settle(work, dialogs, screens);
         }
 
         /// <summary>Answers the newest dialog: a button's text, the typed text, an action's number, yes/no, a photo's file; nothing cancels.</summary>
@@ -573,7 +584,7 @@ namespace LorveNex.Example
         }
 
         /// <summary>Waits for the work to finish, or for the screen to change and stay quiet (the work then waits on the new screen).</summary>
-        async Task Settle(Task work)
+        async Task Settle(Task work, int? dialogs = null, int? screens = null)
         {
             var start = _changes;
             var seen = start;
@@ -587,7 +598,8 @@ namespace LorveNex.Example
                     quietSince = DateTime.UtcNow;
                 }
                 var quiet = DateTime.UtcNow - quietSince >= Quiet;
-                if (quiet && (work == null || work.IsCompleted || seen != start))
+                // A dialog or screen the work opened even before this wait began counts too (a dialog waits for an answer, so the work does).
+                if (quiet && (work == null || work.IsCompleted || seen != start || _dialogs.Count > dialogs || _screenChanges > screens))
                     break;
                 await Task.Delay(50);
             }

@@ -210,7 +210,7 @@ public static partial class Server {
         if (other == null || !Requests.Remove((other, me))) return Fail(404, "No friend request from this angler.");
         Requests.Remove((me, other));
         Friendships.Add((me, other)); Friendships.Add((other, me));
-        Notes.RemoveAll(n => n.To == me && n.From == other && n.Type == NotificationTypeEnum.FriendRequest);
+        foreach (var n in Notes.Where(n => n.To == me && n.From == other && n.Type == NotificationTypeEnum.FriendRequest)) n.Cleared ??= DateTimeOffset.UtcNow;
         return null;
     }
 

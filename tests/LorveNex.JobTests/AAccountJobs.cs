@@ -1,8 +1,14 @@
+using System;
 using System.Threading.Tasks;
+using ApiServer;
+using MvvmCross;
 using PelraRio;
+using PelraRio.Common.Services.Trips;
 using PelraRio.Common.ViewModels;
 using PelraRio.Common.ViewModels.BottomNavBar;
 using PelraRio.Common.ViewModels.Login;
+using Xamarin.Facebook;
+using FacebookLogin = Xamarin.Facebook.Login;
 using Xunit;
 
 namespace LorveNex.JobTests
@@ -10,39 +16,107 @@ namespace LorveNex.JobTests
     public class AccountJobs : JobTestBase
     {
         [Fact]
-        public async Task Probe()
-        {
-            var log = new System.Text.StringBuilder();
-            async Task R(string c) { log.AppendLine("> " + c); log.Append(await App.Execute(c)); }
-            try {
-            await SignUpNewAngler("probe");
-            foreach (var c in System.IO.File.ReadAllLines("/tmp/ado/cmds.txt"))
-                await R(c);
-            } finally { System.IO.File.WriteAllText("/tmp/ado/out.txt", log.ToString()); }
-        }
-
-        [Fact]
         public async Task A1_SignInWithEmailAndPassword()
         {
             var email = await SignUpNewAngler("signin");
             await SignOut();
-            Assert.False(LoginManager.UserIsLoggedIn);
 
             await Do("tap LoginCommand", $"set Username {email}", $"set Password {Password}", "tap CommandToLogin");
 
             Current<BottomNavBarViewModel>();
             Assert.Equal(email, LoginManager.UserEmail);
-            Assert.False(string.IsNullOrWhiteSpace(LoginManager.LoginToken));
+            Assert.True(Server.Tokens.ContainsKey(LoginManager.LoginToken));
+        }
+
+        [Fact]
+        public async Task A2_SignInWithFacebookRegistersANewUser()
+        {
+            await SignOut();
+            await Do("tap LoginCommand", "tap FacebookLoginCommand");
+            var facebookId = "fb-" + Guid.NewGuid().ToString("N");
+
+            // The Facebook app answers the login the app asked for.
+            FacebookLogin.LoginManager.Instance.Callback.OnSuccess(new FacebookLogin.LoginResult { AccessToken = new AccessToken { UserId = facebookId } });
+            for (var i = 0; i < 20 && !(App.Current?.ViewModel is CompleteUserProfileViewModel); i++)
+                await Do("wait 0.5");
+
+            Current<CompleteUserProfileViewModel>();
+            Assert.Equal(LoginManager.SignInWithFacebook, LoginManager.UserSignInWith);
+            Assert.Equal(facebookId, Server.Users[LoginManager.UserId].FacebookId);
+        }
+
+        [Fact]
+        public async Task A3_CreateAnAccount()
+        {
+            await SignOut();
+            var email = $"new-{Guid.NewGuid():N}@example.com";
+
+            await Do("tap CommandToRegister", $"set Email {email}", $"set Password {Password}", $"set ConfirmPassword {Password}", "tap CommandToContinue");
+
+            Current<CompleteUserProfileViewModel>();
+            Assert.Equal(email, LoginManager.UserEmail);
+            Assert.Equal(Password, Server.Users[LoginManager.UserId].Password);
+        }
+
+        [Fact]
+        public async Task A4_ResetAForgottenPassword()
+        {
+            var email = await SignUpNewAngler("forgot");
+            await SignOut();
+
+            await Do("tap LoginCommand", "tap CommandToResetPassword", $"set Email {email}", "tap SubmitCommand no");
+
+            Assert.Equal("If there is an Anglr account associated with the email, instructions will be emailed.", DialogMessage());
+            await Do("answer OK");
+            Current<LoginViewModel>();
+        }
+
+        [Fact]
+        public async Task A5_CompleteTheProfileAfterFirstSignIn()
+        {
+            await SignOut();
+            var handle = "done" + Guid.NewGuid().ToString("N").Substring(0, 8);
+            await Do("tap CommandToRegister", $"set Email {handle}@example.com", $"set Password {Password}", $"set ConfirmPassword {Password}", "tap CommandToContinue");
+
+            await Do("set Firstname Dana", "set Lastname Reel", $"set UserHandle {handle}", "tap SaveCommand");
+            await DismissWhatsNew();
+
+            Current<BottomNavBarViewModel>();
+            var user = Server.Users[LoginManager.UserId].User;
+            Assert.Equal(("Dana", "Reel", handle), (user.FirstName, user.LastName, user.UserHandle));
+            Assert.False(LoginManager.ProfilePageNeedsToShow);
+        }
+
+        [Fact]
+        public async Task A6_SignOutIsRefusedWhileATripRuns()
+        {
+            await SignUpNewAngler("signout");
+            await Do("location 35.05 -85.31", "set BottomNavBar.SelectedTabIndex 2", "tap StartStopTripCommand", "set TripName Evening",
+                "tap SelectBodyOfWaterCommand", "screen", "tap 1.SelectedCommand", "tap SaveTripCommand");
+            Assert.True(Mvx.IoCProvider.Resolve<TripService>().TripRunning);
+            await Do("set BottomNavBar.SelectedTabIndex 4", "tap SettingsCommand");
+
+            var shown = await TapRow("Sign Out");
+
+            Assert.Contains("You must end your current trip before you log out.", shown);
+            Assert.True(LoginManager.UserIsLoggedIn);
+
+            await Do("set BottomNavBar.SelectedTabIndex 2", "tap StartStopTripCommand", "answer yes", "answer");
+            await Do("set BottomNavBar.SelectedTabIndex 4", "tap SettingsCommand");
+            await TapRow("Sign Out");
+
+            Current<InitialLoginViewModel>();
+            Assert.False(LoginManager.UserIsLoggedIn);
         }
 
         [Fact]
         public async Task A_EmptyEmailOrPasswordIsRefused()
         {
             await SignOut();
-            var shown = await Do("tap LoginCommand", "tap CommandToLogin");
-            Assert.Contains("Email is required.", shown);
-            shown = await Do("answer OK", "set Username someone@example.com", "tap CommandToLogin");
-            Assert.Contains("Password is required.", shown);
+            await Do("tap LoginCommand", "tap CommandToLogin");
+            Assert.Equal("Email is required.", DialogMessage());
+            await Do("answer OK", "set Username someone@example.com", "tap CommandToLogin");
+            Assert.Equal("Password is required.", DialogMessage());
             await Do("answer OK");
             Assert.False(LoginManager.UserIsLoggedIn);
             Current<LoginViewModel>();

@@ -28,7 +28,10 @@ namespace LorveNex.JobTests
         /// <summary>On the Map tab with a position, starts a trip as B2 does (Start Trip, then Start Trip on its screen).</summary>
         async Task StartTrip()
         {
-            await Do("location 35.05 -85.31", "set BottomNavBar.SelectedTabIndex 2", "tap StartStopTripCommand", "tap SaveTripCommand");
+            await Do("location 35.05 -85.31", "set BottomNavBar.SelectedTabIndex 0", "set BottomNavBar.SelectedTabIndex 2", "wait 1");
+            if (App.Current.ViewModel is FishModeTutorialViewModel)
+                await Do("tap SkipCommand"); // the tutorial a first visit of the map shows
+            await Do("tap StartStopTripCommand", "tap SaveTripCommand");
             Assert.True(Current<FishMapViewModel>().TripRunning);
         }
 
@@ -49,10 +52,12 @@ namespace LorveNex.JobTests
         {
             await SignUpNewAngler("catcher");
             await StartTrip();
-            await Do("tap ShowCatchFishCommand", $"tap {Row("Species:")}.SelectItemCommand");
+            await Do("tap ShowCatchFishCommand");
+            await Do($"tap {Row("Species:")}.SelectItemCommand");
             var trout = Mvx.IoCProvider.Resolve<ISpeciesDataService>().GetAllSubSpecies().Payload.First(s => s.Name == "Rainbow Trout");
             Current<SelectSpeciesViewModel>().ToggleSelectedSpecies(trout); // the row tapped in the species list
-            await Do("tap DoneCommand", $"tap {Row("Weight:")}.SelectItemCommand", "answer 5.75", "tap SaveCatchCommand");
+            await Do("tap DoneCommand");
+            await Do($"tap {Row("Weight:")}.SelectItemCommand", "answer 5.75", "tap SaveCatchCommand");
 
             Assert.IsType<FishMapViewModel>(App.Current.ViewModel);
             var caught = Assert.Single(Mvx.IoCProvider.Resolve<ICatchDataService>().GetCatches(TripId).Payload);
@@ -95,6 +100,25 @@ namespace LorveNex.JobTests
             await Do("tap EditWaypointCommand", "answer 2", "answer 35.2, -85.4");
             var moved = Mvx.IoCProvider.Resolve<WaypointDataService>().GetWaypoint(waypoint.Id.Value).Payload;
             Assert.Equal((35.2m, -85.4m), (moved.Latitude, moved.Longitude));
+        }
+
+        [Fact]
+        public async Task C6_ChooseWhichOldWaypointsTheMapShows()
+        {
+            await SignUpNewAngler("history");
+            await StartTrip();
+            Assert.True(Current<FishMapViewModel>().ShowHistoricalWaypoints);
+            await Do("tap MapStyleCommand", "wait 1");
+            var layers = Current<MapLayersViewModel>();
+            await layers.MapLayerSelectedCommand.ExecuteAsync(layers.MapLayersItems.First(i => i.MapLayer == PelraRio.Common.Models.Enums.MapLayer.Historical));
+            await Do("wait 1");
+
+            var selector = Current<HistoricWaypointSelectorViewModel>();
+            Assert.True(selector.WaypointItems.First(i => i.WaypointType == WaypointType.Catch).WaypointOn);
+            await Do("screen");
+            await Do($"tap WaypointItemToggledCommand #{Row("Toggle All")}", "tap HistoricWaypointSelectorViewModel.CloseCommand", "wait 1");
+            Assert.All(selector.WaypointItems, i => Assert.False(i.WaypointOn));
+            Assert.False(Current<FishMapViewModel>().ShowHistoricalWaypoints);
         }
     }
 }

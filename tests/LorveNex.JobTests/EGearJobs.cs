@@ -1,6 +1,8 @@
+using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using MvvmCross;
+using Newtonsoft.Json.Linq;
 using PelraRio.Common.Services.Data.Gear.UserGear;
 using PelraRio.Common.ViewModels.Gear;
 using PelraRio.Common.ViewModels.Gear.RodCombos;
@@ -40,7 +42,7 @@ namespace LorveNex.JobTests
             reel.SelectedReelBrand = reel.ReelBrands.Single(b => b.Name == "Northfork Tackle");
             reel.SelectedModel = reel.Models.Single(m => m.Name == "Spinning Reel 2500");
             await Do("tap SaveCommand");
-            Assert.Equal("Spinning Reel 2500", Current<AddRodComboViewModel>().ReelName);
+            Assert.Equal("Northfork Tackle Spinning Reel 2500", Current<AddRodComboViewModel>().ReelName);
 
             await Do("tap SaveCommand");
 
@@ -52,6 +54,112 @@ namespace LorveNex.JobTests
         }
 
         [Fact]
+        public async Task E2_MyGear()
+        {
+            await GearTab();
+            var shown = await Do("tap MyGearCommand");
+
+            var myGear = Current<UserGearViewModel>();
+            Assert.True(myGear.ShouldShowGlobalEmptyState);
+            Assert.Contains("JumpSubtabInteraction: 0", shown);
+            Assert.Empty(myGear.UserTackleCategoryItems);
+        }
+
+        [Fact]
+        public async Task E4_AddALure()
+        {
+            await GearTab();
+            await Do("tap MyGearCommand", "tap AddGearCommand", "screen", "tap GearTypeSelectedCommand #1");
+            var lure = Current<PelraRio.Common.ViewModels.Gear.Tackle.AddLureViewModel>();
+            lure.SelectedCategory = lure.Categories.Single(c => c.Name == "Crankbait");
+            lure.SelectedBrand = lure.Brands.Single(b => b.Name == "Northfork Tackle");
+            lure.SelectedLure = lure.Lures.Single(l => l.Name == "Shad Crank 2.5");
+            await Do("tap SaveCommand");
+
+            var saved = Assert.Single(Mvx.IoCProvider.Resolve<UserLureDataService>().GetAll().Payload);
+            Assert.Equal("Shad Crank 2.5", saved.GearFamily.Name);
+            await Do("back", "tap MyGearCommand");
+            var listed = Current<UserGearViewModel>().UserTackleCategoryItems.Single();
+            Assert.Equal("Crankbait", listed.CategoryName);
+            Assert.Equal("Shad Crank 2.5", listed.Items.Single().Name);
+        }
+
+        /// <summary>From the gear hub: My Gear, Add, Kayak, the maker and model picked, saved; back on My Gear.</summary>
+        async Task<string> AddKayak()
+        {
+            await Do("tap MyGearCommand", "tap AddGearCommand", "screen", "tap GearTypeSelectedCommand #5");
+            var kayak = Current<PelraRio.Common.ViewModels.Gear.Vessels.Kayaks.AddKayakViewModel>();
+            kayak.SelectedBrand = kayak.Manufacturers.Single(b => b.Name == "Riverbend Paddle Co.");
+            kayak.SelectedKayak = kayak.Vessels.Single(v => v.Name == "Trail 12 Kayak");
+            return await Do("tap SaveCommand");
+        }
+
+        [Fact]
+        public async Task E5_AddAKayak()
+        {
+            await GearTab();
+            var shown = await AddKayak();
+
+            var saved = Assert.Single(Mvx.IoCProvider.Resolve<UserVesselDataService>().GetAll().Payload);
+            Assert.Equal("Trail 12 Kayak", saved.Vessel.Name);
+            Assert.Contains("JumpSubtabInteraction: 2", shown);
+            Assert.Single(Current<UserGearViewModel>().UserKayaksItems);
+        }
+
+        [Fact]
+        public async Task E6_ViewAndDeleteAGearItem()
+        {
+            await GearTab();
+            await AddKayak();
+            await Do("screen", "tap KayakItemSelectedCommand #1");
+            Assert.Equal("Kayak Details", Current<PelraRio.Common.ViewModels.Gear.Details.VesselDetailsViewModel>().Title);
+
+            var shown = await Do("tap DeleteCommand");
+            Assert.Contains("Delete Gear?", shown);
+            await Do("answer yes");
+
+            Assert.Empty(Mvx.IoCProvider.Resolve<UserVesselDataService>().GetAll().Payload);
+            Assert.Empty(Current<UserGearViewModel>().UserKayaksItems);
+        }
+
+        [Fact]
+        public async Task E7_BrowseBrandsAndProducts()
+        {
+            await GearTab();
+            await Do("tap BrowseCommand");
+            var browse = Current<PelraRio.Common.ViewModels.Gear.Browse.BrowseGearViewModel>();
+            Assert.Equal(new[] { "Northfork Tackle", "Riverbend Paddle Co." }, browse.AllManufacturers.Select(b => b.Name));
+
+            await Do("screen", "tap ManufacturerSelectedCommand #1");
+
+            var brand = Current<PelraRio.Common.ViewModels.Gear.Browse.BrandDetailsViewModel>();
+            Assert.Equal("Northfork Tackle", brand.Title);
+            Assert.Contains("Shad Crank 2.5", brand.ProductItemGroupViewModels.SelectMany(g => g.Items).Select(p => p.Name));
+        }
+
+        [Fact]
+        public async Task E8_PopularGear()
+        {
+            // Another angler's catch on the server, landed on the catalogue's Shad Crank (gear family 1).
+            lock (ApiServer.Server.Gate)
+            {
+                ApiServer.Server.Store.TryGetValue("userGear", out var gear);
+                ApiServer.Server.Store.TryGetValue("waypoints", out var waypoints);
+                if (gear == null) ApiServer.Server.Store["userGear"] = gear = new List<ApiServer.Row>();
+                if (waypoints == null) ApiServer.Server.Store["waypoints"] = waypoints = new List<ApiServer.Row>();
+                gear.Add(new ApiServer.Row { Id = 900001, Owner = "another-angler", Item = new JObject { ["Id"] = 900001, ["GearFamilyId"] = 1 } });
+                waypoints.Add(new ApiServer.Row { Id = 900002, Owner = "another-angler", Item = new JObject { ["Id"] = 900002, ["Type"] = (long)JalvoTro.Shared.WaypointType.Catch, ["CurrentGear"] = new JArray(new JObject { ["Id"] = 900001 }) } });
+            }
+            await GearTab();
+
+            await Do("tap PopularGearCommand", "wait 1");
+
+            var popular = Current<PopularGearViewModel>();
+            Assert.False(popular.ShouldShowEmptyState);
+            Assert.Equal("Shad Crank 2.5", Assert.Single(popular.PopularGearItemViewModels).Name);
+        }
+
+        [Fact]
         public async Task E9_SearchTheGearCatalogue()
         {
             await GearTab();
@@ -59,6 +167,10 @@ namespace LorveNex.JobTests
 
             var found = Assert.Single(Current<SearchGearViewModel>().SearchResults);
             Assert.Equal("Shad Crank 2.5", found.Name);
+
+            // Picking the result opens Add Lure with the product filled in.
+            await Do("screen", "tap SearchItemSelectedCommand #1");
+            Assert.Equal("Shad Crank 2.5", Current<PelraRio.Common.ViewModels.Gear.Tackle.AddLureViewModel>().SelectedLure.Name);
         }
 
         /// <summary>Harmless mistakes: a search with no match finds nothing; a rod combo without a name is refused with a message.</summary>
@@ -74,18 +186,6 @@ namespace LorveNex.JobTests
 
             Assert.Contains("You must enter a Combo Name. Please enter all required information", shown);
             Assert.Empty(Mvx.IoCProvider.Resolve<UserRigDataService>().GetUserRigs().Payload);
-        }
-
-        [Fact]
-        public async Task Probe()
-        {
-            var log = new System.Text.StringBuilder();
-            async Task R(string c) { log.AppendLine("> " + c); log.Append(await App.Execute(c)); }
-            try {
-            await SignUpNewAngler("gear");
-            foreach (var c in System.IO.File.ReadAllLines("/tmp/eprobe/cmds.txt"))
-                await R(c);
-            } finally { System.IO.File.WriteAllText("/tmp/eprobe/out.txt", log.ToString()); }
         }
     }
 }

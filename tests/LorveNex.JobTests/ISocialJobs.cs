@@ -4,11 +4,11 @@ using System.Threading.Tasks;
 using ApiServer;
 using JalvoTro.Shared.Enums;
 using JalvoTro.Web.Api.Models;
-using JalvoTro.Web.Api.Models.Feed;
 using LorveNex.Droid.Service;
 using MvvmCross;
 using PelraRio;
 using PelraRio.Common.Services.Api;
+using PelraRio.Common.ViewModels;
 using PelraRio.Common.ViewModels.Common;
 using PelraRio.Common.ViewModels.Discussion;
 using PelraRio.Common.ViewModels.Feed;
@@ -128,6 +128,30 @@ namespace LorveNex.JobTests
             var me = LoginManager.UserId;
             Assert.Contains((await As(bob, api => api.GetNotifications(0, 20))).Payload,
                 n => n.Type == NotificationTypeEnum.FriendRequest && n.SourceUser.UserId.ToString() == me);
+        }
+
+        [Fact]
+        public async Task I6_ShareAChallengeToAFriend()
+        {
+            await SignUpNewAngler("sharer");
+            var bob = await OtherAngler("bob");
+            var me = LoginManager.UserId;
+            await As(bob, api => api.SendRequestAsync(me));
+            await Api.AcceptRequestAsync(bob.Id);
+            await OpenFeed();
+            await Do("tap ShowExploreTabCommand");
+            var challenge = Current<FeedViewModel>().ExploreViewModel.Challenges.First();
+            challenge.ShowChallengeDetailsCommand.Execute(challenge);
+            await Do("wait 0.5", "tap ShareChallengeCommand");
+
+            var share = Current<ShareViewModel>();
+            var friend = Assert.Single(share.Friends);
+            Assert.Equal(bob.Guid, friend.UserId);
+            share.FriendSelectedCommand.Execute(friend);
+            Assert.True(share.ShareToFriendsEnabled);
+            var shown = await Do("tap ShareToFriendsCommand");
+            Assert.Contains("Shared successfully.", shown);
+            await Do("answer");
         }
 
         [Fact]

@@ -6,6 +6,7 @@ using LorveNex.Droid;
 using LorveNex.Example;
 using PelraRio.Common.ViewModels;
 using PelraRio.Common.ViewModels.BottomNavBar;
+using PelraRio.Common.ViewModels.ListItems;
 using Xunit;
 
 // One app per process, as on a device: the job test classes take turns on it.
@@ -62,17 +63,43 @@ namespace LorveNex.JobTests
             await SignOut();
             await Do("tap CommandToRegister", $"set Email {email}", $"set Password {Password}", $"set ConfirmPassword {Password}",
                 "tap CommandToContinue", $"set Firstname {name}", "set Lastname Angler", $"set UserHandle {name}{tag}", "tap SaveCommand");
-            if (App.Current?.ViewModel is EmbeddedWebViewViewModel)
-                await Do("back");
+            await DismissWhatsNew();
+            // The bar's selected tab is kept for the process (a tab tapped again is ignored): tap Feed first.
+            await Do("set BottomNavBar.SelectedTabIndex 0");
             Current<BottomNavBarViewModel>();
             return email;
         }
 
-        /// <summary>Signs out as the app does (the Sign Out command), back to the first screen.</summary>
+        /// <summary>Taps the row with the title in the newest screen's settings list (its ItemSelectedCommand).</summary>
+        protected Task<string> TapRow(string title)
+        {
+            var rows = ((System.Collections.IEnumerable)App.Value("ItemViewModels")).Cast<SettingsItemViewModel>().ToList();
+            return Do("screen ItemViewModels", $"tap ItemSelectedCommand #{rows.FindIndex(r => r.Title == title) + 1}");
+        }
+
+        /// <summary>Closes the what's-new page the main screen opens once per user and version.</summary>
+        protected async Task DismissWhatsNew()
+        {
+            if (App.Current?.ViewModel is EmbeddedWebViewViewModel)
+                await Do("back");
+        }
+
+        /// <summary>The message of the newest open dialog (acknowledgement or prompt).</summary>
+        protected string DialogMessage()
+            => App.Dialogs.LastOrDefault() is object d ? (string)d.GetType().GetProperty("Message")?.GetValue(d) : null;
+
+        /// <summary>
+        /// Signs out as the app does (the Sign Out command); signed out already, closes open dialogs and
+        /// goes back to the first screen.
+        /// </summary>
         protected async Task SignOut()
         {
             if (App != null && PelraRio.LoginManager.UserIsLoggedIn)
                 await Do("tap LogoutCommand");
+            while (App.Dialogs.Count > 0)
+                await Do("answer");
+            for (var i = 0; i < 5 && !(App.Current?.ViewModel is InitialLoginViewModel); i++)
+                await Do("back");
             Current<InitialLoginViewModel>();
         }
     }

@@ -39,7 +39,9 @@ namespace LorveNex.Droid.Plugins
         public void OnSuccess(Java.Lang.Object result)
         {
             var accessToken = ((LoginResult)result).AccessToken;
-            _loginTcs?.TrySetResult(new FacebookUserObject { id = accessToken.UserId });
+            // The login result carries no profile picture: the user object gets an empty one, which
+            // the sign-in request reads.
+            _loginTcs?.TrySetResult(new FacebookUserObject { id = accessToken.UserId, Picture = new FacebookPicture { Data = new FacebookPicData() } });
         }
     }
 }

@@ -1,0 +1,69 @@
+using System.Collections.Generic;
+using System.Linq;
+using System.Text.RegularExpressions;
+using System.Threading.Tasks;
+using MvvmCross;
+using PelraRio.Common.Models.Mapping.EsriLayerItems;
+using PelraRio.Common.ViewModels.FishMode;
+using PelraRio.Common.ViewModels.FishMode.Toolkit;
+using Xunit;
+
+namespace LorveNex.JobTests
+{
+    /// <summary>G. Weather and water, opened from the map's toolkit.</summary>
+    public class WeatherJobs : JobTestBase
+    {
+        /// <summary>On the Map tab at the given position, opens the toolkit and taps one of its items.</summary>
+        async Task OpenToolkitItem(string position, string item)
+        {
+            await OpenMap(position);
+            await Do("tap ShowToolkitCommand", "screen");
+            await Do($"tap {Row(item)}.Command", "wait 1");
+        }
+
+        /// <summary>The Map tab at the given position, past the tutorial a first visit shows.</summary>
+        async Task OpenMap(string position)
+        {
+            await Do("location " + position, "set BottomNavBar.SelectedTabIndex 0", "set BottomNavBar.SelectedTabIndex 2", "wait 1");
+            if (App.Current.ViewModel is FishModeTutorialViewModel)
+                await Do("tap SkipCommand");
+        }
+
+        int Row(string text)
+        {
+            var line = App.Screen().Split('\n').First(l => l.Contains(text) && Regex.IsMatch(l, @"^\s*\[\d+\]"));
+            return int.Parse(Regex.Match(line, @"\[(\d+)\]").Groups[1].Value);
+        }
+
+        [Fact]
+        public async Task G1_WeatherForecast()
+        {
+            await SignUpNewAngler("weather");
+            await OpenToolkitItem("35.05 -85.31", "Name=\"Weather\"");
+
+            var weather = Current<WeatherToolkitViewModel>();
+            Assert.True(weather.HasCurrentConditions);
+            Assert.EndsWith("℉", weather.CurrentWeatherViewModel.AirTemp);
+            Assert.NotEmpty(weather.Hourly);
+        }
+
+        [Fact]
+        public async Task G3_GageFeatureDetailsFromTheMapLayer()
+        {
+            await SignUpNewAngler("gage");
+            await OpenMap("35.05 -85.31");
+            // The map renderer reports a tap on a gage feature of the USGS layer, with the feature's attributes.
+            var feature = new USGSGageLayerItem(new Dictionary<string, object>
+            {
+                ["name"] = "Pine Hollow Outlet", ["org"] = "USGS", ["flow_cfs"] = 8800.0, ["stage_ft"] = 6.1,
+            });
+            await Current<FishMapViewModel>().USGSGageSelectedCommand.ExecuteAsync(feature);
+            await Do("wait 1");
+
+            var details = Current<USGSGageDetailViewModel>();
+            Assert.Equal(("Pine Hollow Outlet", "[USGS]", "8800", "6.1"), (details.Name, details.DataSource, details.FlowCfs, details.HeightInFeet));
+            Assert.Equal("--", details.LastUpdatedText);
+            Assert.True(details.NoGraphImageFound);
+        }
+    }
+}

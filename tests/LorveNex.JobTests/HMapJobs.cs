@@ -1,0 +1,38 @@
+using System.Linq;
+using System.Threading.Tasks;
+using PelraRio.Common.Extensions;
+using PelraRio.Common.Models.Enums;
+using PelraRio.Common.ViewModels.FishMode;
+using PelraRio.Common.ViewModels.Purchasing;
+using Xunit;
+
+namespace LorveNex.JobTests
+{
+    /// <summary>H. The map's base map and overlay layers, behind the subscription check.</summary>
+    public class MapJobs : JobTestBase
+    {
+        [Fact]
+        public async Task H1_PremiumLayersStayLockedWithoutASubscription()
+        {
+            await SignUpNewAngler("layers");
+            await Do("location 35.05 -85.31", "set BottomNavBar.SelectedTabIndex 0", "set BottomNavBar.SelectedTabIndex 2", "wait 1");
+            if (App.Current.ViewModel is FishModeTutorialViewModel)
+                await Do("tap SkipCommand"); // the tutorial a first visit of the map shows
+            await Do("tap MapStyleCommand", "wait 1");
+
+            var layers = Current<MapLayersViewModel>();
+            var historical = layers.MapLayersItems.Single(i => i.MapLayer == MapLayer.Historical);
+            var premium = layers.MapLayersItems.Where(i => i.MapLayer.GetPremiumData().RequiredSubscriptions != MapSubscription.None).ToList();
+            Assert.True(historical.FeatureIsAvailable);
+            Assert.NotEmpty(premium);
+            Assert.All(premium, i => Assert.False(i.FeatureIsAvailable)); // the billing stand-in answers unpaid
+
+            // Tapping a locked layer does not switch it on; the premium upsell opens instead.
+            var locked = premium.First();
+            await layers.MapLayerSelectedCommand.ExecuteAsync(locked);
+            await Do("wait 1");
+            Assert.False(locked.IsSelected);
+            Current<UpsellWebViewViewModel>();
+        }
+    }
+}

@@ -1,0 +1,99 @@
+using System;
+using System.Linq;
+using System.Threading.Tasks;
+using MvvmCross;
+using JalvoTro.Shared;
+using PelraRio;
+using PelraRio.Common;
+using PelraRio.LocalStorage.Models;
+using PelraRio.LocalStorage.Repository;
+using PelraRio.Common.Services.Data;
+using PelraRio.Common.ViewModels;
+using PelraRio.Common.ViewModels.Challenges;
+using PelraRio.Common.ViewModels.Feed;
+using Xunit;
+using ProfileChallengesViewModel = PelraRio.Common.ViewModels.Profile.Challenges.ChallengesViewModel;
+
+namespace LorveNex.JobTests
+{
+    /// <summary>
+    /// J. Challenges and badges (J4 has no test yet). The challenges are the backend stand-in's (data.json): "Spring Bass Run"
+    /// (id 1) runs now, "Winter Trout Trail" (id 2) has ended.
+    /// </summary>
+    public class ChallengeJobs : JobTestBase
+    {
+        const long SpringBassRun = 1;
+
+        [Fact]
+        public async Task J1_AcceptAChallengeSeeTheLeaderboardAndShareIt()
+        {
+            await SignUpNewAngler("challenger");
+            await OpenExplore();
+            var explore = Current<FeedViewModel>().ExploreViewModel;
+            var challenge = Assert.Single(explore.Challenges);
+            Assert.Equal("Spring Bass Run", challenge.Title);
+
+            challenge.ShowChallengeDetailsCommand.Execute(challenge);
+            await Do("wait 0.5", "tap AcceptChallengeCommand");
+            var details = Current<MyChallengeDetailsViewModel>();
+            Assert.Equal(("Challenge Accepted", "0 of 10 Catches"), (details.AcceptButtonText, details.ChallengeProgressViewModel.CountLabelText));
+            Assert.True(Mvx.IoCProvider.Resolve<ChallengeDataService>().GetUserChallengeDetails(SpringBassRun).Success);
+
+            // The leaderboard comes from the server once the participation is uploaded; the screen opened again shows it.
+            for (var i = 0; i < 10 && !Current<MyChallengeDetailsViewModel>().HasSomeFriendProgress; i++)
+            {
+                await Do("back");
+                challenge.ShowChallengeDetailsCommand.Execute(challenge);
+                await Do("wait 1");
+            }
+            Assert.Equal(LoginManager.UserId, Current<MyChallengeDetailsViewModel>().FriendProgress.Single().ProfileImageViewModel.UserId.ToString());
+
+            // "Challenge a Friend" opens the share screen; this angler has no friends to pick yet.
+            await Do("tap ShareChallengeCommand");
+            Assert.True(Current<ShareViewModel>().ShowEmptyState);
+        }
+
+        [Fact]
+        public async Task J2_MyChallengesOnTheProfile()
+        {
+            await SignUpNewAngler("profiled");
+            var service = Mvx.IoCProvider.Resolve<ChallengeDataService>();
+            var accepted = service.Accept(service.GetActiveChallenges().Payload.Single(c => c.Id == SpringBassRun));
+            Assert.True(accepted.Success, accepted.FailureMessage);
+
+            await Do("set BottomNavBar.SelectedTabIndex 4", "tap ShowChallengesCommand");
+
+            var mine = Current<ProfileChallengesViewModel>();
+            Assert.Equal("Spring Bass Run", mine.LiveChallenges.Challenges.Single().Name);
+            Assert.Empty(mine.EndedChallenges.Challenges);
+        }
+
+        [Fact]
+        public async Task J3_AChallengeCompletedPopsUp()
+        {
+            await SignUpNewAngler("completer");
+            var service = Mvx.IoCProvider.Resolve<ChallengeDataService>();
+            Assert.True(service.Accept(service.GetActiveChallenges().Payload.Single(c => c.Id == SpringBassRun)).Success);
+
+            // Ten catches today as the catch screen stores them, then the check it runs once a catch is saved.
+            var now = DateTimeOffset.Now;
+            var waypoints = Mvx.IoCProvider.Resolve<WaypointRepository>();
+            for (var i = 0; i < 10; i++)
+                Assert.True(waypoints.Insert(new Waypoint { WaypointType = WaypointType.Catch, Timestamp = now.Ticks, TimestampDto = now.ToStringWithMs(), Latitude = 35.05m, Longitude = -85.31m }).Success);
+            await service.UpdateInProgressChallenges();
+            await Do("wait 1");
+
+            var popup = Current<UserChallengeDetailsViewModel>();
+            Assert.Equal(("Spring Bass Run", true, 10), (popup.Name, popup.IsCompleted, popup.CurrentCatchCount));
+            await Do("back");
+        }
+
+        async Task OpenExplore()
+        {
+            await Do("set BottomNavBar.SelectedTabIndex 3", "set BottomNavBar.SelectedTabIndex 0");
+            for (var i = 0; i < 50 && Current<FeedViewModel>().ShowSyncBlocker; i++)
+                await Task.Delay(200);
+            await Do("tap ShowExploreTabCommand");
+        }
+    }
+}

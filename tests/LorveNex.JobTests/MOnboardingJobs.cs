@@ -1,0 +1,46 @@
+using System.Linq;
+using System.Threading.Tasks;
+using MvvmCross;
+using PelraRio.Common.ViewModels.FishMode;
+using PelraRio.Common.ViewModels.Gear;
+using Xunit;
+
+namespace LorveNex.JobTests
+{
+    /// <summary>Area M (onboarding).</summary>
+    public class OnboardingJobs : JobTestBase
+    {
+        [Fact]
+        public async Task M1_BrandedProductOnboarding()
+        {
+            await SignUpNewAngler("onboard");
+            await Do("set BottomNavBar.SelectedTabIndex 0", "set BottomNavBar.SelectedTabIndex 1", "tap MyGearCommand", "tap AddGearCommand");
+
+            // Add gear offers a Virtual Rod (the sixth type, below the five the screen lists first); picking it starts that product's onboarding.
+            var types = Current<AddGearTypeViewModel>();
+            await types.GearTypeSelectedCommand.ExecuteAsync(types.GearTypes.Single(t => t.GearType == PelraRio.Common.Models.Enums.GearType.VirtualRod));
+            await Do("wait 1");
+
+            var connect = Current<PelraRio.Common.ViewModels.ProductOnboarding.VirtualRod.VirtualRodConnectViewModel>();
+            Assert.Equal("Let's Get Started!", connect.HeaderText);
+            Assert.Contains(App.Visible, v => v.ViewModel is PelraRio.Common.ViewModels.ProductOnboarding.Base.ProductOnboardingContainerViewModel);
+        }
+
+        [Fact]
+        public async Task M2_FishModeTutorial()
+        {
+            await SignUpNewAngler("tutorial");
+            // As on a fresh install: the tutorial has not been seen on this device.
+            Mvx.IoCProvider.Resolve<PelraRio.IPreferencesProvider>().SavePreferenceBool("FishModeTutorialViewed", false);
+
+            await Do("set BottomNavBar.SelectedTabIndex 0", "set BottomNavBar.SelectedTabIndex 2", "wait 1");
+
+            var tutorial = Current<FishModeTutorialViewModel>();
+            Assert.Equal(1, tutorial.CurrentPage);
+            Assert.Equal(6, tutorial.NumberOfPages);
+            await Do("tap GotItCommand");
+            Assert.DoesNotContain(App.Visible, v => v.ViewModel is FishModeTutorialViewModel);
+            Assert.True(Current<FishMapViewModel>().FishModeTutorialHasBeenViewed);
+        }
+    }
+}

@@ -1,0 +1,47 @@
+using System;
+using System.Linq;
+using System.Threading.Tasks;
+using JalvoTro.Shared.Enums;
+using JalvoTro.Web.Api.Models;
+using MvvmCross;
+using PelraRio.Common.Services.Api;
+using PelraRio.Common.ViewModels;
+using PelraRio.Common.ViewModels.BottomNavBar;
+using Xunit;
+
+namespace LorveNex.JobTests
+{
+    /// <summary>O. Sync: the heartbeat's pulse and the unsynced-data screen.</summary>
+    public class SyncJobs : TripJobTestBase
+    {
+        [Fact]
+        public async Task O1_BackgroundSyncBringsDownATripLoggedElsewhere()
+        {
+            await SignedIn();
+            // The same angler logs a trip on another device.
+            var start = DateTimeOffset.Now.AddDays(-2);
+            var posted = await Mvx.IoCProvider.Resolve<ApiService>().PostTrip(new JalvoTro.Web.Api.Models.Trip.TripModelForCreate
+            {
+                LocationName = "From the other phone", TripStart = start, TripEnd = start.AddHours(2), LastUpdated = DateTimeOffset.Now,
+                Latitude = 35.05m, Longitude = -85.31m, Permissions = Permissions.Private, Participants = new Guid[0], Platform = "iOS",
+            });
+            Assert.True(posted.Success, posted.FailureMessage);
+
+            await Pulse();
+            Assert.NotNull(await Eventually(() => TripData.GetTrips(100, 0).Payload.FirstOrDefault(t => t.Name == "From the other phone")));
+        }
+
+        [Fact]
+        public async Task O2_SeeOrForceUnsyncedData()
+        {
+            await LogTrip("Waiting to sync");
+            await Tab(BottomNavBarTab.Profile);
+            await Do("tap ShowSettingsCommand", "tap ViewUnsyncedDataCommand");
+            var unsynced = Current<UnsyncedDataViewModel>();
+            await Do("tap RefreshDataCommand");
+            await Eventually(() => !unsynced.IsLoadingData && !unsynced.UnsyncedEntities.Any() ? unsynced : null);
+            Assert.Empty(unsynced.UnsyncedEntities.Select(e => e.ToString() + " " + App.Screen()));
+            Assert.NotNull(ServerTrip("Waiting to sync"));
+        }
+    }
+}
