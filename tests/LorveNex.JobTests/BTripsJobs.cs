@@ -96,6 +96,9 @@ namespace LorveNex.JobTests
             await Do("location 35.052 -85.308");
             var trip = Trips.TripId.Value;
             await EndTrip();
+            // A badge the trip earned opens over its details: closed with back.
+            for (var i = 0; i < 2 && !App.Visible.Any(v => v.ViewModel is TripDetailsViewModel); i++)
+                await Do("back");
             return trip;
         }
 

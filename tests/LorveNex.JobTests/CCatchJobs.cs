@@ -42,6 +42,14 @@ namespace LorveNex.JobTests
             return int.Parse(Regex.Match(line, @"\[(\d+)\]").Groups[1].Value);
         }
 
+        /// <summary>Closes the badge pop-up a first catch earns, if it came.</summary>
+        async Task CloseBadge()
+        {
+            await Do("wait 1");
+            if (App.Current.ViewModel is PelraRio.Common.ViewModels.Badges.BadgeEarnedViewModel)
+                await Do("back");
+        }
+
         static int TripId => (int)Mvx.IoCProvider.Resolve<TripService>().TripId;
 
         static PelraRio.Domain.Waypoint[] TripWaypoints(WaypointType type)
@@ -58,6 +66,7 @@ namespace LorveNex.JobTests
             Current<SelectSpeciesViewModel>().ToggleSelectedSpecies(trout); // the row tapped in the species list
             await Do("tap DoneCommand");
             await Do($"tap {Row("Weight:")}.SelectItemCommand", "answer 5.75", "tap SaveCatchCommand");
+            await CloseBadge();
 
             Assert.IsType<FishMapViewModel>(App.Current.ViewModel);
             var caught = Assert.Single(Mvx.IoCProvider.Resolve<ICatchDataService>().GetCatches(TripId).Payload);
@@ -85,6 +94,7 @@ namespace LorveNex.JobTests
             await SignUpNewAngler("editor");
             await StartTrip();
             await Do("tap ShowCatchFishCommand", "tap SaveCatchCommand");
+            await CloseBadge();
             var waypoint = Assert.Single(TripWaypoints(WaypointType.Catch));
             // The map renderer reports a tap on the catch's marker.
             Current<FishMapViewModel>().WaypointDetailsCommand.Execute(new WaypointDetailsCommandParameter(waypoint.Id.Value, WaypointType.Catch,

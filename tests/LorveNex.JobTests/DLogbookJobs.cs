@@ -2,7 +2,9 @@ using System;
 using System.Linq;
 using System.Threading.Tasks;
 using JalvoTro.Shared.Enums;
+using LorveNex.Droid.Mapping.GMaps;
 using MvvmCross;
+using PelraRio.Common.Services.Mapping;
 using PelraRio.Common.Services.Api;
 using PelraRio.Common.ViewModels;
 using PelraRio.Common.ViewModels.BottomNavBar;
@@ -59,11 +61,16 @@ namespace LorveNex.JobTests
         public async Task D3_ReplayATripOnTheFullScreenMap()
         {
             await LogTrip("Replay me");
-            var shown = await Do("tap ShowFullScreenMapCommand true") + await Do("wait 3");
+            await Do("tap ShowFullScreenMapCommand false");
             var replay = Current<FullScreenTripMapViewModel>();
-            // The replay moved the camera along the track, then drew the whole trip again.
-            Assert.Contains("35.052", shown);
-            Assert.False(replay.IsReplaying);
+            var shown = await Do("tap ToggleReplayCommand");
+            // The camera follows the track from the start to the end point.
+            Assert.Contains("MoveCameraInteracion: MvxCoordinates {Latitude=35.05, Longitude=-85.31}", shown);
+            Assert.Contains("MoveCameraInteracion: MvxCoordinates {Latitude=35.052, Longitude=-85.308}", shown);
+            // It stops by itself at the end, the whole trip drawn again.
+            Assert.NotNull(await Eventually(() => replay.IsReplaying ? null : replay));
+            var drawn = ((GMapsServiceDroid)Mvx.IoCProvider.Resolve<IGMapsService>()).GetRectForTrip();
+            Assert.True(drawn.SouthLat <= 35.05 && drawn.NorthLat >= 35.052, $"{drawn.SouthLat}..{drawn.NorthLat}");
             await Do("tap CloseCommand");
         }
 

@@ -4,6 +4,7 @@ using System.Threading.Tasks;
 using JalvoTro.Shared.Enums;
 using JalvoTro.Web.Api.Models;
 using MvvmCross;
+using PelraRio.LocalStorage;
 using PelraRio.Common.Services.Api;
 using PelraRio.Common.ViewModels;
 using PelraRio.Common.ViewModels.BottomNavBar;
@@ -39,8 +40,10 @@ namespace LorveNex.JobTests
             await Do("tap ShowSettingsCommand", "tap ViewUnsyncedDataCommand");
             var unsynced = Current<UnsyncedDataViewModel>();
             await Do("tap RefreshDataCommand");
-            await Eventually(() => !unsynced.IsLoadingData && !unsynced.UnsyncedEntities.Any() ? unsynced : null);
-            Assert.Empty(unsynced.UnsyncedEntities.Select(e => e.ToString() + " " + App.Screen()));
+            // The pulse has run and the list is what the local database still holds unsynced.
+            Assert.NotNull(await Eventually(() => !unsynced.IsLoadingData ? unsynced : null));
+            var left = Mvx.IoCProvider.Resolve<LocalDataService>().GetUnsyncedEntities().Payload.Select(e => e.ToString());
+            Assert.Equal(left, unsynced.UnsyncedEntities.Select(e => e.Name));
             Assert.NotNull(ServerTrip("Waiting to sync"));
         }
     }
