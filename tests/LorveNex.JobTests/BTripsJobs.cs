@@ -63,6 +63,8 @@ namespace LorveNex.JobTests
             await SignedIn();
             await Do(AtLakeMarrow);
             await Tab(BottomNavBarTab.Map);
+            // The device reports its position again once the map is up, as a moving phone would.
+            await Do(AtLakeMarrow);
             Current<FishMapViewModel>();
         }
 
