@@ -1,12 +1,19 @@
+using System.Collections.Generic;
+using System.Linq;
 using System.Threading.Tasks;
+using ApiServer;
 using MvvmCross;
+using MvvmCross.ViewModels;
+using MvvmCross.Views;
+using PelraRio;
 using PelraRio.Common.Services.Data;
+using PelraRio.Common.ViewModels.DeveloperTools;
 using PelraRio.Common.ViewModels.Settings;
 using Xunit;
 
 namespace LorveNex.JobTests
 {
-    public class DeveloperJobs : JobTestBase
+    public class DeveloperJobs : TripJobTestBase
     {
         [Fact]
         public async Task N1_TestingSettingsClearBadges()
@@ -20,6 +27,29 @@ namespace LorveNex.JobTests
 
             Assert.Equal("Badges cleared successfully", DialogMessage());
             Assert.Empty(Mvx.IoCProvider.Resolve<UserBadgeDataService>().GetAllBadges().Payload);
+        }
+
+        [Fact]
+        public async Task N2_RestoreTheDatabaseFromAServerBackup()
+        {
+            await SignedIn();
+            // Support asks for the angler's database: the next pulse uploads it.
+            Server.Users[LoginManager.UserId].User.UploadDbRequestQueued = true;
+            await Pulse();
+            var backup = await Eventually(() => Server.Files.Keys.Where(k => k.Owner == LoginManager.UserId).Select(k => k.Name).FirstOrDefault());
+            Server.Users[LoginManager.UserId].User.UploadDbRequestQueued = false;
+            Assert.EndsWith(".db3", backup);
+            await LogTrip("After the backup");
+            Assert.NotEmpty(TripData.GetTrips(100, 0).Payload);
+
+            // No route to the screen is declared: the request a deep link's route makes, with the backup's name as id.
+            var request = new MvxViewModelInstanceRequest(typeof(RestoreDatabaseViewModel)) { ParameterValues = new Dictionary<string, string> { ["id"] = backup } };
+            request.ViewModelInstance = Mvx.IoCProvider.Resolve<IMvxViewModelLoader>().LoadViewModel(request, null);
+            await Mvx.IoCProvider.Resolve<IMvxViewDispatcher>().ShowViewModel(request);
+            await request.ViewModelInstance.InitializeTask.Task;
+
+            Current<RestoreDatabaseViewModel>();
+            Assert.Empty(TripData.GetTrips(100, 0).Payload);
         }
     }
 }

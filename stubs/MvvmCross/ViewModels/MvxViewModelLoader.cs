@@ -1,6 +1,9 @@
 // Stand-in for MvvmCross (view models): builds a view model through the IoC container and runs its lifecycle
-// (saved state, Prepare, Prepare(parameter), then Initialize as an MvxNotifyTask).
+// (saved state, public Init methods with the request's parameter values, Prepare, Prepare(parameter), then
+// Initialize as an MvxNotifyTask).
 using System;
+using System.Collections.Generic;
+using System.Linq;
 using MvvmCross.Exceptions;
 using MvvmCross.IoC;
 using MvvmCross.Navigation.EventArguments;
@@ -23,7 +26,7 @@ namespace MvvmCross.ViewModels
         public IMvxViewModel LoadViewModel(MvxViewModelRequest request, IMvxBundle savedState = null, IMvxNavigateEventArgs navigationArgs = null)
         {
             var viewModel = Create(request);
-            RunLifecycle(viewModel, savedState, null);
+            RunLifecycle(viewModel, savedState, request.ParameterValues, null);
             return viewModel;
         }
 
@@ -32,7 +35,7 @@ namespace MvvmCross.ViewModels
             var viewModel = Create(request);
             if (!(viewModel is IMvxViewModel<TParameter> withParameter))
                 throw new MvxException($"{viewModel.GetType().FullName} does not take a parameter of type {typeof(TParameter).FullName}");
-            RunLifecycle(viewModel, savedState, () => withParameter.Prepare(param));
+            RunLifecycle(viewModel, savedState, request.ParameterValues, () => withParameter.Prepare(param));
             return viewModel;
         }
 
@@ -50,9 +53,13 @@ namespace MvvmCross.ViewModels
             }
         }
 
-        private static void RunLifecycle(IMvxViewModel viewModel, IMvxBundle savedState, Action prepareWithParameter)
+        private static void RunLifecycle(IMvxViewModel viewModel, IMvxBundle savedState, IDictionary<string, string> parameterValues, Action prepareWithParameter)
         {
             if (savedState != null) viewModel.ReloadState(savedState);
+            // An Init method whose parameters all stand among the values (a route's named groups) is called with them.
+            foreach (var init in viewModel.GetType().GetMethods().Where(m => m.Name == "Init"))
+                if (parameterValues != null && init.GetParameters().All(p => parameterValues.ContainsKey(p.Name)))
+                    init.Invoke(viewModel, init.GetParameters().Select(p => Convert.ChangeType(parameterValues[p.Name], p.ParameterType)).ToArray());
             viewModel.Prepare();
             prepareWithParameter?.Invoke();
             viewModel.InitializeTask = MvxNotifyTask.Create(() => viewModel.Initialize());
