@@ -4,7 +4,9 @@ using System.Text.RegularExpressions;
 using System.Threading.Tasks;
 using MvvmCross;
 using PelraRio.Common.Models.Mapping.EsriLayerItems;
+using PelraRio.Common.ServiceDefinition.Data;
 using PelraRio.Common.ViewModels.FishMode;
+using PelraRio.Common.ViewModels.FishMode.StartTrip;
 using PelraRio.Common.ViewModels.FishMode.Toolkit;
 using Xunit;
 
@@ -45,6 +47,28 @@ namespace LorveNex.JobTests
             Assert.True(weather.HasCurrentConditions);
             Assert.EndsWith("℉", weather.CurrentWeatherViewModel.AirTemp);
             Assert.NotEmpty(weather.Hourly);
+        }
+
+        [Fact]
+        public async Task G2_NearbyWaterGage()
+        {
+            await SignUpNewAngler("water");
+            // No gage chosen yet: the toolkit's Water item opens the list of gages near the device.
+            await OpenToolkitItem("35.20 -85.10", "Name=\"Water\"");
+
+            // The list's cells show what LoadWaterData finds; a tap on one hands its gage to GageSelectedCommand.
+            var selection = Current<NearestWaterSelectionViewModel>();
+            var nearest = (await selection.LoadWaterData()).First();
+            Assert.Equal("Cedar River At Millbrook (1.3 mi)", selection.GetWaterSourceString(nearest));
+            await selection.GageSelectedCommand.ExecuteAsync(new WaterGageData
+            {
+                NameToDisplay = selection.GetWaterSourceString(nearest), StationName = nearest.StationName, SiteNum = nearest.SiteNum,
+            });
+            await Do("wait 1");
+
+            var water = Current<WaterToolkitViewModel>();
+            Assert.Equal(("Cedar River at Millbrook", "1240.0", "3.82", "54.3 ℉"), (water.SelectedGageName, water.WaterFlowValue, water.WaterHeightValue, water.WaterTempValue));
+            Assert.Equal("03566000", Mvx.IoCProvider.Resolve<IUsgsGageService>().CurrentGageNumber);
         }
 
         [Fact]

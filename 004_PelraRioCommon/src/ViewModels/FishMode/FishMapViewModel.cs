@@ -162,9 +162,10 @@ namespace PelraRio.Common.ViewModels.FishMode
 
         public FishMapViewModel(IDevicesService devicesService, IDeviceSpecific deviceSpecific,
             CurrentGearService currentGearService, SubscriptionDataService subscriptionDataService,
-            IAppConfig appConfig, MediaService mediaService, IBadgesService badgesService, PackRepository packRepository, IShareService shareService, Services.Data.Gear.UserGear.UserRigDataService userRigDataService, IMapService mapService)
+            IAppConfig appConfig, MediaService mediaService, IBadgesService badgesService, PackRepository packRepository, IShareService shareService, Services.Data.Gear.UserGear.UserRigDataService userRigDataService, IMapService mapService, IUsgsGageService usgsGageService)
         {
             MapService = mapService;
+            _usgsGageService = usgsGageService;
             _subscriptionDataService = subscriptionDataService;
             _appConfig = appConfig;
             _currentGearService = currentGearService;
