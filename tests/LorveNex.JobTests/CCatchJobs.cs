@@ -1,16 +1,26 @@
 using System;
 using System.Linq;
+using System.Reflection;
 using System.Text.RegularExpressions;
 using System.Threading.Tasks;
 using JalvoTro.Shared;
 using MvvmCross;
 using MvvmCross.Plugin.Location;
 using PelraRio.Common.Models.CommandParameters;
+using PelraRio.Common.Models.Messages;
+using PelraRio.Common.Providers;
 using PelraRio.Common.ServiceDefinition.Data;
+using PelraRio.Common.ServiceDefinition.Devices;
+using PelraRio.Common.ServiceDefinition.Gear;
 using PelraRio.Common.Services.Data;
+using PelraRio.Common.Services.Data.Gear.UserGear;
 using PelraRio.Common.Services.Trips;
 using PelraRio.Common.ViewModels.FishMode;
 using PelraRio.Common.ViewModels.FishMode.CatchFish;
+using PelraRio.Common.ViewModels.Gear;
+using PelraRio.Common.ViewModels.Gear.Tackle;
+using PelraRio.Common.ViewModels.Logbook;
+using PelraRio.Common.ViewModels.Trips;
 using Xunit;
 
 namespace LorveNex.JobTests
@@ -35,10 +45,10 @@ namespace LorveNex.JobTests
             Assert.True(Current<FishMapViewModel>().TripRunning);
         }
 
-        /// <summary>The number the screen gives the row whose text contains the given words.</summary>
-        int Row(string text)
+        /// <summary>The number the screen (or the listing given) gives the row whose text contains the given words.</summary>
+        int Row(string text, string listing = null)
         {
-            var line = App.Screen().Split('\n').First(l => l.Contains(text) && Regex.IsMatch(l, @"^\s*\[\d+\]"));
+            var line = (listing ?? App.Screen()).Split('\n').First(l => l.Contains(text) && Regex.IsMatch(l, @"^\s*\[\d+\]"));
             return int.Parse(Regex.Match(line, @"\[(\d+)\]").Groups[1].Value);
         }
 
@@ -89,6 +99,55 @@ namespace LorveNex.JobTests
         }
 
         [Fact]
+        public async Task C3_ChangeTheGearInUseDuringATrip()
+        {
+            await SignUpNewAngler("changer");
+            // The angler's gear, added on the Gear tab: a rod combo and a lure.
+            await Do("set BottomNavBar.SelectedTabIndex 1", "tap MyGearCommand", "tap AddGearCommand", "screen", "tap GearTypeSelectedCommand #4");
+            await Do("tap ComboNameSelectedCommand", "answer Weekend Combo", "tap SaveCommand");
+            await Do("tap AddGearCommand", "screen", "tap GearTypeSelectedCommand #1");
+            var lure = Current<AddLureViewModel>();
+            lure.SelectedCategory = lure.Categories.Single(c => c.Name == "Crankbait");
+            lure.SelectedBrand = lure.Brands.Single(b => b.Name == "Northfork Tackle");
+            lure.SelectedLure = lure.Lures.Single(l => l.Name == "Shad Crank 2.5");
+            await Do("tap SaveCommand", "back");
+            await StartTrip();
+
+            // The map is in front of the angler, the screen on, and he holds the Bluetooth button down.
+            var screen = (Android.OS.PowerManager)Android.App.Application.Context.GetSystemService(Android.Content.Context.PowerService);
+            var app = (AndroidX.Lifecycle.ProcessLifecycleOwner)AndroidX.Lifecycle.ProcessLifecycleOwner.Get();
+            screen.IsInteractive = true;
+            app.MoveToForeground(true);
+            try
+            {
+                var plugin = Mvx.IoCProvider.Resolve<IDevicesPlugin>();
+                ((Delegate)plugin.GetType().GetField("BullseyeHold", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(plugin))
+                    .DynamicInvoke(plugin, new Device(DeviceType.Flic2, "Bullseye", DeviceStatusMessage.StatusEnum.Connected, "D0:F0:18:00:00:03", "D0:F0:18:00:00:03", "3 V", "1", 3));
+                await Do("wait 1", "tap SelectRodComboCommand", "screen", "screen 1.Items", "tap RodComboSelectedCommand #1");
+                await Do("tap SelectTackleCommand", "screen", "screen 1.Items", "tap TackleItemSelectedCommand #1", "tap SaveCommand");
+                // Each map screen kept on the stack (starting the trip showed the map again) asks in its turn: left unchanged.
+                await CloseBadge();
+                while (App.Current.ViewModel is SelectGearViewModel)
+                {
+                    await Do("back");
+                    await CloseBadge();
+                }
+            }
+            finally
+            {
+                screen.IsInteractive = false;
+                app.MoveToForeground(false);
+            }
+
+            var gear = Mvx.IoCProvider.Resolve<CurrentGearService>();
+            var rig = Mvx.IoCProvider.Resolve<UserRigDataService>().GetUserRigs().Payload.Single();
+            var shad = Mvx.IoCProvider.Resolve<UserLureDataService>().GetAll().Payload.Single();
+            Assert.Equal((rig.Id, shad.Id), (gear.UserRigId, gear.UserLureId));
+            var change = Assert.Single(TripWaypoints(WaypointType.GearChange)).GearSnapshot.AllGear;
+            Assert.Equal(new[] { (rig.Id.Value, "UserRig"), (shad.Id.Value, "UserLure") }, change.Select(g => (g.Id, g.Type)));
+        }
+
+        [Fact]
         public async Task C4_EditACatchFromTheMapAndRefuseBadCoordinates()
         {
             await SignUpNewAngler("editor");
@@ -110,6 +169,32 @@ namespace LorveNex.JobTests
             await Do("tap EditWaypointCommand", "answer 2", "answer 35.2, -85.4");
             var moved = Mvx.IoCProvider.Resolve<WaypointDataService>().GetWaypoint(waypoint.Id.Value).Payload;
             Assert.Equal((35.2m, -85.4m), (moved.Latitude, moved.Longitude));
+        }
+
+        [Fact]
+        public async Task C5_AddACatchToAPastTrip()
+        {
+            await SignUpNewAngler("lateentry");
+            await StartTrip();
+            var trip = TripId;
+            await Do("location 35.052 -85.308", "tap StartStopTripCommand", "answer yes", "answer");
+            // From the Logbook tab, the trip's details, whose Add Waypoint tile opens the trip's map.
+            await Do("set BottomNavBar.SelectedTabIndex 0", "set BottomNavBar.SelectedTabIndex 3", "tap ShowTripsTabCommand");
+            var listed = Current<LogbookViewModel>().TripTabViewModel.TripItemViewModels;
+            for (var i = 0; i < 20 && listed.Count == 0; i++)
+                await Do("wait 0.5");
+            await Do("screen TripTabViewModel.TripItemViewModels", "tap 1.TripSelected", "wait 1");
+            await Do($"tap PhotoSelectedCommand #{Row("Add Waypoint", await Do("screen TripPhotoViewModels"))}");
+            // The map renderer reports a press and hold on the map.
+            Current<FullScreenTripMapViewModel>().AddWaypointCommand.Execute(new MvxCoordinates { Latitude = 35.051, Longitude = -85.309 });
+            await Do("wait 1", $"tap TypeSelectedCommand #{Row("Name=\"Catch\"", await Do("screen WaypointItems"))}");
+            await Do($"tap {Row("Weight:")}.SelectItemCommand", "answer 2.5", "tap SaveCatchCommand", "wait 1");
+            Current<CatchDetailsViewModel>();
+
+            var caught = Assert.Single(Mvx.IoCProvider.Resolve<ICatchDataService>().GetCatches(trip).Payload);
+            Assert.Equal(2.5m, decimal.Parse(caught.Weight, System.Globalization.CultureInfo.InvariantCulture));
+            var waypoint = Mvx.IoCProvider.Resolve<WaypointDataService>().GetWaypoint(caught.WaypointId).Payload;
+            Assert.Equal((trip, 35.051m, -85.309m), (waypoint.TripId, waypoint.Latitude, waypoint.Longitude));
         }
 
         [Fact]

@@ -1,9 +1,11 @@
 // Stand-in for AndroidX.Lifecycle (AndroidX Lifecycle): Lifecycle with its states and the attributes that
 // mark an observer's methods for its events, and ProcessLifecycleOwner, the lifecycle of the whole app.
-// No activity is ever on a screen here, so the app's lifecycle stays initialized (never started) and
-// sends its observers no events; the observers added are kept.
+// No activity is ever on a screen here, so the app's lifecycle stays initialized (never started) until
+// the device's part (a test) brings the app to the front (MoveToForeground); the observers added are
+// kept and hear of that, and of the app leaving the front, through their marked methods.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using Android.Runtime;
 
 namespace AndroidX.Lifecycle
@@ -81,11 +83,24 @@ namespace AndroidX.Lifecycle
 
         public Lifecycle Lifecycle { get; } = new AppLifecycle ();
 
+        /// <summary>The device's part: the user brings the app to the front (true) or leaves it (false).</summary>
+        public void MoveToForeground (bool front) => ((AppLifecycle) Lifecycle).Move (front);
+
         sealed class AppLifecycle : Lifecycle
         {
             readonly List<ILifecycleObserver> observers = new List<ILifecycleObserver> ();
+            State state = State.Initialized;
 
-            public override State CurrentState => State.Initialized;
+            public override State CurrentState => state;
+
+            internal void Move (bool front)
+            {
+                state = front ? State.Started : State.Initialized;
+                var mark = front ? typeof (Event.OnResumeAttribute) : typeof (Event.OnPauseAttribute);
+                foreach (var observer in observers.ToList ())
+                    foreach (var method in observer.GetType ().GetMethods ().Where (m => m.IsDefined (mark, true)))
+                        method.Invoke (observer, null);
+            }
 
             public override void AddObserver (ILifecycleObserver observer) => observers.Add (observer);
 

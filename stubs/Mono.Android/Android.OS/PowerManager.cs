@@ -1,5 +1,5 @@
 // Stand-in for Android.OS.PowerManager (Mono.Android): the device's power state. There is no screen
-// here, so the device is not interactive.
+// here, so the device is not interactive until the device's part (a test) turns its screen on.
 using Android.Runtime;
 
 namespace Android.OS
@@ -13,6 +13,6 @@ namespace Android.OS
         {
         }
 
-        public bool IsInteractive => false;
+        public bool IsInteractive { get; set; }
     }
 }
