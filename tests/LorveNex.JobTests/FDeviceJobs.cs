@@ -8,10 +8,16 @@ using PelraRio.Common.ServiceDefinition.Devices;
 using PelraRio.Common.Services.Data;
 using System.Text.RegularExpressions;
 using System.Threading.Tasks;
+using IO.Telrivo.Poiclib;
+using Java.Interop;
+using LorveNex.Droid.Bluetooth;
 using MvvmCross;
 using PelraRio.Common.Services.Trips;
 using PelraRio.Common.ViewModels.FishMode;
 using PelraRio.Common.ViewModels.FishMode.Toolkit;
+using PelraRio.Common.ViewModels.ProductOnboarding.Bullseye;
+using PelraRio.Common.Services.Data.Gear.UserGear;
+using PelraRio.LocalStorage.Repository.Gear.UserGear;
 using Xunit;
 
 namespace LorveNex.JobTests
@@ -23,6 +29,9 @@ namespace LorveNex.JobTests
         {
             if (Mvx.IoCProvider.Resolve<TripService>().TripRunning)
                 Mvx.IoCProvider.Resolve<TripService>().StopTrip(null, false);
+            // The buttons a test paired are gone with it (the library knows none), so the next angler's list starts empty.
+            Paired.Clear();
+            JavaSide.Answer(FlicManager.Manager, "getKnownButtons", Paired);
         }
 
         /// <summary>The device reports an event through the head's plugin, as its library's callback does.</summary>
@@ -33,6 +42,24 @@ namespace LorveNex.JobTests
             Assert.NotNull(handler);
             handler.DynamicInvoke(plugin, argument);
         }
+
+        /// <summary>
+        /// The button library's part once a held button has paired: it lists the button among its
+        /// known ones and calls the callback the app's scan wizard was started with.
+        /// </summary>
+        static void ButtonPairs(string address)
+        {
+            var button = JavaSide.New<FlicButton>();
+            JavaSide.Answer(button, "getBdAddr", address);
+            JavaSide.Answer(button, "getName", "F023" + address.Replace(":", "").Substring(6));
+            JavaSide.Answer(button, "getConnectionState", FlicButton.StateConnected);
+            Paired.Add(button);
+            JavaSide.Answer(FlicManager.Manager, "getKnownButtons", Paired);
+            var callback = (FlicScanWizard.Callback)typeof(BullseyeDroid).GetField("_scanWizard", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(BullseyeDroid.Instance);
+            callback.OnCompleted(FlicManager.Manager.ScanWizard, button);
+        }
+
+        static readonly System.Collections.Generic.List<FlicButton> Paired = new System.Collections.Generic.List<FlicButton>();
 
         async Task OpenMap(bool startTrip)
         {
@@ -68,6 +95,53 @@ namespace LorveNex.JobTests
             await Do($"tap {Row("Name=\"Devices\"")}.Command", "wait 1");
             Assert.Equal("Devices", Current<DevicesViewModel>().Title);
             await Do("tap DevicesViewModel.CloseCommand"); // leaving the list ends pairing mode
+        }
+
+        [Fact]
+        public async Task F2_PairAButton()
+        {
+            await SignUpNewAngler("pairing");
+            await OpenMap(startTrip: false);
+            await OpenDevices();
+            await Do("tap ConnectBullseyeCommand");
+            var adding = Current<AddFlicViewModel>();
+            Assert.Equal("Searching...", adding.Header);
+
+            ButtonPairs("D0:F0:18:00:10:01");
+            await Do("wait 1");
+            Assert.Equal("Connected!", adding.Header);
+            Assert.Equal("Your Bullseye is now paired.\nNow learn how to gain insight on the water.", Current<BullseyePairedViewModel>().DetailsText);
+            await Do("tap CloseCommand", "tap ButtonPressedCommand", "wait 1");
+            var listed = Current<DevicesViewModel>().Devices.Single(d => d.Device.MacAddress == "D0:F0:18:00:10:01").Device;
+            Assert.Equal(ConnectedDeviceTypeEnum.Bullseye, listed.ConnectedDeviceType);
+            await Do("tap DevicesViewModel.CloseCommand");
+        }
+
+        [Fact]
+        public async Task F4_ManageAPairedButton()
+        {
+            const string address = "D0:F0:18:00:10:02";
+            await SignUpNewAngler("buttonowner");
+            await OpenMap(startTrip: false);
+            await OpenDevices();
+            await Do("tap ConnectBullseyeCommand");
+            ButtonPairs(address);
+            await Do("wait 1");
+            if (App.Current.ViewModel is BullseyePairedViewModel)
+                await Do("tap CloseCommand"); // the page a first button shows
+            await Do("tap ButtonPressedCommand", "wait 1");
+            var row = Current<DevicesViewModel>().Devices.ToList().FindIndex(d => d.Device.MacAddress == address) + 1;
+            await Do("screen Devices", $"tap ShowDeviceDetailsCommand #{row}");
+            var details = Current<BullseyeDetailsViewModel>();
+
+            await Do("screen DeviceDetails", "tap ItemSelectedCommand #2", "answer Skiff Button"); // the Name row
+            Assert.Equal("Skiff Button", details.DeviceDetails.Single(r => r.FieldName == "Name").FieldValue);
+            var gear = Mvx.IoCProvider.Resolve<UserGearRepository>().GetByDeviceId(address).Payload;
+            Assert.Equal("Skiff Button", Mvx.IoCProvider.Resolve<UserConnectedTechDataService>().Get((int)gear.Id).Payload.CustomModel);
+
+            await Do("tap ForgetDevice");
+            Current<DevicesViewModel>();
+            await Do("tap DevicesViewModel.CloseCommand");
         }
 
         [Fact]

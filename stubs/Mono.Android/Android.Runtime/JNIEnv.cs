@@ -1,6 +1,7 @@
 // Stand-in for Android.Runtime's JNI plumbing (JNIEnv, JNINativeWrapper, JniHandleOwnership,
 // IJavaObject, XAPeerMembers). There is no Java VM here: no Java string, array or object is made,
-// every handle is the null reference, and reading one back gives null.
+// every handle is the null reference, and reading one back gives null (a string a test's Java side
+// answered with reads back as that string; see Java.Interop's JavaSide).
 using System;
 using Java.Interop;
 
@@ -21,7 +22,7 @@ namespace Android.Runtime
     {
         public static IntPtr NewString (string text) => IntPtr.Zero;
 
-        public static string GetString (IntPtr value, JniHandleOwnership transfer) => null;
+        public static string GetString (IntPtr value, JniHandleOwnership transfer) => JavaObjects.Get (value) as string;
 
         public static Array GetArray (IntPtr array_ptr, JniHandleOwnership transfer, Type element_type) => null;
 

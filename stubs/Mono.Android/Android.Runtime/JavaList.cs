@@ -1,6 +1,7 @@
 // Stand-in for Android.Runtime.JavaList and JavaList<T> (Mono.Android): a java.util.List seen from C#.
-// No Java list exists here: the null reference gives null, as a null java.util.List does; the empty
-// list a call hands back (see Java.Interop's JniPeerMembers) gives an empty list.
+// No Java list exists here: the null reference gives null, as a null java.util.List does; a list a
+// call hands back (see Java.Interop's JniPeerMembers: empty, or what a test's Java side answered)
+// gives its items.
 using System;
 using System.Collections.Generic;
 
@@ -18,6 +19,6 @@ namespace Android.Runtime
     public class JavaList<T> : Java.Lang.Object
     {
         public static IList<T> FromJniHandle (IntPtr handle, JniHandleOwnership transfer)
-            => Java.Interop.JavaObjects.Get (handle) == null ? null : new System.Collections.Generic.List<T> ();
+            => Java.Interop.JavaObjects.Get (handle) is System.Collections.IEnumerable items ? System.Linq.Enumerable.ToList (System.Linq.Enumerable.Cast<T> (items)) : null;
     }
 }

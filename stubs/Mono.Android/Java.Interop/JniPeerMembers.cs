@@ -2,11 +2,14 @@
 // JniStaticMethods), which binding code uses to find its Java class and call its Java methods.
 // There is no Java VM here: no class is looked up (every class reference is the null reference),
 // and no Java method runs. A call that needs a value gets the JNI default (0, false, the null
-// reference), which means "no answer"; nothing here plays a device. Two answers are kept, as a
+// reference), which means "no answer"; nothing here plays a device. Three answers are kept, as a
 // library with nothing attached gives them: a class's static accessor of its own instance (a
-// manager's getManager or initAndGetInstance) hands back that one instance, and a method that
-// returns a java.util.List hands back an empty list.
+// manager's getManager or initAndGetInstance) hands back that one instance, an object's getter of
+// a part of its own library (a manager's getScanWizard) hands back that one part, and a method that
+// returns a java.util.List hands back an empty list. A library's Java half is absent, so a test may
+// play it (JavaSide): make one of its objects and say what a method of an object answers.
 using System;
+using System.Linq;
 
 namespace Java.Interop
 {
@@ -16,21 +19,23 @@ namespace Java.Interop
         {
             ManagedPeerType = managedPeerType;
             StaticMethods = new JniStaticMethods (jniPeerTypeName, managedPeerType);
+            InstanceMethods = new JniInstanceMethods (jniPeerTypeName);
         }
 
         public JniType JniPeerType { get; } = new JniType ();
 
         public Type ManagedPeerType { get; }
 
-        public JniInstanceMethods InstanceMethods { get; } = new JniInstanceMethods ();
+        public JniInstanceMethods InstanceMethods { get; }
 
         public JniStaticMethods StaticMethods { get; }
     }
 
-    /// <summary>The Java objects handed out here, by handle: a class's own instance and empty lists.</summary>
+    /// <summary>The Java objects handed out here, by handle: a class's own instance and parts, lists, and what a test made.</summary>
     static class JavaObjects
     {
         static readonly System.Collections.Generic.Dictionary<IntPtr, object> objects = new System.Collections.Generic.Dictionary<IntPtr, object> ();
+        static readonly System.Collections.Generic.Dictionary<(IntPtr, string), JniObjectReference> parts = new System.Collections.Generic.Dictionary<(IntPtr, string), JniObjectReference> ();
         static long last;
 
         public static JniObjectReference Add (Func<IntPtr, object> create)
@@ -48,14 +53,64 @@ namespace Java.Interop
                 return objects.TryGetValue (handle, out var value) ? value : null;
         }
 
-        /// <summary>A method that returns a java.util.List answers an empty one.</summary>
-        public static JniObjectReference Result (string encodedMember)
-            => encodedMember.EndsWith (")Ljava/util/List;") ? Add (handle => new EmptyList ()) : default;
+        /// <summary>A peer of the Java class, made as the binding makes peers.</summary>
+        public static JniObjectReference AddPeer (Type managedType)
+            => Add (handle => Activator.CreateInstance (managedType, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic,
+                null, new object [] { handle, Android.Runtime.JniHandleOwnership.DoNotTransfer }, null));
+
+        /// <summary>
+        /// What a test said the method answers; else a getter of a part of the object's own library
+        /// hands back that one part; else a method that returns a java.util.List answers an empty one.
+        /// </summary>
+        public static JniObjectReference Result (string jniTypeName, string encodedMember, IJavaPeerable self)
+        {
+            var handle = (self as Android.Runtime.IJavaObject)?.Handle ?? IntPtr.Zero;
+            if (JavaSide.TryAnswer (handle, encodedMember, out var answer))
+                return answer is JniObjectReference reference ? reference : default;
+            var returned = encodedMember.Substring (encodedMember.IndexOf (')') + 1);
+            var package = jniTypeName.Substring (0, jniTypeName.LastIndexOf ('/') + 1);
+            if (handle != IntPtr.Zero && encodedMember.StartsWith ("get") && encodedMember.Contains (".()L" + package) && BoundType (returned.Substring (1, returned.Length - 2)) is Type part)
+                lock (parts)
+                    return parts.TryGetValue ((handle, encodedMember), out var made) ? made : parts [(handle, encodedMember)] = AddPeer (part);
+            return returned == "Ljava/util/List;" ? Add (h => new System.Collections.Generic.List<object> ()) : default;
+        }
+
+        /// <summary>The managed type bound to a Java class (its Register name).</summary>
+        static Type BoundType (string jniTypeName)
+            => AppDomain.CurrentDomain.GetAssemblies ().SelectMany (a => { try { return a.GetTypes (); } catch (System.Reflection.ReflectionTypeLoadException e) { return e.Types.Where (t => t != null).ToArray (); } })
+                .FirstOrDefault (t => !t.IsAbstract && t.GetCustomAttributes (typeof (Android.Runtime.RegisterAttribute), false).Cast<Android.Runtime.RegisterAttribute> ().Any (r => r.Name == jniTypeName));
     }
 
-    /// <summary>An empty java.util.List handed back by a call.</summary>
-    sealed class EmptyList
+    /// <summary>
+    /// A library's Java half, played by a test (there is none here): the test makes one of the
+    /// library's objects and says what a method of an object answers (a string, an int, an object or
+    /// a list of objects), as the library would once its device did something. Nothing answers
+    /// unless a test said so.
+    /// </summary>
+    public static class JavaSide
     {
+        static readonly System.Collections.Generic.Dictionary<(IntPtr, string), object> answers = new System.Collections.Generic.Dictionary<(IntPtr, string), object> ();
+
+        /// <summary>A new object of the library's Java class, seen through its binding.</summary>
+        public static T New<T> () where T : Java.Lang.Object
+            => (T) JavaObjects.Get (JavaObjects.AddPeer (typeof (T)).Handle);
+
+        /// <summary>From now on the object's Java method (by name) answers the value.</summary>
+        public static void Answer (Java.Lang.Object self, string javaMethod, object value)
+        {
+            object answer = value is int || value == null ? value
+                : value is Java.Lang.Object peer ? new JniObjectReference (peer.Handle)
+                : JavaObjects.Add (handle => value is string ? value : ((System.Collections.IEnumerable) value).Cast<object> ().ToList ());
+            lock (answers)
+                answers [(self.Handle, javaMethod)] = answer;
+        }
+
+        internal static bool TryAnswer (IntPtr handle, string encodedMember, out object answer)
+        {
+            answer = null;
+            lock (answers)
+                return handle != IntPtr.Zero && answers.TryGetValue ((handle, encodedMember.Substring (0, encodedMember.IndexOf ('.'))), out answer);
+        }
     }
 
     public sealed class JniType
@@ -66,6 +121,13 @@ namespace Java.Interop
 
     public sealed class JniInstanceMethods
     {
+        readonly string jniTypeName;
+
+        internal JniInstanceMethods (string jniTypeName)
+        {
+            this.jniTypeName = jniTypeName;
+        }
+
         /// <summary>No Java object is created: the reference handed back is the null reference.</summary>
         public JniObjectReference StartCreateInstance (string constructorSignature, Type declaringType, JniArgumentValues parameters) => default;
 
@@ -85,13 +147,14 @@ namespace Java.Interop
 
         public bool InvokeNonvirtualBooleanMethod (string encodedMember, IJavaPeerable self, JniArgumentValues parameters) => false;
 
-        public int InvokeNonvirtualInt32Method (string encodedMember, IJavaPeerable self, JniArgumentValues parameters) => 0;
+        public int InvokeNonvirtualInt32Method (string encodedMember, IJavaPeerable self, JniArgumentValues parameters)
+            => JavaSide.TryAnswer ((self as Android.Runtime.IJavaObject)?.Handle ?? IntPtr.Zero, encodedMember, out var answer) && answer is int value ? value : 0;
 
         public long InvokeNonvirtualInt64Method (string encodedMember, IJavaPeerable self, JniArgumentValues parameters) => 0;
 
         public float InvokeNonvirtualSingleMethod (string encodedMember, IJavaPeerable self, JniArgumentValues parameters) => 0;
 
-        public JniObjectReference InvokeNonvirtualObjectMethod (string encodedMember, IJavaPeerable self, JniArgumentValues parameters) => JavaObjects.Result (encodedMember);
+        public JniObjectReference InvokeNonvirtualObjectMethod (string encodedMember, IJavaPeerable self, JniArgumentValues parameters) => JavaObjects.Result (jniTypeName, encodedMember, self);
     }
 
     public sealed class JniStaticMethods
@@ -114,11 +177,10 @@ namespace Java.Interop
         public JniObjectReference InvokeObjectMethod (string encodedMember, JniArgumentValues parameters)
         {
             if (!encodedMember.EndsWith (")L" + jniTypeName + ";"))
-                return JavaObjects.Result (encodedMember);
+                return JavaObjects.Result (jniTypeName, encodedMember, null);
             lock (this)
                 if (instance.Handle == IntPtr.Zero)
-                    instance = JavaObjects.Add (handle => Activator.CreateInstance (managedType, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic,
-                        null, new object [] { handle, Android.Runtime.JniHandleOwnership.DoNotTransfer }, null));
+                    instance = JavaObjects.AddPeer (managedType);
             return instance;
         }
     }
