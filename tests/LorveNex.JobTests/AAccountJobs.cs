@@ -102,6 +102,7 @@ namespace LorveNex.JobTests
             Assert.True(LoginManager.UserIsLoggedIn);
 
             await Do("set BottomNavBar.SelectedTabIndex 2", "tap StartStopTripCommand", "answer yes", "answer");
+            await CloseBadge(); // the first trip's badge
             await Do("set BottomNavBar.SelectedTabIndex 4", "tap SettingsCommand");
             await TapRow("Sign Out");
 

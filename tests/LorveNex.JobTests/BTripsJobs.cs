@@ -51,6 +51,7 @@ namespace LorveNex.JobTests
         protected async Task Tab(BottomNavBarTab tab)
         {
             // From a screen over the tabs (left by a job that failed), back to them.
+            await CloseBadge(0);
             for (var i = 0; i < 4 && !App.Visible.Any(v => v.ViewModel is BottomNavBarViewModel); i++)
                 await Do("back");
             if ((int)App.Value("BottomNavBar.SelectedTabIndex") == (int)tab)
@@ -88,6 +89,7 @@ namespace LorveNex.JobTests
         {
             await Do("tap StartStopTripCommand", "answer yes", "answer");
             Assert.False(Trips.TripRunning);
+            await CloseBadge(); // the badge a first trip earns
         }
 
         /// <summary>A trip from start to end on the map, shown afterwards in its details.</summary>
@@ -98,9 +100,6 @@ namespace LorveNex.JobTests
             await Do("location 35.052 -85.308");
             var trip = Trips.TripId.Value;
             await EndTrip();
-            // A badge the trip earned opens over its details: closed with back.
-            for (var i = 0; i < 2 && !App.Visible.Any(v => v.ViewModel is TripDetailsViewModel); i++)
-                await Do("back");
             return trip;
         }
 
@@ -141,7 +140,8 @@ namespace LorveNex.JobTests
                 Assert.Equal(-85.30, map.PositionObserved.Coordinates.Longitude);
                 Assert.Equal(new[] { 35.05m, 35.06m }, map.TripPath.Select(p => p.Latitude));
                 // What the map draws: the track and the trip's start waypoint, framed together.
-                var drawn = await Eventually(() => ((GMapsServiceDroid)Mvx.IoCProvider.Resolve<IGMapsService>()).GetRectForTrip());
+                // Read from this thread while the map may be redrawing its waypoint layer: a torn read is read again.
+                var drawn = await Eventually(() => { try { return ((GMapsServiceDroid)Mvx.IoCProvider.Resolve<IGMapsService>()).GetRectForTrip(); } catch (NullReferenceException) { return null; } });
                 Assert.True(drawn.SouthLat <= 35.05 && drawn.NorthLat >= 35.06, $"{drawn.SouthLat}..{drawn.NorthLat}");
             }
             finally
@@ -231,6 +231,7 @@ namespace LorveNex.JobTests
             var shown = await Do("tap StartStopTripCommand");
             Assert.Contains("Are you sure you want to end the current trip?", shown);
             await Do("answer yes", "answer");
+            await CloseBadge();
 
             Assert.False(Trips.TripRunning);
             var details = Current<TripDetailsViewModel>();

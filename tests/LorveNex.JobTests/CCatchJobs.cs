@@ -42,14 +42,6 @@ namespace LorveNex.JobTests
             return int.Parse(Regex.Match(line, @"\[(\d+)\]").Groups[1].Value);
         }
 
-        /// <summary>Closes the badge pop-up a first catch earns, if it came.</summary>
-        async Task CloseBadge()
-        {
-            await Do("wait 1");
-            if (App.Current.ViewModel is PelraRio.Common.ViewModels.Badges.BadgeEarnedViewModel)
-                await Do("back");
-        }
-
         static int TripId => (int)Mvx.IoCProvider.Resolve<TripService>().TripId;
 
         static PelraRio.Domain.Waypoint[] TripWaypoints(WaypointType type)

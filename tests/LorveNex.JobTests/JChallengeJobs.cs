@@ -9,7 +9,11 @@ using PelraRio.LocalStorage.Models;
 using PelraRio.LocalStorage.Repository;
 using PelraRio.Common.Services.Data;
 using PelraRio.Common.ViewModels;
+using PelraRio.Common.ViewModels.Badges;
 using PelraRio.Common.ViewModels.Challenges;
+using PelraRio.Common.ViewModels.FishMode;
+using PelraRio.Common.ViewModels.Profile.Badges;
+using JalvoTro.Shared.Badges;
 using PelraRio.Common.ViewModels.Feed;
 using Xunit;
 using ProfileChallengesViewModel = PelraRio.Common.ViewModels.Profile.Challenges.ChallengesViewModel;
@@ -17,7 +21,7 @@ using ProfileChallengesViewModel = PelraRio.Common.ViewModels.Profile.Challenges
 namespace LorveNex.JobTests
 {
     /// <summary>
-    /// J. Challenges and badges (J4 has no test yet). The challenges are the backend stand-in's (data.json): "Spring Bass Run"
+    /// J. Challenges and badges. The challenges are the backend stand-in's (data.json): "Spring Bass Run"
     /// (id 1) runs now, "Winter Trout Trail" (id 2) has ended.
     /// </summary>
     public class ChallengeJobs : JobTestBase
@@ -85,7 +89,44 @@ namespace LorveNex.JobTests
 
             var popup = Current<UserChallengeDetailsViewModel>();
             Assert.Equal(("Spring Bass Run", true, 10), (popup.Name, popup.IsCompleted, popup.CurrentCatchCount));
-            await Do("back");
+            await Do("tap UserChallengeDetailsViewModel.CloseCommand"); // its Close button
+            Assert.DoesNotContain(App.Visible, v => v.ViewModel is UserChallengeDetailsViewModel);
+        }
+
+        [Fact]
+        public async Task J4_EarnBadgesAndBrowseThemByBrand()
+        {
+            await SignUpNewAngler("badger");
+            await Do("location 35.05 -85.31", "set BottomNavBar.SelectedTabIndex 2", "wait 1");
+            if (App.Current.ViewModel is FishModeTutorialViewModel)
+                await Do("tap SkipCommand");
+
+            // A first catch, then the end of the first trip: each check earns a badge that pops up; its button reads Close.
+            await Do("tap StartStopTripCommand", "tap SaveTripCommand", "tap ShowCatchFishCommand", "tap SaveCatchCommand");
+            Assert.Equal(("Beginner's Luck", "Logged 1 catch with Zaldevan!"), await Earned());
+            await Do("tap NextCommand");
+            await Do("tap StartStopTripCommand", "answer yes", "answer");
+            Assert.Equal(("Just Gettin' Started", "Tracked 1 trip with Zaldevan!"), await Earned());
+            await Do("tap NextCommand");
+            Assert.DoesNotContain(App.Visible, v => v.ViewModel is BadgeEarnedViewModel);
+            var stored = Mvx.IoCProvider.Resolve<UserBadgeDataService>().GetAllMaxBadges().Payload;
+            Assert.Equal(new[] { (BadgeType.TotalCatches, 1), (BadgeType.TotalTrips, 1) }, stored.Select(b => (b.Type, b.Level)).OrderBy(b => b));
+
+            // Profile → Badges lists them by brand; View All opens the brand's badges.
+            await Do("set BottomNavBar.SelectedTabIndex 4", "tap ShowBadgesCommand");
+            Assert.Equal("Zaldevan", Current<UserBadgesViewModel>().BadgeGroupItemViewModels.Single().Brand.Name);
+            await Do("tap 1.ShowAllCommand");
+            var brand = Current<BrandBadgesEarnedViewModel>();
+            Assert.Equal(("ZALDEVAN Badges", 2), (brand.Title, brand.UserBadgeViewModel.Count));
+        }
+
+        /// <summary>The badge the pop-up shows (it comes once the checks, run in the background, are done).</summary>
+        async Task<(string, string)> Earned()
+        {
+            for (var i = 0; i < 50 && !App.Visible.Any(v => v.ViewModel is BadgeEarnedViewModel); i++)
+                await Task.Delay(100);
+            var badge = Current<BadgeEarnedViewModel>().BadgeItems.Single();
+            return (badge.BadgeName, badge.BadgeDescription);
         }
 
         async Task OpenExplore()

@@ -5,6 +5,8 @@ using ApiServer;
 using LorveNex.Droid;
 using LorveNex.Example;
 using PelraRio.Common.ViewModels;
+using PelraRio.Common.ViewModels.Badges;
+using PelraRio.Common.ViewModels.Challenges;
 using PelraRio.Common.ViewModels.BottomNavBar;
 using PelraRio.Common.ViewModels.ListItems;
 using Xunit;
@@ -77,11 +79,35 @@ namespace LorveNex.JobTests
             return Do("screen ItemViewModels", $"tap ItemSelectedCommand #{rows.FindIndex(r => r.Title == title) + 1}");
         }
 
-        /// <summary>Closes the what's-new page the main screen opens once per user and version.</summary>
+        /// <summary>
+        /// Closes the what's-new page the main screen opens once per user and version (once the server has
+        /// answered, which may be after the main screen has settled).
+        /// </summary>
         protected async Task DismissWhatsNew()
         {
+            for (var i = 0; i < 50 && !(App.Current?.ViewModel is EmbeddedWebViewViewModel); i++)
+                await Task.Delay(100);
             if (App.Current?.ViewModel is EmbeddedWebViewViewModel)
                 await Do("back");
+        }
+
+        /// <summary>
+        /// Closes the pop-ups the app queues one after another (earned badges, a completed challenge) with their
+        /// Close button (CloseCommand), waiting up to the given seconds for one to come. The head closes them so
+        /// only: the system back button finishes the pop-up's activity, and the queue waits for a close forever.
+        /// </summary>
+        protected async Task CloseBadge(double seconds = 1)
+        {
+            for (var until = DateTime.UtcNow.AddSeconds(seconds); ;)
+                if (App.Visible.Select(v => v.ViewModel).FirstOrDefault(vm => vm is BadgeEarnedViewModel || vm is UserChallengeDetailsViewModel) is object popup)
+                {
+                    await Do($"tap {popup.GetType().Name}.CloseCommand");
+                    until = DateTime.UtcNow.AddSeconds(0.5); // the next one follows
+                }
+                else if (DateTime.UtcNow < until)
+                    await Task.Delay(100);
+                else
+                    return;
         }
 
         /// <summary>The message of the newest open dialog (acknowledgement or prompt).</summary>
@@ -95,11 +121,18 @@ namespace LorveNex.JobTests
         protected async Task SignOut()
         {
             if (App != null && PelraRio.LoginManager.UserIsLoggedIn)
+            {
+                await CloseBadge(); // one the last job earned may be on its way
                 await Do("tap LogoutCommand");
+            }
             while (App.Dialogs.Count > 0)
                 await Do("answer");
             for (var i = 0; i < 5 && !(App.Current?.ViewModel is InitialLoginViewModel); i++)
-                await Do("back");
+            {
+                await CloseBadge(0);
+                if (!(App.Current?.ViewModel is InitialLoginViewModel))
+                    await Do("back");
+            }
             Current<InitialLoginViewModel>();
         }
     }
