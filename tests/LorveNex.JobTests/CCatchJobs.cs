@@ -42,6 +42,7 @@ namespace LorveNex.JobTests
             if (App.Current.ViewModel is FishModeTutorialViewModel)
                 await Do("tap SkipCommand"); // the tutorial a first visit of the map shows
             await Do("tap StartStopTripCommand", "tap SaveTripCommand");
+            await CloseBadge(); // a trip started with gear may earn one
             Assert.True(Current<FishMapViewModel>().TripRunning);
         }
 
@@ -170,6 +171,7 @@ namespace LorveNex.JobTests
             await StartTrip();
             var trip = TripId;
             await Do("location 35.052 -85.308", "tap StartStopTripCommand", "answer yes", "answer");
+            await CloseBadge(); // the badge a first trip earns
             // From the Logbook tab, the trip's details, whose Add Waypoint tile opens the trip's map.
             await Do("set BottomNavBar.SelectedTabIndex 0", "set BottomNavBar.SelectedTabIndex 3", "tap ShowTripsTabCommand");
             var listed = Current<LogbookViewModel>().TripTabViewModel.TripItemViewModels;
