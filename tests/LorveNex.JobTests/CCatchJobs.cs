@@ -138,6 +138,9 @@ namespace LorveNex.JobTests
             Assert.Equal((rig.Id, shad.Id), (gear.UserRigId, gear.UserLureId));
             var change = Assert.Single(TripWaypoints(WaypointType.GearChange)).GearSnapshot.AllGear;
             Assert.Equal(new[] { (rig.Id.Value, "UserRig"), (shad.Id.Value, "UserLure") }, change.Select(g => (g.Id, g.Type)));
+            // Ending the trip on the map puts the gear away (the next angler's trips start without it).
+            await Do("tap StartStopTripCommand", "answer yes", "answer");
+            await CloseBadge();
         }
 
         [Fact]
@@ -183,7 +186,7 @@ namespace LorveNex.JobTests
             Current<FullScreenTripMapViewModel>().AddWaypointCommand.Execute(new MvxCoordinates { Latitude = 35.051, Longitude = -85.309 });
             await Do("wait 1", $"tap TypeSelectedCommand #{Row("Name=\"Catch\"", await Do("screen WaypointItems"))}");
             await Do($"tap {Row("Weight:")}.SelectItemCommand", "answer 2.5", "tap SaveCatchCommand", "wait 1");
-            Current<CatchDetailsViewModel>();
+            await CloseBadge(); // the badge a first catch earns
 
             var caught = Assert.Single(Mvx.IoCProvider.Resolve<ICatchDataService>().GetCatches(trip).Payload);
             Assert.Equal(2.5m, decimal.Parse(caught.Weight, System.Globalization.CultureInfo.InvariantCulture));

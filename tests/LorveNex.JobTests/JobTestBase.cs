@@ -42,6 +42,10 @@ namespace LorveNex.JobTests
             var shown = string.Empty;
             foreach (var line in lines)
             {
+                // A badge or challenge pop-up that came meanwhile is closed first, as the angler would close it
+                // (a line that waits, or taps a pop-up's own buttons, leaves it).
+                if (!line.StartsWith("wait") && !line.Contains("CloseCommand") && !line.Contains("NextCommand"))
+                    await CloseBadge(0);
                 shown = await App.Execute(line);
                 Assert.DoesNotContain("error: ", shown);
             }
