@@ -102,7 +102,7 @@ namespace LorveNex.JobTests
                 await Do("tap SkipCommand");
 
             // A first catch, then the end of the first trip: each check earns a badge that pops up; its button reads Close.
-            await Do("tap StartStopTripCommand", "tap SaveTripCommand", "tap ShowCatchFishCommand", "tap SaveCatchCommand");
+            await Do("tap StartStopTripCommand", "tap SaveTripCommand", "wait 1", "tap ShowCatchFishCommand", "tap SaveCatchCommand");
             Assert.Equal(("Beginner's Luck", "Logged 1 catch with Zaldevan!"), await Earned());
             await Do("tap NextCommand");
             await Do("tap StartStopTripCommand", "answer yes", "answer");

@@ -126,6 +126,10 @@ namespace LorveNex.JobTests
         {
             if (App != null && PelraRio.LoginManager.UserIsLoggedIn)
             {
+                // A trip a failed job left running is stopped (the app refuses to sign out during one).
+                var trips = MvvmCross.Mvx.IoCProvider.Resolve<PelraRio.Common.Services.Trips.TripService>();
+                if (trips.TripRunning)
+                    trips.StopTrip(null, false);
                 await CloseBadge(); // one the last job earned may be on its way
                 await Do("tap LogoutCommand");
             }
