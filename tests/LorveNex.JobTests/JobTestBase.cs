@@ -70,6 +70,14 @@ namespace LorveNex.JobTests
             await Do("tap CommandToRegister", $"set Email {email}", $"set Password {Password}", $"set ConfirmPassword {Password}",
                 "tap CommandToContinue", $"set Firstname {name}", "set Lastname Angler", $"set UserHandle {name}{tag}", "tap SaveCommand");
             await DismissWhatsNew();
+            // The main screen shows its bar and the what's-new page from two handlers of its own, in either order
+            // and later on a busy machine: tried again until the bar is there.
+            for (var i = 0; i < 20 && (await App.Execute("set BottomNavBar.SelectedTabIndex 0")).Contains("error: "); i++)
+            {
+                await Task.Delay(500);
+                if (App.Current?.ViewModel is EmbeddedWebViewViewModel)
+                    await Do("back");
+            }
             // The bar's selected tab is kept for the process (a tab tapped again is ignored): tap Feed first.
             await Do("set BottomNavBar.SelectedTabIndex 0");
             Current<BottomNavBarViewModel>();
