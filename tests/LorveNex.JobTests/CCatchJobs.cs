@@ -46,13 +46,6 @@ namespace LorveNex.JobTests
             Assert.True(Current<FishMapViewModel>().TripRunning);
         }
 
-        /// <summary>The number the screen (or the listing given) gives the row whose text contains the given words.</summary>
-        int Row(string text, string listing = null)
-        {
-            var line = (listing ?? App.Screen()).Split('\n').First(l => l.Contains(text) && Regex.IsMatch(l, @"^\s*\[\d+\]"));
-            return int.Parse(Regex.Match(line, @"\[(\d+)\]").Groups[1].Value);
-        }
-
         static int TripId => (int)Mvx.IoCProvider.Resolve<TripService>().TripId;
 
         static PelraRio.Domain.Waypoint[] TripWaypoints(WaypointType type)
@@ -113,9 +106,7 @@ namespace LorveNex.JobTests
             app.MoveToForeground(true);
             try
             {
-                var plugin = Mvx.IoCProvider.Resolve<IDevicesPlugin>();
-                ((Delegate)plugin.GetType().GetField("BullseyeHold", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(plugin))
-                    .DynamicInvoke(plugin, new Device(DeviceType.Flic2, "Bullseye", DeviceStatusMessage.StatusEnum.Connected, "D0:F0:18:00:00:03", "D0:F0:18:00:00:03", "3 V", "1", 3));
+                DeviceReports("BullseyeHold", new Device(DeviceType.Flic2, "Bullseye", DeviceStatusMessage.StatusEnum.Connected, "D0:F0:18:00:00:03", "D0:F0:18:00:00:03", "3 V", "1", 3));
                 await Do("wait 1", "tap SelectRodComboCommand", "screen", "screen 1.Items", "tap RodComboSelectedCommand #1");
                 await Do("tap SelectTackleCommand", "screen", "screen 1.Items", "tap TackleItemSelectedCommand #1", "tap SaveCommand");
                 // Each map screen kept on the stack (starting the trip showed the map again) asks in its turn: left unchanged.

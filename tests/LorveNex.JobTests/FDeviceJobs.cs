@@ -34,15 +34,6 @@ namespace LorveNex.JobTests
             JavaSide.Answer(FlicManager.Manager, "getKnownButtons", Paired);
         }
 
-        /// <summary>The device reports an event through the head's plugin, as its library's callback does.</summary>
-        static void DeviceReports(string deviceEvent, object argument)
-        {
-            var plugin = Mvx.IoCProvider.Resolve<IDevicesPlugin>();
-            var handler = (Delegate)plugin.GetType().GetField(deviceEvent, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(plugin);
-            Assert.NotNull(handler);
-            handler.DynamicInvoke(plugin, argument);
-        }
-
         /// <summary>
         /// The button library's part once a held button has paired: it lists the button among its
         /// known ones and calls the callback the app's scan wizard was started with.
@@ -68,12 +59,6 @@ namespace LorveNex.JobTests
                 await Do("tap SkipCommand"); // the tutorial a first visit of the map shows
             if (startTrip)
                 await Do("tap StartStopTripCommand", "tap SaveTripCommand");
-        }
-
-        int Row(string text)
-        {
-            var line = App.Screen().Split('\n').First(l => l.Contains(text) && Regex.IsMatch(l, @"^\s*\[\d+\]"));
-            return int.Parse(Regex.Match(line, @"\[(\d+)\]").Groups[1].Value);
         }
 
         async Task OpenDevices()

@@ -31,12 +31,6 @@ namespace LorveNex.JobTests
                 await Do("tap SkipCommand");
         }
 
-        int Row(string text)
-        {
-            var line = App.Screen().Split('\n').First(l => l.Contains(text) && Regex.IsMatch(l, @"^\s*\[\d+\]"));
-            return int.Parse(Regex.Match(line, @"\[(\d+)\]").Groups[1].Value);
-        }
-
         [Fact]
         public async Task G1_WeatherForecast()
         {

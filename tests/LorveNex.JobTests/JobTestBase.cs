@@ -1,5 +1,8 @@
 using System;
 using System.Linq;
+using System.Reflection;
+using System.Text.RegularExpressions;
+using MvvmCross;
 using System.Threading.Tasks;
 using ApiServer;
 using LorveNex.Droid;
@@ -120,6 +123,22 @@ namespace LorveNex.JobTests
                     await Task.Delay(100);
                 else
                     return;
+        }
+
+        /// <summary>The number the screen (or the listing given) gives the row whose text contains the given words.</summary>
+        protected int Row(string text, string listing = null)
+        {
+            var line = (listing ?? App.Screen()).Split('\n').First(l => l.Contains(text) && Regex.IsMatch(l, @"^\s*\[\d+\]"));
+            return int.Parse(Regex.Match(line, @"\[(\d+)\]").Groups[1].Value);
+        }
+
+        /// <summary>The device reports an event through the head's plugin, as its library's callback does.</summary>
+        protected static void DeviceReports(string deviceEvent, object argument)
+        {
+            var plugin = Mvx.IoCProvider.Resolve<PelraRio.Common.Providers.IDevicesPlugin>();
+            var handler = (Delegate)plugin.GetType().GetField(deviceEvent, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(plugin);
+            Assert.NotNull(handler);
+            handler.DynamicInvoke(plugin, argument);
         }
 
         /// <summary>The message of the newest open dialog (acknowledgement or prompt).</summary>
