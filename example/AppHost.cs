@@ -32,7 +32,7 @@ namespace LorveNex.Example
     /// pages) and takes the user's typing and taps. What the head's views would show as dialogs
     /// (the view models' interactions and messages) waits here for an answer.
     /// </summary>
-    public sealed class AppHost
+    public sealed partial class AppHost
     {
         /// <summary>The folder of the app's files and database; without it, a new temporary folder.</summary>
         public const string DataFolderSetting = "LORVENEX_DATA_DIR";
