@@ -138,9 +138,12 @@ namespace LorveNex.Example
                     case "answer": await Answer(line.Substring(words[0].Length).Trim()); break;
                     case "back": await Back(); break;
                     case "location": await Location(Number(words.ElementAtOrDefault(1)), Number(words.ElementAtOrDefault(2)), words.Length > 3 ? Number(words[3]) : 5); break;
+                    case "link": await Link(Arg(1)); break;
+                    case "push": output.Append(await Push(Arg(1), Arg(2))); break;
+                    case "notification": await TapNotification(); break;
                     case "wait": await Task.Delay(TimeSpan.FromSeconds(Number(words.ElementAtOrDefault(1)))); break;
                     default:
-                        return "commands: screen [Screen|path], screens, set <path> <value>, tap <path> [#n|value], answer [text|n], back, location <lat> <lon> [accuracy], wait <seconds>, quit\n"
+                        return "commands: screen [Screen|path], screens, set <path> <value>, tap <path> [#n|value], answer [text|n], back, location <lat> <lon> [accuracy], link <url>, push <url> [title | message], notification (tap it), wait <seconds>, quit\n"
                             + "a path names a property or command: Name (of the newest screen that has it), Screen.Name (e.g. BottomNavBar.SelectedTabIndex), n.Name (of item n)\n";
                 }
             }

@@ -95,7 +95,7 @@ namespace LorveNex.Droid
             public string AndroidPackageName => _config.AndroidPackageName;
             public string SegmentsKey => _config.SegmentsKey;
             public string EsriLicenseKey => _config.EsriLicenseKey;
-            public bool EnableDatabaseRestoreDeepLink => _config.EnableDatabaseRestoreDeepLink;
+            public bool EnableDatabaseRestoreDeepLink => true;
             public bool AllMapsEnabled => _config.AllMapsEnabled;
             public bool ShowMediaDownloadFailures => _config.ShowMediaDownloadFailures;
             public string AppInsightsKeyIos => _config.AppInsightsKeyIos;

@@ -1,6 +1,8 @@
 using PelraRio.Common.Models.Messages;
 using PelraRio.Common.Models.Navigation.Bundles;
+using PelraRio.Common.AppStart.Config;
 using PelraRio.Common.Services.Data;
+using PelraRio.Common.ViewModels.DeveloperTools;
 using PelraRio.Common.ViewModels.Badges;
 using PelraRio.Common.ViewModels.Challenges;
 using MvvmCross;
@@ -18,6 +20,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reactive;
+using System.Text.RegularExpressions;
 using System.Threading;
 using System.Threading.Tasks;
 using Nito.AsyncEx;
@@ -123,6 +126,13 @@ namespace PelraRio.Common.Navigation
                 await Task.Delay(100).ConfigureAwait(false);
             }
         }
+
+        /// <summary>
+        /// The database restore route is a developer tool: followed only where the config enables it.
+        /// </summary>
+        protected override bool TryGetRoute(string url, out KeyValuePair<Regex, Type> entry)
+            => base.TryGetRoute(url, out entry) && (entry.Value != typeof(RestoreDatabaseViewModel)
+                                                    || Mvx.IoCProvider.Resolve<IAppConfig>().EnableDatabaseRestoreDeepLink);
 
         /// <summary>
         /// Resolves a route path to a view model; facade types may swap in a different view model

@@ -1,9 +1,11 @@
 // Stand-in for MvvmCross (navigation): the working navigation service. It loads the view model (lifecycle through
 // IMvxViewModelLoader), shows it through the view dispatcher (and so the platform's presenter), awaits the result
-// that Close(viewModel, result) hands back, sends presentation hints, and raises the navigate/close events.
+// that Close(viewModel, result) hands back, sends presentation hints, and raises the navigate/close events. Deep-link
+// routes are the MvxNavigation attributes of the view-model assemblies, loaded by the setup sequence.
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using System.Text.RegularExpressions;
 using System.Threading;
 using System.Threading.Tasks;
@@ -32,6 +34,14 @@ namespace MvvmCross.Navigation
         /// <summary>Deep-link routes: a URL matching the pattern opens the view model (or facade) type.</summary>
         protected static Dictionary<Regex, Type> Routes { get; } = new Dictionary<Regex, Type>();
 
+        /// <summary>Adds the routes the assemblies declare with MvxNavigation attributes (a URL matches regardless of case).</summary>
+        public static void LoadRoutes(IEnumerable<Assembly> assemblies)
+        {
+            lock (Routes)
+                foreach (var route in assemblies.SelectMany(a => a.GetCustomAttributes<MvxNavigationAttribute>()))
+                    Routes[new Regex(route.UriRegex, RegexOptions.CultureInvariant | RegexOptions.IgnoreCase)] = route.ViewModelOrFacade;
+        }
+
         public event EventHandler<IMvxNavigateEventArgs> WillNavigate;
         public event EventHandler<IMvxNavigateEventArgs> DidNavigate;
         public event EventHandler<IMvxNavigateEventArgs> WillClose;
@@ -46,8 +56,9 @@ namespace MvvmCross.Navigation
             return entry.Key != null;
         }
 
+        /// <summary>The named groups the URL filled (an optional group it left out is no parameter).</summary>
         protected virtual IDictionary<string, string> BuildParamDictionary(Regex regex, Match match)
-            => regex.GetGroupNames().Where(name => !int.TryParse(name, out _))
+            => regex.GetGroupNames().Where(name => !int.TryParse(name, out _) && match.Groups[name].Success)
                 .ToDictionary(name => name, name => match.Groups[name].Value);
 
         protected virtual Task<MvxViewModelInstanceRequest> NavigationRouteRequest(string path, IMvxBundle presentationBundle = null)

@@ -7,6 +7,8 @@ using System.Collections.Generic;
 using PelraRio.Common.Models.Navigation.Bundles;
 using PelraRio.Common.ViewModels.Gear.Browse;
 
+[assembly: MvxNavigation(typeof(PelraRio.Common.Navigation.Facades.BrandNavigationFacade), @"^(?:https?|com\.zaldevan)://(?:[\w.-]+\.links-app\.example|links-site\.example|[\w.-]+\.fishlog\.example)/brand/?(?:\?brandId=(?<brandId>[^&#]+))?$")]
+
 namespace PelraRio.Common.Navigation.Facades
 {
     /// <summary>

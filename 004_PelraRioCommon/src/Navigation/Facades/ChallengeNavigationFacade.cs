@@ -8,6 +8,10 @@ using PelraRio.Common.ServiceDefinition;
 using PelraRio.Common.ViewModels.Challenges;
 using PelraRio.Domain.Tournaments;
 
+// The link ChallengeDetailsViewModel shares: http://{ShareAppDomain}/challenge/{id}. Every route takes the schemes and
+// hosts DeepLinkingActivity accepts and the hosts of the configs' share links (ShareAppDomain, ProfileBaseUrl).
+[assembly: MvxNavigation(typeof(PelraRio.Common.Navigation.Facades.ChallengeNavigationFacade), @"^(?:https?|com\.zaldevan)://(?:[\w.-]+\.links-app\.example|links-site\.example|[\w.-]+\.fishlog\.example)/challenge/(?<challengeId>[^/?#]+)/?$")]
+
 namespace PelraRio.Common.Navigation.Facades
 {
     /// <summary>

@@ -3,6 +3,9 @@ using System.Collections.Generic;
 using System.Threading.Tasks;
 using PelraRio.Common.ViewModels.Friends;
 using MvvmCross.ViewModels;
+using MvvmCross.Navigation;
+
+[assembly: MvxNavigation(typeof(PelraRio.Common.Navigation.Facades.FindFriendNavigationFacade), @"^(?:https?|com\.zaldevan)://(?:[\w.-]+\.links-app\.example|links-site\.example|[\w.-]+\.fishlog\.example)/findfriend/?$")]
 
 namespace PelraRio.Common.Navigation.Facades
 {

@@ -3,6 +3,9 @@ using System.Threading.Tasks;
 using PelraRio.Common.Models.Navigation.Bundles;
 using PelraRio.Common.ViewModels.FishMode;
 using MvvmCross.ViewModels;
+using MvvmCross.Navigation;
+
+[assembly: MvxNavigation(typeof(PelraRio.Common.Navigation.Facades.MapLayerNavigationFacade), @"^(?:https?|com\.zaldevan)://(?:[\w.-]+\.links-app\.example|links-site\.example|[\w.-]+\.fishlog\.example)/maplayer/?$")]
 
 namespace PelraRio.Common.Navigation.Facades
 {

@@ -5,6 +5,10 @@ using System.Threading.Tasks;
 using PelraRio.Common.Adapters;
 using PelraRio.Common.Extensions;
 using PelraRio.Common.Models.Domain.ThemedExperiences;
+using MvvmCross.Navigation;
+
+// The product is the link's last segment.
+[assembly: MvxNavigation(typeof(PelraRio.Common.Navigation.Facades.ProductOnboardingNavigationFacade), @"^(?:https?|com\.zaldevan)://(?:[\w.-]+\.links-app\.example|links-site\.example|[\w.-]+\.fishlog\.example)/productonboarding(?:/[^/?#]*)?$")]
 
 namespace PelraRio.Common.Navigation.Facades
 {

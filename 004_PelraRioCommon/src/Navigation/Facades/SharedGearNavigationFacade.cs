@@ -10,6 +10,10 @@ using PelraRio.Common.ViewModels.Gear.Details;
 using PelraRio.Domain.UserGear;
 using MvvmCross;
 using MvvmCross.ViewModels;
+using MvvmCross.Navigation;
+
+// A gear share link, as CatchDataService/WaypointDataService build theirs: {ProfileBaseUrl}/shared/{page type}/{permalink}.
+[assembly: MvxNavigation(typeof(PelraRio.Common.Navigation.Facades.SharedGearNavigationFacade), @"^(?:https?|com\.zaldevan)://(?:[\w.-]+\.links-app\.example|links-site\.example|[\w.-]+\.fishlog\.example)/shared/User(?:Bait|Fly|Line|Lure|Reel|Rig|Rod|Vessel)/(?<shareId>[^/?#]+)/?$")]
 
 namespace PelraRio.Common.Navigation.Facades
 {

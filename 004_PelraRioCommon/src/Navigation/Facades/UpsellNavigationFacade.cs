@@ -3,6 +3,9 @@ using System.Collections.Generic;
 using System.Threading.Tasks;
 using PelraRio.Common.ViewModels.Purchasing;
 using MvvmCross.ViewModels;
+using MvvmCross.Navigation;
+
+[assembly: MvxNavigation(typeof(PelraRio.Common.Navigation.Facades.UpsellNavigationFacade), @"^(?:https?|com\.zaldevan)://(?:[\w.-]+\.links-app\.example|links-site\.example|[\w.-]+\.fishlog\.example)/upsell/?$")]
 
 namespace PelraRio.Common.Navigation.Facades
 {

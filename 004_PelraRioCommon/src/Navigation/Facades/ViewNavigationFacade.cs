@@ -5,6 +5,9 @@ using PelraRio.Common.ViewModels.Feed;
 using PelraRio.Common.ViewModels.Logbook;
 using PelraRio.Common.ViewModels.Profile;
 using MvvmCross.ViewModels;
+using MvvmCross.Navigation;
+
+[assembly: MvxNavigation(typeof(PelraRio.Common.Navigation.Facades.ViewNavigationFacade), @"^(?:https?|com\.zaldevan)://(?:[\w.-]+\.links-app\.example|links-site\.example|[\w.-]+\.fishlog\.example)/view/?(?:\?viewName=(?<viewName>[^&#]+))?$")]
 
 namespace PelraRio.Common.Navigation.Facades
 {

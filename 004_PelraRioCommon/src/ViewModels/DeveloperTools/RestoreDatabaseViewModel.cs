@@ -2,6 +2,10 @@ using System.Threading.Tasks;
 using PelraRio.Common.AppStart;
 using PelraRio.Common.Services.Sync;
 using MvvmCross;
+using MvvmCross.Navigation;
+
+// Followed only where the config's EnableDatabaseRestoreDeepLink is on (ZaldevanNavigationService).
+[assembly: MvxNavigation(typeof(PelraRio.Common.ViewModels.DeveloperTools.RestoreDatabaseViewModel), @"^(?:https?|com\.zaldevan)://(?:[\w.-]+\.links-app\.example|links-site\.example|[\w.-]+\.fishlog\.example)/restoredatabase/?\?id=(?<id>[^&#]+)$")]
 
 namespace PelraRio.Common.ViewModels.DeveloperTools
 {

@@ -1,0 +1,74 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using System.Threading.Tasks;
+using Android.App;
+using Android.Content;
+using Android.OS;
+using Firebase.Messaging;
+using LorveNex.Droid.Service;
+using LorveNex.Droid.Views;
+using PelraRio.Common.AppStart;
+
+namespace LorveNex.Example
+{
+    /// <summary>
+    /// Android's part for links: a link the user follows reaches DeepLinkingActivity as its intent's data; a push
+    /// message reaches the app's messaging service, and a tap on the notification it posts starts the activity its
+    /// pending intent names (NotificationActivity) with that intent.
+    /// </summary>
+    public sealed partial class AppHost
+    {
+        /// <summary>Follows a link as Android delivers it to the activity whose intent filter takes it.</summary>
+        public Task Link(string url)
+            => Open(new Intent(Intent.ActionView, Android.Net.Uri.Parse(url ?? throw new ArgumentException("say which link"))), typeof(DeepLinkingActivity));
+
+        /// <summary>A push message (its deep link, then "title | message") reaches the messaging service.</summary>
+        public async Task<string> Push(string url, string text)
+        {
+            var words = (text ?? string.Empty).Split('|');
+            new MyFirebaseMessagingService().OnMessageReceived(new RemoteMessage(new Dictionary<string, string>
+            {
+                ["deepLink"] = url, ["title"] = words[0].Trim(), ["message"] = words.ElementAtOrDefault(1)?.Trim() ?? string.Empty,
+            }));
+            await Settle(null);
+            return Notification().Shown == null ? "no notification is shown\n" : "a notification is shown (\"notification\" taps it)\n";
+        }
+
+        /// <summary>
+        /// The user taps the notification on show: Android starts the activity its content intent names with that intent
+        /// (and takes an auto-cancel notification away).
+        /// </summary>
+        public Task TapNotification()
+        {
+            var (id, notification) = Notification();
+            var intent = (Intent)Internal(notification?.ContentIntent ?? throw new InvalidOperationException("no notification opens anything"), "Intent");
+            if (notification.Flags.HasFlag(NotificationFlags.AutoCancel))
+                NotificationManager.FromContext(null).Cancel(id);
+            return Open(intent, (Type)Internal(intent, "ComponentType"));
+        }
+
+        /// <summary>Android creates the activity with the intent and calls its OnCreate; the app's navigation follows.</summary>
+        async Task Open(Intent intent, Type activityType)
+        {
+            var activity = (Activity)Activator.CreateInstance(activityType);
+            activity.Intent = intent;
+            var screens = _screenChanges;
+            typeof(Activity).GetMethod("OnCreate", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(activity, new object[] { (Bundle)null });
+            // The activity hands the link to the app's start and finishes; the link is followed once the main screen takes it.
+            await Settle(Task.Run(async () => { while (App.PendingUrlNavigation != null) await Task.Delay(50); }), _dialogs.Count, screens);
+        }
+
+        /// <summary>The notification on show that the app posted last, with its id (the Android stand-in keeps the posted ones by id).</summary>
+        static (int Id, Notification Shown) Notification()
+        {
+            var posted = (IDictionary<int, Notification>)typeof(NotificationManager).GetField("posted", BindingFlags.NonPublic | BindingFlags.Instance)
+                .GetValue(NotificationManager.FromContext(null));
+            return posted.Select(p => (p.Key, p.Value)).LastOrDefault();
+        }
+
+        static object Internal(object target, string name)
+            => target.GetType().GetProperty(name, BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance).GetValue(target);
+    }
+}
