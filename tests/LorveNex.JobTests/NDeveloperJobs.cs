@@ -1,10 +1,7 @@
-using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using ApiServer;
 using MvvmCross;
-using MvvmCross.ViewModels;
-using MvvmCross.Views;
 using PelraRio;
 using PelraRio.Common.Services.Data;
 using PelraRio.Common.ViewModels.DeveloperTools;
@@ -42,13 +39,10 @@ namespace LorveNex.JobTests
             await LogTrip("After the backup");
             Assert.NotEmpty(TripData.GetTrips(100, 0).Payload);
 
-            // No route to the screen is declared: the request a deep link's route makes, with the backup's name as id.
-            var request = new MvxViewModelInstanceRequest(typeof(RestoreDatabaseViewModel)) { ParameterValues = new Dictionary<string, string> { ["id"] = backup } };
-            request.ViewModelInstance = Mvx.IoCProvider.Resolve<IMvxViewModelLoader>().LoadViewModel(request, null);
-            await Mvx.IoCProvider.Resolve<IMvxViewDispatcher>().ShowViewModel(request);
-            await request.ViewModelInstance.InitializeTask.Task;
-
-            Current<RestoreDatabaseViewModel>();
+            // The developer's restore link, with the backup's name as id (the example's config is no store one).
+            await Do($"link https://links-site.example/restoredatabase?id={backup}");
+            await Eventually(() => App.Current?.ViewModel as RestoreDatabaseViewModel);
+            await Current<RestoreDatabaseViewModel>().InitializeTask.Task;
             Assert.Empty(TripData.GetTrips(100, 0).Payload);
         }
     }
