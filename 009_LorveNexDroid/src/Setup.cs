@@ -72,7 +72,7 @@ namespace LorveNex.Droid
 
         /// <summary>
         /// A build's config pointed at another server. Being no store config any more, it gets the
-        /// testing settings.
+        /// testing settings and the database restore link.
         /// </summary>
         sealed class ServerUrlAppConfig : IAppConfig
         {

@@ -39,6 +39,7 @@ namespace PelraRio.Common.Navigation
     public class ZaldevanNavigationService : MvxNavigationService
     {
         private readonly IMvxMessenger _messenger;
+        private readonly IAppConfig _appConfig;
         private readonly MvxSubscriptionToken _badgeEarnedSubscriptionToken;
         private readonly MvxSubscriptionToken _challengeCompletedSubscriptionToken;
         private readonly AsyncLock _modalLock;
@@ -57,6 +58,8 @@ namespace PelraRio.Common.Navigation
             // end once their token is collected.
             _messenger = iocProvider.Resolve<IMvxMessenger>() ??
                 throw new ArgumentNullException(nameof(IMvxMessenger));
+
+            _appConfig = iocProvider.Resolve<IAppConfig>();
 
             _badgeEarnedSubscriptionToken = _messenger.Subscribe<BadgeEarnedMessage>(OnBadgeEarnedMessage);
             _challengeCompletedSubscriptionToken = _messenger.Subscribe<ChallengeCompletedMessage>(OnChallengeCompleted);
@@ -132,7 +135,7 @@ namespace PelraRio.Common.Navigation
         /// </summary>
         protected override bool TryGetRoute(string url, out KeyValuePair<Regex, Type> entry)
             => base.TryGetRoute(url, out entry) && (entry.Value != typeof(RestoreDatabaseViewModel)
-                                                    || Mvx.IoCProvider.Resolve<IAppConfig>().EnableDatabaseRestoreDeepLink);
+                                                    || _appConfig.EnableDatabaseRestoreDeepLink);
 
         /// <summary>
         /// Resolves a route path to a view model; facade types may swap in a different view model
