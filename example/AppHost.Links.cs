@@ -57,7 +57,12 @@ namespace LorveNex.Example
             var screens = _screenChanges;
             typeof(Activity).GetMethod("OnCreate", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(activity, new object[] { (Bundle)null });
             // The activity hands the link to the app's start and finishes; the link is followed once the main screen takes it.
-            await Settle(Task.Run(async () => { while (App.PendingUrlNavigation != null) await Task.Delay(50); }), _dialogs.Count, screens);
+            var followed = Task.Run(async () =>
+            {
+                for (var end = DateTime.UtcNow + Timeout; App.PendingUrlNavigation != null && DateTime.UtcNow < end;)
+                    await Task.Delay(50);
+            });
+            await Settle(followed, _dialogs.Count, screens);
         }
 
         /// <summary>The notification on show that the app posted last, with its id (the Android stand-in keeps the posted ones by id).</summary>
