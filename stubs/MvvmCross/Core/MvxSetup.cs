@@ -1,7 +1,8 @@
 // Stand-in for MvvmCross (setup): the platform-neutral setup sequence a platform's setup derives from. Initialize()
 // makes the container, registers the core services and the plugins (messenger, location watcher), lets the
 // platform register its services, its presenter and its view dispatcher, registers the navigation service, then
-// builds the app, loads the deep-link routes its assembly (the view models') declares and runs its Initialize. StartAsync() then runs the app start the app registered.
+// builds the app, loads the deep-link routes its assembly (the view models') declares and runs its Initialize.
+// StartAsync() then runs the app start the app registered.
 using System.Threading.Tasks;
 using MvvmCross.Base;
 using MvvmCross.IoC;
