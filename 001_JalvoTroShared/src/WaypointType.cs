@@ -109,6 +109,10 @@ namespace JalvoTro.Shared
         Chairs,
         [Description("Sea Birds")]
         SeaBirds,
+        [Description("Sonar Recording")]
+        SonarRecording,
+        [Description("Track")]
+        Track,
         /// <summary>
         /// The name the storage and badge code use for a catch; the same stored number as Catch.
         /// </summary>

@@ -69,8 +69,8 @@ namespace LorveNex.JobTests
             Current<FishMapViewModel>();
         }
 
-        /// <summary>Map → start-trip screen: name, Lake Marrow from the nearby waters, mode, go live or not, Start Trip.</summary>
-        protected async Task StartTrip(string name, TripMode? mode = null, bool goLive = false)
+        /// <summary>Map → start-trip screen: name, Lake Marrow from the nearby waters, mode, method, go live or not, Start Trip.</summary>
+        protected async Task StartTrip(string name, TripMode? mode = null, bool goLive = false, string method = null)
         {
             await Do("tap StartStopTripCommand", $"set TripName {name}", $"set GoLive {(goLive ? "yes" : "no")}",
                 "tap SelectBodyOfWaterCommand", "screen", "tap 1.SelectedCommand");
@@ -78,6 +78,11 @@ namespace LorveNex.JobTests
             if (mode != null)
             {
                 var item = Current<StartTripViewModel>().ModeSelectionViewModel.TripModeItemViewModels.Single(m => m.TripMode == mode);
+                item.FilterSelectedCommand.Execute(item);
+            }
+            if (method != null)
+            {
+                var item = Current<StartTripViewModel>().MethodSelectionViewModel.TripMethodItemViewModels.Single(m => m.TripMethodName == method);
                 item.FilterSelectedCommand.Execute(item);
             }
             await Do("tap SaveTripCommand");
@@ -154,12 +159,14 @@ namespace LorveNex.JobTests
         public async Task B2_StartATripOnABodyOfWater()
         {
             await OnTheMap();
-            await StartTrip("Opening day", TripMode.OnFoot);
+            await StartTrip("Opening day", TripMode.OnFoot, method: "Fly");
             try
             {
                 Assert.True(Current<FishMapViewModel>().TripRunning);
+                await Do("location 35.051 -85.309"); // the trip is saved again as it moves, with its method
                 var stored = TripData.GetCurrentTrip().Payload;
                 Assert.Equal("Opening day", stored.Name);
+                Assert.Equal(2, stored.TripMethods.Single().Id);
                 Assert.Equal(1, stored.BodyOfWater.Id);
                 Assert.Equal(TripMode.OnFoot, stored.TripMode);
 

@@ -198,6 +198,7 @@ namespace LorveNex.JobTests
 
             var selector = Current<HistoricWaypointSelectorViewModel>();
             Assert.True(selector.WaypointItems.First(i => i.WaypointType == WaypointType.Catch).WaypointOn);
+            Assert.Equal(selector.WaypointItems.Select(i => i.Name).Distinct(), selector.WaypointItems.Select(i => i.Name)); // each type once
             await Do("screen");
             await Do($"tap WaypointItemToggledCommand #{Row("Toggle All")}", "tap HistoricWaypointSelectorViewModel.CloseCommand", "wait 1");
             Assert.All(selector.WaypointItems, i => Assert.False(i.WaypointOn));

@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using System.Threading.Tasks;
+using JalvoTro.Shared;
 using JalvoTro.Shared.Enums;
 using LorveNex.Droid.Mapping.GMaps;
 using MvvmCross;
@@ -9,10 +10,12 @@ using PelraRio.Common.Services.Api;
 using PelraRio.Common.ViewModels;
 using PelraRio.Common.ViewModels.BottomNavBar;
 using PelraRio.Common.ViewModels.Filters;
+using PelraRio.Common.ViewModels.FishMode;
 using PelraRio.Common.ViewModels.Logbook;
 using PelraRio.Common.ViewModels.Profile;
 using PelraRio.Common.ViewModels.Profile.Stats;
 using PelraRio.Common.ViewModels.Trips;
+using PelraRio.Domain;
 using Xunit;
 
 namespace LorveNex.JobTests
@@ -31,6 +34,7 @@ namespace LorveNex.JobTests
             Assert.NotNull(await Eventually(() => trips.TripItemViewModels.Any(t => t.Name == "Boat run") && trips.TripItemViewModels.Any(t => t.Name == "Shore walk") ? trips : null));
 
             await Do("tap ShowFilterCommand");
+            Assert.Equal(new[] { "Conventional", "Fly", "Ice", "Trolling" }, Current<FiltersViewModel>().MethodSelectionViewModel.TripMethodItemViewModels.Select(m => m.TripMethodName));
             var motor = Current<FiltersViewModel>().ModeSelectionViewModel.TripModeItemViewModels.Single(m => m.TripMode == TripMode.Motor);
             motor.FilterSelectedCommand.Execute(motor);
             await Do("tap ApplyFiltersCommand");
@@ -47,6 +51,8 @@ namespace LorveNex.JobTests
             var details = Current<TripDetailsViewModel>();
             Assert.Equal("Share me", details.TripName);
             Assert.Contains(details.AllStatisticItemViewModels.OfType<DataCell>(), c => c.DescriptionLabel == "Catches" && c.DataNumberLabel == "0");
+            // No gear was in use: the gear tiles hold only the add-gear tile.
+            Assert.Equal("Add Gear", (await Eventually(() => details.GearItemViewModels.FirstOrDefault())).Name);
             await Pulse();
             Assert.NotNull(await Eventually(() => TripData.GetServerIdForTrip(trip).Payload is long id ? (object)id : null));
 
@@ -55,6 +61,23 @@ namespace LorveNex.JobTests
             var kept = await Mvx.IoCProvider.Resolve<ApiService>().GetGloballyPublicPermalinkForTrip(TripData.GetServerIdForTrip(trip).Payload.Value);
             Assert.Equal(kept.Payload.Id.ToString(), TripData.GetTrip(trip).Payload.PermaLinkId);
             await Do("tap CloseCommand");
+        }
+
+        /// <summary>The map's waypoint picker (C2) offers each type once, and only types the trip's details can show.</summary>
+        [Fact]
+        public async Task D2_TheDetailsShowEveryWaypointTypeThePickerOffers()
+        {
+            await OnTheMap();
+            await StartTrip("Marked spots");
+            await Do("location 35.051 -85.309", "tap DropWaypointAtCurrentLocationCommand");
+            var offered = Current<WaypointTypeSelectionViewModel>().WaypointItems.Select(i => i.WaypointType.Value).ToList();
+            Assert.Equal(offered.Distinct(), offered);
+            Assert.All(offered, t => Waypoint.WaypointIconForType(t));
+            Assert.DoesNotContain(WaypointType.BlockingLure, offered);
+            await Do($"tap TypeSelectedCommand #{Row("Honey Hole", await Do("screen WaypointItems"))}", "location 35.052 -85.308");
+            await EndTrip();
+            var details = Current<TripDetailsViewModel>();
+            Assert.Contains("Honey Hole", (await Eventually(() => details.TripPhotoViewModels)).Select(p => p.Name));
         }
 
         [Fact]

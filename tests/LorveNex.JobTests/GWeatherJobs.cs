@@ -40,6 +40,7 @@ namespace LorveNex.JobTests
             var weather = Current<WeatherToolkitViewModel>();
             Assert.True(weather.HasCurrentConditions);
             Assert.EndsWith("℉", weather.CurrentWeatherViewModel.AirTemp);
+            Assert.Matches(@"^\d{1,2}%$", weather.CurrentWeatherViewModel.Humidity); // a fraction below 1 in data.json
             Assert.NotEmpty(weather.Hourly);
         }
 

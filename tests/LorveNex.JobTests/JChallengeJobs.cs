@@ -89,6 +89,8 @@ namespace LorveNex.JobTests
 
             var popup = Current<UserChallengeDetailsViewModel>();
             Assert.Equal(("Spring Bass Run", true, 10), (popup.Name, popup.IsCompleted, popup.CurrentCatchCount));
+            Assert.Equal(("Congratulations!", "You completed the challenge by recording 10 catches!"), (popup.StatusText, popup.EarnedText));
+            Assert.StartsWith("Completed on ", popup.EarnedDateText);
             await Do("tap UserChallengeDetailsViewModel.CloseCommand"); // its Close button
             Assert.DoesNotContain(App.Visible, v => v.ViewModel is UserChallengeDetailsViewModel);
         }

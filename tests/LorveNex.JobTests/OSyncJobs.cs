@@ -33,6 +33,23 @@ namespace LorveNex.JobTests
         }
 
         [Fact]
+        public async Task O1_EndingATripStartsAPulseAtOnce()
+        {
+            await OnTheMap();
+            await StartTrip("Ended here");
+            // Meanwhile the same angler logs a trip on another device; no pulse by hand: ending this trip starts one.
+            var start = DateTimeOffset.Now.AddDays(-1);
+            Assert.True((await Mvx.IoCProvider.Resolve<ApiService>().PostTrip(new JalvoTro.Web.Api.Models.Trip.TripModelForCreate
+            {
+                LocationName = "From the tablet", TripStart = start, TripEnd = start.AddHours(1), LastUpdated = DateTimeOffset.Now,
+                Latitude = 35.05m, Longitude = -85.31m, Permissions = Permissions.Private, Participants = new Guid[0], Platform = "iOS",
+            })).Success);
+            await Do("location 35.052 -85.308");
+            await EndTrip();
+            Assert.NotNull(await Eventually(() => TripData.GetTrips(100, 0).Payload.FirstOrDefault(t => t.Name == "From the tablet")));
+        }
+
+        [Fact]
         public async Task O2_SeeOrForceUnsyncedData()
         {
             await LogTrip("Waiting to sync");

@@ -97,6 +97,15 @@ namespace PelraRio.Domain
         }
 
         /// <summary>
+        /// Whether WaypointIconForType has an icon for the type, so that a waypoint of it can be shown.
+        /// </summary>
+        public static bool HasIcon(WaypointType waypointType)
+        {
+            try { return WaypointIconForType(waypointType) != null; }
+            catch (NotImplementedException) { return false; }
+        }
+
+        /// <summary>
         /// Gives the map marker file for each type. Start and end trip share their files with the
         /// icon table; the other types have their own map images.
         /// </summary>

@@ -24,7 +24,16 @@ namespace Android.Runtime
 
         public static string GetString (IntPtr value, JniHandleOwnership transfer) => JavaObjects.Get (value) as string;
 
-        public static Array GetArray (IntPtr array_ptr, JniHandleOwnership transfer, Type element_type) => null;
+        /// <summary>The elements Java.Interop's JavaObjects keeps for the handle (none, for a library method's empty array) as an array; else null.</summary>
+        public static Array GetArray (IntPtr array_ptr, JniHandleOwnership transfer, Type element_type)
+        {
+            if (!(JavaObjects.Get (array_ptr) is System.Collections.IList elements))
+                return null;
+            var array = Array.CreateInstance (element_type, elements.Count);
+            for (var i = 0; i < elements.Count; i++)
+                array.SetValue (Convert.ChangeType (elements [i], element_type), i);
+            return array;
+        }
 
         public static void DeleteLocalRef (IntPtr handle)
         {

@@ -60,7 +60,7 @@ namespace Java.Interop
 
         /// <summary>
         /// What a test said the method answers; else a getter of a part of the object's own library
-        /// hands back that one part; else a method that returns a java.util.List answers an empty one.
+        /// hands back that one part; else a method that returns a java.util.List or an array answers an empty one.
         /// </summary>
         public static JniObjectReference Result (string jniTypeName, string encodedMember, IJavaPeerable self)
         {
@@ -72,7 +72,7 @@ namespace Java.Interop
             if (handle != IntPtr.Zero && encodedMember.StartsWith ("get") && encodedMember.Contains (".()L" + package) && BoundType (returned.Substring (1, returned.Length - 2)) is Type part)
                 lock (parts)
                     return parts.TryGetValue ((handle, encodedMember), out var made) ? made : parts [(handle, encodedMember)] = AddPeer (part);
-            return returned == "Ljava/util/List;" ? Add (h => new System.Collections.Generic.List<object> ()) : default;
+            return returned == "Ljava/util/List;" || returned.StartsWith ("[") ? Add (h => new System.Collections.Generic.List<object> ()) : default;
         }
 
         /// <summary>The managed type bound to a Java class (its Register name).</summary>

@@ -37,6 +37,7 @@ namespace PelraRio.Common.Services.Sync
         private readonly IMvxMessenger _messenger;
         private readonly IPreferencesProvider _preferencesProvider;
         private readonly Timer _syncTimer;
+        private readonly MvxSubscriptionToken _tripEndedToken;
         private CancellationTokenSource _syncCancelTokenSource;
         private bool _started;
         /// <summary>
@@ -99,6 +100,7 @@ namespace PelraRio.Common.Services.Sync
             _messenger = Mvx.IoCProvider.Resolve<IMvxMessenger>();
             _preferencesProvider = Mvx.IoCProvider.Resolve<IPreferencesProvider>();
             _syncTimer = new Timer(HandleSyncTimer);
+            _tripEndedToken = _messenger.Subscribe<TripEndedMessage>(HandleTripEnd);
             _syncCancelTokenSource = new CancellationTokenSource();
         }
 

@@ -134,7 +134,7 @@ namespace PelraRio.Common.ViewModels.Challenges
 
                 // Open means not yet started, and it is checked before completion, so an open
                 // challenge always shows its start date.
-                if (Challenge.Status == TournamentStatus.Live)
+                if (Challenge.Status == TournamentStatus.Upcoming)
                 {
                         return $"Starts on {start.ToString("MMM dd, yyyy")}";
                 }
@@ -162,7 +162,7 @@ namespace PelraRio.Common.ViewModels.Challenges
 		{
 			get
 			{
-                if (Challenge.Status == TournamentStatus.Live)
+                if (Challenge.Status == TournamentStatus.Upcoming)
                 {
                     return $"This challenge will begin soon.";
                 }             
@@ -205,7 +205,7 @@ namespace PelraRio.Common.ViewModels.Challenges
 				{
                     return $"Ended";
 				}
-                else if(Challenge.Status == TournamentStatus.Live)
+                else if(Challenge.Status == TournamentStatus.Upcoming)
 				{
                     return "Upcoming";
 				}

@@ -73,10 +73,11 @@ namespace PelraRio.Common.ViewModels.FishMode
             List<WaypointType> allPins = new List<WaypointType>();
 
             // Every WaypointType value is listed except the ones whose name contains "Trip", so
-            // adding an enum value makes it appear here unless its name has that word.
+            // adding an enum value makes it appear here unless its name has that word. A name
+            // listed already (the alias FishCaught, UserGearChange's "Gear Change") is listed once.
             foreach (WaypointType waypointType in Enum.GetValues(typeof(WaypointType)))
             {
-                if (waypointType.ToString().Contains("Trip"))
+                if (waypointType.ToString().Contains("Trip") || allPins.Any(p => p.GetDescription() == waypointType.GetDescription()))
                     continue;
 
                 allPins.Add(waypointType);

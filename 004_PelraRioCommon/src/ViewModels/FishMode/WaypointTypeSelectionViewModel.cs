@@ -7,6 +7,7 @@ using PelraRio.Common.Extensions;
 using PelraRio.Common.Models.Interaction;
 using PelraRio.Common.Models.Navigation.Bundles;
 using PelraRio.Common.Models.Navigation.Results;
+using PelraRio.Domain;
 using MvvmCross.Commands;
 using MvvmCross.ViewModels;
 
@@ -21,11 +22,13 @@ namespace PelraRio.Common.ViewModels.FishMode
         private WaypointType[] _excludedTypes;
 
         /// <summary>
-        /// Always excluded, whatever the bundle asks for; every declared type is selectable, so
-        /// the list is empty.
+        /// Always excluded, whatever the bundle asks for, so these two types never appear in the
+        /// list.
         /// </summary>
         private WaypointType[] _defaultExcludedTypes { get; } = new WaypointType[]
         {
+            WaypointType.SonarRecording,
+            WaypointType.Track
         };
 
         public WaypointItem[] WaypointItems { get; private set; }
@@ -54,8 +57,9 @@ namespace PelraRio.Common.ViewModels.FishMode
         }
 
         /// <summary>
-        /// Every enum value not excluded, sorted by its description text rather than by numeric
-        /// value, so adding an enum member places it alphabetically in the list.
+        /// Every enum value not excluded that the trip's details can show (it has a waypoint icon),
+        /// each once, sorted by its description text rather than by numeric value, so adding an
+        /// enum member places it alphabetically in the list.
         /// </summary>
         private List<WaypointType> FilteredWaypointTypes
         {
@@ -67,7 +71,7 @@ namespace PelraRio.Common.ViewModels.FishMode
                 var waypointTypes = Enum.GetValues(typeof(WaypointType));
                 foreach (WaypointType waypointType in waypointTypes)
                 {
-                    if (_excludedTypes.Contains(waypointType))
+                    if (_excludedTypes.Contains(waypointType) || !Waypoint.HasIcon(waypointType) || filteredWaypointTypes.Contains(waypointType))
                         continue;
 
                     filteredWaypointTypes.Add(waypointType);

@@ -198,7 +198,7 @@ namespace PelraRio.Common.ViewModels.Trips
             set => SetProperty(ref _tripPhotoViewModels, value);
         }
 
-        private MvxObservableCollection<TripDetailsUserGearItemViewModel> _gearItemViewModels;
+        private MvxObservableCollection<TripDetailsUserGearItemViewModel> _gearItemViewModels = new MvxObservableCollection<TripDetailsUserGearItemViewModel>();
         public MvxObservableCollection<TripDetailsUserGearItemViewModel> GearItemViewModels
         {
             get => _gearItemViewModels;

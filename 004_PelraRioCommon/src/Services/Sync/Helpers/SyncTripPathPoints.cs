@@ -185,10 +185,11 @@ namespace PelraRio.Common.Services.Sync.Helpers
                 // point for this trip. If it has only new points, nothing existing is touched.
                 if (changedPoints.Any())
                 {
-                    var existingPoints = resPoints.Payload;
+                    // A point not uploaded yet (no server id, as the end of a trip just ended) is
+                    // left as it is.
+                    var existingPoints = resPoints.Payload.Where(p => p.ServerId.HasValue).ToArray();
 
-                    // Points whose server id is absent from this batch get a deletion stamp. A
-                    // point with no server id would throw on .Value here.
+                    // Points whose server id is absent from this batch get a deletion stamp.
                     var deletedItemIds = existingPoints.Select(p => p.ServerId.Value).Except(changedPoints.Select(p => p.ServerId.Value)).ToArray();
                     var deletedItems = existingPoints.Where(p => deletedItemIds.Contains(p.ServerId.Value)).ToArray();
                     foreach (var newlyDeleted in deletedItems)

@@ -159,7 +159,7 @@ namespace PelraRio.Common.ViewModels.FishMode.Toolkit
 
         public string Humidity
         {
-            get { return Currently?.Humidity == null ? string.Empty : $"{Currently.Humidity * 100:0%}"; }
+            get { return Currently?.Humidity == null ? string.Empty : $"{Currently.Humidity:0%}"; }
         }
 
         public string PrecipProbability
