@@ -32,7 +32,7 @@ namespace PelraRio.Common.Models.Domain.ThemedExperiences
         {
             "Vibe" => new VibeThemedExperienceData(),
             "13 Fishing" => new ThirteenThemedExperienceData(),
-            "Lightning Kayak" => new LightningThemedExperienceData(),
+            "Lightning Kayaks" => new LightningThemedExperienceData(),
             "FenreNia" => new FenreNiaThemedExperienceData(),
             "Alrevia" => new AlreviaThemedExperienceData(),
             _ => new ZaldevanBullseyeThemedExperienceData()
