@@ -43,12 +43,24 @@ namespace LorveNex.JobTests
             reel.SelectedModel = reel.Models.Single(m => m.Name == "Spinning Reel 2500");
             await Do("tap SaveCommand");
             Assert.Equal("Northfork Tackle Spinning Reel 2500", Current<AddRodComboViewModel>().ReelName);
+            await Do("tap AddRodCommand");
+            var rod = Current<AddRodViewModel>();
+            rod.SelectedRodCategory = rod.RodCategories.Single(c => c.Name == "Baitcasting Rod");
+            rod.SelectedBrand = rod.Brands.Single(b => b.Name == "Northfork Tackle");
+            rod.SelectedRod = rod.Rods.Single(); // the plain rod; the connected one is left out
+            await Do("tap SaveCommand", "tap AddLineCommand");
+            var line = Current<AddLineViewModel>();
+            line.SelectedLineCategory = line.LineCategories.Single(c => c.Name == "Braided Line");
+            line.SelectedLineBrand = line.LineBrands.Single(b => b.Name == "Northfork Tackle");
+            line.SelectedLine = line.Lines.Single(l => l.Name == "Braid 10lb");
+            await Do("tap SaveCommand");
 
             await Do("tap SaveCommand");
 
             var rig = Assert.Single(Mvx.IoCProvider.Resolve<UserRigDataService>().GetUserRigs().Payload);
             Assert.Equal("Weekend Combo", rig.Name);
             Assert.Equal("Spinning Reel 2500", rig.UserReel.GearFamily.Name);
+            Assert.Equal(("Casting Rod 7ft Medium Heavy", "Braid 10lb"), (rig.UserRod.Rod.Name, rig.UserLine.Line.Name));
             var myGear = Current<UserGearViewModel>();
             Assert.Equal("Weekend Combo", myGear.UserRodComboCategoryItems.SelectMany(c => c.Items).Single().Name);
         }
@@ -84,6 +96,24 @@ namespace LorveNex.JobTests
             Assert.Equal("Shad Crank 2.5", listed.Items.Single().Name);
         }
 
+        [Fact]
+        public async Task E4_AddABaitAndAFly()
+        {
+            await GearTab();
+            await Do("tap MyGearCommand", "tap AddGearCommand", "tap GearTypeSelectedCommand #2");
+            var bait = Current<PelraRio.Common.ViewModels.Gear.Tackle.AddBaitViewModel>();
+            bait.SelectedCategory = bait.Categories.Single(c => c.Name == "Live Bait");
+            bait.SelectedBait = bait.Baits.Single(b => b.Name == "Nightcrawler");
+            await Do("tap SaveCommand", "tap AddGearCommand", "tap GearTypeSelectedCommand #3");
+            var fly = Current<PelraRio.Common.ViewModels.Gear.Tackle.AddFlyViewModel>();
+            fly.SelectedCategory = fly.Categories.Single(c => c.Name == "Dry Fly");
+            await Do("tap NameSelectedCommand", "answer Parachute Adams", "tap SaveCommand");
+
+            Assert.Equal("Nightcrawler", Assert.Single(Mvx.IoCProvider.Resolve<UserBaitDataService>().GetAll().Payload).GearFamily.Name);
+            Assert.Equal("Parachute Adams", Assert.Single(Mvx.IoCProvider.Resolve<UserFlyDataService>().GetAll().Payload).CustomFly);
+            Assert.Equal(new[] { "Dry Fly", "Live Bait Bait" }, Current<UserGearViewModel>().UserTackleCategoryItems.Select(c => c.CategoryName).OrderBy(n => n));
+        }
+
         /// <summary>From the gear hub: My Gear, Add, Kayak, the maker and model picked, saved; back on My Gear.</summary>
         async Task<string> AddKayak()
         {
@@ -104,6 +134,22 @@ namespace LorveNex.JobTests
             Assert.Equal("Trail 12 Kayak", saved.Vessel.Name);
             Assert.Contains("JumpSubtabInteraction: 2", shown);
             Assert.Single(Current<UserGearViewModel>().UserKayaksItems);
+        }
+
+        [Fact]
+        public async Task E5_AddAKayakWhoseModelOrBrandTheAnglerTypes()
+        {
+            await GearTab();
+            await Do("tap MyGearCommand", "tap AddGearCommand", "tap GearTypeSelectedCommand #5");
+            var kayak = Current<PelraRio.Common.ViewModels.Gear.Vessels.Kayaks.AddKayakViewModel>();
+            kayak.SelectedBrand = kayak.Manufacturers.Single(b => b.Name == "Riverbend Paddle Co.");
+            await Do("tap InputUserDefinedVesselCommand", "answer Old Faithful 12", "tap SaveCommand");
+            await Do("tap AddGearCommand", "tap GearTypeSelectedCommand #5", "tap InputUserDefinedManufacturerCommand", "answer Homebuilt Boats",
+                "tap InputUserDefinedVesselCommand", "answer Cedar Strip", "tap SaveCommand");
+
+            var saved = Mvx.IoCProvider.Resolve<UserVesselDataService>().GetAll().Payload;
+            Assert.Equal(new[] { ("Old Faithful 12", "Riverbend Paddle Co."), ("Cedar Strip", "Homebuilt Boats") }, saved.Select(v => (v.CustomModel, v.GetBrandName())));
+            Assert.Equal(2, Current<UserGearViewModel>().UserKayaksItems.Count);
         }
 
         [Fact]
@@ -128,9 +174,9 @@ namespace LorveNex.JobTests
             await GearTab();
             await Do("tap BrowseCommand");
             var browse = Current<PelraRio.Common.ViewModels.Gear.Browse.BrowseGearViewModel>();
-            Assert.Equal(new[] { "Northfork Tackle", "Riverbend Paddle Co." }, browse.AllManufacturers.Select(b => b.Name));
+            Assert.Equal(new[] { "13 Fishing", "Alrevia", "FenreNia", "Lightning Kayaks", "Northfork Tackle", "Riverbend Paddle Co.", "Vibe" }, browse.AllManufacturers.Select(b => b.Name));
 
-            await Do("screen", "tap ManufacturerSelectedCommand #1");
+            await Do("screen", $"tap ManufacturerSelectedCommand #{Row("Northfork Tackle")}");
 
             var brand = Current<PelraRio.Common.ViewModels.Gear.Browse.BrandDetailsViewModel>();
             Assert.Equal("Northfork Tackle", brand.Title);

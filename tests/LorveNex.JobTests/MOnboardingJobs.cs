@@ -26,6 +26,43 @@ namespace LorveNex.JobTests
             Assert.Contains(App.Visible, v => v.ViewModel is PelraRio.Common.ViewModels.ProductOnboarding.Base.ProductOnboardingContainerViewModel);
         }
 
+        /// <summary>Each branded flow starts when the angler adds a first product of its brand: a kayak, or a lure.</summary>
+        [Fact]
+        public async Task M1_EachBrandedFlowStartsFromAddingItsBrandsProduct()
+        {
+            await SignUpNewAngler("brands");
+            await Do("set BottomNavBar.SelectedTabIndex 0", "set BottomNavBar.SelectedTabIndex 1", "tap MyGearCommand");
+            foreach (var (brand, flow) in new[] { ("Vibe", "VibeKayakYouDidItViewModel"), ("Lightning Kayaks", "LightningYouDidItViewModel"), ("FenreNia", "FenreNiaYouDidItViewModel") })
+            {
+                await Do("tap AddGearCommand", "tap GearTypeSelectedCommand #5");
+                var kayak = Current<PelraRio.Common.ViewModels.Gear.Vessels.Kayaks.AddKayakViewModel>();
+                kayak.SelectedBrand = kayak.Manufacturers.Single(b => b.Name == brand);
+                kayak.SelectedKayak = kayak.Vessels.Single();
+                await Do("tap SaveCommand");
+                await LeaveFlow(flow);
+            }
+            foreach (var (category, brand, flow) in new[] { ("Soft Plastic", "13 Fishing", "TfYouDidItViewModel"), ("Crankbait", "Alrevia", "AlreviaYouDidItViewModel") })
+            {
+                await Do("tap AddGearCommand", "tap GearTypeSelectedCommand #1");
+                var lure = Current<PelraRio.Common.ViewModels.Gear.Tackle.AddLureViewModel>();
+                lure.SelectedCategory = lure.Categories.Single(c => c.Name == category);
+                lure.SelectedBrand = lure.Brands.Single(b => b.Name == brand);
+                lure.SelectedLure = lure.Lures.Single();
+                await Do("tap SaveCommand");
+                await LeaveFlow(flow);
+            }
+        }
+
+        /// <summary>The flow's first screen is on top; it moves on by itself, then back leaves the flow for My Gear.</summary>
+        async Task LeaveFlow(string first)
+        {
+            Assert.Equal(first, App.Current.ViewModel.GetType().Name);
+            for (var i = 0; i < 20 && App.Current.ViewModel.GetType().Name == first; i++)
+                await Do("wait 0.5");
+            for (var i = 0; i < 4 && !(App.Current.ViewModel is UserGearViewModel); i++)
+                await Do("back");
+        }
+
         [Fact]
         public async Task M2_FishModeTutorial()
         {
