@@ -22,7 +22,7 @@ namespace PelraRio.LocalStorage.Migrations
             Execute.Sql(content);
             // The subscription cache keeps a single row that is only ever read and updated.
             Insert.IntoTable("Subscriptions").Row(new { SubscriptionLevel = 0 });
-            // The fishing-method lookup: the ids the app's method icons and the server's trip methods use.
+            // The fishing-method lookup, by the ids TripMethodItemViewModel gives icons; trip methods carry them to the server.
             Insert.IntoTable("Methods").Row(new { MethodId = 1, MethodName = "Conventional" }).Row(new { MethodId = 2, MethodName = "Fly" })
                 .Row(new { MethodId = 3, MethodName = "Ice" }).Row(new { MethodId = 4, MethodName = "Trolling" });
         }
