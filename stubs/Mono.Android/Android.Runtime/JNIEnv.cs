@@ -1,7 +1,7 @@
 // Stand-in for Android.Runtime's JNI plumbing (JNIEnv, JNINativeWrapper, JniHandleOwnership,
-// IJavaObject, XAPeerMembers). There is no Java VM here: no Java string, array or object is made,
-// every handle is the null reference, and reading one back gives null (a string a test's Java side
-// answered with reads back as that string; see Java.Interop's JavaSide).
+// IJavaObject, XAPeerMembers). There is no Java VM here: no Java array or object is made, and reading
+// one back gives null; a string handed to Java, or one a played Java side answered with, is kept until
+// its reference is deleted and reads back as that string (see Java.Interop's JavaSide).
 using System;
 using Java.Interop;
 
@@ -20,15 +20,13 @@ namespace Android.Runtime
 
     public static class JNIEnv
     {
-        public static IntPtr NewString (string text) => IntPtr.Zero;
+        public static IntPtr NewString (string text) => text == null ? IntPtr.Zero : JavaObjects.Add (handle => text).Handle;
 
         public static string GetString (IntPtr value, JniHandleOwnership transfer) => JavaObjects.Get (value) as string;
 
         public static Array GetArray (IntPtr array_ptr, JniHandleOwnership transfer, Type element_type) => null;
 
-        public static void DeleteLocalRef (IntPtr handle)
-        {
-        }
+        public static void DeleteLocalRef (IntPtr handle) => JavaObjects.Set (handle, null);
 
         public static IntPtr StartCreateInstance (string jniClassName, string signature) => IntPtr.Zero;
 

@@ -6,8 +6,9 @@
 // library with nothing attached gives them: a class's static accessor of its own instance (a
 // manager's getManager or initAndGetInstance) hands back that one instance, an object's getter of
 // a part of its own library (a manager's getScanWizard) hands back that one part, and a method that
-// returns a java.util.List hands back an empty list. A library's Java half is absent, so a test may
-// play it (JavaSide): make one of its objects and say what a method of an object answers.
+// returns a java.util.List hands back an empty list. A library's Java half is absent, so a test or the
+// example may play it (JavaSide): make one of its objects, say what a method of an object answers or
+// does with the arguments the app hands it (a callback or listener the app made has a handle for this).
 using System;
 using System.Linq;
 
@@ -53,6 +54,15 @@ namespace Java.Interop
                 return objects.TryGetValue (handle, out var value) ? value : null;
         }
 
+        public static void Set (IntPtr handle, object value)
+        {
+            lock (objects)
+                if (value == null)
+                    objects.Remove (handle);
+                else
+                    objects [handle] = value;
+        }
+
         /// <summary>A peer of the Java class, made as the binding makes peers.</summary>
         public static JniObjectReference AddPeer (Type managedType)
             => Add (handle => Activator.CreateInstance (managedType, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic,
@@ -62,10 +72,10 @@ namespace Java.Interop
         /// What a test said the method answers; else a getter of a part of the object's own library
         /// hands back that one part; else a method that returns a java.util.List answers an empty one.
         /// </summary>
-        public static JniObjectReference Result (string jniTypeName, string encodedMember, IJavaPeerable self)
+        public static JniObjectReference Result (string jniTypeName, string encodedMember, IJavaPeerable self, JniArgumentValues parameters)
         {
             var handle = (self as Android.Runtime.IJavaObject)?.Handle ?? IntPtr.Zero;
-            if (JavaSide.TryAnswer (handle, encodedMember, out var answer))
+            if (JavaSide.TryAnswer (handle, encodedMember, parameters, out var answer))
                 return answer is JniObjectReference reference ? reference : default;
             var returned = encodedMember.Substring (encodedMember.IndexOf (')') + 1);
             var package = jniTypeName.Substring (0, jniTypeName.LastIndexOf ('/') + 1);
@@ -82,10 +92,11 @@ namespace Java.Interop
     }
 
     /// <summary>
-    /// A library's Java half, played by a test (there is none here): the test makes one of the
+    /// A library's Java half, played by a test or the example (there is none here): it makes one of the
     /// library's objects and says what a method of an object answers (a string, an int, an object or
-    /// a list of objects), as the library would once its device did something. Nothing answers
-    /// unless a test said so.
+    /// a list of objects), as the library would once its device did something, or what the method
+    /// does with the call's arguments (a function of them, whose result is the answer). Nothing
+    /// answers unless it was said so.
     /// </summary>
     public static class JavaSide
     {
@@ -95,21 +106,41 @@ namespace Java.Interop
         public static T New<T> () where T : Java.Lang.Object
             => (T) JavaObjects.Get (JavaObjects.AddPeer (typeof (T)).Handle);
 
-        /// <summary>From now on the object's Java method (by name) answers the value.</summary>
+        /// <summary>
+        /// From now on the object's Java method (by name) answers the value; a function of the call's
+        /// arguments (objects, strings, numbers) is run at each call and its result is the answer.
+        /// </summary>
         public static void Answer (Java.Lang.Object self, string javaMethod, object value)
         {
-            object answer = value is int || value == null ? value
-                : value is Java.Lang.Object peer ? new JniObjectReference (peer.Handle)
-                : JavaObjects.Add (handle => value is string ? value : ((System.Collections.IEnumerable) value).Cast<object> ().ToList ());
+            var answer = value is Func<object [], object> ? value : Value (value);
             lock (answers)
                 answers [(self.Handle, javaMethod)] = answer;
         }
 
-        internal static bool TryAnswer (IntPtr handle, string encodedMember, out object answer)
+        static object Value (object value)
+            => value is int || value == null ? value
+                : value is Java.Lang.Object peer ? new JniObjectReference (peer.Handle)
+                : JavaObjects.Add (handle => value is string ? value : ((System.Collections.IEnumerable) value).Cast<object> ().ToList ());
+
+        internal static bool TryAnswer (IntPtr handle, string encodedMember, JniArgumentValues parameters, out object answer)
         {
             answer = null;
             lock (answers)
-                return handle != IntPtr.Zero && answers.TryGetValue ((handle, encodedMember.Substring (0, encodedMember.IndexOf ('.'))), out answer);
+                if (handle == IntPtr.Zero || !answers.TryGetValue ((handle, encodedMember.Substring (0, encodedMember.IndexOf ('.'))), out answer))
+                    return false;
+            if (answer is Func<object [], object> does)
+                answer = Value (does (Arguments (encodedMember, parameters)));
+            return true;
+        }
+
+        /// <summary>The call's arguments by the method's JNI signature: an object (or string) by its handle, a boolean, a number.</summary>
+        static object [] Arguments (string encodedMember, JniArgumentValues parameters)
+        {
+            var signature = encodedMember.Substring (encodedMember.IndexOf ('(') + 1, encodedMember.IndexOf (')') - encodedMember.IndexOf ('(') - 1);
+            return System.Text.RegularExpressions.Regex.Matches (signature, @"\[*(L[^;]*;|.)").Cast<System.Text.RegularExpressions.Match> ()
+                .Select ((type, slot) => type.Value [0] == 'L' || type.Value [0] == '[' ? JavaObjects.Get (new IntPtr (parameters [slot]))
+                    : type.Value == "Z" ? (object) (parameters [slot] != 0) : type.Value == "J" ? (object) parameters [slot] : (int) parameters [slot])
+                .ToArray ();
         }
     }
 
@@ -128,33 +159,33 @@ namespace Java.Interop
             this.jniTypeName = jniTypeName;
         }
 
-        /// <summary>No Java object is created: the reference handed back is the null reference.</summary>
-        public JniObjectReference StartCreateInstance (string constructorSignature, Type declaringType, JniArgumentValues parameters) => default;
+        /// <summary>
+        /// An object the app makes of a Java class (a callback or listener of its own) gets a handle, so
+        /// the app may hand it to a library's Java side, which finds it by that handle.
+        /// </summary>
+        public JniObjectReference StartCreateInstance (string constructorSignature, Type declaringType, JniArgumentValues parameters) => JavaObjects.Add (handle => null);
 
         public void FinishCreateInstance (string constructorSignature, IJavaPeerable self, JniArgumentValues parameters)
-        {
-        }
+            => JavaObjects.Set (((Android.Runtime.IJavaObject) self).Handle, self);
 
         public void InvokeVirtualVoidMethod (string encodedMember, IJavaPeerable self, JniArgumentValues parameters)
-        {
-        }
+            => JavaSide.TryAnswer ((self as Android.Runtime.IJavaObject)?.Handle ?? IntPtr.Zero, encodedMember, parameters, out _);
 
         public bool InvokeVirtualBooleanMethod (string encodedMember, IJavaPeerable self, JniArgumentValues parameters) => false;
 
         public void InvokeNonvirtualVoidMethod (string encodedMember, IJavaPeerable self, JniArgumentValues parameters)
-        {
-        }
+            => JavaSide.TryAnswer ((self as Android.Runtime.IJavaObject)?.Handle ?? IntPtr.Zero, encodedMember, parameters, out _);
 
         public bool InvokeNonvirtualBooleanMethod (string encodedMember, IJavaPeerable self, JniArgumentValues parameters) => false;
 
         public int InvokeNonvirtualInt32Method (string encodedMember, IJavaPeerable self, JniArgumentValues parameters)
-            => JavaSide.TryAnswer ((self as Android.Runtime.IJavaObject)?.Handle ?? IntPtr.Zero, encodedMember, out var answer) && answer is int value ? value : 0;
+            => JavaSide.TryAnswer ((self as Android.Runtime.IJavaObject)?.Handle ?? IntPtr.Zero, encodedMember, parameters, out var answer) && answer is int value ? value : 0;
 
         public long InvokeNonvirtualInt64Method (string encodedMember, IJavaPeerable self, JniArgumentValues parameters) => 0;
 
         public float InvokeNonvirtualSingleMethod (string encodedMember, IJavaPeerable self, JniArgumentValues parameters) => 0;
 
-        public JniObjectReference InvokeNonvirtualObjectMethod (string encodedMember, IJavaPeerable self, JniArgumentValues parameters) => JavaObjects.Result (jniTypeName, encodedMember, self);
+        public JniObjectReference InvokeNonvirtualObjectMethod (string encodedMember, IJavaPeerable self, JniArgumentValues parameters) => JavaObjects.Result (jniTypeName, encodedMember, self, parameters);
     }
 
     public sealed class JniStaticMethods
@@ -177,7 +208,7 @@ namespace Java.Interop
         public JniObjectReference InvokeObjectMethod (string encodedMember, JniArgumentValues parameters)
         {
             if (!encodedMember.EndsWith (")L" + jniTypeName + ";"))
-                return JavaObjects.Result (jniTypeName, encodedMember, null);
+                return JavaObjects.Result (jniTypeName, encodedMember, null, parameters);
             lock (this)
                 if (instance.Handle == IntPtr.Zero)
                     instance = JavaObjects.AddPeer (managedType);

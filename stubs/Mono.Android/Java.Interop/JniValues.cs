@@ -1,5 +1,6 @@
 // Stand-in for Java.Interop's JNI values: object references, argument slots and the peer interface.
-// Nothing is passed to Java (there is none), so the argument slots keep nothing.
+// There is no Java: a slot keeps its value (a number, or an object's handle) for the library's Java
+// side a test or the example plays (see JniPeerMembers' JavaSide).
 using System;
 
 namespace Java.Interop
@@ -20,33 +21,44 @@ namespace Java.Interop
     {
         public JniArgumentValue (int value)
         {
+            Value = value;
         }
 
         public JniArgumentValue (long value)
         {
+            Value = value;
         }
 
         public JniArgumentValue (bool value)
         {
+            Value = value ? 1 : 0;
         }
 
         public JniArgumentValue (IntPtr value)
         {
+            Value = (long) value;
         }
+
+        internal long Value { get; }
     }
 
     /// <summary>
     /// Stands in for the <c>JniArgumentValue*</c> parameter of the invoke methods, so that binding
     /// code may pass its stack-allocated slots from unsafe members and <c>null</c> from safe ones.
-    /// There is no Java method to receive the arguments, so they are not kept.
+    /// The slots live on the caller's stack, so they are read during the call only.
     /// </summary>
-    public sealed class JniArgumentValues
+    public sealed unsafe class JniArgumentValues
     {
-        JniArgumentValues ()
+        readonly JniArgumentValue* values;
+
+        JniArgumentValues (JniArgumentValue* values)
         {
+            this.values = values;
         }
 
-        public static unsafe implicit operator JniArgumentValues (JniArgumentValue* values) => null;
+        public static implicit operator JniArgumentValues (JniArgumentValue* values) => values == null ? null : new JniArgumentValues (values);
+
+        internal long this [int slot] => values [slot].Value;
     }
 
     public interface IJavaPeerable
