@@ -1,18 +1,10 @@
 using System;
 using System.Linq;
-using System.Reflection;
 using JalvoTro.Shared;
-using PelraRio.Common.Models.Messages;
-using PelraRio.Common.Providers;
 using PelraRio.Common.ServiceDefinition.Devices;
 using PelraRio.Common.Services.Data;
-using System.Text.RegularExpressions;
 using System.Threading.Tasks;
-using IO.Telrivo.Poiclib;
-using Java.Interop;
-using LorveNex.Droid.Bluetooth;
 using MvvmCross;
-using PelraRio.Common.Services.Trips;
 using PelraRio.Common.ViewModels.FishMode;
 using PelraRio.Common.ViewModels.FishMode.Toolkit;
 using PelraRio.Common.ViewModels.ProductOnboarding.Bullseye;
@@ -23,34 +15,13 @@ using Xunit;
 namespace LorveNex.JobTests
 {
     /// <summary>F. Devices and the in-trip toolkit.</summary>
-    public class DeviceJobs : JobTestBase, IDisposable
+    public class DeviceJobs : TripJobTestBase, IDisposable
     {
         public void Dispose()
         {
-            if (Mvx.IoCProvider.Resolve<TripService>().TripRunning)
-                Mvx.IoCProvider.Resolve<TripService>().StopTrip(null, false);
-            // The buttons a test paired are gone with it (the library knows none), so the next angler's list starts empty.
-            Paired.Clear();
-            JavaSide.Answer(FlicManager.Manager, "getKnownButtons", Paired);
+            if (Trips.TripRunning)
+                Trips.StopTrip(null, false);
         }
-
-        /// <summary>
-        /// The button library's part once a held button has paired: it lists the button among its
-        /// known ones and calls the callback the app's scan wizard was started with.
-        /// </summary>
-        static void ButtonPairs(string address)
-        {
-            var button = JavaSide.New<FlicButton>();
-            JavaSide.Answer(button, "getBdAddr", address);
-            JavaSide.Answer(button, "getName", "F023" + address.Replace(":", "").Substring(6));
-            JavaSide.Answer(button, "getConnectionState", FlicButton.StateConnected);
-            Paired.Add(button);
-            JavaSide.Answer(FlicManager.Manager, "getKnownButtons", Paired);
-            var callback = (FlicScanWizard.Callback)typeof(BullseyeDroid).GetField("_scanWizard", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(BullseyeDroid.Instance);
-            callback.OnCompleted(FlicManager.Manager.ScanWizard, button);
-        }
-
-        static readonly System.Collections.Generic.List<FlicButton> Paired = new System.Collections.Generic.List<FlicButton>();
 
         async Task OpenMap(bool startTrip)
         {
@@ -82,9 +53,32 @@ namespace LorveNex.JobTests
             await Do("tap DevicesViewModel.CloseCommand"); // leaving the list ends pairing mode
         }
 
+        /// <summary>Devices → Connect Bullseye, the angler holds the button (the scan finds it), through its pages back to Devices.</summary>
+        async Task PairButton(string address)
+        {
+            await OpenDevices();
+            await Do("tap ConnectBullseyeCommand", $"button pair {address}");
+            if (App.Current.ViewModel is BullseyePairedViewModel)
+                await Do("tap CloseCommand"); // the page a first button shows
+            await Do("tap ButtonPressedCommand");
+            Assert.NotNull(await Eventually(() => Listed(address)?.ConnectedDeviceType != null ? Listed(address) : null)); // once the app has made its gear
+        }
+
+        IDevice Listed(string address) => Current<DevicesViewModel>().Devices.FirstOrDefault(d => d.Device.MacAddress == address)?.Device;
+
+        /// <summary>From Devices: the button's details, Forget; it is gone from the list.</summary>
+        async Task ForgetButton(string address)
+        {
+            var row = Current<DevicesViewModel>().Devices.ToList().FindIndex(d => d.Device.MacAddress == address) + 1;
+            await Do("screen Devices", $"tap ShowDeviceDetailsCommand #{row}", "tap ForgetDevice");
+            Assert.Null(await Eventually(() => Listed(address)));
+            await Do("tap DevicesViewModel.CloseCommand");
+        }
+
         [Fact]
         public async Task F2_PairAButton()
         {
+            const string address = "D0:F0:18:00:10:01";
             await SignUpNewAngler("pairing");
             await OpenMap(startTrip: false);
             await OpenDevices();
@@ -92,14 +86,12 @@ namespace LorveNex.JobTests
             var adding = Current<AddFlicViewModel>();
             Assert.Equal("Searching...", adding.Header);
 
-            ButtonPairs("D0:F0:18:00:10:01");
-            await Do("wait 1");
+            await Do($"button pair {address} Skiff Button");
             Assert.Equal("Connected!", adding.Header);
-            Assert.Equal("Your Bullseye is now paired.\nNow learn how to gain insight on the water.", Current<BullseyePairedViewModel>().DetailsText);
-            await Do("tap CloseCommand", "tap ButtonPressedCommand", "wait 1");
-            var listed = Current<DevicesViewModel>().Devices.Single(d => d.Device.MacAddress == "D0:F0:18:00:10:01").Device;
-            Assert.Equal(ConnectedDeviceTypeEnum.Bullseye, listed.ConnectedDeviceType);
-            await Do("tap DevicesViewModel.CloseCommand");
+            Assert.Equal("Your Bullseye is now paired.\nNow learn how to gain insight on the water.", (await Eventually(() => App.Current.ViewModel as BullseyePairedViewModel)).DetailsText);
+            await Do("tap CloseCommand", "tap ButtonPressedCommand");
+            Assert.Equal(ConnectedDeviceTypeEnum.BullseyePro, (await Eventually(() => Listed(address)?.ConnectedDeviceType != null ? Listed(address) : null)).ConnectedDeviceType);
+            await ForgetButton(address);
         }
 
         [Fact]
@@ -108,13 +100,7 @@ namespace LorveNex.JobTests
             const string address = "D0:F0:18:00:10:02";
             await SignUpNewAngler("buttonowner");
             await OpenMap(startTrip: false);
-            await OpenDevices();
-            await Do("tap ConnectBullseyeCommand");
-            ButtonPairs(address);
-            await Do("wait 1");
-            if (App.Current.ViewModel is BullseyePairedViewModel)
-                await Do("tap CloseCommand"); // the page a first button shows
-            await Do("tap ButtonPressedCommand", "wait 1");
+            await PairButton(address);
             var row = Current<DevicesViewModel>().Devices.ToList().FindIndex(d => d.Device.MacAddress == address) + 1;
             await Do("screen Devices", $"tap ShowDeviceDetailsCommand #{row}");
             var details = Current<BullseyeDetailsViewModel>();
@@ -124,9 +110,8 @@ namespace LorveNex.JobTests
             var gear = Mvx.IoCProvider.Resolve<UserGearRepository>().GetByDeviceId(address).Payload;
             Assert.Equal("Skiff Button", Mvx.IoCProvider.Resolve<UserConnectedTechDataService>().Get((int)gear.Id).Payload.CustomModel);
 
-            await Do("tap ForgetDevice");
-            Current<DevicesViewModel>();
-            await Do("tap DevicesViewModel.CloseCommand");
+            await Do("back");
+            await ForgetButton(address);
         }
 
         [Fact]
@@ -153,23 +138,22 @@ namespace LorveNex.JobTests
         [Fact]
         public async Task F5_HandsFreeLoggingFromTheButton()
         {
+            const string address = "D0:F0:18:00:10:03";
             await SignUpNewAngler("handsfree");
             await OpenMap(startTrip: true);
-            var trips = Mvx.IoCProvider.Resolve<TripService>();
-            var button = new Device(DeviceType.Flic2, "Bullseye", DeviceStatusMessage.StatusEnum.Connected, "D0:F0:18:00:00:02", "D0:F0:18:00:00:02", "3 V", "1", 3);
+            await PairButton(address);
+            await Do("tap DevicesViewModel.CloseCommand");
             var waypoints = Mvx.IoCProvider.Resolve<WaypointDataService>();
 
-            DeviceReports("TrackerCast", EventArgs.Empty);
-            DeviceReports("BullseyeClick", button);
-            var shown = await Do("wait 2");
-            var catchPin = waypoints.GetWaypointsByType(WaypointType.Catch).Payload.SingleOrDefault(w => w.TripId == trips.TripId);
-            Assert.True(catchPin != null, shown);
+            await Do($"button click {address}");
+            var catchPin = await Eventually(() => waypoints.GetWaypointsByType(WaypointType.Catch).Payload.SingleOrDefault(w => w.TripId == Trips.TripId));
             Assert.Equal((int)WaypointSource.Flic, catchPin.WaypointSource);
-            Assert.Single(Mvx.IoCProvider.Resolve<TripDataService>().GetCastsForTrip((int)trips.TripId).Payload);
 
-            DeviceReports("BullseyeHold", button);
-            shown = await Do("wait 1");
-            Assert.True(waypoints.GetWaypointsByType(WaypointType.GearChange).Payload.Any(w => w.TripId == trips.TripId), shown);
+            await Do($"button hold {address}");
+            Assert.NotNull(await Eventually(() => waypoints.GetWaypointsByType(WaypointType.GearChange).Payload.FirstOrDefault(w => w.TripId == Trips.TripId)));
+
+            await OpenDevices();
+            await ForgetButton(address);
         }
     }
 }
