@@ -32,7 +32,7 @@ namespace Java.Interop
         public JniStaticMethods StaticMethods { get; }
     }
 
-    /// <summary>The Java objects handed out here, by handle: a class's own instance and parts, lists, and what a test made.</summary>
+    /// <summary>The Java objects handed out here, by handle: a class's own instance and parts, lists, strings handed to Java, the app's own callbacks and listeners, and what a played Java side made.</summary>
     static class JavaObjects
     {
         static readonly System.Collections.Generic.Dictionary<IntPtr, object> objects = new System.Collections.Generic.Dictionary<IntPtr, object> ();
@@ -69,7 +69,7 @@ namespace Java.Interop
                 null, new object [] { handle, Android.Runtime.JniHandleOwnership.DoNotTransfer }, null));
 
         /// <summary>
-        /// What a test said the method answers; else a getter of a part of the object's own library
+        /// What the played Java side said the method answers; else a getter of a part of the object's own library
         /// hands back that one part; else a method that returns a java.util.List answers an empty one.
         /// </summary>
         public static JniObjectReference Result (string jniTypeName, string encodedMember, IJavaPeerable self, JniArgumentValues parameters)
