@@ -141,9 +141,10 @@ namespace LorveNex.Example
                     case "link": await Link(Arg(1)); break;
                     case "push": output.Append(await Push(Arg(1), Arg(2))); break;
                     case "notification": await TapNotification(); break;
+                    case "button": await Button(words.ElementAtOrDefault(1), words.ElementAtOrDefault(2), words.Length > 3 ? string.Join(" ", words.Skip(3)) : null); break;
                     case "wait": await Task.Delay(TimeSpan.FromSeconds(Number(words.ElementAtOrDefault(1)))); break;
                     default:
-                        return "commands: screen [Screen|path], screens, set <path> <value>, tap <path> [#n|value], answer [text|n], back, location <lat> <lon> [accuracy], link <url>, push <url> [title | message], notification (tap it), wait <seconds>, quit\n"
+                        return "commands: screen [Screen|path], screens, set <path> <value>, tap <path> [#n|value], answer [text|n], back, location <lat> <lon> [accuracy], link <url>, push <url> [title | message], notification (tap it), button pair <address> [name] | button click|double|hold <address>, wait <seconds>, quit\n"
                             + "a path names a property or command: Name (of the newest screen that has it), Screen.Name (e.g. BottomNavBar.SelectedTabIndex), n.Name (of item n)\n";
                 }
             }
