@@ -113,6 +113,7 @@ namespace LorveNex.Example
             // Numbers shown for items hold until the screen changes; then they count on the new screen.
             host.Presenter.ShownViewsChanged += (s, e) => { Interlocked.Increment(ref host._changes); Interlocked.Increment(ref host._screenChanges); host._itemsStale = true; host.Watch(); };
             host.Watch();
+            host.WatchStartedActivities();
             await host.Settle(host.Application.StartTask);
             return host;
         }
@@ -159,6 +160,8 @@ namespace LorveNex.Example
         /// </summary>
         public string Screen(string name = null)
         {
+            if (name == null && StartedScreen() is string started)
+                return started;
             var visible = Visible;
             var shown = name == null ? Current : visible.FirstOrDefault(s => Names(s).Contains(name, StringComparer.OrdinalIgnoreCase));
             if (shown == null && name != null)
@@ -409,7 +412,8 @@ namespace LorveNex.Example
         /// <summary>The system back button.</summary>
         public async Task Back()
         {
-            (Presenter.CurrentActivity ?? throw new InvalidOperationException("no activity is shown")).OnBackPressed();
+            if (!BackFromStarted())
+                (Presenter.CurrentActivity ?? throw new InvalidOperationException("no activity is shown")).OnBackPressed();
             await Settle(null);
         }
 

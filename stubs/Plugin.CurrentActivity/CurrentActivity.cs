@@ -1,5 +1,5 @@
-// Stand-in for Plugin.CurrentActivity: the process-wide holder of the activity on screen. Plain: Android is not here
-// to report activity changes, so the activity is the one last set (none until then) and no state change is raised.
+// Stand-in for Plugin.CurrentActivity: the process-wide holder of the activity on screen. As the plug-in does, Init
+// follows the application's activities through its lifecycle callbacks: the activity last resumed is the current one.
 using System;
 using Android.App;
 
@@ -28,7 +28,7 @@ namespace Plugin.CurrentActivity
         public Activity Activity { get; }
     }
 
-    internal class CurrentActivityImplementation : ICurrentActivity
+    internal class CurrentActivityImplementation : ICurrentActivity, Application.IActivityLifecycleCallbacks
     {
         public event EventHandler<ActivityEventArgs> ActivityStateChanged;
 
@@ -36,6 +36,16 @@ namespace Plugin.CurrentActivity
 
         public Application Application { get; private set; }
 
-        public void Init(Application application) => Application = application;
+        public void Init(Application application)
+        {
+            Application = application;
+            application.RegisterActivityLifecycleCallbacks(this);
+        }
+
+        public void OnActivityResumed(Activity activity)
+        {
+            Activity = activity;
+            ActivityStateChanged?.Invoke(this, new ActivityEventArgs(activity));
+        }
     }
 }

@@ -1,9 +1,11 @@
-// Stand-in for Xamarin.Auth (OAuth sign-in): there is no browser or identity provider here. An
-// authenticator raises Completed or Error only when the host hands it the provider's redirect through
-// OnPageLoading; the account then holds the redirect's parameters. A request to a provider returns no
-// response: its task fails.
+// Stand-in for Xamarin.Auth (OAuth sign-in): there is no browser or identity provider here. The presenter
+// keeps the authenticator whose sign-in page is open; it raises Completed or Error only when the app hands
+// it the provider's redirect through OnPageLoading; the account then holds the redirect's parameters. A
+// request made with that account is answered with them (its token left out), as the provider's profile of
+// the account it confirmed; a request without an account fails.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Threading.Tasks;
 
 namespace Xamarin.Auth
@@ -83,6 +85,8 @@ namespace Xamarin.Auth
                 }
             }
 
+            if (Presenters.OAuthLoginPresenter.Pending == this)
+                Presenters.OAuthLoginPresenter.Pending = null;
             if (parameters.TryGetValue("error", out var error))
                 Error?.Invoke(this, new AuthenticatorErrorEventArgs(error));
             else
@@ -114,8 +118,15 @@ namespace Xamarin.Auth
         public IDictionary<string, string> Parameters { get; }
         public Account Account { get; }
 
-        public Task<Response> GetResponseAsync() =>
-            Task.FromException<Response>(new InvalidOperationException($"No identity provider is reachable for {Url}."));
+        public Task<Response> GetResponseAsync()
+        {
+            if (Account == null)
+                return Task.FromException<Response>(new InvalidOperationException($"No identity provider is reachable for {Url}."));
+            var fields = Account.Properties.Where(p => p.Key != "access_token").Select(p => $"{Quote(p.Key)}:{Quote(p.Value)}");
+            return Task.FromResult(new Response("{" + string.Join(",", fields) + "}"));
+        }
+
+        static string Quote(string text) => "\"" + text.Replace("\\", "\\\\").Replace("\"", "\\\"") + "\"";
     }
 }
 
@@ -123,9 +134,10 @@ namespace Xamarin.Auth.Presenters
 {
     public class OAuthLoginPresenter
     {
-        /// <summary>No browser here: the authenticator waits for the host's OnPageLoading.</summary>
-        public void Login(OAuth2Authenticator authenticator)
-        {
-        }
+        /// <summary>The authenticator whose sign-in page is open, until the provider's redirect reaches it.</summary>
+        public static OAuth2Authenticator Pending { get; internal set; }
+
+        /// <summary>No browser here: the page stays open (Pending) until the provider's redirect is handed to OnPageLoading.</summary>
+        public void Login(OAuth2Authenticator authenticator) => Pending = authenticator;
     }
 }

@@ -1,5 +1,8 @@
 // Stand-in for the Facebook Android SDK (Xamarin.Facebook, Xamarin.Facebook.Login): plain. The login manager
-// keeps the callback and the permissions last asked for; no Facebook app answers, so no result is reported.
+// keeps the callback and the permissions last asked for, and starts its login screen for a result from the
+// activity given; no Facebook app is here, so the screen's answer is the user's (the host finishes it). The
+// result reaches the callback manager through the activity's OnActivityResult: a confirmed account's id gives
+// the callback a login result with that id; a cancelled screen, or one answered without an id, cancels.
 using System.Collections.Generic;
 using Android.App;
 using Android.Content;
@@ -18,7 +21,18 @@ namespace Xamarin.Facebook
 
         class CallbackManager : ICallbackManager
         {
-            public bool OnActivityResult(int requestCode, int resultCode, Intent data) => false;
+            public bool OnActivityResult(int requestCode, int resultCode, Intent data)
+            {
+                var callback = Login.LoginManager.Instance.Callback;
+                if (requestCode != Login.LoginManager.RequestCode || callback == null)
+                    return false;
+                var id = data?.GetStringExtra(Login.LoginManager.ExtraUserId);
+                if (resultCode == (int)Result.Ok && !string.IsNullOrWhiteSpace(id))
+                    callback.OnSuccess(new Login.LoginResult { AccessToken = new AccessToken { UserId = id } });
+                else
+                    callback.OnCancel();
+                return true;
+            }
         }
     }
 
@@ -57,6 +71,14 @@ namespace Xamarin.Facebook.Login
 
         public void RegisterCallback(ICallbackManager callbackManager, IFacebookCallback callback) => Callback = callback;
 
-        public void LogInWithReadPermissions(Activity activity, IEnumerable<string> permissions) => RequestedPermissions = permissions;
+        /// <summary>The request code of the login screen, and the extra of its answer that holds the account's id.</summary>
+        public const int RequestCode = 0xFB;
+        public const string ExtraUserId = "user_id";
+
+        public void LogInWithReadPermissions(Activity activity, IEnumerable<string> permissions)
+        {
+            RequestedPermissions = permissions;
+            activity.StartActivityForResult(new Intent("Facebook login: " + string.Join(", ", permissions)), RequestCode);
+        }
     }
 }

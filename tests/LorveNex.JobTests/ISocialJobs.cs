@@ -152,6 +152,15 @@ namespace LorveNex.JobTests
             var shown = await Do("tap ShareToFriendsCommand");
             Assert.Contains("Shared successfully.", shown);
             await Do("answer");
+
+            // As a link: the share sheet shows the challenge's link; back returns to the app.
+            shown = await Do("tap ShareLinkCommand");
+            Assert.Contains("share sheet: ", shown);
+            Assert.Matches(@"text: .* has invited you to take on the .*\. Do you accept\? http://\S+/challenge/\d+", shown);
+            await Do("back");
+            Assert.DoesNotContain("share sheet", App.Screen());
+            Current<ShareViewModel>();
+            Assert.True(LorveNex.Droid.Plugins.ShareService.ShareTcs.Task.IsCompleted);
         }
 
         [Fact]

@@ -444,10 +444,11 @@ namespace LorveNex.Droid.Views
         {
             base.OnActivityResult(requestCode, resultCode, data);
             // Request code 42069 marks the share flow's result. It only sets the flag that
-            // OnResume reads, because OnActivityResult runs before OnResume.
+            // OnResume reads, because OnActivityResult runs before OnResume. A share sheet left
+            // with back (Canceled) sets no flag: the user is back, and that resume ends the share.
             if (requestCode == 42069)
             {
-                _nativeShareOptionWasOnlyJustNowSelected = true;
+                _nativeShareOptionWasOnlyJustNowSelected = resultCode != Result.Canceled;
             }
             else if (requestCode == TakePhotoForResultId)
             {

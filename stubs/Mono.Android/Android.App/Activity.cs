@@ -1,6 +1,7 @@
 // Stand-in for Android.App.Activity (Mono.Android): one screen of the app. Android is not on these
 // machines: nothing drives the lifecycle but the host that creates the activity; what the code sets
-// (content view, intent) is kept and handed back, and nothing is started from it.
+// (content view, intent) is kept and handed back. An activity started for a result is kept as the one on
+// top, for the host to finish with the user's answer; nothing else is started from it.
 using System;
 using Android.Content;
 using Android.OS;
@@ -103,9 +104,30 @@ namespace Android.App
             IsFinishing = true;
         }
 
-        /// <summary>Android is not here to start anything: the request is dropped.</summary>
+        /// <summary>The activity this one started for a result (a chooser, a sign-in screen): on top until it finishes.</summary>
+        public Intent StartedForResult { get; private set; }
+
+        int startedRequestCode;
+
+        /// <summary>Raised when an activity was started for a result, or finished (for the host, which shows what is on top).</summary>
+        public static event EventHandler StartedForResultChanged;
+
+        /// <summary>Android is not here to run the started activity: it stays on top of this one, which is paused until its result.</summary>
         public virtual void StartActivityForResult (Intent intent, int requestCode)
         {
+            StartedForResult = intent;
+            startedRequestCode = requestCode;
+            OnPause ();
+            StartedForResultChanged?.Invoke (this, EventArgs.Empty);
+        }
+
+        /// <summary>The started activity finished (its answer, or Canceled by the back button): as on Android, this activity gets the result, then resumes.</summary>
+        public void FinishStartedActivity (Result resultCode, Intent data)
+        {
+            StartedForResult = null;
+            OnActivityResult (startedRequestCode, resultCode, data);
+            OnResume ();
+            StartedForResultChanged?.Invoke (this, EventArgs.Empty);
         }
 
         public virtual View FindViewById (int id) => ContentView?.FindViewById (id);

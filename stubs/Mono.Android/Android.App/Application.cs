@@ -4,6 +4,7 @@
 // is read from the subclass's assembly, where the head embeds it as the resource "AndroidManifest.xml";
 // without it the app has no package name.
 using System;
+using System.Collections.Generic;
 using System.Xml.Linq;
 using Android.Content;
 using Android.Content.PM;
@@ -55,6 +56,23 @@ namespace Android.App
 
         public virtual void OnCreate ()
         {
+        }
+
+        /// <summary>What follows the app's activities (a library's callbacks).</summary>
+        public interface IActivityLifecycleCallbacks
+        {
+            void OnActivityResumed (Activity activity);
+        }
+
+        readonly List<IActivityLifecycleCallbacks> activityCallbacks = new List<IActivityLifecycleCallbacks> ();
+
+        public void RegisterActivityLifecycleCallbacks (IActivityLifecycleCallbacks callback) => activityCallbacks.Add (callback);
+
+        /// <summary>An activity of the app resumed: Android tells the callbacks (here the presenter stand-in, which shows the activities, calls this).</summary>
+        public void DispatchActivityResumed (Activity activity)
+        {
+            foreach (var callback in activityCallbacks.ToArray ())
+                callback.OnActivityResumed (activity);
         }
 
         public virtual void OnTerminate ()

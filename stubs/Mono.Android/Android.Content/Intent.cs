@@ -19,8 +19,8 @@ namespace Android.Content
         public const string ExtraSubject = "android.intent.extra.SUBJECT";
         internal const string ActionMain = "android.intent.action.MAIN";
         internal const string ActionChooser = "android.intent.action.CHOOSER";
-        internal const string ExtraIntent = "android.intent.extra.INTENT";
-        internal const string ExtraTitle = "android.intent.extra.TITLE";
+        public const string ExtraIntent = "android.intent.extra.INTENT";
+        public const string ExtraTitle = "android.intent.extra.TITLE";
 
         Bundle extras;
 
@@ -94,6 +94,8 @@ namespace Android.Content
             Extras.PutParcelable (name, value);
             return this;
         }
+
+        public virtual string GetStringExtra (string name) => extras?.Get<string> (name, null);
 
         public virtual int GetIntExtra (string name, int defaultValue) => extras?.GetInt (name, defaultValue) ?? defaultValue;
 

@@ -177,6 +177,7 @@ namespace MvvmCross.Platforms.Android.Presenters
             var activity = (Activity)CreateView(view, viewModel);
             activity.SetContentView(CreateFragmentContainers(activity, viewModel.GetType()));
             Change(() => _shown.Add(new MvxShownView(viewModel, activity, attribute, null, 0, true)));
+            Resumed(activity);
             ActivityLifetimeListenerOnActivityChanged(this, new MvxActivityEventArgs(activity, MvxActivityState.OnCreate));
             ActivityLifetimeListenerOnActivityChanged(this, new MvxActivityEventArgs(activity, MvxActivityState.OnResume));
             return Task.FromResult(true);
@@ -352,8 +353,16 @@ namespace MvvmCross.Platforms.Android.Presenters
             if (!removed)
                 return;
             ActivityLifetimeListenerOnActivityChanged(this, new MvxActivityEventArgs(activity, MvxActivityState.OnDestroy));
+            Resumed(resumed);
             if (resumed != null)
                 ActivityLifetimeListenerOnActivityChanged(this, new MvxActivityEventArgs(resumed, MvxActivityState.OnResume));
+        }
+
+        /// <summary>Android tells the application's activity callbacks that the activity resumed.</summary>
+        private static void Resumed(Activity activity)
+        {
+            if (activity != null)
+                (Application.Context as Application)?.DispatchActivityResumed(activity);
         }
 
         /// <summary>A fragment went away by itself (a dialog dismissed): it leaves the stack.</summary>
