@@ -3,12 +3,14 @@ using System.Text;
 using System.Threading;
 using Android.App;
 using Android.Content;
+using Xamarin.Auth.Presenters;
 
 namespace LorveNex.Example
 {
     /// <summary>
     /// An activity the app's activity started for a result (the share sheet, a sign-in screen) is on top of the app: the
     /// screen shows it until it is answered or `back` cancels it; the app's activity then gets the result and resumes.
+    /// An OAuth sign-in page (a browser) is on top too, until the provider's redirect answers it.
     /// </summary>
     public sealed partial class AppHost
     {
@@ -17,7 +19,7 @@ namespace LorveNex.Example
             {
                 var started = StartedScreen();
                 lock (_notices)
-                    _notices.Add(started ?? "back in the app");
+                    _notices.Add((started ?? "back in the app").TrimEnd());
                 Interlocked.Increment(ref _changes);
                 Interlocked.Increment(ref _screenChanges);
             };
@@ -27,7 +29,8 @@ namespace LorveNex.Example
         {
             var started = Presenter.CurrentActivity?.StartedForResult;
             if (started == null)
-                return null;
+                return OAuthLoginPresenter.Pending is var page && page != null
+                    ? $"sign-in page: {page.AuthorizeUrl} (signin <id> <email> <name> answers it, signin alone refuses)\n" : null;
             var text = new StringBuilder();
             if (started.GetParcelableExtra(Intent.ExtraIntent) is Intent target)
                 text.AppendLine($"share sheet: {started.GetStringExtra(Intent.ExtraTitle)} (back returns to the app)")

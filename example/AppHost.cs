@@ -138,10 +138,12 @@ namespace LorveNex.Example
                     case "tap": await Tap(Arg(1), Arg(2)); break;
                     case "answer": await Answer(line.Substring(words[0].Length).Trim()); break;
                     case "back": await Back(); break;
+                    case "signin": await SignIn(line.Substring(words[0].Length).Trim()); break;
                     case "location": await Location(Number(words.ElementAtOrDefault(1)), Number(words.ElementAtOrDefault(2)), words.Length > 3 ? Number(words[3]) : 5); break;
                     case "wait": await Task.Delay(TimeSpan.FromSeconds(Number(words.ElementAtOrDefault(1)))); break;
                     default:
-                        return "commands: screen [Screen|path], screens, set <path> <value>, tap <path> [#n|value], answer [text|n], back, location <lat> <lon> [accuracy], wait <seconds>, quit\n"
+                        return "commands: screen [Screen|path], screens, set <path> <value>, tap <path> [#n|value], answer [text|n], back, signin [<id> <email> <name>], location <lat> <lon> [accuracy], wait <seconds>, quit\n"
+                            + "signin answers the pending Google, Facebook or Apple sign-in as the provider would, with the account typed (nothing typed: refused)\n"
                             + "a path names a property or command: Name (of the newest screen that has it), Screen.Name (e.g. BottomNavBar.SelectedTabIndex), n.Name (of item n)\n";
                 }
             }

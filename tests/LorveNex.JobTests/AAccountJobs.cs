@@ -7,8 +7,6 @@ using PelraRio.Common.Services.Trips;
 using PelraRio.Common.ViewModels;
 using PelraRio.Common.ViewModels.BottomNavBar;
 using PelraRio.Common.ViewModels.Login;
-using Xamarin.Facebook;
-using FacebookLogin = Xamarin.Facebook.Login;
 using Xunit;
 
 namespace LorveNex.JobTests
@@ -28,21 +26,31 @@ namespace LorveNex.JobTests
             Assert.True(Server.Tokens.ContainsKey(LoginManager.LoginToken));
         }
 
-        [Fact]
-        public async Task A2_SignInWithFacebookRegistersANewUser()
+        [Theory]
+        [InlineData("GoogleLoginCommand")]
+        [InlineData("FacebookLoginCommand")]
+        [InlineData("AppleLoginCommand")]
+        public async Task A2_SignInWithGoogleFacebookOrAppleRegistersANewAngler(string provider)
         {
             await SignOut();
-            await Do("tap LoginCommand", "tap FacebookLoginCommand");
-            var facebookId = "fb-" + Guid.NewGuid().ToString("N");
+            var id = Guid.NewGuid().ToString("N");
 
-            // The Facebook app answers the login the app asked for.
-            FacebookLogin.LoginManager.Instance.Callback.OnSuccess(new FacebookLogin.LoginResult { AccessToken = new AccessToken { UserId = facebookId } });
-            for (var i = 0; i < 20 && !(App.Current?.ViewModel is CompleteUserProfileViewModel); i++)
-                await Do("wait 0.5");
+            // The provider refuses an empty answer: the login screen stays.
+            await Do("tap LoginCommand", $"tap {provider}", "signin");
+            Current<LoginViewModel>();
+            Assert.False(LoginManager.UserIsLoggedIn);
+
+            // The user confirms an account with the provider: the app registers a new angler with it.
+            await Do($"tap {provider}", $"signin {id} {id}@example.com Sam Troll");
+            for (var i = 0; i < 40 && !(App.Current?.ViewModel is CompleteUserProfileViewModel); i++)
+                await Do("wait 0.25");
 
             Current<CompleteUserProfileViewModel>();
-            Assert.Equal(LoginManager.SignInWithFacebook, LoginManager.UserSignInWith);
-            Assert.Equal(facebookId, Server.Users[LoginManager.UserId].FacebookId);
+            var account = Server.Users[LoginManager.UserId];
+            Assert.Contains(id, new[] { account.GoogleId, account.FacebookId, account.AppleId });
+            // The app reads only the id from the Facebook SDK's login result.
+            if (provider != "FacebookLoginCommand")
+                Assert.Equal(($"{id}@example.com", "Sam", "Troll"), (account.User.Email, account.User.FirstName, account.User.LastName));
         }
 
         [Fact]

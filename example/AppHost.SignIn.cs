@@ -1,0 +1,54 @@
+using System;
+using System.Linq;
+using System.Reflection;
+using System.Threading.Tasks;
+using Android.App;
+using Android.Content;
+using JalvoTro.Web.Api.Models.Account;
+using LorveNex.Droid.Views.Fragments.Login;
+using PelraRio.Common.Models.Interaction;
+using Xamarin.Auth.Presenters;
+using FacebookLogin = Xamarin.Facebook.Login.LoginManager;
+
+namespace LorveNex.Example
+{
+    /// <summary>
+    /// `signin &lt;id&gt; &lt;email&gt; &lt;name...&gt;`: the user plays the sign-in provider and answers the pending request
+    /// with the account the provider confirms. The answer goes back the way the provider's answer reaches the app: the
+    /// Apple ID request's success, the Facebook login screen's result to its activity, the OAuth provider's redirect to
+    /// the app's redirect activity. An answer without an id is refused, as the provider refuses it.
+    /// </summary>
+    public sealed partial class AppHost
+    {
+        public async Task SignIn(string answer)
+        {
+            var words = (answer ?? string.Empty).Split((char[])null, StringSplitOptions.RemoveEmptyEntries);
+            string id = words.ElementAtOrDefault(0), email = words.ElementAtOrDefault(1);
+            string first = words.ElementAtOrDefault(2), last = words.Length > 3 ? string.Join(" ", words.Skip(3)) : null;
+            var activity = Presenter.CurrentActivity;
+            if (_dialogs.LastOrDefault() is SiwaAction apple)
+            {
+                _dialogs.Remove(apple);
+                var answered = id == null ? apple.OnFailure?.Invoke("The user canceled the authorization.")
+                    : apple.OnSuccess?.Invoke(new SiwaModel { UserId = id, Email = email, FirstName = first, LastName = last });
+                await Settle(answered);
+                return;
+            }
+            else if (activity?.StartedForResult != null && activity.StartedForResult.GetParcelableExtra(Intent.ExtraIntent) == null)
+                activity.FinishStartedActivity(id == null ? Result.Canceled : Result.Ok,
+                    id == null ? null : new Intent((string)null).PutExtra(FacebookLogin.ExtraUserId, id));
+            else if (OAuthLoginPresenter.Pending is var authenticator && authenticator != null)
+            {
+                var answered = id == null ? "error=access_denied"
+                    : string.Join("&", new[] { ("access_token", id), ("id", id), ("email", email), ("name", string.Join(" ", words.Skip(2))), ("given_name", first), ("family_name", last) }
+                        .Where(p => !string.IsNullOrEmpty(p.Item2)).Select(p => p.Item1 + "=" + Uri.EscapeDataString(p.Item2)));
+                // Android starts the app's activity that takes the provider's redirect.
+                var redirect = new CustomGoogleFilter.CustomUrlSchemeInterceptorActivity { Intent = new Intent(Intent.ActionView, Android.Net.Uri.Parse($"{authenticator.RedirectUrl}/oauth2redirect#{answered}")) };
+                typeof(Activity).GetMethod("OnCreate", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(redirect, new object[] { null });
+            }
+            else
+                throw new InvalidOperationException("no sign-in is waiting for an answer");
+            await Settle(null);
+        }
+    }
+}
