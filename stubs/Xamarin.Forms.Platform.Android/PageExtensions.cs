@@ -1,5 +1,6 @@
 // Stand-in for Xamarin.Forms' Android platform (PageExtensions.CreateSupportFragment): wraps a Forms page in an AndroidX
-// fragment so a native screen can host it. Plain: the fragment keeps the page; nothing renders it.
+// fragment so a native screen can host it. Nothing renders the page; as the Forms platform does, the page appears when
+// its fragment resumes (shown, or uncovered) and disappears when it pauses (covered, or closed).
 using Android.Content;
 using AndroidX.Fragment.App;
 
@@ -11,9 +12,27 @@ namespace Xamarin.Forms.Platform.Android
 
         private sealed class PageFragment : Fragment
         {
+            bool _appeared;
+
             public PageFragment(ContentPage page) => Page = page;
 
             public ContentPage Page { get; }
+
+            public override void OnResume()
+            {
+                base.OnResume();
+                if (!_appeared)
+                    Page.SendAppearing();
+                _appeared = true;
+            }
+
+            public override void OnPause()
+            {
+                if (_appeared)
+                    Page.SendDisappearing();
+                _appeared = false;
+                base.OnPause();
+            }
         }
     }
 }

@@ -1,7 +1,6 @@
 // Stand-in for Android.App.Activity (Mono.Android): one screen of the app. Android is not on these
 // machines: nothing drives the lifecycle but the host that creates the activity; what the code sets
-// (content view, intent) is kept and handed back. An activity started for a result is kept as the one on
-// top, for the host to finish with the user's answer; nothing else is started from it.
+// (content view, intent) is kept and handed back, and nothing is started from it.
 using System;
 using Android.Content;
 using Android.OS;

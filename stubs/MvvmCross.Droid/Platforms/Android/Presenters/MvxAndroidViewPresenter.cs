@@ -365,6 +365,26 @@ namespace MvvmCross.Platforms.Android.Presenters
                 (Application.Context as Application)?.DispatchActivityResumed(activity);
         }
 
+        /// <summary>
+        /// As Android does, the fragments a view's own code added to it (a Forms page's fragment; not views of this presenter)
+        /// follow it: paused when it is covered or closed, resumed when it is uncovered.
+        /// </summary>
+        private void ResumeHosted(IEnumerable<MvxShownView> views, bool resume, List<MvxShownView> before)
+        {
+            var presented = new HashSet<object>(before.Concat(ShownViews).Select(s => s.View));
+            foreach (var shown in views.ToList())
+            {
+                var manager = shown.View is FragmentActivity activity ? activity.SupportFragmentManager : (shown.View as Fragment)?.ChildFragmentManager;
+                foreach (var hosted in manager?.Fragments.Where(f => !presented.Contains(f)) ?? Enumerable.Empty<Fragment>())
+                {
+                    if (resume)
+                        hosted.OnResume();
+                    else
+                        hosted.OnPause();
+                }
+            }
+        }
+
         /// <summary>A fragment went away by itself (a dialog dismissed): it leaves the stack.</summary>
         internal void OnFragmentGone(Fragment fragment)
             => Change(() =>
@@ -610,6 +630,8 @@ namespace MvvmCross.Platforms.Android.Presenters
                 shown.ViewModel?.ViewAppearing();
                 shown.ViewModel?.ViewAppeared();
             }
+            ResumeHosted(hidden, false, before);
+            ResumeHosted(appeared.Except(created), true, before);
             ShownViewsChanged?.Invoke(this, EventArgs.Empty);
         }
     }
