@@ -113,6 +113,7 @@ namespace LorveNex.Example
             // Numbers shown for items hold until the screen changes; then they count on the new screen.
             host.Presenter.ShownViewsChanged += (s, e) => { Interlocked.Increment(ref host._changes); Interlocked.Increment(ref host._screenChanges); host._itemsStale = true; host.Watch(); };
             host.Watch();
+            host.WatchStartedActivities();
             await host.Settle(host.Application.StartTask);
             return host;
         }
@@ -137,6 +138,7 @@ namespace LorveNex.Example
                     case "tap": await Tap(Arg(1), Arg(2)); break;
                     case "answer": await Answer(line.Substring(words[0].Length).Trim()); break;
                     case "back": await Back(); break;
+                    case "signin": await SignIn(line.Substring(words[0].Length).Trim()); break;
                     case "location": await Location(Number(words.ElementAtOrDefault(1)), Number(words.ElementAtOrDefault(2)), words.Length > 3 ? Number(words[3]) : 5); break;
                     case "link": await Link(Arg(1)); break;
                     case "push": output.Append(await Push(Arg(1), Arg(2))); break;
@@ -144,7 +146,8 @@ namespace LorveNex.Example
                     case "button": await Button(words.ElementAtOrDefault(1), words.ElementAtOrDefault(2), words.Length > 3 ? string.Join(" ", words.Skip(3)) : null); break;
                     case "wait": await Task.Delay(TimeSpan.FromSeconds(Number(words.ElementAtOrDefault(1)))); break;
                     default:
-                        return "commands: screen [Screen|path], screens, set <path> <value>, tap <path> [#n|value], answer [text|n], back, location <lat> <lon> [accuracy], link <url>, push <url> [title | message], notification (tap it), button pair <address> [name] | button click|double|hold <address>, wait <seconds>, quit\n"
+                        return "commands: screen [Screen|path], screens, set <path> <value>, tap <path> [#n|value], answer [text|n], back, signin [<id> <email> <name>], location <lat> <lon> [accuracy], link <url>, push <url> [title | message], notification (tap it), button pair <address> [name] | button click|double|hold <address>, wait <seconds>, quit\n"
+                            + "signin answers the pending Google, Facebook or Apple sign-in as the provider would, with the account typed (nothing typed: refused)\n"
                             + "a path names a property or command: Name (of the newest screen that has it), Screen.Name (e.g. BottomNavBar.SelectedTabIndex), n.Name (of item n)\n";
                 }
             }
@@ -163,6 +166,8 @@ namespace LorveNex.Example
         /// </summary>
         public string Screen(string name = null)
         {
+            if (name == null && StartedScreen() is string started)
+                return started;
             var visible = Visible;
             var shown = name == null ? Current : visible.FirstOrDefault(s => Names(s).Contains(name, StringComparer.OrdinalIgnoreCase));
             if (shown == null && name != null)
@@ -413,7 +418,8 @@ namespace LorveNex.Example
         /// <summary>The system back button.</summary>
         public async Task Back()
         {
-            (Presenter.CurrentActivity ?? throw new InvalidOperationException("no activity is shown")).OnBackPressed();
+            if (!BackFromStarted())
+                (Presenter.CurrentActivity ?? throw new InvalidOperationException("no activity is shown")).OnBackPressed();
             await Settle(null);
         }
 

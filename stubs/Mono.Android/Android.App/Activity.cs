@@ -103,9 +103,30 @@ namespace Android.App
             IsFinishing = true;
         }
 
-        /// <summary>Android is not here to start anything: the request is dropped.</summary>
+        /// <summary>The activity this one started for a result (a chooser, a sign-in screen): on top until it finishes.</summary>
+        public Intent StartedForResult { get; private set; }
+
+        int startedRequestCode;
+
+        /// <summary>Raised when an activity was started for a result, or finished (for the host, which shows what is on top).</summary>
+        public static event EventHandler StartedForResultChanged;
+
+        /// <summary>Android is not here to run the started activity: it stays on top of this one, which is paused until its result.</summary>
         public virtual void StartActivityForResult (Intent intent, int requestCode)
         {
+            StartedForResult = intent;
+            startedRequestCode = requestCode;
+            OnPause ();
+            StartedForResultChanged?.Invoke (this, EventArgs.Empty);
+        }
+
+        /// <summary>The started activity finished (its answer, or Canceled by the back button): as on Android, this activity gets the result, then resumes.</summary>
+        public void FinishStartedActivity (Result resultCode, Intent data)
+        {
+            StartedForResult = null;
+            OnActivityResult (startedRequestCode, resultCode, data);
+            OnResume ();
+            StartedForResultChanged?.Invoke (this, EventArgs.Empty);
         }
 
         public virtual View FindViewById (int id) => ContentView?.FindViewById (id);

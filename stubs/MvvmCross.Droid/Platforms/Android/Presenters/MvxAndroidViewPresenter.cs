@@ -177,6 +177,7 @@ namespace MvvmCross.Platforms.Android.Presenters
             var activity = (Activity)CreateView(view, viewModel);
             activity.SetContentView(CreateFragmentContainers(activity, viewModel.GetType()));
             Change(() => _shown.Add(new MvxShownView(viewModel, activity, attribute, null, 0, true)));
+            Resumed(activity);
             ActivityLifetimeListenerOnActivityChanged(this, new MvxActivityEventArgs(activity, MvxActivityState.OnCreate));
             ActivityLifetimeListenerOnActivityChanged(this, new MvxActivityEventArgs(activity, MvxActivityState.OnResume));
             return Task.FromResult(true);
@@ -352,8 +353,36 @@ namespace MvvmCross.Platforms.Android.Presenters
             if (!removed)
                 return;
             ActivityLifetimeListenerOnActivityChanged(this, new MvxActivityEventArgs(activity, MvxActivityState.OnDestroy));
+            Resumed(resumed);
             if (resumed != null)
                 ActivityLifetimeListenerOnActivityChanged(this, new MvxActivityEventArgs(resumed, MvxActivityState.OnResume));
+        }
+
+        /// <summary>Android tells the application's activity callbacks that the activity resumed.</summary>
+        private static void Resumed(Activity activity)
+        {
+            if (activity != null)
+                (Application.Context as Application)?.DispatchActivityResumed(activity);
+        }
+
+        /// <summary>
+        /// As Android does, the fragments a view's own code added to it (a Forms page's fragment; not views of this presenter)
+        /// follow it: paused when it is covered or closed, resumed when it is uncovered.
+        /// </summary>
+        private void ResumeHosted(IEnumerable<MvxShownView> views, bool resume, List<MvxShownView> before)
+        {
+            var presented = new HashSet<object>(before.Concat(ShownViews).Select(s => s.View));
+            foreach (var shown in views.ToList())
+            {
+                var manager = shown.View is FragmentActivity activity ? activity.SupportFragmentManager : (shown.View as Fragment)?.ChildFragmentManager;
+                foreach (var hosted in manager?.Fragments.Where(f => !presented.Contains(f)) ?? Enumerable.Empty<Fragment>())
+                {
+                    if (resume)
+                        hosted.OnResume();
+                    else
+                        hosted.OnPause();
+                }
+            }
         }
 
         /// <summary>A fragment went away by itself (a dialog dismissed): it leaves the stack.</summary>
@@ -601,6 +630,8 @@ namespace MvvmCross.Platforms.Android.Presenters
                 shown.ViewModel?.ViewAppearing();
                 shown.ViewModel?.ViewAppeared();
             }
+            ResumeHosted(hidden, false, before);
+            ResumeHosted(appeared.Except(created), true, before);
             ShownViewsChanged?.Invoke(this, EventArgs.Empty);
         }
     }
