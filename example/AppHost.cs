@@ -364,7 +364,8 @@ namespace LorveNex.Example
         {
             var target = Resolve(path, out var name);
             var property = Property(target, name);
-            property.SetValue(target, Convert(value, property.PropertyType));
+            // No value types an empty text, as clearing a field does.
+            property.SetValue(target, value == null && property.PropertyType == typeof(string) ? string.Empty : Convert(value, property.PropertyType));
             await Settle(null);
         }
 
@@ -394,15 +395,16 @@ namespace LorveNex.Example
         public async Task Answer(string text)
         {
             var dialog = _dialogs.LastOrDefault() ?? throw new InvalidOperationException("no dialog is open");
-            _dialogs.Remove(dialog);
             if (Member(dialog, "ActionItems") is Array actions && int.TryParse(text, out var n))
                 ((Action)Member(actions.GetValue(n - 1), "Callback"))?.Invoke();
             else if (string.IsNullOrEmpty(text) && (Member(dialog, "Cancelled") ?? Member(dialog, "OnCancelled")) is Action cancel)
                 cancel();
             else if (Member(dialog, "TaskCompletionSource") is object completion)
-                completion.GetType().GetMethod("TrySetResult").Invoke(completion, new[] { Convert(text, completion.GetType().GetGenericArguments()[0]) });
+                completion.GetType().GetMethod("TrySetResult").Invoke(completion, new[] { Typed(text, completion.GetType().GetGenericArguments()[0]) });
             else if ((Member(dialog, "Callback") ?? Answers(dialog).OfType<Delegate>().FirstOrDefault()) is Delegate callback)
-                callback.DynamicInvoke(callback.Method.GetParameters().Select(p => Convert(text, p.ParameterType)).ToArray());
+                callback.DynamicInvoke(callback.Method.GetParameters().Select(p => Typed(text, p.ParameterType)).ToArray());
+            // Answered: an answer the example could not read (no such action, item or file) leaves the dialog open.
+            _dialogs.Remove(dialog);
             await Settle(null);
         }
 
@@ -425,8 +427,8 @@ namespace LorveNex.Example
         }
 
         /// <summary>
-        /// The object a path names, and the member left at its end: "Name" is on the newest view model on
-        /// screen that has it; "3.Name" on item 3; "Prop.Name" on that property's value.
+        /// The object a path names, and the member left at its end: "Name" is on the current screen, else on the
+        /// newest view model on screen that has it; "3.Name" on item 3; "Prop.Name" on that property's value.
         /// </summary>
         public object Resolve(string path, out string member)
         {
@@ -439,7 +441,7 @@ namespace LorveNex.Example
             var first = parts.Length == 1 ? member : parts[0];
             var screen = parts.Length == 1 ? null : Visible.FirstOrDefault(s => Names(s).Contains(first, StringComparer.OrdinalIgnoreCase))?.ViewModel;
             object target = int.TryParse(first, out var n) ? Item(n)
-                : screen ?? Visible.Select(s => (object)s.ViewModel).FirstOrDefault(vm => vm != null && FindProperty(vm, first) != null)
+                : screen ?? Visible.OrderBy(s => s == Current ? 0 : 1).Select(s => (object)s.ViewModel).FirstOrDefault(vm => vm != null && FindProperty(vm, first) != null)
                   ?? throw new InvalidOperationException($"nothing on screen has {first}");
             if (parts.Length == 1)
                 return target;
@@ -506,6 +508,16 @@ namespace LorveNex.Example
             if (int.TryParse(text, out var n) && type != typeof(object))
                 return Item(n);
             return type.IsInstanceOfType(text) ? text : throw new InvalidOperationException($"\"{text}\" is no {type.Name}");
+        }
+
+        /// <summary>Typed text as a dialog's view hands it on: the head's input dialogs parse a number with TryParse, so
+        /// text that is no number gives 0 and the app's own check decides.</summary>
+        object Typed(string text, Type type)
+        {
+            var plain = Nullable.GetUnderlyingType(type) ?? type;
+            var number = Type.GetTypeCode(plain) >= TypeCode.SByte && Type.GetTypeCode(plain) <= TypeCode.Decimal && !plain.IsEnum;
+            try { return Convert(text, type); }
+            catch (Exception) when (number) { return Activator.CreateInstance(plain); }
         }
 
         static double Number(string text)
