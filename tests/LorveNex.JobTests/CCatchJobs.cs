@@ -107,7 +107,8 @@ namespace LorveNex.JobTests
             try
             {
                 DeviceReports("BullseyeHold", new Device(DeviceType.Flic2, "Bullseye", DeviceStatusMessage.StatusEnum.Connected, "D0:F0:18:00:00:03", "D0:F0:18:00:00:03", "3 V", "1", 3));
-                await Do("wait 1", "tap SelectRodComboCommand", "screen", "screen 1.Items", "tap RodComboSelectedCommand #1");
+                await WaitFor<SelectGearViewModel>(); // the gear screen the hold opens
+                await Do("tap SelectRodComboCommand", "screen", "screen 1.Items", "tap RodComboSelectedCommand #1");
                 await Do("tap SelectTackleCommand", "screen", "screen 1.Items", "tap TackleItemSelectedCommand #1", "tap SaveCommand");
                 // Each map screen kept on the stack (starting the trip showed the map again) asks in its turn: left unchanged.
                 await CloseBadge();

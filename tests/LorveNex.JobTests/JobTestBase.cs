@@ -60,6 +60,17 @@ namespace LorveNex.JobTests
             => App.Visible.Select(v => v.ViewModel).OfType<T>().FirstOrDefault()
                ?? throw new Xunit.Sdk.XunitException($"{typeof(T).Name} is not on screen; screen is {App.Screen()}");
 
+        /// <summary>Waits until the condition holds (a screen came, a list filled), polling; fails after a generous deadline.</summary>
+        protected async Task WaitFor(Func<bool> condition, string what)
+        {
+            for (var deadline = DateTime.UtcNow.AddSeconds(30); !condition(); await Task.Delay(100))
+                if (DateTime.UtcNow > deadline)
+                    throw new Xunit.Sdk.XunitException($"{what} did not come; screen is {App.Screen()}");
+        }
+
+        /// <summary>Waits until a screen of the view model's type is on screen.</summary>
+        protected Task WaitFor<T>() => WaitFor(() => App.Visible.Any(v => v.ViewModel is T), typeof(T).Name);
+
         /// <summary>
         /// Signs out if needed, creates an account through the app's register screen, completes the
         /// profile it asks for, closes the what's-new page a new login shows, and lands on the main

@@ -115,7 +115,9 @@ namespace MvvmCross.Platforms.Android.Presenters
             switch (attribute)
             {
                 case MvxActivityPresentationAttribute activity:
-                    return ShowActivity(activity.ViewType, activity, request);
+                    var shown = ShowActivity(activity.ViewType, activity, request);
+                    FinishAboveSingleTask(activity.ViewType);
+                    return shown;
                 case MvxDialogFragmentPresentationAttribute dialog:
                     return ShowDialogFragment(dialog.ViewType, dialog, request);
                 case MvxFragmentPresentationAttribute fragment:
@@ -521,6 +523,23 @@ namespace MvvmCross.Platforms.Android.Presenters
             foreach (var child in _shown.Where(s => s.Host == shown).Reverse().ToList())
                 RemoveWithChildren(child);
             _shown.Remove(shown);
+        }
+
+        /// <summary>
+        /// A singleTask activity (its [Activity] launch mode) already in the task comes to the front, and Android finishes
+        /// the activities above it; here the one just shown takes its place, so the older one finishes with them.
+        /// </summary>
+        private void FinishAboveSingleTask(Type view)
+        {
+            if (view.GetCustomAttribute<ActivityAttribute>()?.LaunchMode == global::Android.Content.PM.LaunchMode.SingleTask)
+                Change(() =>
+                {
+                    var top = TopActivity();
+                    var older = _shown.FindIndex(s => s.ViewType == view && s != top);
+                    if (older >= 0)
+                        foreach (var gone in _shown.Skip(older).Where(s => s.Host == null && s != top).ToList())
+                            RemoveWithChildren(gone);
+                });
         }
 
         /// <summary>Pops the host's back-stacked fragments, newest first, down to the one of that tag (itself too when inclusive).</summary>
