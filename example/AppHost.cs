@@ -121,6 +121,8 @@ namespace LorveNex.Example
         public async Task<string> Execute(string line)
         {
             line = (line ?? string.Empty).Trim();
+            // A note after " # " is not typed (as in the README's sample session).
+            line = line.Contains(" # ") ? line.Substring(0, line.IndexOf(" # ", StringComparison.Ordinal)).Trim() : line;
             var words = line.Split((char[])null, StringSplitOptions.RemoveEmptyEntries);
             if (words.Length == 0)
                 return string.Empty;
@@ -141,7 +143,7 @@ namespace LorveNex.Example
                     case "wait": await Task.Delay(TimeSpan.FromSeconds(Number(words.ElementAtOrDefault(1)))); break;
                     default:
                         return "commands: screen [Screen|path], screens, set <path> <value>, tap <path> [#n|value], answer [text|n], back, location <lat> <lon> [accuracy], wait <seconds>, quit\n"
-                            + "a path names a property or command: Name (of the newest screen that has it), Screen.Name (e.g. BottomNavBar.SelectedTabIndex), n.Name (of item n)\n";
+                            + "a path names a property or command: Name (of the screen now: names, else the newest that has it), Screen.Name (e.g. BottomNavBar.SelectedTabIndex), n.Name (of item n)\n";
                 }
             }
             catch (Exception e) when (!(e is OutOfMemoryException))

@@ -37,10 +37,7 @@ namespace LorveNex.JobTests
 
             // The Facebook app answers the login the app asked for.
             FacebookLogin.LoginManager.Instance.Callback.OnSuccess(new FacebookLogin.LoginResult { AccessToken = new AccessToken { UserId = facebookId } });
-            for (var i = 0; i < 20 && !(App.Current?.ViewModel is CompleteUserProfileViewModel); i++)
-                await Do("wait 0.5");
-
-            Current<CompleteUserProfileViewModel>();
+            await WaitFor<CompleteUserProfileViewModel>();
             Assert.Equal(LoginManager.SignInWithFacebook, LoginManager.UserSignInWith);
             Assert.Equal(facebookId, Server.Users[LoginManager.UserId].FacebookId);
         }

@@ -182,7 +182,8 @@ namespace LorveNex.JobTests
             await Do("tap StartStopTripCommand", "set TripName No kayak");
             var item = Current<StartTripViewModel>().ModeSelectionViewModel.TripModeItemViewModels.Single(m => m.TripMode == TripMode.Paddle);
             item.FilterSelectedCommand.Execute(item);
-            await Do("wait 0.5", "tap KayakViewModel.DoneCommand");
+            await WaitFor<PelraRio.Common.ViewModels.Gear.Vessels.Kayaks.KayakViewModel>();
+            await Do("tap KayakViewModel.DoneCommand");
             var shown = await Do("tap SaveTripCommand");
             Assert.Contains("You selected a Paddle trip but haven't selected a Kayak!", shown);
             await Do("answer Back");

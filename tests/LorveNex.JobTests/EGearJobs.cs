@@ -152,7 +152,8 @@ namespace LorveNex.JobTests
             }
             await GearTab();
 
-            await Do("tap PopularGearCommand", "wait 1");
+            await Do("tap PopularGearCommand");
+            await WaitFor(() => App.Visible.Select(v => v.ViewModel).OfType<PopularGearViewModel>().Any(p => p.PopularGearItemViewModels?.Count > 0), "the popular gear");
 
             var popular = Current<PopularGearViewModel>();
             Assert.False(popular.ShouldShowEmptyState);

@@ -76,7 +76,7 @@ namespace LorveNex.JobTests
                 ["name"] = "Pine Hollow Outlet", ["org"] = "USGS", ["flow_cfs"] = 8800.0, ["stage_ft"] = 6.1,
             });
             await Current<FishMapViewModel>().USGSGageSelectedCommand.ExecuteAsync(feature);
-            await Do("wait 1");
+            await WaitFor<USGSGageDetailViewModel>();
 
             var details = Current<USGSGageDetailViewModel>();
             Assert.Equal(("Pine Hollow Outlet", "[USGS]", "8800", "6.1"), (details.Name, details.DataSource, details.FlowCfs, details.HeightInFeet));

@@ -18,7 +18,8 @@ namespace LorveNex.JobTests
             await Do("location 35.05 -85.31", "set BottomNavBar.SelectedTabIndex 0", "set BottomNavBar.SelectedTabIndex 2", "wait 1");
             if (App.Current.ViewModel is FishModeTutorialViewModel)
                 await Do("tap SkipCommand"); // the tutorial a first visit of the map shows
-            await Do("tap MapStyleCommand", "wait 1");
+            await Do("tap MapStyleCommand");
+            await WaitFor<MapLayersViewModel>();
 
             var layers = Current<MapLayersViewModel>();
             var historical = layers.MapLayersItems.Single(i => i.MapLayer == MapLayer.Historical);
@@ -30,7 +31,7 @@ namespace LorveNex.JobTests
             // Tapping a locked layer does not switch it on; the premium upsell opens instead.
             var locked = premium.First();
             await layers.MapLayerSelectedCommand.ExecuteAsync(locked);
-            await Do("wait 1");
+            await WaitFor<UpsellWebViewViewModel>();
             Assert.False(locked.IsSelected);
             Current<UpsellWebViewViewModel>();
         }

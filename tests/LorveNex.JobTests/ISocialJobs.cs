@@ -142,7 +142,8 @@ namespace LorveNex.JobTests
             await Do("tap ShowExploreTabCommand");
             var challenge = Current<FeedViewModel>().ExploreViewModel.Challenges.First();
             challenge.ShowChallengeDetailsCommand.Execute(challenge);
-            await Do("wait 0.5", "tap ShareChallengeCommand");
+            await WaitFor("ShareChallengeCommand");
+            await Do("tap ShareChallengeCommand");
 
             var share = Current<ShareViewModel>();
             var friend = Assert.Single(share.Friends);

@@ -38,7 +38,8 @@ namespace LorveNex.JobTests
             Assert.Equal("Spring Bass Run", challenge.Title);
 
             challenge.ShowChallengeDetailsCommand.Execute(challenge);
-            await Do("wait 0.5", "tap AcceptChallengeCommand");
+            await WaitFor("AcceptChallengeCommand");
+            await Do("tap AcceptChallengeCommand");
             var details = Current<MyChallengeDetailsViewModel>();
             Assert.Equal(("Challenge Accepted", "0 of 10 Catches"), (details.AcceptButtonText, details.ChallengeProgressViewModel.CountLabelText));
             Assert.True(Mvx.IoCProvider.Resolve<ChallengeDataService>().GetUserChallengeDetails(SpringBassRun).Success);
@@ -85,7 +86,7 @@ namespace LorveNex.JobTests
             for (var i = 0; i < 10; i++)
                 Assert.True(waypoints.Insert(new Waypoint { WaypointType = WaypointType.Catch, Timestamp = now.Ticks, TimestampDto = now.ToStringWithMs(), Latitude = 35.05m, Longitude = -85.31m }).Success);
             await service.UpdateInProgressChallenges();
-            await Do("wait 1");
+            await WaitFor<UserChallengeDetailsViewModel>();
 
             var popup = Current<UserChallengeDetailsViewModel>();
             Assert.Equal(("Spring Bass Run", true, 10), (popup.Name, popup.IsCompleted, popup.CurrentCatchCount));

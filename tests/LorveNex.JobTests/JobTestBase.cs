@@ -71,6 +71,10 @@ namespace LorveNex.JobTests
         /// <summary>Waits until a screen of the view model's type is on screen.</summary>
         protected Task WaitFor<T>() => WaitFor(() => App.Visible.Any(v => v.ViewModel is T), typeof(T).Name);
 
+        /// <summary>Waits until a screen on view has the command or property (the screen that has it came).</summary>
+        protected Task WaitFor(string member)
+            => WaitFor(() => App.Visible.Any(v => v.ViewModel?.GetType().GetProperties().Any(p => p.Name == member) == true), member);
+
         /// <summary>
         /// Signs out if needed, creates an account through the app's register screen, completes the
         /// profile it asks for, closes the what's-new page a new login shows, and lands on the main

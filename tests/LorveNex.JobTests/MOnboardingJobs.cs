@@ -19,7 +19,7 @@ namespace LorveNex.JobTests
             // Add gear offers a Virtual Rod (the sixth type, below the five the screen lists first); picking it starts that product's onboarding.
             var types = Current<AddGearTypeViewModel>();
             await types.GearTypeSelectedCommand.ExecuteAsync(types.GearTypes.Single(t => t.GearType == PelraRio.Common.Models.Enums.GearType.VirtualRod));
-            await Do("wait 1");
+            await WaitFor<PelraRio.Common.ViewModels.ProductOnboarding.VirtualRod.VirtualRodConnectViewModel>();
 
             var connect = Current<PelraRio.Common.ViewModels.ProductOnboarding.VirtualRod.VirtualRodConnectViewModel>();
             Assert.Equal("Let's Get Started!", connect.HeaderText);
@@ -33,7 +33,8 @@ namespace LorveNex.JobTests
             // As on a fresh install: the tutorial has not been seen on this device.
             Mvx.IoCProvider.Resolve<PelraRio.IPreferencesProvider>().SavePreferenceBool("FishModeTutorialViewed", false);
 
-            await Do("set BottomNavBar.SelectedTabIndex 0", "set BottomNavBar.SelectedTabIndex 2", "wait 1");
+            await Do("set BottomNavBar.SelectedTabIndex 0", "set BottomNavBar.SelectedTabIndex 2");
+            await WaitFor<FishModeTutorialViewModel>();
 
             var tutorial = Current<FishModeTutorialViewModel>();
             Assert.Equal(1, tutorial.CurrentPage);
