@@ -24,6 +24,9 @@ namespace LorveNex.JobTests
             var connect = Current<PelraRio.Common.ViewModels.ProductOnboarding.VirtualRod.VirtualRodConnectViewModel>();
             Assert.Equal("Let's Get Started!", connect.HeaderText);
             Assert.Contains(App.Visible, v => v.ViewModel is PelraRio.Common.ViewModels.ProductOnboarding.Base.ProductOnboardingContainerViewModel);
+            // Left with its Close: while the onboarding is open the app ignores the buttons' clicks and holds.
+            await Do("tap VirtualRodConnectViewModel.CloseCommand");
+            Assert.DoesNotContain(App.Visible, v => v.ViewModel is PelraRio.Common.ViewModels.ProductOnboarding.Base.ProductOnboardingContainerViewModel);
         }
 
         [Fact]
