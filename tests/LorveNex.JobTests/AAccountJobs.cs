@@ -42,10 +42,7 @@ namespace LorveNex.JobTests
 
             // The user confirms an account with the provider: the app registers a new angler with it.
             await Do($"tap {provider}", $"signin {id} {id}@example.com Sam Troll");
-            for (var i = 0; i < 40 && !(App.Current?.ViewModel is CompleteUserProfileViewModel); i++)
-                await Do("wait 0.25");
-
-            Current<CompleteUserProfileViewModel>();
+            await WaitFor<CompleteUserProfileViewModel>();
             var account = Server.Users[LoginManager.UserId];
             Assert.Contains(id, new[] { account.GoogleId, account.FacebookId, account.AppleId });
             // The app reads only the id from the Facebook SDK's login result.
