@@ -110,6 +110,7 @@ namespace LorveNex.Example
 
             host.Application = new MainApplication(IntPtr.Zero, JniHandleOwnership.DoNotTransfer);
             host.Application.OnCreate();
+            host.WatchViews();
             // Numbers shown for items hold until the screen changes; then they count on the new screen.
             host.Presenter.ShownViewsChanged += (s, e) => { Interlocked.Increment(ref host._changes); Interlocked.Increment(ref host._screenChanges); host._itemsStale = true; host.Watch(); };
             host.Watch();

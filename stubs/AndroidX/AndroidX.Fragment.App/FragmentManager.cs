@@ -1,8 +1,10 @@
 // Stand-in for AndroidX.Fragment.App.FragmentManager and FragmentTransaction (AndroidX Fragment). Plain
 // bookkeeping as the code relies on it: a manager keeps the fragments added to it (with their container
 // id and tag) and counts the committed transactions that asked to go on the back stack. A fragment is
-// attached and created when added, and gets a view when its host activity has a view for its container
-// id; a fragment replaced or removed is taken down. Nothing is drawn and no animation runs.
+// attached and created when added, and gets a view when its host activity (or parent fragment) has a view
+// for its container id; a fragment replaced or removed is taken down. As on Android, a transaction
+// committed while another one runs (from a fragment's lifecycle code) runs after it. Nothing is drawn and no
+// animation runs.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -36,11 +38,24 @@ namespace AndroidX.Fragment.App
 
         public virtual FragmentTransaction BeginTransaction () => new FragmentTransaction (this);
 
+        [ThreadStatic] static Queue<Action> pending;
+
         internal void Commit (FragmentTransaction transaction)
         {
-            transaction.Apply ();
             if (transaction.AddedToBackStack)
                 backStackEntryCount++;
+            if (pending != null) {
+                pending.Enqueue (transaction.Apply);
+                return;
+            }
+            pending = new Queue<Action> ();
+            try {
+                transaction.Apply ();
+                while (pending.Count > 0)
+                    pending.Dequeue () ();
+            } finally {
+                pending = null;
+            }
         }
 
         internal void AddFragment (Fragment fragment, int containerViewId, string tag)
@@ -52,7 +67,7 @@ namespace AndroidX.Fragment.App
             fragment.FragmentManager = this;
             fragment.OnAttach (Host);
             fragment.OnCreate (null);
-            var container = containerViewId == 0 ? null : (ParentFragment?.View ?? Host?.ContentView)?.FindViewById (containerViewId) as ViewGroup;
+            var container = containerViewId == 0 ? null : (ParentFragment?.View?.FindViewById (containerViewId) ?? Host?.ContentView?.FindViewById (containerViewId)) as ViewGroup;
             if (container != null) {
                 var view = fragment.OnCreateView (LayoutInflater.From (Host), container, null);
                 if (view != null) {

@@ -1,6 +1,6 @@
 // Stand-in for Android.App.Activity (Mono.Android): one screen of the app. Android is not on these
-// machines: nothing drives the lifecycle but the host that creates the activity; what the code sets
-// (content view, intent) is kept and handed back, and nothing is started from it.
+// machines: the host that shows the activity drives its lifecycle callbacks (Perform...) as Android calls
+// them; what the code sets (content view, intent) is kept and handed back, and nothing is started from it.
 using System;
 using Android.Content;
 using Android.OS;
@@ -49,9 +49,39 @@ namespace Android.App
         {
         }
 
+        protected virtual void OnStop ()
+        {
+        }
+
         protected virtual void OnDestroy ()
         {
         }
+
+        bool postCreated;
+
+        /// <summary>Android's part: created (OnCreate) when shown.</summary>
+        public void PerformCreate () => OnCreate (null);
+
+        /// <summary>Android's part: started and resumed when on screen (OnPostCreate after the first start).</summary>
+        public void PerformResume ()
+        {
+            OnStart ();
+            if (!postCreated) {
+                postCreated = true;
+                OnPostCreate (null);
+            }
+            OnResume ();
+        }
+
+        /// <summary>Android's part: paused and stopped when covered or finished.</summary>
+        public void PerformStop ()
+        {
+            OnPause ();
+            OnStop ();
+        }
+
+        /// <summary>Android's part: destroyed when finished.</summary>
+        public void PerformDestroy () => OnDestroy ();
 
         protected virtual void OnSaveInstanceState (Bundle outState)
         {

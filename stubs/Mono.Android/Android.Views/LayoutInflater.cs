@@ -1,14 +1,26 @@
-// Stand-in for Android.Views.LayoutInflater (Mono.Android): turns a layout resource into views. The
-// layouts are not compiled into views here, so inflating gives an empty FrameLayout that carries the
-// layout's id (attached to the root when asked), and the code's lookups inside it find nothing.
+// Stand-in for Android.Views.LayoutInflater (Mono.Android): turns a layout resource into views. As Android
+// does, it reads the app's layout file (the head embeds Resources/layout/*.xml as "layout/<name>.xml"; the
+// layout's name is the one the app's Resource.Layout gives the id) and makes a view of each element's class
+// (a framework name such as TextView, or a full class name, matched without regard to case), with the id its
+// android:id names in the app's Resource.Id, children added in order. Nothing is drawn and no other
+// attribute is read. A layout the app ships no file for gives an empty FrameLayout carrying the layout's id.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using System.Xml.Linq;
 using Android.Content;
 using Android.Runtime;
+using Android.Util;
 
 namespace Android.Views
 {
     [Register ("android/view/LayoutInflater", DoNotGenerateAcw = true)]
     public class LayoutInflater : Java.Lang.Object
     {
+        static readonly XNamespace AndroidNs = "http://schemas.android.com/apk/res/android";
+        static readonly Dictionary<string, Type> types = new Dictionary<string, Type> (StringComparer.OrdinalIgnoreCase);
+
         protected LayoutInflater (Context context)
         {
             Context = context;
@@ -22,12 +34,81 @@ namespace Android.Views
 
         public virtual View Inflate (int resource, ViewGroup root, bool attachToRoot)
         {
-            var view = new Android.Widget.FrameLayout (Context) { LayoutResource = resource };
+            var layout = Layout (resource);
+            var view = layout == null ? new Android.Widget.FrameLayout (Context) : Build (layout);
+            view.LayoutResource = resource;
             if (attachToRoot && root != null) {
                 root.AddView (view);
                 return root;
             }
             return view;
+        }
+
+        /// <summary>The app's Resource class (in the assembly of the application), whose nested Layout and Id name the resources.</summary>
+        static Type AppResource (string nested)
+            => Android.App.Application.Context?.GetType ().Assembly.GetTypes ().FirstOrDefault (t => t.Name == nested && t.DeclaringType?.Name == "Resource" && t.DeclaringType.DeclaringType == null);
+
+        static string NameOf (Type resources, int id)
+            => resources?.GetFields (BindingFlags.Public | BindingFlags.Static).FirstOrDefault (f => f.IsLiteral && f.FieldType == typeof (int) && (int) f.GetRawConstantValue () == id)?.Name;
+
+        static XElement Layout (int resource)
+        {
+            var name = NameOf (AppResource ("Layout"), resource);
+            if (name == null)
+                return null;
+            using (var stream = Android.App.Application.Context.GetType ().Assembly.GetManifestResourceStream ("layout/" + name + ".xml"))
+                return stream == null ? null : XDocument.Load (stream).Root;
+        }
+
+        View Build (XElement element)
+        {
+            var type = TypeOf (element.Name.LocalName);
+            var view = (View) (type.GetConstructor (new[] { typeof (Context), typeof (IAttributeSet) }) != null
+                ? Activator.CreateInstance (type, Context, null)
+                : Activator.CreateInstance (type, Context));
+            var id = (string) element.Attribute (AndroidNs + "id");
+            if (id != null && id.Contains ("/")) {
+                var field = AppResource ("Id")?.GetField (id.Substring (id.IndexOf ('/') + 1), BindingFlags.Public | BindingFlags.Static);
+                if (field != null)
+                    view.Id = (int) field.GetValue (null);
+            }
+            foreach (var child in element.Elements ())
+                ((ViewGroup) view).AddView (Build (child));
+            return view;
+        }
+
+        /// <summary>The class an element names: a framework view (Android.Widget, Android.Views), else the view class of that full name.</summary>
+        static Type TypeOf (string name)
+        {
+            lock (types) {
+                if (types.TryGetValue (name, out var known))
+                    return known;
+                var views = AppDomain.CurrentDomain.GetAssemblies ().SelectMany (Loadable).Where (t => typeof (View).IsAssignableFrom (t) && !t.IsAbstract);
+                var found = name.Contains (".")
+                    ? views.FirstOrDefault (t => string.Equals (t.FullName, name, StringComparison.OrdinalIgnoreCase))
+                      ?? views.FirstOrDefault (t => name.EndsWith ("." + t.Name, StringComparison.Ordinal) && t.Namespace != null
+                                                    && name.Replace ("com.", string.Empty).StartsWith (t.Namespace, StringComparison.OrdinalIgnoreCase))
+                    : typeof (View).Assembly.GetType ("Android.Widget." + name) ?? typeof (View).Assembly.GetType ("Android.Views." + name);
+                return types[name] = found ?? throw new InflateException ("Binary XML file: Error inflating class " + name);
+            }
+        }
+
+        static IEnumerable<Type> Loadable (Assembly assembly)
+        {
+            try {
+                return assembly.GetTypes ();
+            } catch (ReflectionTypeLoadException e) {
+                return e.Types.Where (t => t != null);
+            }
+        }
+    }
+
+    [Register ("android/view/InflateException", DoNotGenerateAcw = true)]
+    public class InflateException : Java.Lang.RuntimeException
+    {
+        public InflateException (string message)
+            : base (message)
+        {
         }
     }
 }

@@ -2,16 +2,20 @@
 // view for a view model (the view/view-model pairing of MvxActivity<T>, MvxFragment<T>, ... in the view assemblies)
 // and how to show it (its presentation attribute), and keeps the stack of shown views: each view model with its view
 // and, for a fragment, its host and container. Android is not on these machines, so the presenter also does Android's
-// part for what it shows, and no more: it creates the activity or fragment, hands it its view model, gives an
-// activity the fragment containers its fragments name, raises the activity's resume, and runs the view model's view
-// lifecycle (created, appearing/appeared, disappearing/disappeared, destroy) as views are shown, covered, uncovered and
-// closed. The views' own Android lifecycle code does not run: nothing is drawn.
+// part for what it shows, and no more: it creates the activity or fragment, hands it its view model, runs the view's
+// Android lifecycle as Android calls it (an activity's OnCreate, then OnStart/OnResume when on screen, OnPause/OnStop
+// when covered, OnDestroy when finished; a fragment is added to its host's fragment manager, which creates it and its
+// view, and removed from it when closed), gives an activity the fragment containers its fragments name that its own
+// content lacks, raises the activity's resume, and runs the view model's view lifecycle (created, appearing/appeared,
+// disappearing/disappeared, destroy) as views are shown, covered, uncovered and closed. An exception a view's
+// lifecycle code throws is raised as ViewFailed (the view stays shown); nothing is drawn.
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using System.Threading.Tasks;
 using Android.App;
+using Android.Views;
 using Android.Widget;
 using AndroidX.Fragment.App;
 using MvvmCross.Exceptions;
@@ -99,6 +103,9 @@ namespace MvvmCross.Platforms.Android.Presenters
         /// <summary>Raised after the stack changed.</summary>
         public event EventHandler ShownViewsChanged;
 
+        /// <summary>A view's lifecycle code threw (the sender is the view); without a listener it is written to the trace.</summary>
+        public event EventHandler<Exception> ViewFailed;
+
         /// <summary>A fragment request waiting for its host activity to resume.</summary>
         protected MvxViewModelRequest PendingRequest { get; set; }
 
@@ -175,7 +182,10 @@ namespace MvvmCross.Platforms.Android.Presenters
         {
             var viewModel = LoadViewModel(request);
             var activity = (Activity)CreateView(view, viewModel);
-            activity.SetContentView(CreateFragmentContainers(activity, viewModel.GetType()));
+            var containers = CreateFragmentContainers(activity, viewModel.GetType());
+            activity.SetContentView(containers);
+            Run(activity, activity.PerformCreate);
+            AddMissingContainers(activity, containers);
             Change(() => _shown.Add(new MvxShownView(viewModel, activity, attribute, null, 0, true)));
             ActivityLifetimeListenerOnActivityChanged(this, new MvxActivityEventArgs(activity, MvxActivityState.OnCreate));
             ActivityLifetimeListenerOnActivityChanged(this, new MvxActivityEventArgs(activity, MvxActivityState.OnResume));
@@ -400,6 +410,91 @@ namespace MvvmCross.Platforms.Android.Presenters
             return view;
         }
 
+        /// <summary>The containers the activity's own content (set in its OnCreate) lacks are added to it.</summary>
+        private static void AddMissingContainers(Activity activity, FrameLayout containers)
+        {
+            if (activity.ContentView == containers)
+                return;
+            if (!(activity.ContentView is ViewGroup content))
+            {
+                activity.SetContentView(containers);
+                return;
+            }
+            for (var i = containers.ChildCount - 1; i >= 0; i--)
+            {
+                var container = containers.GetChildAt(i);
+                if (content.FindViewById(container.Id) != null)
+                    continue;
+                containers.RemoveView(container);
+                content.AddView(container);
+            }
+        }
+
+        /// <summary>Runs a step of a view's lifecycle; what it throws is raised as ViewFailed.</summary>
+        private void Run(object view, Action step)
+        {
+            try
+            {
+                step();
+            }
+            catch (Exception e)
+            {
+                if (ViewFailed != null)
+                    ViewFailed(view, e);
+                else
+                    System.Diagnostics.Trace.WriteLine($"{view.GetType().Name}: {e}");
+            }
+        }
+
+        /// <summary>The fragment manager a shown fragment belongs to: its host activity's, or its host fragment's child manager.</summary>
+        private static FragmentManager ManagerOf(MvxShownView shown)
+            => shown.Host?.View is FragmentActivity activity ? activity.SupportFragmentManager : (shown.Host?.View as Fragment)?.ChildFragmentManager;
+
+        /// <summary>Android's part as views are shown, covered, uncovered and closed.</summary>
+        private void RunLifecycle(List<MvxShownView> hidden, List<MvxShownView> destroyed, List<MvxShownView> created, List<MvxShownView> appeared)
+        {
+            foreach (var shown in Enumerable.Reverse(hidden).Where(s => !destroyed.Contains(s) || s.IsActivity))
+                Run(shown.View, () =>
+                {
+                    if (shown.View is Activity activity)
+                        activity.PerformStop();
+                    else if (shown.View is Fragment fragment && fragment.FragmentManager != null)
+                    {
+                        fragment.OnPause();
+                        fragment.OnStop();
+                    }
+                });
+            foreach (var shown in Enumerable.Reverse(destroyed))
+                Run(shown.View, () =>
+                {
+                    if (shown.View is Activity activity)
+                        activity.PerformDestroy();
+                    else if (shown.View is Fragment fragment && fragment.FragmentManager != null)
+                        fragment.FragmentManager.BeginTransaction().Remove(fragment).Commit();
+                });
+            foreach (var shown in created.Where(s => !s.IsActivity))
+                Run(shown.View, () =>
+                {
+                    var manager = ManagerOf(shown);
+                    var tag = (shown.Attribute as MvxFragmentPresentationAttribute)?.Tag;
+                    if (shown.View is DialogFragment dialog)
+                        dialog.Show(manager, tag);
+                    else if (manager != null)
+                        manager.BeginTransaction().Add(shown.ContainerId, (Fragment)shown.View, tag).Commit();
+                });
+            foreach (var shown in appeared)
+                Run(shown.View, () =>
+                {
+                    if (shown.View is Activity activity)
+                        activity.PerformResume();
+                    else if (!created.Contains(shown) && shown.View is Fragment fragment && fragment.FragmentManager != null)
+                    {
+                        fragment.OnStart();
+                        fragment.OnResume();
+                    }
+                });
+        }
+
         /// <summary>The activity's content: an empty container for each fragment container id its fragments name.</summary>
         private FrameLayout CreateFragmentContainers(Activity activity, Type viewModelType)
         {
@@ -587,6 +682,7 @@ namespace MvvmCross.Platforms.Android.Presenters
                 }
             }
 
+            RunLifecycle(hidden, destroyed, created, appeared);
             foreach (var shown in Enumerable.Reverse(hidden))
             {
                 shown.ViewModel?.ViewDisappearing();
