@@ -141,7 +141,7 @@ namespace LorveNex.Example
                     case "location": await Location(Number(words.ElementAtOrDefault(1)), Number(words.ElementAtOrDefault(2)), words.Length > 3 ? Number(words[3]) : 5); break;
                     case "wait": await Task.Delay(TimeSpan.FromSeconds(Number(words.ElementAtOrDefault(1)))); break;
                     default:
-                        return "commands: screen [Screen|path], screens, set <path> <value>, tap <path> [#n|value], answer [text|n], back, location <lat> <lon> [accuracy], wait <seconds>, quit\n"
+                        return "commands: screen [Screen|path], screens, set <path> <value>, tap <path> [#n|value], tap #n (a list row), answer [text|n], back, location <lat> <lon> [accuracy], wait <seconds>, quit\n"
                             + "a path names a property or command: Name (of the newest screen that has it), Screen.Name (e.g. BottomNavBar.SelectedTabIndex), n.Name (of item n)\n";
                 }
             }
@@ -179,6 +179,7 @@ namespace LorveNex.Example
             text.AppendLine($"{shown.ViewType.Name} ({shown.ViewModel?.GetType().Name})" + (page == null ? string.Empty : $" page {page.GetType().Name}"));
             if (shown.ViewModel != null)
                 text.Append(Describe(shown.ViewModel, "  "));
+            text.Append(ListRows(shown, "  "));
             if (page != null)
                 foreach (var pageText in PageTexts(page).Take(40))
                     text.AppendLine("  | " + pageText);
@@ -369,9 +370,14 @@ namespace LorveNex.Example
             await Settle(null);
         }
 
-        /// <summary>Taps a command; its argument may be #n (a numbered item of the screen) or a value.</summary>
+        /// <summary>Taps a command; its argument may be #n (a numbered item of the screen) or a value. "#n" alone taps list row n.</summary>
         public async Task Tap(string path, string argument)
         {
+            if (path?.StartsWith("#") == true)
+            {
+                await TapRow(path);
+                return;
+            }
             var target = Resolve(path, out var name);
             var command = Property(target, name).GetValue(target) as ICommand ?? throw new InvalidOperationException($"{name} is not a command");
             var parameterType = command.GetType().GetInterfaces()

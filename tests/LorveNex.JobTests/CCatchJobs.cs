@@ -56,18 +56,31 @@ namespace LorveNex.JobTests
         {
             await SignUpNewAngler("catcher");
             await StartTrip();
-            await Do("tap ShowCatchFishCommand");
-            await Do($"tap {Row("Species:")}.SelectItemCommand");
-            var trout = Mvx.IoCProvider.Resolve<ISpeciesDataService>().GetAllSubSpecies().Payload.First(s => s.Name == "Rainbow Trout");
-            Current<SelectSpeciesViewModel>().ToggleSelectedSpecies(trout); // the row tapped in the species list
-            await Do("tap DoneCommand");
-            await Do($"tap {Row("Weight:")}.SelectItemCommand", "answer 5.75", "tap SaveCatchCommand");
-            await CloseBadge();
+            // Two catches, each with a species tapped in the species list (a catch's pick closes the list).
+            foreach (var (species, weight) in new[] { ("Rainbow Trout", "5.75"), ("Largemouth Bass", "3.5") })
+            {
+                await Do("tap ShowCatchFishCommand");
+                await Do($"tap {Row("Species:")}.SelectItemCommand");
+                await Do($"tap #{Row(species)}");
+                Assert.Contains($"FieldValue=\"{species}\"", App.Screen());
+                await Do($"tap {Row("Weight:")}.SelectItemCommand", $"answer {weight}", "tap SaveCatchCommand");
+                await CloseBadge();
+                Assert.IsType<FishMapViewModel>(App.Current.ViewModel);
+            }
 
-            Assert.IsType<FishMapViewModel>(App.Current.ViewModel);
-            var caught = Assert.Single(Mvx.IoCProvider.Resolve<ICatchDataService>().GetCatches(TripId).Payload);
-            Assert.Equal(trout.Id, caught.SubSpeciesId);
-            Assert.Equal(5.75m, decimal.Parse(caught.Weight, System.Globalization.CultureInfo.InvariantCulture));
+            var trip = TripId;
+            var caught = Mvx.IoCProvider.Resolve<ICatchDataService>().GetCatches(trip).Payload;
+            var subSpecies = Mvx.IoCProvider.Resolve<ISpeciesDataService>().GetAllSubSpecies().Payload;
+            Assert.Equal(new[] { "Largemouth Bass", "Rainbow Trout" }, caught.Select(c => subSpecies.First(s => s.Id == c.SubSpeciesId).Name).OrderBy(n => n));
+            Assert.Contains(caught, c => decimal.Parse(c.Weight, System.Globalization.CultureInfo.InvariantCulture) == 5.75m);
+            // The trip's details, shown when it ends, list both.
+            await Do("tap StartStopTripCommand", "answer yes", "answer");
+            await CloseBadge();
+            var details = Current<TripDetailsViewModel>();
+            string Cell(string label) => details.AllStatisticItemViewModels.OfType<PelraRio.Common.ViewModels.Profile.Stats.DataCell>().FirstOrDefault(c => c.DescriptionLabel == label)?.DataNumberLabel;
+            for (var i = 0; i < 40 && Cell("Species") == null; i++)
+                await Task.Delay(250);
+            Assert.Equal(("2", "2"), (Cell("Catches"), Cell("Species")));
         }
 
         [Fact]

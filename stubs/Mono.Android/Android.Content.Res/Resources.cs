@@ -31,7 +31,16 @@ namespace Android.Content.Res
 
         public Android.Graphics.Drawables.Drawable GetDrawable (int id, Theme theme) => throw Missing (id);
 
-        public int GetIdentifier (string name, string defType, string defPackage) => 0;
+        /// <summary>The ids of the framework's own views the code looks up by name (values as framework-res.apk gives them); 0 for any other.</summary>
+        public int GetIdentifier (string name, string defType, string defPackage)
+            => FrameworkIds.TryGetValue (name ?? string.Empty, out var id) ? id : 0;
+
+        internal static readonly System.Collections.Generic.Dictionary<string, int> FrameworkIds = new System.Collections.Generic.Dictionary<string, int> {
+            ["android:id/search_close_btn"] = 0x01020406,
+            ["android:id/search_edit_frame"] = 0x01020407,
+            ["android:id/search_mag_icon"] = 0x01020409,
+            ["android:id/search_src_text"] = 0x0102040b,
+        };
 
         [Register ("android/content/res/Resources$Theme", DoNotGenerateAcw = true)]
         public sealed class Theme : Java.Lang.Object

@@ -152,6 +152,13 @@ namespace Android.Views
 
         public event EventHandler Click;
 
+        /// <summary>A tap on the view, as a finger's: its click handlers run.</summary>
+        public virtual bool PerformClick ()
+        {
+            Click?.Invoke (this, EventArgs.Empty);
+            return Click != null;
+        }
+
         /// <summary>Nothing is drawn here: the animation is kept as the view's animation and does not run.</summary>
         public virtual void StartAnimation (Android.Views.Animations.Animation animation)
         {

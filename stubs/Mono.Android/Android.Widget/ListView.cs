@@ -1,5 +1,6 @@
 // Stand-in for Android.Widget's AdapterView and ListView (Mono.Android): lists fed by an adapter. The
-// list keeps its adapter and item-click listener; nothing is laid out, so no row views are made.
+// list keeps its adapter and item-click listener; nothing is laid out, so no row views are made until the host asks
+// the adapter for a row (as Android does when it shows one).
 using System;
 using Android.Content;
 using Android.Runtime;
