@@ -50,15 +50,10 @@ namespace LorveNex.JobTests
             // No gage chosen yet: the toolkit's Water item opens the list of gages near the device.
             await OpenToolkitItem("35.20 -85.10", "Name=\"Water\"");
 
-            // The list's cells show what LoadWaterData finds; a tap on one hands its gage to GageSelectedCommand.
-            var selection = Current<NearestWaterSelectionViewModel>();
-            var nearest = (await selection.LoadWaterData()).First();
-            Assert.Equal("Cedar River At Millbrook (1.3 mi)", selection.GetWaterSourceString(nearest));
-            await selection.GageSelectedCommand.ExecuteAsync(new WaterGageData
-            {
-                NameToDisplay = selection.GetWaterSourceString(nearest), StationName = nearest.StationName, SiteNum = nearest.SiteNum,
-            });
-            await Do("wait 1");
+            // The list fills from the view's own load of the nearby gages; a tap on a row hands its gage on.
+            for (var i = 0; i < 40 && !App.Screen().Contains("Cedar River At Millbrook (1.3 mi)"); i++)
+                await Task.Delay(250);
+            await Do($"tap #{Row("Cedar River At Millbrook (1.3 mi)")}", "wait 1");
 
             var water = Current<WaterToolkitViewModel>();
             Assert.Equal(("Cedar River at Millbrook", "1240.0", "3.82", "54.3 ℉"), (water.SelectedGageName, water.WaterFlowValue, water.WaterHeightValue, water.WaterTempValue));
