@@ -139,9 +139,10 @@ namespace LorveNex.Example
                     case "answer": await Answer(line.Substring(words[0].Length).Trim()); break;
                     case "back": await Back(); break;
                     case "location": await Location(Number(words.ElementAtOrDefault(1)), Number(words.ElementAtOrDefault(2)), words.Length > 3 ? Number(words[3]) : 5); break;
+                    case "press": await Press(Number(words.ElementAtOrDefault(1)), Number(words.ElementAtOrDefault(2))); break;
                     case "wait": await Task.Delay(TimeSpan.FromSeconds(Number(words.ElementAtOrDefault(1)))); break;
                     default:
-                        return "commands: screen [Screen|path], screens, set <path> <value>, tap <path> [#n|value], tap #n (a list row), answer [text|n], back, location <lat> <lon> [accuracy], wait <seconds>, quit\n"
+                        return "commands: screen [Screen|path], screens, set <path> <value>, tap <path> [#n|value], tap #n (a list row), answer [text|n], back, location <lat> <lon> [accuracy], press <lat> <lon> (a long press on the map), wait <seconds>, quit\n"
                             + "a path names a property or command: Name (of the newest screen that has it), Screen.Name (e.g. BottomNavBar.SelectedTabIndex), n.Name (of item n)\n";
                 }
             }

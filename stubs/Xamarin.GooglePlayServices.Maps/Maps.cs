@@ -174,7 +174,7 @@ namespace Android.Gms.Maps
         }
     }
 
-    /// <summary>The view that would show a map. Google Play services are not here, so it never delivers one.</summary>
+    /// <summary>The view that shows a map: it hands the caller its map (a plain one: nothing is drawn) as soon as asked.</summary>
     public class MapView : FrameLayout
     {
         public MapView(Context context)
@@ -202,8 +202,12 @@ namespace Android.Gms.Maps
         {
         }
 
+        /// <summary>The map this view shows, once asked for.</summary>
+        public GoogleMap Map { get; private set; }
+
         public void GetMapAsync(IOnMapReadyCallback callback)
         {
+            callback.OnMapReady(Map ?? (Map = new GoogleMap()));
         }
 
         public void OnCreate(Android.OS.Bundle savedInstanceState)

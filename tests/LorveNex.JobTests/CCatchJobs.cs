@@ -186,9 +186,10 @@ namespace LorveNex.JobTests
                 await Do("wait 0.5");
             await Do("screen TripTabViewModel.TripItemViewModels", "tap 1.TripSelected", "wait 1");
             await Do($"tap PhotoSelectedCommand #{Row("Add Waypoint", await Do("screen TripPhotoViewModels"))}");
-            // The map renderer reports a press and hold on the map.
-            Current<FullScreenTripMapViewModel>().AddWaypointCommand.Execute(new MvxCoordinates { Latitude = 35.051, Longitude = -85.309 });
-            await Do("wait 1", $"tap TypeSelectedCommand #{Row("Name=\"Catch\"", await Do("screen WaypointItems"))}");
+            // A press and hold on the trip's map, which its renderer hands to the map view.
+            Current<FullScreenTripMapViewModel>();
+            await Do("press 35.051 -85.309", "wait 1");
+            await Do($"tap TypeSelectedCommand #{Row("Name=\"Catch\"", await Do("screen WaypointItems"))}");
             await Do($"tap {Row("Weight:")}.SelectItemCommand", "answer 2.5", "tap SaveCatchCommand", "wait 1");
             await CloseBadge(); // the badge a first catch earns
 

@@ -3,7 +3,8 @@
 // layout's name is the one the app's Resource.Layout gives the id) and makes a view of each element's class
 // (a framework name such as TextView, or a full class name, matched without regard to case), with the id its
 // android:id names in the app's Resource.Id, children added in order. Nothing is drawn and no other
-// attribute is read. A layout the app ships no file for gives an empty FrameLayout carrying the layout's id.
+// attribute is read. Android's two-line list item has its two text views; a layout the app ships no file for gives
+// an empty FrameLayout carrying the layout's id.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -35,7 +36,7 @@ namespace Android.Views
         public virtual View Inflate (int resource, ViewGroup root, bool attachToRoot)
         {
             var layout = Layout (resource);
-            var view = layout == null ? new Android.Widget.FrameLayout (Context) : Build (layout);
+            var view = layout != null ? Build (layout) : resource == Android.Resource.Layout.SimpleListItem2 ? TwoLines () : new Android.Widget.FrameLayout (Context);
             view.LayoutResource = resource;
             if (attachToRoot && root != null) {
                 root.AddView (view);
@@ -58,6 +59,15 @@ namespace Android.Views
                 return null;
             using (var stream = Android.App.Application.Context.GetType ().Assembly.GetManifestResourceStream ("layout/" + name + ".xml"))
                 return stream == null ? null : XDocument.Load (stream).Root;
+        }
+
+        /// <summary>Android's own two-line list item: text1 above text2.</summary>
+        View TwoLines ()
+        {
+            var item = new Android.Widget.LinearLayout (Context);
+            item.AddView (new Android.Widget.TextView (Context) { Id = Android.Resource.Id.Text1 });
+            item.AddView (new Android.Widget.TextView (Context) { Id = Android.Resource.Id.Text2 });
+            return item;
         }
 
         View Build (XElement element)

@@ -1,8 +1,13 @@
 // Stand-in for MvvmCross (binding context): the data context a view binds to, the bindings made on it and the
 // bindings waiting for a data context (DelayBind). Plain: Android is not here to render to, so a binding is kept
-// as a description of what is bound and nothing is copied between source and target.
+// as a description of what is bound, and the target is handed the source's value once (when the binding is made
+// with a data context, or when the data context is set), as a binding does first; later changes are not followed.
 using System;
 using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using System.Reflection;
+using MvvmCross.Converters;
 
 namespace MvvmCross.Binding.BindingContext
 {
@@ -76,6 +81,9 @@ namespace MvvmCross.Binding.BindingContext
             set
             {
                 _dataContext = value;
+                if (value != null)
+                    foreach (var binding in _bindings.ToList())
+                        Hand(binding, value);
                 if (value != null && _delayed.Count > 0)
                 {
                     var delayed = _delayed.ToArray();
@@ -89,7 +97,37 @@ namespace MvvmCross.Binding.BindingContext
 
         public IReadOnlyList<MvxBindingDescription> Bindings => _bindings.AsReadOnly();
 
-        public void AddBinding(MvxBindingDescription binding) => _bindings.Add(binding);
+        public void AddBinding(MvxBindingDescription binding)
+        {
+            _bindings.Add(binding);
+            if (_dataContext != null)
+                Hand(binding, _dataContext);
+        }
+
+        /// <summary>
+        /// The target's property gets the value at the source path (through the converter given as an object), when the
+        /// value fits it; a default (unnamed) target property, a converter given by name and a source-only mode hand nothing.
+        /// </summary>
+        private static void Hand(MvxBindingDescription binding, object source)
+        {
+            if (binding.Target == null || string.IsNullOrEmpty(binding.TargetName) || string.IsNullOrEmpty(binding.SourcePath)
+                || binding.Mode == MvxBindingMode.OneWayToSource || binding.Converter is string)
+                return;
+            var property = PropertyOf(binding.Target, binding.TargetName);
+            if (property?.SetMethod == null || !property.SetMethod.IsPublic)
+                return;
+            var value = source;
+            foreach (var part in binding.SourcePath.Split('.'))
+                value = value == null ? null : PropertyOf(value, part)?.GetValue(value);
+            if (binding.Converter is IMvxValueConverter converter)
+                value = converter.Convert(value, property.PropertyType, binding.ConverterParameter, CultureInfo.CurrentUICulture);
+            if (value == null ? property.PropertyType.IsValueType : !property.PropertyType.IsInstanceOfType(value))
+                return;
+            property.SetValue(binding.Target, value);
+        }
+
+        private static PropertyInfo PropertyOf(object target, string name)
+            => target.GetType().GetProperties(BindingFlags.Public | BindingFlags.Instance).FirstOrDefault(p => p.Name == name && p.GetIndexParameters().Length == 0);
 
         /// <summary>Runs now when there is a data context, else when one is set.</summary>
         public void DelayBind(Action action)
