@@ -2,7 +2,8 @@
 // does, it reads the app's layout file (the head embeds Resources/layout/*.xml as "layout/<name>.xml"; the
 // layout's name is the one the app's Resource.Layout gives the id) and makes a view of each element's class
 // (a framework name such as TextView, or a full class name, matched without regard to case), with the id its
-// android:id names in the app's Resource.Id, children added in order. Nothing is drawn and no other
+// android:id names in the app's Resource.Id and its parent's kind of layout parameters (width and height), children
+// added in order. Nothing is drawn and no other
 // attribute is read. Android's two-line list item has its two text views; a layout the app ships no file for gives
 // an empty FrameLayout carrying the layout's id.
 using System;
@@ -82,9 +83,24 @@ namespace Android.Views
                 if (field != null)
                     view.Id = (int) field.GetValue (null);
             }
-            foreach (var child in element.Elements ())
-                ((ViewGroup) view).AddView (Build (child));
+            foreach (var child in element.Elements ()) {
+                var childView = Build (child);
+                childView.LayoutParameters = LayoutParamsOf (view.GetType (), child) ?? childView.LayoutParameters;
+                ((ViewGroup) view).AddView (childView);
+            }
             return view;
+        }
+
+        /// <summary>As Android's inflater does, a child gets its parent's kind of layout parameters (the parent class's nested LayoutParams) with its width and height.</summary>
+        static ViewGroup.LayoutParams LayoutParamsOf (Type parent, XElement child)
+        {
+            int Size (string name) => (string) child.Attribute (AndroidNs + name) == "wrap_content" ? ViewGroup.LayoutParams.WrapContent : ViewGroup.LayoutParams.MatchParent;
+            for (var type = parent; type != null; type = type.BaseType) {
+                var kind = type.GetNestedType ("LayoutParams");
+                if (kind != null && typeof (ViewGroup.LayoutParams).IsAssignableFrom (kind) && kind.GetConstructor (new[] { typeof (int), typeof (int) }) != null)
+                    return (ViewGroup.LayoutParams) Activator.CreateInstance (kind, Size ("layout_width"), Size ("layout_height"));
+            }
+            return null;
         }
 
         /// <summary>The class an element names: a framework view (Android.Widget, Android.Views), else the view class of that full name.</summary>

@@ -1,6 +1,7 @@
 // Stand-in for MvvmCross.DroidX.RecyclerView: MvxRecyclerView, MvxRecyclerAdapter, MvxRecyclerViewHolder and the item
 // template selector. Plain: the adapter keeps its items (and follows the collection's changes as Android would be
-// told of them); holders are made and bound only when the Android host asks for them, and nothing is drawn.
+// told of them); holders are made and bound only when the Android host asks for them (a tap on a row runs the item-click command),
+// and nothing is drawn.
 using System;
 using System.Collections;
 using System.Collections.Specialized;
@@ -178,6 +179,12 @@ namespace MvvmCross.DroidX.RecyclerView
             : base(itemView)
         {
             BindingContext = context;
+            // A tap on the row runs the item-click command with the row's item.
+            itemView.Click += (sender, e) =>
+            {
+                if (Click?.CanExecute(DataContext) == true)
+                    Click.Execute(DataContext);
+            };
         }
 
         public IMvxBindingContext BindingContext { get; set; }

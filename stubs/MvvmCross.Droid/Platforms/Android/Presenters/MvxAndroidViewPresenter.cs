@@ -645,7 +645,8 @@ namespace MvvmCross.Platforms.Android.Presenters
 
         /// <summary>
         /// Changes the stack under the lock, then (outside it, as the view model may navigate) runs the view lifecycle
-        /// of the view models whose views left, were covered, were created or came on screen.
+        /// of the view models whose views left, were covered, were created or came on screen, tells the listeners of the
+        /// stack, and runs those views' Android lifecycle.
         /// </summary>
         private void Change(Action change)
         {
@@ -682,7 +683,6 @@ namespace MvvmCross.Platforms.Android.Presenters
                 }
             }
 
-            RunLifecycle(hidden, destroyed, created, appeared);
             foreach (var shown in Enumerable.Reverse(hidden))
             {
                 shown.ViewModel?.ViewDisappearing();
@@ -698,6 +698,7 @@ namespace MvvmCross.Platforms.Android.Presenters
                 shown.ViewModel?.ViewAppeared();
             }
             ShownViewsChanged?.Invoke(this, EventArgs.Empty);
+            RunLifecycle(hidden, destroyed, created, appeared);
         }
     }
 }
