@@ -110,6 +110,7 @@ namespace LorveNex.Example
 
             host.Application = new MainApplication(IntPtr.Zero, JniHandleOwnership.DoNotTransfer);
             host.Application.OnCreate();
+            host.WatchViews();
             // Numbers shown for items hold until the screen changes; then they count on the new screen.
             host.Presenter.ShownViewsChanged += (s, e) => { Interlocked.Increment(ref host._changes); Interlocked.Increment(ref host._screenChanges); host._itemsStale = true; host.Watch(); };
             host.Watch();
@@ -146,9 +147,10 @@ namespace LorveNex.Example
                     case "push": output.Append(await Push(Arg(1), Arg(2))); break;
                     case "notification": await TapNotification(); break;
                     case "button": await Button(words.ElementAtOrDefault(1), words.ElementAtOrDefault(2), words.Length > 3 ? string.Join(" ", words.Skip(3)) : null); break;
+                    case "press": await Press(Number(words.ElementAtOrDefault(1)), Number(words.ElementAtOrDefault(2))); break;
                     case "wait": await Task.Delay(TimeSpan.FromSeconds(Number(words.ElementAtOrDefault(1)))); break;
                     default:
-                        return "commands: screen [Screen|path], screens, set <path> <value>, tap <path> [#n|value], answer [text|n], back, signin [<id> <email> <name>], location <lat> <lon> [accuracy], link <url>, push <url> [title | message], notification (tap it), button pair <address> [name] | button click|double|hold <address>, wait <seconds>, quit\n"
+                        return "commands: screen [Screen|path], screens, set <path> <value>, tap <path> [#n|value], tap #n (a list row), answer [text|n], back, signin [<id> <email> <name>], location <lat> <lon> [accuracy], press <lat> <lon> (a long press on the map), link <url>, push <url> [title | message], notification (tap it), button pair <address> [name] | button click|double|hold <address>, wait <seconds>, quit\n"
                             + "signin answers the pending Google, Facebook or Apple sign-in as the provider would, with the account typed (nothing typed: refused)\n"
                             + "a path names a property or command: Name (of the screen now: names, else the newest that has it), Screen.Name (e.g. BottomNavBar.SelectedTabIndex), n.Name (of item n)\n";
                 }
@@ -189,6 +191,7 @@ namespace LorveNex.Example
             text.AppendLine($"{shown.ViewType.Name} ({shown.ViewModel?.GetType().Name})" + (page == null ? string.Empty : $" page {page.GetType().Name}"));
             if (shown.ViewModel != null)
                 text.Append(Describe(shown.ViewModel, "  "));
+            text.Append(ListRows(shown, "  "));
             if (page != null)
                 foreach (var pageText in PageTexts(page).Take(40))
                     text.AppendLine("  | " + pageText);
@@ -380,9 +383,14 @@ namespace LorveNex.Example
             await Settle(null);
         }
 
-        /// <summary>Taps a command; its argument may be #n (a numbered item of the screen) or a value.</summary>
+        /// <summary>Taps a command; its argument may be #n (a numbered item of the screen) or a value. "#n" alone taps list row n.</summary>
         public async Task Tap(string path, string argument)
         {
+            if (path?.StartsWith("#") == true)
+            {
+                await TapRow(path);
+                return;
+            }
             var target = Resolve(path, out var name);
             var command = Property(target, name).GetValue(target) as ICommand ?? throw new InvalidOperationException($"{name} is not a command");
             var parameterType = command.GetType().GetInterfaces()
