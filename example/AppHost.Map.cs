@@ -4,10 +4,12 @@ using System.Threading.Tasks;
 using Android.App;
 using Android.Gms.Maps.Model;
 using AndroidX.Fragment.App;
+using Esri.ArcGISRuntime.Geometry;
+using Esri.ArcGISRuntime.Mapping;
 
 namespace LorveNex.Example
 {
-    /// <summary>The map renderer's input: a press and hold at a position, raised on the listener the map view registered with its map.</summary>
+    /// <summary>The map renderer's input: a press and hold or a tap at a position, raised on the listener the map view registered.</summary>
     public sealed partial class AppHost
     {
         /// <summary>A long press on the map on screen at the position.</summary>
@@ -16,6 +18,23 @@ namespace LorveNex.Example
             var listener = MapsOnScreen().Select(m => m.Map?.OnMapLongClickListener).FirstOrDefault(l => l != null)
                            ?? throw new InvalidOperationException("no map on screen takes a long press");
             listener.OnMapLongClick(new LatLng(latitude, longitude));
+            await Settle(null);
+        }
+
+        /// <summary>A tap on the map on screen at the position; with <c>layer=&lt;name&gt;</c> it falls on a feature of the map's layer of
+        /// that name (or id) carrying the other <c>name=value</c> pairs as its attributes (text), which the renderer's identify of that
+        /// layer then finds while the layer is shown. Only the Esri map view takes taps (the Google one registers no listener).</summary>
+        public async Task MapTap(double latitude, double longitude, string[] typed)
+        {
+            var view = Visible.SelectMany(s => Descendants(s.View is Activity activity ? activity.ContentView : (s.View as Fragment)?.View))
+                           .OfType<Esri.ArcGISRuntime.UI.Controls.MapView>().FirstOrDefault()
+                       ?? throw new InvalidOperationException("no map on screen takes a tap");
+            var attributes = typed.Select(w => w.Split('=', 2)).ToDictionary(p => p[0], p => (object)p.ElementAtOrDefault(1));
+            Layer layer = null;
+            if (attributes.Remove("layer", out var name))
+                layer = view.Map?.AllLayers.FirstOrDefault(l => l.Name == (string)name || l.Id == (string)name)
+                        ?? throw new InvalidOperationException($"the map holds no layer {name}");
+            view.Tap(new MapPoint(longitude, latitude, SpatialReferences.Wgs84), layer, attributes);
             await Settle(null);
         }
 

@@ -1,7 +1,8 @@
 // Stand-in for Esri ArcGIS Runtime's Android map view (Esri.ArcGISRuntime.UI.Controls.MapView): the view that shows a
 // map with graphics overlays and takes taps. Plain: nothing is drawn or measured, so no tap or viewpoint change is
-// raised by itself; the view keeps its map, overlays, time extent, options and viewpoint as set. Identifying finds
-// nothing (no feature is drawn under any screen point) and exporting an image fails (there is no image).
+// raised by itself; the view keeps its map, overlays, time extent, options and viewpoint as set. A tap comes from the
+// host (Tap). Identifying finds nothing (no feature is drawn under any screen point), except the feature the host's
+// tap fell on, on its layer while that layer is shown (the layer's server is outside); exporting an image fails.
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
@@ -102,8 +103,19 @@ namespace Esri.ArcGISRuntime.UI.Controls
             return Task.FromResult(true);
         }
 
+        /// <summary>The renderer's input, played by the host: a finger taps the map at the location, on a feature of the
+        /// layer with the attributes when a layer is given.</summary>
+        public void Tap(MapPoint location, Layer layer, IDictionary<string, object> attributes)
+        {
+            _tapped = (new PointF(0, 0), layer, new Graphic(location, attributes, null));
+            GeoViewTapped?.Invoke(this, new GeoViewInputEventArgs(_tapped.Position, location));
+        }
+
+        private (PointF Position, Layer Layer, Graphic Feature) _tapped;
+
         public Task<IdentifyLayerResult> IdentifyLayerAsync(Layer layer, PointF screenPoint, double tolerance, bool popupsOnly, long maximumResults)
-            => Task.FromResult(new IdentifyLayerResult(new List<Popup>(), new List<IdentifyLayerResult>(), null));
+            => Task.FromResult(new IdentifyLayerResult(layer != null && layer == _tapped.Layer && layer.IsVisible && screenPoint == _tapped.Position
+                ? new List<Popup> { new Popup(_tapped.Feature) } : new List<Popup>(), new List<IdentifyLayerResult>(), null));
 
         public Task<IdentifyGraphicsOverlayResult> IdentifyGraphicsOverlayAsync(GraphicsOverlay graphicsOverlay, PointF screenPoint, double tolerance, bool popupsOnly, long maximumResults)
             => Task.FromResult(new IdentifyGraphicsOverlayResult(new List<Graphic>()));

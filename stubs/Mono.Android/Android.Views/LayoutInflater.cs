@@ -103,7 +103,8 @@ namespace Android.Views
             return null;
         }
 
-        /// <summary>The class an element names: a framework view (Android.Widget, Android.Views), else the view class of that full name.</summary>
+        /// <summary>The class an element names: a framework view (its AppCompat kind where one is loaded, as the app's AppCompat
+        /// activities inflate it; else Android.Widget, Android.Views), else the view class of that full name.</summary>
         static Type TypeOf (string name)
         {
             lock (types) {
@@ -114,7 +115,8 @@ namespace Android.Views
                     ? views.FirstOrDefault (t => string.Equals (t.FullName, name, StringComparison.OrdinalIgnoreCase))
                       ?? views.FirstOrDefault (t => name.EndsWith ("." + t.Name, StringComparison.Ordinal) && t.Namespace != null
                                                     && name.Replace ("com.", string.Empty).StartsWith (t.Namespace, StringComparison.OrdinalIgnoreCase))
-                    : typeof (View).Assembly.GetType ("Android.Widget." + name) ?? typeof (View).Assembly.GetType ("Android.Views." + name);
+                    : views.FirstOrDefault (t => t.FullName == "AndroidX.AppCompat.Widget.AppCompat" + name)
+                      ?? typeof (View).Assembly.GetType ("Android.Widget." + name) ?? typeof (View).Assembly.GetType ("Android.Views." + name);
                 return types[name] = found ?? throw new InflateException ("Binary XML file: Error inflating class " + name);
             }
         }

@@ -1,5 +1,6 @@
 // Stand-in for Android.Widget's text views (Mono.Android): TextView, EditText, Button. They keep the text,
-// hint, colour, size and type the code sets and hand them back; nothing is drawn.
+// hint, colour, size and type the code sets and hand them back; nothing is drawn. A button has a background
+// drawable, as the theme gives it.
 using System;
 using Android.Content;
 using Android.Runtime;
@@ -171,21 +172,25 @@ namespace Android.Widget
         public Button (Context context)
             : base (context)
         {
+            Background = new Android.Graphics.Drawables.GradientDrawable ();
         }
 
         public Button (Context context, IAttributeSet attrs)
             : base (context, attrs)
         {
+            Background = new Android.Graphics.Drawables.GradientDrawable ();
         }
 
         public Button (Context context, IAttributeSet attrs, int defStyleAttr)
             : base (context, attrs, defStyleAttr)
         {
+            Background = new Android.Graphics.Drawables.GradientDrawable ();
         }
 
         public Button (Context context, IAttributeSet attrs, int defStyleAttr, int defStyleRes)
             : base (context, attrs, defStyleAttr, defStyleRes)
         {
+            Background = new Android.Graphics.Drawables.GradientDrawable ();
         }
 
         protected Button (IntPtr javaReference, JniHandleOwnership transfer)
