@@ -217,7 +217,7 @@ namespace LorveNex.JobTests
                 await Do("tap ButtonCommand");
                 // The map opens the share screen half a second after the go-live screen has closed.
                 Assert.NotNull(await Eventually(() => App.Visible.FirstOrDefault(v => v.ViewModel is ShareViewModel)));
-                await Do("wait 0.5");
+                await WaitFor(() => App.Current?.ViewModel is ShareViewModel, "the share screen in front");
                 await Do("tap CloseCommand");
                 // The trip keeps the permalink the server issued, and the server keeps it for the trip.
                 var kept = await Mvx.IoCProvider.Resolve<ApiService>().GetGloballyPublicPermalinkForTrip(TripData.GetServerIdForTrip(trip).Payload.Value);

@@ -38,9 +38,8 @@ namespace LorveNex.JobTests
         /// <summary>On the Map tab with a position, starts a trip as B2 does (Start Trip, then Start Trip on its screen).</summary>
         async Task StartTrip()
         {
-            await Do("location 35.05 -85.31", "set BottomNavBar.SelectedTabIndex 0", "set BottomNavBar.SelectedTabIndex 2", "wait 1");
-            if (App.Current.ViewModel is FishModeTutorialViewModel)
-                await Do("tap SkipCommand"); // the tutorial a first visit of the map shows
+            await Do("location 35.05 -85.31", "set BottomNavBar.SelectedTabIndex 0");
+            await OpenMapTab();
             await Do("tap StartStopTripCommand", "tap SaveTripCommand");
             await CloseBadge(); // a trip started with gear may earn one
             Assert.True(Current<FishMapViewModel>().TripRunning);
@@ -78,8 +77,7 @@ namespace LorveNex.JobTests
             await CloseBadge();
             var details = Current<TripDetailsViewModel>();
             string Cell(string label) => details.AllStatisticItemViewModels.OfType<PelraRio.Common.ViewModels.Profile.Stats.DataCell>().FirstOrDefault(c => c.DescriptionLabel == label)?.DataNumberLabel;
-            for (var i = 0; i < 40 && Cell("Species") == null; i++)
-                await Task.Delay(250);
+            await WaitFor(() => Cell("Species") != null, "the trip's statistics");
             Assert.Equal(("2", "2"), (Cell("Catches"), Cell("Species")));
         }
 
@@ -159,8 +157,7 @@ namespace LorveNex.JobTests
             // The map renderer reports a tap on the catch's marker.
             Current<FishMapViewModel>().WaypointDetailsCommand.Execute(new WaypointDetailsCommandParameter(waypoint.Id.Value, WaypointType.Catch,
                 new MvxGeoLocation { Coordinates = new MvxCoordinates { Latitude = 35.05, Longitude = -85.31 } }));
-            await Do("wait 1");
-            Current<CatchDetailsViewModel>();
+            await WaitFor<CatchDetailsViewModel>();
 
             // The harmless mistake: coordinates that are no "lat, long" are refused with a message.
             await Do("tap EditWaypointCommand", "answer 2", "answer somewhere on the lake");
@@ -183,15 +180,17 @@ namespace LorveNex.JobTests
             // From the Logbook tab, the trip's details, whose Add Waypoint tile opens the trip's map.
             await Do("set BottomNavBar.SelectedTabIndex 0", "set BottomNavBar.SelectedTabIndex 3", "tap ShowTripsTabCommand");
             var listed = Current<LogbookViewModel>().TripTabViewModel.TripItemViewModels;
-            for (var i = 0; i < 20 && listed.Count == 0; i++)
-                await Do("wait 0.5");
-            await Do("screen TripTabViewModel.TripItemViewModels", "tap 1.TripSelected", "wait 1");
+            await WaitFor(() => listed.Count > 0, "the trip in the list");
+            await Do("screen TripTabViewModel.TripItemViewModels", "tap 1.TripSelected");
+            await WaitFor(() => App.Visible.Any(v => v.ViewModel is TripDetailsViewModel d && d.TripPhotoViewModels?.Count > 0), "the trip's details");
             await Do($"tap PhotoSelectedCommand #{Row("Add Waypoint", await Do("screen TripPhotoViewModels"))}");
             // A press and hold on the trip's map, which its renderer hands to the map view.
             Current<FullScreenTripMapViewModel>();
-            await Do("press 35.051 -85.309", "wait 1");
+            await Do("press 35.051 -85.309");
+            await WaitFor<WaypointTypeSelectionViewModel>();
             await Do($"tap TypeSelectedCommand #{Row("Name=\"Catch\"", await Do("screen WaypointItems"))}");
-            await Do($"tap {Row("Weight:")}.SelectItemCommand", "answer 2.5", "tap SaveCatchCommand", "wait 1");
+            await Do($"tap {Row("Weight:")}.SelectItemCommand", "answer 2.5", "tap SaveCatchCommand");
+            await WaitFor(() => Mvx.IoCProvider.Resolve<ICatchDataService>().GetCatches(trip).Payload.Any(), "the catch");
             await CloseBadge(); // the badge a first catch earns
 
             var caught = Assert.Single(Mvx.IoCProvider.Resolve<ICatchDataService>().GetCatches(trip).Payload);
@@ -206,16 +205,18 @@ namespace LorveNex.JobTests
             await SignUpNewAngler("history");
             await StartTrip();
             Assert.True(Current<FishMapViewModel>().ShowHistoricalWaypoints);
-            await Do("tap MapStyleCommand", "wait 1");
+            await Do("tap MapStyleCommand");
+            await WaitFor<MapLayersViewModel>();
             var layers = Current<MapLayersViewModel>();
             await layers.MapLayerSelectedCommand.ExecuteAsync(layers.MapLayersItems.First(i => i.MapLayer == PelraRio.Common.Models.Enums.MapLayer.Historical));
-            await Do("wait 1");
+            await WaitFor<HistoricWaypointSelectorViewModel>();
 
             var selector = Current<HistoricWaypointSelectorViewModel>();
             Assert.True(selector.WaypointItems.First(i => i.WaypointType == WaypointType.Catch).WaypointOn);
             Assert.Equal(selector.WaypointItems.Select(i => i.Name).Distinct(), selector.WaypointItems.Select(i => i.Name)); // each type once
             await Do("screen");
-            await Do($"tap WaypointItemToggledCommand #{Row("Toggle All")}", "tap HistoricWaypointSelectorViewModel.CloseCommand", "wait 1");
+            await Do($"tap WaypointItemToggledCommand #{Row("Toggle All")}", "tap HistoricWaypointSelectorViewModel.CloseCommand");
+            await WaitFor(() => App.Current?.ViewModel is FishMapViewModel, "the map again");
             Assert.All(selector.WaypointItems, i => Assert.False(i.WaypointOn));
             Assert.False(Current<FishMapViewModel>().ShowHistoricalWaypoints);
         }

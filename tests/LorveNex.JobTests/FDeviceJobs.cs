@@ -25,9 +25,8 @@ namespace LorveNex.JobTests
 
         async Task OpenMap(bool startTrip)
         {
-            await Do("location 35.05 -85.31", "set BottomNavBar.SelectedTabIndex 0", "set BottomNavBar.SelectedTabIndex 2", "wait 1");
-            if (App.Current.ViewModel is FishModeTutorialViewModel)
-                await Do("tap SkipCommand"); // the tutorial a first visit of the map shows
+            await Do("location 35.05 -85.31", "set BottomNavBar.SelectedTabIndex 0");
+            await OpenMapTab();
             if (startTrip)
                 await Do("tap StartStopTripCommand", "tap SaveTripCommand");
         }
@@ -35,8 +34,8 @@ namespace LorveNex.JobTests
         async Task OpenDevices()
         {
             await Do("tap ShowToolkitCommand", "screen");
-            await Do($"tap {Row("Name=\"Devices\"")}.Command", "wait 1");
-            Current<DevicesViewModel>();
+            await Do($"tap {Row("Name=\"Devices\"")}.Command");
+            await WaitFor<DevicesViewModel>();
         }
 
         [Fact]
@@ -48,7 +47,8 @@ namespace LorveNex.JobTests
             var toolkit = Current<ToolkitViewModel>();
             Assert.True(toolkit.ShowStatistics);
             Assert.Equal(new[] { "Water", "Weather", "Devices" }, toolkit.ToolkitItems.Select(i => i.Name));
-            await Do($"tap {Row("Name=\"Devices\"")}.Command", "wait 1");
+            await Do($"tap {Row("Name=\"Devices\"")}.Command");
+            await WaitFor<DevicesViewModel>();
             Assert.Equal("Devices", Current<DevicesViewModel>().Title);
             await Do("tap DevicesViewModel.CloseCommand"); // leaving the list ends pairing mode
         }

@@ -20,15 +20,15 @@ namespace LorveNex.JobTests
         {
             await OpenMap(position);
             await Do("tap ShowToolkitCommand", "screen");
-            await Do($"tap {Row(item)}.Command", "wait 1");
+            await Do($"tap {Row(item)}.Command");
+            await WaitFor(() => !(App.Current?.ViewModel is ToolkitViewModel), "the toolkit item's screen");
         }
 
         /// <summary>The Map tab at the given position, past the tutorial a first visit shows.</summary>
         async Task OpenMap(string position)
         {
-            await Do("location " + position, "set BottomNavBar.SelectedTabIndex 0", "set BottomNavBar.SelectedTabIndex 2", "wait 1");
-            if (App.Current.ViewModel is FishModeTutorialViewModel)
-                await Do("tap SkipCommand");
+            await Do("location " + position, "set BottomNavBar.SelectedTabIndex 0");
+            await OpenMapTab();
         }
 
         [Fact]
@@ -52,9 +52,9 @@ namespace LorveNex.JobTests
             await OpenToolkitItem("35.20 -85.10", "Name=\"Water\"");
 
             // The list fills from the view's own load of the nearby gages; a tap on a row hands its gage on.
-            for (var i = 0; i < 40 && !App.Screen().Contains("Cedar River At Millbrook (1.3 mi)"); i++)
-                await Task.Delay(250);
-            await Do($"tap #{Row("Cedar River At Millbrook (1.3 mi)")}", "wait 1");
+            await WaitFor(() => App.Screen().Contains("Cedar River At Millbrook (1.3 mi)"), "the nearby gages");
+            await Do($"tap #{Row("Cedar River At Millbrook (1.3 mi)")}");
+            await WaitFor(() => App.Visible.Any(v => v.ViewModel is WaterToolkitViewModel w && w.SelectedGageName != null), "the gage's water data");
 
             var water = Current<WaterToolkitViewModel>();
             Assert.Equal(("Cedar River at Millbrook", "1240.0", "3.82", "54.3 ℉"), (water.SelectedGageName, water.WaterFlowValue, water.WaterHeightValue, water.WaterTempValue));

@@ -15,9 +15,8 @@ namespace LorveNex.JobTests
         public async Task H1_PremiumLayersStayLockedWithoutASubscription()
         {
             await SignUpNewAngler("layers");
-            await Do("location 35.05 -85.31", "set BottomNavBar.SelectedTabIndex 0", "set BottomNavBar.SelectedTabIndex 2", "wait 1");
-            if (App.Current.ViewModel is FishModeTutorialViewModel)
-                await Do("tap SkipCommand"); // the tutorial a first visit of the map shows
+            await Do("location 35.05 -85.31", "set BottomNavBar.SelectedTabIndex 0");
+            await OpenMapTab();
             await Do("tap MapStyleCommand");
             await WaitFor<MapLayersViewModel>();
 

@@ -56,7 +56,7 @@ namespace LorveNex.JobTests
             var item = Current<FeedViewModel>().AllTabViewModel.FeedViewModel.FeedItemViewModels.OfType<TripFeedItemViewModel>().Single(i => i.ProfileImageViewModel.UserId == bob.Guid);
             await TapOn(item.BumpCommand);
             Assert.Equal("1 Bump", item.TotalBumpsText);
-            await TapOn(item.CommentDiscussionTappedCommand);
+            await TapOn(item.CommentDiscussionTappedCommand, () => App.Current?.ViewModel is DiscussionViewModel);
             await Do("set Comment Nice bass", "tap SaveCommentCommand");
 
             Assert.Equal("Nice bass", Current<DiscussionViewModel>().ListOfComments.Single().Text);
@@ -119,7 +119,7 @@ namespace LorveNex.JobTests
             await As(bob, api => api.SaveTrip(PublicTrip("Cedar River", ended: true), NoOne));
             await OpenFeed();
             var item = Current<FeedViewModel>().AllTabViewModel.FeedViewModel.FeedItemViewModels.OfType<TripFeedItemViewModel>().Single(i => i.ProfileImageViewModel.UserId == bob.Guid);
-            await TapOn(item.ViewProfileCommand);
+            await TapOn(item.ViewProfileCommand, () => App.Current?.ViewModel is OtherUserProfileViewModel);
 
             var header = Current<OtherUserProfileViewModel>().UserProfileHeaderViewModel;
             Assert.Equal(("bob Tester", "1"), (header.DisplayName, header.TripCount));
@@ -227,11 +227,12 @@ namespace LorveNex.JobTests
             };
         }
 
-        /// <summary>A tap on a command of an item in a list; waits for it, or for the screen it opens.</summary>
-        async Task TapOn(MvvmCross.Commands.IMvxAsyncCommand command)
+        /// <summary>A tap on a command of an item in a list; waits for it, and for the screen it opens when one is given.</summary>
+        async Task TapOn(MvvmCross.Commands.IMvxAsyncCommand command, Func<bool> opened = null)
         {
             await Task.WhenAny(command.ExecuteAsync(), Task.Delay(App.Timeout));
-            await Do("wait 0.5");
+            if (opened != null)
+                await WaitFor(opened, "the screen it opens");
         }
 
         /// <summary>The Feed tab of the bottom bar, from another tab, and its first load.</summary>

@@ -45,11 +45,12 @@ namespace LorveNex.JobTests
             Assert.True(Mvx.IoCProvider.Resolve<ChallengeDataService>().GetUserChallengeDetails(SpringBassRun).Success);
 
             // The leaderboard comes from the server once the participation is uploaded; the screen opened again shows it.
-            for (var i = 0; i < 10 && !Current<MyChallengeDetailsViewModel>().HasSomeFriendProgress; i++)
+            for (var until = DateTime.UtcNow.AddSeconds(30); !Current<MyChallengeDetailsViewModel>().HasSomeFriendProgress && DateTime.UtcNow < until;)
             {
+                var shown = Current<MyChallengeDetailsViewModel>();
                 await Do("back");
                 challenge.ShowChallengeDetailsCommand.Execute(challenge);
-                await Do("wait 1");
+                await WaitFor(() => App.Visible.Any(v => v.ViewModel is MyChallengeDetailsViewModel d && d != shown), "the challenge's details again");
             }
             Assert.Equal(LoginManager.UserId, Current<MyChallengeDetailsViewModel>().FriendProgress.Single().ProfileImageViewModel.UserId.ToString());
 
@@ -100,12 +101,13 @@ namespace LorveNex.JobTests
         public async Task J4_EarnBadgesAndBrowseThemByBrand()
         {
             await SignUpNewAngler("badger");
-            await Do("location 35.05 -85.31", "set BottomNavBar.SelectedTabIndex 2", "wait 1");
-            if (App.Current.ViewModel is FishModeTutorialViewModel)
-                await Do("tap SkipCommand");
+            await Do("location 35.05 -85.31");
+            await OpenMapTab();
 
             // A first catch, then the end of the first trip: each check earns a badge that pops up; its button reads Close.
-            await Do("tap StartStopTripCommand", "tap SaveTripCommand", "wait 1", "tap ShowCatchFishCommand", "tap SaveCatchCommand");
+            await Do("tap StartStopTripCommand", "tap SaveTripCommand");
+            await WaitFor(() => App.Current?.ViewModel is FishMapViewModel m && m.TripRunning, "the map with the trip running");
+            await Do("tap ShowCatchFishCommand", "tap SaveCatchCommand");
             Assert.Equal(("Beginner's Luck", "Logged 1 catch with Zaldevan!"), await Earned());
             await Do("tap NextCommand");
             await Do("tap StartStopTripCommand", "answer yes", "answer");
@@ -126,8 +128,7 @@ namespace LorveNex.JobTests
         /// <summary>The badge the pop-up shows (it comes once the checks, run in the background, are done).</summary>
         async Task<(string, string)> Earned()
         {
-            for (var i = 0; i < 50 && !App.Visible.Any(v => v.ViewModel is BadgeEarnedViewModel); i++)
-                await Task.Delay(100);
+            await WaitFor<BadgeEarnedViewModel>();
             var badge = Current<BadgeEarnedViewModel>().BadgeItems.Single();
             return (badge.BadgeName, badge.BadgeDescription);
         }

@@ -10,6 +10,7 @@ using LorveNex.Example;
 using PelraRio.Common.ViewModels;
 using PelraRio.Common.ViewModels.Badges;
 using PelraRio.Common.ViewModels.Challenges;
+using PelraRio.Common.ViewModels.FishMode;
 using PelraRio.Common.ViewModels.BottomNavBar;
 using PelraRio.Common.ViewModels.ListItems;
 using Xunit;
@@ -74,6 +75,19 @@ namespace LorveNex.JobTests
         /// <summary>Waits until a screen on view has the command or property (the screen that has it came).</summary>
         protected Task WaitFor(string member)
             => WaitFor(() => App.Visible.Any(v => v.ViewModel?.GetType().GetProperties().Any(p => p.Name == member) == true), member);
+
+        /// <summary>Taps the Map tab and waits for the map in front, past the tutorial a first visit on this device shows (Skip).</summary>
+        protected async Task OpenMapTab()
+        {
+            var firstVisit = !Mvx.IoCProvider.Resolve<PelraRio.IPreferencesProvider>().GetPreferenceBool("FishModeTutorialViewed");
+            await Do("set BottomNavBar.SelectedTabIndex 2");
+            if (firstVisit)
+            {
+                await WaitFor<FishModeTutorialViewModel>();
+                await Do("tap SkipCommand");
+            }
+            await WaitFor(() => App.Current?.ViewModel is FishMapViewModel, "the map");
+        }
 
         /// <summary>
         /// Signs out if needed, creates an account through the app's register screen, completes the

@@ -60,8 +60,7 @@ namespace LorveNex.JobTests
         async Task LeaveFlow(string first)
         {
             Assert.Equal(first, App.Current.ViewModel.GetType().Name);
-            for (var i = 0; i < 20 && App.Current.ViewModel.GetType().Name == first; i++)
-                await Do("wait 0.5");
+            await WaitFor(() => App.Current.ViewModel.GetType().Name != first, first + " moving on");
             for (var i = 0; i < 4 && !(App.Current.ViewModel is UserGearViewModel); i++)
                 await Do("back");
         }
