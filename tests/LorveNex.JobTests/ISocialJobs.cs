@@ -104,7 +104,7 @@ namespace LorveNex.JobTests
 
             var request = Current<NotificationsViewModel>().Events.Single(e => e.Relationship != null);
             Assert.Equal("Accept", request.Relationship.RequestButtonText);
-            await TapOn(request.Relationship.RelationshipCommand);
+            await TapOn(request.Relationship.RelationshipCommand, () => !Current<NotificationsViewModel>().Events.Contains(request));
             Assert.DoesNotContain(request, Current<NotificationsViewModel>().Events);
             await Do("back", "tap UserProfileHeaderViewModel.SeeAllFriendsCommand");
 
@@ -227,12 +227,12 @@ namespace LorveNex.JobTests
             };
         }
 
-        /// <summary>A tap on a command of an item in a list; waits for it, and for the screen it opens when one is given.</summary>
-        async Task TapOn(MvvmCross.Commands.IMvxAsyncCommand command, Func<bool> opened = null)
+        /// <summary>A tap on a command of an item in a list; waits for it, and for what it brings (the screen it opens, a row it removes) when given.</summary>
+        async Task TapOn(MvvmCross.Commands.IMvxAsyncCommand command, Func<bool> brought = null)
         {
             await Task.WhenAny(command.ExecuteAsync(), Task.Delay(App.Timeout));
-            if (opened != null)
-                await WaitFor(opened, "the screen it opens");
+            if (brought != null)
+                await WaitFor(brought, "what the tap brings");
         }
 
         /// <summary>The Feed tab of the bottom bar, from another tab, and its first load.</summary>
