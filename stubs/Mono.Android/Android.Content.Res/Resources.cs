@@ -1,6 +1,6 @@
 // Stand-in for Android.Content.Res.Resources (Mono.Android): the app's compiled resources. No APK is
 // installed here, so no resource value is there to read: asking for one throws
-// Resources.NotFoundException, as Android does for an id it does not have. The display metrics are
+// Resources.NotFoundException, as Android does for an id it does not have; a drawable the app ships is a blank one. The display metrics are
 // those of no screen (density 1, size 0).
 using System;
 using Android.Runtime;
@@ -27,9 +27,16 @@ namespace Android.Content.Res
 
         public int GetColor (int id, Theme theme) => throw Missing (id);
 
-        public Android.Graphics.Drawables.Drawable GetDrawable (int id) => throw Missing (id);
+        public Android.Graphics.Drawables.Drawable GetDrawable (int id) => GetDrawable (id, null);
 
-        public Android.Graphics.Drawables.Drawable GetDrawable (int id, Theme theme) => throw Missing (id);
+        /// <summary>A drawable the app ships (its Resources/drawable/&lt;name&gt;.xml, embedded as "drawable/&lt;name&gt;.xml": blank shapes) is a blank shape drawable.</summary>
+        public Android.Graphics.Drawables.Drawable GetDrawable (int id, Theme theme)
+        {
+            var name = Android.Views.LayoutInflater.NameOf (Android.Views.LayoutInflater.AppResource ("Drawable"), id);
+            if (name == null || Android.App.Application.Context.GetType ().Assembly.GetManifestResourceInfo ("drawable/" + name + ".xml") == null)
+                throw Missing (id);
+            return new Android.Graphics.Drawables.GradientDrawable ();
+        }
 
         /// <summary>The ids of the framework's own views the code looks up by name (values as framework-res.apk gives them); 0 for any other.</summary>
         public int GetIdentifier (string name, string defType, string defPackage)

@@ -47,10 +47,10 @@ namespace Android.Views
         }
 
         /// <summary>The app's Resource class (in the assembly of the application), whose nested Layout and Id name the resources.</summary>
-        static Type AppResource (string nested)
+        internal static Type AppResource (string nested)
             => Android.App.Application.Context?.GetType ().Assembly.GetTypes ().FirstOrDefault (t => t.Name == nested && t.DeclaringType?.Name == "Resource" && t.DeclaringType.DeclaringType == null);
 
-        static string NameOf (Type resources, int id)
+        internal static string NameOf (Type resources, int id)
             => resources?.GetFields (BindingFlags.Public | BindingFlags.Static).FirstOrDefault (f => f.IsLiteral && f.FieldType == typeof (int) && (int) f.GetRawConstantValue () == id)?.Name;
 
         static XElement Layout (int resource)
