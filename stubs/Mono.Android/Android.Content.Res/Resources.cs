@@ -32,15 +32,18 @@ namespace Android.Content.Res
         /// <summary>A drawable the app ships (its Resources/drawable/&lt;name&gt;.xml, embedded as "drawable/&lt;name&gt;.xml": blank shapes) is a blank shape drawable.</summary>
         public Android.Graphics.Drawables.Drawable GetDrawable (int id, Theme theme)
         {
-            var name = Android.Views.LayoutInflater.NameOf (Android.Views.LayoutInflater.AppResource ("Drawable"), id);
-            if (name == null || Android.App.Application.Context.GetType ().Assembly.GetManifestResourceInfo ("drawable/" + name + ".xml") == null)
+            if (!Shipped (Android.Views.LayoutInflater.NameOf (Android.Views.LayoutInflater.AppResource ("Drawable"), id)))
                 throw Missing (id);
             return new Android.Graphics.Drawables.GradientDrawable ();
         }
 
-        /// <summary>The ids of the framework's own views the code looks up by name (values as framework-res.apk gives them); 0 for any other.</summary>
+        static bool Shipped (string drawable)
+            => drawable != null && Android.App.Application.Context.GetType ().Assembly.GetManifestResourceInfo ("drawable/" + drawable + ".xml") != null;
+
+        /// <summary>The ids of the framework's own views the code looks up by name (values as framework-res.apk gives them), and of the drawables the app ships; 0 for any other.</summary>
         public int GetIdentifier (string name, string defType, string defPackage)
-            => FrameworkIds.TryGetValue (name ?? string.Empty, out var id) ? id : 0;
+            => FrameworkIds.TryGetValue (name ?? string.Empty, out var id) ? id
+             : defType == "drawable" && Shipped (name) ? (int) Android.Views.LayoutInflater.AppResource ("Drawable").GetField (name).GetValue (null) : 0;
 
         internal static readonly System.Collections.Generic.Dictionary<string, int> FrameworkIds = new System.Collections.Generic.Dictionary<string, int> {
             ["android:id/search_close_btn"] = 0x01020406,
