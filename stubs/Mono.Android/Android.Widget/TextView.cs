@@ -187,12 +187,6 @@ namespace Android.Widget
             Background = new Android.Graphics.Drawables.GradientDrawable ();
         }
 
-        /// <summary>A button has its theme's background drawable until the code sets another.</summary>
-        public override Android.Graphics.Drawables.Drawable Background {
-            get => base.Background ?? (base.Background = new Android.Graphics.Drawables.GradientDrawable ());
-            set => base.Background = value;
-        }
-
         public Button (Context context, IAttributeSet attrs, int defStyleAttr, int defStyleRes)
             : base (context, attrs, defStyleAttr, defStyleRes)
         {
