@@ -15,6 +15,10 @@ namespace LorveNex.Example
             // What the app writes to the console goes where Android puts it, a log (here in the data folder).
             var screen = Console.Out;
             var host = await AppHost.StartAsync(log: Console.SetOut);
+            // The user works the app: the phone's screen is on and the app in front (so a button's click or hold during a
+            // trip opens the catch or gear screen at once, as on a phone in the hand).
+            ((Android.OS.PowerManager)Android.App.Application.Context.GetSystemService(Android.Content.Context.PowerService)).IsInteractive = true;
+            ((AndroidX.Lifecycle.ProcessLifecycleOwner)AndroidX.Lifecycle.ProcessLifecycleOwner.Get()).MoveToForeground(true);
             screen.WriteLine($"data folder: {host.DataFolder} (app log: logcat.txt)");
             screen.WriteLine($"server: {Environment.GetEnvironmentVariable(Setup.ServerUrlSetting) ?? "the build's own"}");
             screen.Write(await host.Execute("screen"));
