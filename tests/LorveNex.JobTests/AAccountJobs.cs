@@ -21,7 +21,7 @@ namespace LorveNex.JobTests
 
             await Do("tap LoginCommand", $"set Username {email}", $"set Password {Password}", "tap CommandToLogin");
 
-            Current<BottomNavBarViewModel>();
+            await WaitFor<BottomNavBarViewModel>();
             Assert.Equal(email, LoginManager.UserEmail);
             Assert.True(Server.Tokens.ContainsKey(LoginManager.LoginToken));
         }
@@ -58,7 +58,7 @@ namespace LorveNex.JobTests
 
             await Do("tap CommandToRegister", $"set Email {email}", $"set Password {Password}", $"set ConfirmPassword {Password}", "tap CommandToContinue");
 
-            Current<CompleteUserProfileViewModel>();
+            await WaitFor<CompleteUserProfileViewModel>();
             Assert.Equal(email, LoginManager.UserEmail);
             Assert.Equal(Password, Server.Users[LoginManager.UserId].Password);
         }
@@ -71,6 +71,7 @@ namespace LorveNex.JobTests
 
             await Do("tap LoginCommand", "tap CommandToResetPassword", $"set Email {email}", "tap SubmitCommand no");
 
+            await WaitFor(() => DialogMessage() != null, "the server's answer");
             Assert.Equal("If there is an Anglr account associated with the email, instructions will be emailed.", DialogMessage());
             await Do("answer OK");
             Current<LoginViewModel>();
@@ -82,11 +83,12 @@ namespace LorveNex.JobTests
             await SignOut();
             var handle = "done" + Guid.NewGuid().ToString("N").Substring(0, 8);
             await Do("tap CommandToRegister", $"set Email {handle}@example.com", $"set Password {Password}", $"set ConfirmPassword {Password}", "tap CommandToContinue");
+            await WaitFor("Firstname");
 
             await Do("set Firstname Dana", "set Lastname Reel", $"set UserHandle {handle}", "tap SaveCommand");
             await DismissWhatsNew();
 
-            Current<BottomNavBarViewModel>();
+            await WaitFor<BottomNavBarViewModel>();
             var user = Server.Users[LoginManager.UserId].User;
             Assert.Equal(("Dana", "Reel", handle), (user.FirstName, user.LastName, user.UserHandle));
             Assert.False(LoginManager.ProfilePageNeedsToShow);

@@ -130,7 +130,7 @@ namespace LorveNex.JobTests
             await Do("answer");
 
             await Do("tap ConnectByIpCommand", "answer 192.168.43.20");
-            Assert.Equal("Connecting to device at 192.168.43.20...", adding.Body);
+            await WaitFor(() => adding.Body == "Connecting to device at 192.168.43.20...", "the connection attempt");
             Assert.False(adding.ShowConnectByIp);
             await Do("tap ButtonPressedCommand", "tap DevicesViewModel.CloseCommand");
         }

@@ -99,8 +99,9 @@ namespace LorveNex.JobTests
             var tag = Guid.NewGuid().ToString("N").Substring(0, 8);
             var email = $"{name}-{tag}@example.com".ToLowerInvariant();
             await SignOut();
-            await Do("tap CommandToRegister", $"set Email {email}", $"set Password {Password}", $"set ConfirmPassword {Password}",
-                "tap CommandToContinue", $"set Firstname {name}", "set Lastname Angler", $"set UserHandle {name}{tag}", "tap SaveCommand");
+            await Do("tap CommandToRegister", $"set Email {email}", $"set Password {Password}", $"set ConfirmPassword {Password}", "tap CommandToContinue");
+            await WaitFor("Firstname"); // the profile screen comes once the server has answered
+            await Do($"set Firstname {name}", "set Lastname Angler", $"set UserHandle {name}{tag}", "tap SaveCommand");
             await DismissWhatsNew();
             // The main screen shows its bar and the what's-new page from two handlers of its own, in either order
             // and later on a busy machine: tried again until the bar is there.
