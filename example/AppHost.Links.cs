@@ -55,7 +55,7 @@ namespace LorveNex.Example
             var activity = (Activity)Activator.CreateInstance(activityType);
             activity.Intent = intent;
             var screens = _screenChanges;
-            typeof(Activity).GetMethod("OnCreate", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(activity, new object[] { (Bundle)null });
+            Create(activity);
             // The activity hands the link to the app's start and finishes; the link is followed once the main screen takes it.
             var followed = Task.Run(async () =>
             {
@@ -64,6 +64,10 @@ namespace LorveNex.Example
             });
             await Settle(followed, _dialogs.Count, screens);
         }
+
+        /// <summary>Android creates the activity it starts: its OnCreate runs.</summary>
+        static void Create(Activity activity)
+            => typeof(Activity).GetMethod("OnCreate", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(activity, new object[] { (Bundle)null });
 
         /// <summary>The notification on show that the app posted last, with its id (the Android stand-in keeps the posted ones by id).</summary>
         static (int Id, Notification Shown) Notification()

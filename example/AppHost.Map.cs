@@ -1,9 +1,7 @@
 using System;
 using System.Linq;
 using System.Threading.Tasks;
-using Android.App;
 using Android.Gms.Maps.Model;
-using AndroidX.Fragment.App;
 using Esri.ArcGISRuntime.Geometry;
 using Esri.ArcGISRuntime.Mapping;
 
@@ -15,7 +13,7 @@ namespace LorveNex.Example
         /// <summary>A long press on the map on screen at the position.</summary>
         public async Task Press(double latitude, double longitude)
         {
-            var listener = MapsOnScreen().Select(m => m.Map?.OnMapLongClickListener).FirstOrDefault(l => l != null)
+            var listener = OnScreen<Android.Gms.Maps.MapView>().Select(m => m.Map?.OnMapLongClickListener).FirstOrDefault(l => l != null)
                            ?? throw new InvalidOperationException("no map on screen takes a long press");
             listener.OnMapLongClick(new LatLng(latitude, longitude));
             await Settle(null);
@@ -26,8 +24,7 @@ namespace LorveNex.Example
         /// layer then finds while the layer is shown. Only the Esri map view takes taps (the Google one registers no listener).</summary>
         public async Task MapTap(double latitude, double longitude, string[] typed)
         {
-            var view = Visible.SelectMany(s => Descendants(s.View is Activity activity ? activity.ContentView : (s.View as Fragment)?.View))
-                           .OfType<Esri.ArcGISRuntime.UI.Controls.MapView>().FirstOrDefault()
+            var view = OnScreen<Esri.ArcGISRuntime.UI.Controls.MapView>().FirstOrDefault()
                        ?? throw new InvalidOperationException("no map on screen takes a tap");
             var attributes = typed.Select(w => w.Split('=', 2)).ToDictionary(p => p[0], p => (object)p.ElementAtOrDefault(1));
             Layer layer = null;
@@ -37,10 +34,5 @@ namespace LorveNex.Example
             view.Tap(new MapPoint(longitude, latitude, SpatialReferences.Wgs84), layer, attributes);
             await Settle(null);
         }
-
-        /// <summary>The renderers' map views in the views on screen, newest first.</summary>
-        System.Collections.Generic.IEnumerable<Android.Gms.Maps.MapView> MapsOnScreen()
-            => Visible.SelectMany(s => Descendants(s.View is Activity activity ? activity.ContentView : (s.View as Fragment)?.View))
-                .OfType<Android.Gms.Maps.MapView>();
     }
 }

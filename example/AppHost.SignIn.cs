@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using System.Reflection;
 using System.Threading.Tasks;
 using Android.App;
 using Android.Content;
@@ -44,7 +43,7 @@ namespace LorveNex.Example
                         .Where(p => !string.IsNullOrEmpty(p.Item2)).Select(p => p.Item1 + "=" + Uri.EscapeDataString(p.Item2)));
                 // Android starts the app's activity that takes the provider's redirect.
                 var redirect = new CustomGoogleFilter.CustomUrlSchemeInterceptorActivity { Intent = new Intent(Intent.ActionView, Android.Net.Uri.Parse($"{authenticator.RedirectUrl}/oauth2redirect#{answered}")) };
-                typeof(Activity).GetMethod("OnCreate", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(redirect, new object[] { null });
+                Create(redirect);
             }
             else
                 throw new InvalidOperationException("no sign-in is waiting for an answer");

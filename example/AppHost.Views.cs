@@ -42,8 +42,7 @@ namespace LorveNex.Example
         string ListRows(MvxShownView shown, string indent)
         {
             var text = new StringBuilder();
-            var root = shown.View is Activity activity ? activity.ContentView : (shown.View as Fragment)?.View;
-            foreach (var list in Descendants(root))
+            foreach (var list in Descendants(RootOf(shown)))
             {
                 List<ListRow> rows;
                 try { rows = Rows(list).ToList(); }
@@ -85,6 +84,12 @@ namespace LorveNex.Example
                 throw new InvalidOperationException($"row {number} takes no tap");
             await Settle(null);
         }
+
+        /// <summary>The view an activity or fragment on screen shows (its content, or its fragment view).</summary>
+        static View RootOf(MvxShownView shown) => shown.View is Activity activity ? activity.ContentView : (shown.View as Fragment)?.View;
+
+        /// <summary>The views of the kind in the views on screen, newest first.</summary>
+        IEnumerable<T> OnScreen<T>() => Visible.SelectMany(s => Descendants(RootOf(s))).OfType<T>();
 
         static IEnumerable<View> Descendants(View view)
         {

@@ -38,8 +38,7 @@ namespace LorveNex.JobTests
         /// <summary>On the Map tab with a position, starts a trip as B2 does (Start Trip, then Start Trip on its screen).</summary>
         async Task StartTrip()
         {
-            await Do("location 35.05 -85.31", "set BottomNavBar.SelectedTabIndex 0");
-            await OpenMapTab();
+            await OpenMapTab("35.05 -85.31");
             await Do("tap StartStopTripCommand", "tap SaveTripCommand");
             await CloseBadge(); // a trip started with gear may earn one
             Assert.True(Current<FishMapViewModel>().TripRunning);

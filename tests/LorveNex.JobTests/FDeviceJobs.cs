@@ -25,8 +25,7 @@ namespace LorveNex.JobTests
 
         async Task OpenMap(bool startTrip)
         {
-            await Do("location 35.05 -85.31", "set BottomNavBar.SelectedTabIndex 0");
-            await OpenMapTab();
+            await OpenMapTab("35.05 -85.31");
             if (startTrip)
                 await Do("tap StartStopTripCommand", "tap SaveTripCommand");
         }

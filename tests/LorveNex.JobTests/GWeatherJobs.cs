@@ -18,19 +18,13 @@ namespace LorveNex.JobTests
         /// <summary>On the Map tab at the given position, opens the toolkit and taps one of its items.</summary>
         async Task OpenToolkitItem(string position, string item)
         {
-            await OpenMap(position);
+            await OpenMapTab(position);
             await Do("tap ShowToolkitCommand", "screen");
             await Do($"tap {Row(item)}.Command");
             await WaitFor(() => !(App.Current?.ViewModel is ToolkitViewModel), "the toolkit item's screen");
         }
 
         /// <summary>The Map tab at the given position, past the tutorial a first visit shows.</summary>
-        async Task OpenMap(string position)
-        {
-            await Do("location " + position, "set BottomNavBar.SelectedTabIndex 0");
-            await OpenMapTab();
-        }
-
         [Fact]
         public async Task G1_WeatherForecast()
         {
@@ -65,7 +59,7 @@ namespace LorveNex.JobTests
         public async Task G3_GageFeatureDetailsFromTheMapLayer()
         {
             await SignUpNewAngler("gage");
-            await OpenMap("35.05 -85.31");
+            await OpenMapTab("35.05 -85.31");
             // The map renderer reports a tap on a gage feature of the USGS layer, with the feature's attributes.
             var feature = new USGSGageLayerItem(new Dictionary<string, object>
             {

@@ -76,6 +76,13 @@ namespace LorveNex.JobTests
         protected Task WaitFor(string member)
             => WaitFor(() => App.Visible.Any(v => v.ViewModel?.GetType().GetProperties().Any(p => p.Name == member) == true), member);
 
+        /// <summary>The device is at the position (lat lon); from the Feed tab, the Map tab as OpenMapTab() opens it.</summary>
+        protected async Task OpenMapTab(string position)
+        {
+            await Do("location " + position, "set BottomNavBar.SelectedTabIndex 0");
+            await OpenMapTab();
+        }
+
         /// <summary>Taps the Map tab and waits for the map in front, past the tutorial a first visit on this device shows (Skip).</summary>
         protected async Task OpenMapTab()
         {

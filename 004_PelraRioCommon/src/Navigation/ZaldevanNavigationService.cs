@@ -38,6 +38,12 @@ namespace PelraRio.Common.Navigation
     /// </summary>
     public class ZaldevanNavigationService : MvxNavigationService
     {
+        /// <summary>
+        /// The start of every deep-link route (its MvxNavigation pattern): the schemes and hosts DeepLinkingActivity
+        /// accepts and the hosts of the configs' share links (ShareAppDomain, ProfileBaseUrl).
+        /// </summary>
+        internal const string LinkPrefix = @"^(?:https?|com\.zaldevan)://(?:[\w.-]+\.links-app\.example|links-site\.example|[\w.-]+\.fishlog\.example)";
+
         private readonly IMvxMessenger _messenger;
         private readonly IAppConfig _appConfig;
         private readonly MvxSubscriptionToken _badgeEarnedSubscriptionToken;

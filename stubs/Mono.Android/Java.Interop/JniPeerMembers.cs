@@ -54,6 +54,9 @@ namespace Java.Interop
                 return objects.TryGetValue (handle, out var value) ? value : null;
         }
 
+        /// <summary>The object's handle (the null reference for none).</summary>
+        public static IntPtr HandleOf (IJavaPeerable self) => (self as Android.Runtime.IJavaObject)?.Handle ?? IntPtr.Zero;
+
         public static void Set (IntPtr handle, object value)
         {
             lock (objects)
@@ -74,7 +77,7 @@ namespace Java.Interop
         /// </summary>
         public static JniObjectReference Result (string jniTypeName, string encodedMember, IJavaPeerable self, JniArgumentValues parameters)
         {
-            var handle = (self as Android.Runtime.IJavaObject)?.Handle ?? IntPtr.Zero;
+            var handle = JavaObjects.HandleOf (self);
             if (JavaSide.TryAnswer (handle, encodedMember, parameters, out var answer))
                 return answer is JniObjectReference reference ? reference : default;
             var returned = encodedMember.Substring (encodedMember.IndexOf (')') + 1);
@@ -169,17 +172,17 @@ namespace Java.Interop
             => JavaObjects.Set (((Android.Runtime.IJavaObject) self).Handle, self);
 
         public void InvokeVirtualVoidMethod (string encodedMember, IJavaPeerable self, JniArgumentValues parameters)
-            => JavaSide.TryAnswer ((self as Android.Runtime.IJavaObject)?.Handle ?? IntPtr.Zero, encodedMember, parameters, out _);
+            => JavaSide.TryAnswer (JavaObjects.HandleOf (self), encodedMember, parameters, out _);
 
         public bool InvokeVirtualBooleanMethod (string encodedMember, IJavaPeerable self, JniArgumentValues parameters) => false;
 
         public void InvokeNonvirtualVoidMethod (string encodedMember, IJavaPeerable self, JniArgumentValues parameters)
-            => JavaSide.TryAnswer ((self as Android.Runtime.IJavaObject)?.Handle ?? IntPtr.Zero, encodedMember, parameters, out _);
+            => JavaSide.TryAnswer (JavaObjects.HandleOf (self), encodedMember, parameters, out _);
 
         public bool InvokeNonvirtualBooleanMethod (string encodedMember, IJavaPeerable self, JniArgumentValues parameters) => false;
 
         public int InvokeNonvirtualInt32Method (string encodedMember, IJavaPeerable self, JniArgumentValues parameters)
-            => JavaSide.TryAnswer ((self as Android.Runtime.IJavaObject)?.Handle ?? IntPtr.Zero, encodedMember, parameters, out var answer) && answer is int value ? value : 0;
+            => JavaSide.TryAnswer (JavaObjects.HandleOf (self), encodedMember, parameters, out var answer) && answer is int value ? value : 0;
 
         public long InvokeNonvirtualInt64Method (string encodedMember, IJavaPeerable self, JniArgumentValues parameters) => 0;
 

@@ -2,12 +2,13 @@ using PelraRio.Common.Services.Data.Gear;
 using System;
 using System.Threading.Tasks;
 using MvvmCross.Navigation;
+using PelraRio.Common.Navigation;
 using MvvmCross.ViewModels;
 using System.Collections.Generic;
 using PelraRio.Common.Models.Navigation.Bundles;
 using PelraRio.Common.ViewModels.Gear.Browse;
 
-[assembly: MvxNavigation(typeof(PelraRio.Common.Navigation.Facades.BrandNavigationFacade), @"^(?:https?|com\.zaldevan)://(?:[\w.-]+\.links-app\.example|links-site\.example|[\w.-]+\.fishlog\.example)/brand/?(?:\?brandId=(?<brandId>[^&#]+))?$")]
+[assembly: MvxNavigation(typeof(PelraRio.Common.Navigation.Facades.BrandNavigationFacade), ZaldevanNavigationService.LinkPrefix + @"/brand/?(?:\?brandId=(?<brandId>[^&#]+))?$")]
 
 namespace PelraRio.Common.Navigation.Facades
 {

@@ -1,5 +1,6 @@
 using PelraRio.Common.Services.Data;
 using MvvmCross.Navigation;
+using PelraRio.Common.Navigation;
 using MvvmCross.ViewModels;
 using System;
 using System.Collections.Generic;
@@ -8,9 +9,8 @@ using PelraRio.Common.ServiceDefinition;
 using PelraRio.Common.ViewModels.Challenges;
 using PelraRio.Domain.Tournaments;
 
-// The link ChallengeDetailsViewModel shares: http://{ShareAppDomain}/challenge/{id}. Every route takes the schemes and
-// hosts DeepLinkingActivity accepts and the hosts of the configs' share links (ShareAppDomain, ProfileBaseUrl).
-[assembly: MvxNavigation(typeof(PelraRio.Common.Navigation.Facades.ChallengeNavigationFacade), @"^(?:https?|com\.zaldevan)://(?:[\w.-]+\.links-app\.example|links-site\.example|[\w.-]+\.fishlog\.example)/challenge/(?<challengeId>[^/?#]+)/?$")]
+// The link ChallengeDetailsViewModel shares: http://{ShareAppDomain}/challenge/{id}.
+[assembly: MvxNavigation(typeof(PelraRio.Common.Navigation.Facades.ChallengeNavigationFacade), ZaldevanNavigationService.LinkPrefix + @"/challenge/(?<challengeId>[^/?#]+)/?$")]
 
 namespace PelraRio.Common.Navigation.Facades
 {

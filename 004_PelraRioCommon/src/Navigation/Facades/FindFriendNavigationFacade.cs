@@ -4,8 +4,9 @@ using System.Threading.Tasks;
 using PelraRio.Common.ViewModels.Friends;
 using MvvmCross.ViewModels;
 using MvvmCross.Navigation;
+using PelraRio.Common.Navigation;
 
-[assembly: MvxNavigation(typeof(PelraRio.Common.Navigation.Facades.FindFriendNavigationFacade), @"^(?:https?|com\.zaldevan)://(?:[\w.-]+\.links-app\.example|links-site\.example|[\w.-]+\.fishlog\.example)/findfriend/?$")]
+[assembly: MvxNavigation(typeof(PelraRio.Common.Navigation.Facades.FindFriendNavigationFacade), ZaldevanNavigationService.LinkPrefix + @"/findfriend/?$")]
 
 namespace PelraRio.Common.Navigation.Facades
 {

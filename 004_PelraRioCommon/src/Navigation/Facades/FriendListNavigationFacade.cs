@@ -4,8 +4,9 @@ using System.Threading.Tasks;
 using PelraRio.Common.ViewModels.Profile;
 using MvvmCross.ViewModels;
 using MvvmCross.Navigation;
+using PelraRio.Common.Navigation;
 
-[assembly: MvxNavigation(typeof(PelraRio.Common.Navigation.Facades.FriendListNavigationFacade), @"^(?:https?|com\.zaldevan)://(?:[\w.-]+\.links-app\.example|links-site\.example|[\w.-]+\.fishlog\.example)/friendlist/?$")]
+[assembly: MvxNavigation(typeof(PelraRio.Common.Navigation.Facades.FriendListNavigationFacade), ZaldevanNavigationService.LinkPrefix + @"/friendlist/?$")]
 
 namespace PelraRio.Common.Navigation.Facades
 {

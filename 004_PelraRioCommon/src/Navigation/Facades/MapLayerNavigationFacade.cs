@@ -4,8 +4,9 @@ using PelraRio.Common.Models.Navigation.Bundles;
 using PelraRio.Common.ViewModels.FishMode;
 using MvvmCross.ViewModels;
 using MvvmCross.Navigation;
+using PelraRio.Common.Navigation;
 
-[assembly: MvxNavigation(typeof(PelraRio.Common.Navigation.Facades.MapLayerNavigationFacade), @"^(?:https?|com\.zaldevan)://(?:[\w.-]+\.links-app\.example|links-site\.example|[\w.-]+\.fishlog\.example)/maplayer/?$")]
+[assembly: MvxNavigation(typeof(PelraRio.Common.Navigation.Facades.MapLayerNavigationFacade), ZaldevanNavigationService.LinkPrefix + @"/maplayer/?$")]
 
 namespace PelraRio.Common.Navigation.Facades
 {

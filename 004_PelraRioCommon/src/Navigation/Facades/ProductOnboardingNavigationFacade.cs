@@ -6,9 +6,10 @@ using PelraRio.Common.Adapters;
 using PelraRio.Common.Extensions;
 using PelraRio.Common.Models.Domain.ThemedExperiences;
 using MvvmCross.Navigation;
+using PelraRio.Common.Navigation;
 
 // The product is the link's last segment.
-[assembly: MvxNavigation(typeof(PelraRio.Common.Navigation.Facades.ProductOnboardingNavigationFacade), @"^(?:https?|com\.zaldevan)://(?:[\w.-]+\.links-app\.example|links-site\.example|[\w.-]+\.fishlog\.example)/productonboarding(?:/[^/?#]*)?$")]
+[assembly: MvxNavigation(typeof(PelraRio.Common.Navigation.Facades.ProductOnboardingNavigationFacade), ZaldevanNavigationService.LinkPrefix + @"/productonboarding(?:/[^/?#]*)?$")]
 
 namespace PelraRio.Common.Navigation.Facades
 {

@@ -11,10 +11,11 @@ using PelraRio.Domain.UserGear;
 using MvvmCross;
 using MvvmCross.ViewModels;
 using MvvmCross.Navigation;
+using PelraRio.Common.Navigation;
 
 // A gear share link, as CatchDataService/WaypointDataService build theirs ({ProfileBaseUrl}/shared/Catch/{permalink}),
 // with the gear members of SharedPageTypeEnum as the page.
-[assembly: MvxNavigation(typeof(PelraRio.Common.Navigation.Facades.SharedGearNavigationFacade), @"^(?:https?|com\.zaldevan)://(?:[\w.-]+\.links-app\.example|links-site\.example|[\w.-]+\.fishlog\.example)/shared/User(?:Bait|Fly|Line|Lure|Reel|Rig|Rod|Vessel)/(?<shareId>[^/?#]+)/?$")]
+[assembly: MvxNavigation(typeof(PelraRio.Common.Navigation.Facades.SharedGearNavigationFacade), ZaldevanNavigationService.LinkPrefix + @"/shared/User(?:Bait|Fly|Line|Lure|Reel|Rig|Rod|Vessel)/(?<shareId>[^/?#]+)/?$")]
 
 namespace PelraRio.Common.Navigation.Facades
 {

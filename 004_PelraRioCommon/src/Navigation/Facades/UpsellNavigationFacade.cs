@@ -4,8 +4,9 @@ using System.Threading.Tasks;
 using PelraRio.Common.ViewModels.Purchasing;
 using MvvmCross.ViewModels;
 using MvvmCross.Navigation;
+using PelraRio.Common.Navigation;
 
-[assembly: MvxNavigation(typeof(PelraRio.Common.Navigation.Facades.UpsellNavigationFacade), @"^(?:https?|com\.zaldevan)://(?:[\w.-]+\.links-app\.example|links-site\.example|[\w.-]+\.fishlog\.example)/upsell/?$")]
+[assembly: MvxNavigation(typeof(PelraRio.Common.Navigation.Facades.UpsellNavigationFacade), ZaldevanNavigationService.LinkPrefix + @"/upsell/?$")]
 
 namespace PelraRio.Common.Navigation.Facades
 {

@@ -6,8 +6,9 @@ using PelraRio.Common.ViewModels.Logbook;
 using PelraRio.Common.ViewModels.Profile;
 using MvvmCross.ViewModels;
 using MvvmCross.Navigation;
+using PelraRio.Common.Navigation;
 
-[assembly: MvxNavigation(typeof(PelraRio.Common.Navigation.Facades.ViewNavigationFacade), @"^(?:https?|com\.zaldevan)://(?:[\w.-]+\.links-app\.example|links-site\.example|[\w.-]+\.fishlog\.example)/view/?(?:\?viewName=(?<viewName>[^&#]+))?$")]
+[assembly: MvxNavigation(typeof(PelraRio.Common.Navigation.Facades.ViewNavigationFacade), ZaldevanNavigationService.LinkPrefix + @"/view/?(?:\?viewName=(?<viewName>[^&#]+))?$")]
 
 namespace PelraRio.Common.Navigation.Facades
 {

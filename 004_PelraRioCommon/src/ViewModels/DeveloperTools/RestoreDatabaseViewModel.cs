@@ -3,9 +3,10 @@ using PelraRio.Common.AppStart;
 using PelraRio.Common.Services.Sync;
 using MvvmCross;
 using MvvmCross.Navigation;
+using PelraRio.Common.Navigation;
 
 // Followed only where the config's EnableDatabaseRestoreDeepLink is on (ZaldevanNavigationService).
-[assembly: MvxNavigation(typeof(PelraRio.Common.ViewModels.DeveloperTools.RestoreDatabaseViewModel), @"^(?:https?|com\.zaldevan)://(?:[\w.-]+\.links-app\.example|links-site\.example|[\w.-]+\.fishlog\.example)/restoredatabase/?\?id=(?<id>[^&#]+)$")]
+[assembly: MvxNavigation(typeof(PelraRio.Common.ViewModels.DeveloperTools.RestoreDatabaseViewModel), ZaldevanNavigationService.LinkPrefix + @"/restoredatabase/?\?id=(?<id>[^&#]+)$")]
 
 namespace PelraRio.Common.ViewModels.DeveloperTools
 {

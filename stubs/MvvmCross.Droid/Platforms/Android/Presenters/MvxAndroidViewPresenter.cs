@@ -386,7 +386,7 @@ namespace MvvmCross.Platforms.Android.Presenters
             var presented = new HashSet<object>(before.Concat(ShownViews).Select(s => s.View));
             foreach (var shown in views.ToList())
             {
-                var manager = shown.View is FragmentActivity activity ? activity.SupportFragmentManager : (shown.View as Fragment)?.ChildFragmentManager;
+                var manager = ManagerIn(shown.View);
                 foreach (var hosted in manager?.Fragments.Where(f => !presented.Contains(f)) ?? Enumerable.Empty<Fragment>())
                 {
                     if (resume)
@@ -477,9 +477,12 @@ namespace MvvmCross.Platforms.Android.Presenters
             }
         }
 
-        /// <summary>The fragment manager a shown fragment belongs to: its host activity's, or its host fragment's child manager.</summary>
-        private static FragmentManager ManagerOf(MvxShownView shown)
-            => shown.Host?.View is FragmentActivity activity ? activity.SupportFragmentManager : (shown.Host?.View as Fragment)?.ChildFragmentManager;
+        /// <summary>The fragment manager a shown fragment belongs to: its host's.</summary>
+        private static FragmentManager ManagerOf(MvxShownView shown) => ManagerIn(shown.Host?.View);
+
+        /// <summary>The fragment manager of a view's fragments: an activity's, or a fragment's child manager.</summary>
+        private static FragmentManager ManagerIn(object view)
+            => view is FragmentActivity activity ? activity.SupportFragmentManager : (view as Fragment)?.ChildFragmentManager;
 
         /// <summary>Android's part as views are shown, covered, uncovered and closed.</summary>
         private void RunLifecycle(List<MvxShownView> hidden, List<MvxShownView> destroyed, List<MvxShownView> created, List<MvxShownView> appeared)
