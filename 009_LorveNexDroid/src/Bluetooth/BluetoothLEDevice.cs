@@ -107,6 +107,8 @@ namespace LorveNex.Droid.Bluetooth
                 // A fresh token source for this connection; the previous one stays cancelled from
                 // the last disconnect.
                 _disconnectedCts = new CancellationTokenSource();
+                // The new GATT object has its services discovered anew.
+                _servicesDiscoveredTcs = null;
                 // autoConnect is false, so this is a direct connect attempt that fails rather than
                 // waiting indefinitely for the device to appear.
                 _gatt = _device.ConnectGatt(Application.Context, false, this, BluetoothTransports.Le);

@@ -9,7 +9,6 @@ using PelraRio;
 using PelraRio.Common.Models.Messages;
 using PelraRio.Common.Providers;
 using PelraRio.Common.ServiceDefinition.Devices;
-using Application = Android.App.Application;
 
 namespace LorveNex.Droid.Bluetooth
 {
@@ -20,11 +19,6 @@ namespace LorveNex.Droid.Bluetooth
     /// </summary>
     public class DevicesPluginDroid : IDevicesPlugin
     {
-        /// <summary>
-        /// The tracker firmware image shipped in the app's assets.
-        /// </summary>
-        const string TrackerFirmwareAsset = "tracker_firmware.img";
-
         readonly BluetoothLEMgr _bleManager = new BluetoothLEMgr();
         readonly IFlicServiceDroid _flic1 = BullseyeDroid.Instance;
         readonly IFlicServiceDroid _flic2 = new Flic2ServiceDroid();
@@ -76,7 +70,7 @@ namespace LorveNex.Droid.Bluetooth
             {
                 try
                 {
-                    await tracker.ConnectAsync(cancelToken);
+                    await Connect(tracker, cancelToken);
                 }
                 catch (Exception e) when (!(e is OperationCanceledException))
                 {
@@ -207,7 +201,7 @@ namespace LorveNex.Droid.Bluetooth
             var tracker = _trackers.Values.FirstOrDefault(t => t.IsConnected)
                 ?? throw new InvalidOperationException("No tracker is connected");
 
-            await tracker.UpdateFirmware(Application.Context.Assets.Open(TrackerFirmwareAsset), progressCallback, cancelToken);
+            await tracker.UpdateFirmware(TrackerFirmware.Firmware(), progressCallback, cancelToken);
         }
 
         public Task<byte[]> GetFlicLogs(string metadata)
@@ -250,11 +244,10 @@ namespace LorveNex.Droid.Bluetooth
             tracker.ButtonClick += (s, e) => TrackerClick?.Invoke(this, tracker.ToDevice());
             tracker.Cast += (s, e) => TrackerCast?.Invoke(this, EventArgs.Empty);
             tracker.HookSet += (s, e) => TrackerOnHook?.Invoke(this, tracker.ToDevice());
+            // Connected is told once the tracker is ready (see Connect); only the link's end is told from here.
             tracker.ConnectionStateChanged += (s, connected) =>
             {
-                if (connected)
-                    DeviceConnected?.Invoke(this, tracker.ToDevice());
-                else
+                if (!connected)
                     DeviceDisconnected?.Invoke(this, new DeviceEventArgs(DeviceType.Tracker, tracker.ToDevice()));
             };
             _trackers[bluetoothDevice.Address] = tracker;
@@ -266,13 +259,23 @@ namespace LorveNex.Droid.Bluetooth
         {
             try
             {
-                await tracker.ConnectAsync(CancellationToken.None);
+                await Connect(tracker, CancellationToken.None);
             }
             catch (Exception e)
             {
                 LoggingService.LogException(e);
                 ConnectionError?.Invoke(this, EventArgs.Empty);
             }
+        }
+
+        /// <summary>
+        /// A tracker counts as connected once its services are found and its details read, so that the
+        /// trip the app then writes to it finds its characteristics.
+        /// </summary>
+        async Task Connect(Tracker tracker, CancellationToken cancelToken)
+        {
+            await tracker.ConnectAsync(cancelToken);
+            DeviceConnected?.Invoke(this, tracker.ToDevice());
         }
     }
 }

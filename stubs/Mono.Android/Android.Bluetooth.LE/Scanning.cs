@@ -1,8 +1,10 @@
-// Stand-in for Android.Bluetooth.LE (Mono.Android): Bluetooth LE scanning. There is no Bluetooth here
-// (the adapter is null, so no scanner is reached); the settings and filters keep what they are built
-// with, and a scan callback is only a base for the code's own.
+// Stand-in for Android.Bluetooth.LE (Mono.Android): Bluetooth LE scanning. A scan keeps its callback and
+// filters, and reports on the stack's callback thread each device in reach (see Bluetooth.cs)
+// that advertises a service a filter names (any device, with no filters): those in reach when it starts, and
+// those that come within reach while it runs.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using Android.OS;
 using Android.Runtime;
 
@@ -11,12 +13,32 @@ namespace Android.Bluetooth.LE
     [Register ("android/bluetooth/le/BluetoothLeScanner", DoNotGenerateAcw = true)]
     public sealed class BluetoothLeScanner : Java.Lang.Object
     {
-        BluetoothLeScanner ()
+        readonly List<(IList<ScanFilter> filters, ScanCallback callback)> scans = new List<(IList<ScanFilter>, ScanCallback)> ();
+
+        internal BluetoothLeScanner ()
         {
         }
 
         public void StartScan (IList<ScanFilter> filters, ScanSettings settings, ScanCallback callback)
         {
+            lock (scans)
+                scans.Add ((filters?.ToList () ?? new List<ScanFilter> (), callback));
+            foreach (var device in BluetoothAdapter.DefaultAdapter.InReach)
+                Report (filters, callback, device);
+        }
+
+        /// <summary>A device came within reach: the scans running that match it report it.</summary>
+        internal void Found (BluetoothDevice device)
+        {
+            lock (scans)
+                foreach (var (filters, callback) in scans)
+                    Report (filters, callback, device);
+        }
+
+        static void Report (IList<ScanFilter> filters, ScanCallback callback, BluetoothDevice device)
+        {
+            if (filters == null || filters.Count == 0 || filters.Any (f => f.ServiceUuid == null || Equals (f.ServiceUuid.Uuid, device.Peripheral.AdvertisedService)))
+                BluetoothAdapter.Post (() => callback.OnScanResult (ScanCallbackType.AllMatches, new ScanResult (device)));
         }
     }
 
@@ -35,11 +57,12 @@ namespace Android.Bluetooth.LE
     [Register ("android/bluetooth/le/ScanResult", DoNotGenerateAcw = true)]
     public sealed class ScanResult : Java.Lang.Object
     {
-        ScanResult ()
+        internal ScanResult (BluetoothDevice device)
         {
+            Device = device;
         }
 
-        public BluetoothDevice Device { get; private set; }
+        public BluetoothDevice Device { get; }
     }
 
     [Register ("android/bluetooth/le/ScanSettings", DoNotGenerateAcw = true)]
@@ -100,5 +123,6 @@ namespace Android.Bluetooth.LE
 
     public enum ScanCallbackType
     {
+        AllMatches = 1,
     }
 }

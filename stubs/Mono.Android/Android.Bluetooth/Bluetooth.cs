@@ -1,11 +1,16 @@
-// Stand-in for Android.Bluetooth (Mono.Android): the Bluetooth stack. There is no Bluetooth on these
-// machines: the manager has no adapter (null, as on a device without Bluetooth), so no device is ever
-// found or connected, and its connection state is "disconnected". The GATT objects (services,
-// characteristics, descriptors) keep the values the code sets on them; a GATT connection, where one
-// is made by a caller, answers every request with "not sent" (false).
+// Stand-in for Android.Bluetooth (Mono.Android): the Bluetooth stack, with an adapter that is on. Android is not
+// on these machines, so the devices it reaches are those the host brings within reach (BluetoothPeripheral, which
+// the example plays); with them it does what Android does: its LE scanner finds them, a device bonds and unbonds
+// (the bond state changes are broadcast to the receivers registered for them), a GATT connection discovers the
+// device's table, reads and writes its characteristics and descriptors, negotiates the MTU, passes on the
+// notifications the app enabled, and ends. The answers come on the stack's own callback thread, one after another,
+// as Android's binder thread brings them.
 using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Linq;
+using System.Runtime.ExceptionServices;
+using System.Threading;
 using Android.Content;
 using Android.Runtime;
 
@@ -20,27 +25,64 @@ namespace Android.Bluetooth
         {
         }
 
-        /// <summary>No Bluetooth adapter is on this machine.</summary>
-        public BluetoothAdapter Adapter => null;
+        public BluetoothAdapter Adapter => BluetoothAdapter.DefaultAdapter;
 
-        public ProfileState GetConnectionState (BluetoothDevice device, ProfileType profile) => ProfileState.Disconnected;
+        public ProfileState GetConnectionState (BluetoothDevice device, ProfileType profile)
+            => device.Connected ? ProfileState.Connected : ProfileState.Disconnected;
     }
 
     [Register ("android/bluetooth/BluetoothAdapter", DoNotGenerateAcw = true)]
     public sealed class BluetoothAdapter : Java.Lang.Object
     {
+        static readonly BlockingCollection<Action> callbacks = new BlockingCollection<Action> ();
+        readonly List<BluetoothDevice> inReach = new List<BluetoothDevice> ();
+
         BluetoothAdapter ()
         {
+            new Thread (() => {
+                foreach (var callback in callbacks.GetConsumingEnumerable ()) {
+                    try {
+                        callback ();
+                    } catch (Exception e) {
+                        // Uncaught in the app's callback, as on a device: the process is told; the stack goes on.
+                        ThreadPool.QueueUserWorkItem (_ => ExceptionDispatchInfo.Capture (e).Throw ());
+                    }
+                }
+            }) { IsBackground = true, Name = "Binder:bluetooth" }.Start ();
         }
 
-        /// <summary>No Bluetooth adapter is on this machine.</summary>
-        public static BluetoothAdapter DefaultAdapter => null;
+        public static BluetoothAdapter DefaultAdapter { get; } = new BluetoothAdapter ();
 
-        public bool IsEnabled => false;
+        public bool IsEnabled => true;
 
-        public State State => State.Off;
+        public State State => State.On;
 
-        public Android.Bluetooth.LE.BluetoothLeScanner BluetoothLeScanner => null;
+        public Android.Bluetooth.LE.BluetoothLeScanner BluetoothLeScanner { get; } = new Android.Bluetooth.LE.BluetoothLeScanner ();
+
+        /// <summary>The devices in reach (a copy).</summary>
+        internal IList<BluetoothDevice> InReach {
+            get {
+                lock (inReach)
+                    return inReach.ToList ();
+            }
+        }
+
+        /// <summary>Runs the answer on the stack's callback thread, after those before it.</summary>
+        internal static void Post (Action answer) => callbacks.Add (answer);
+
+        /// <summary>The peripheral comes within reach (one at an address already known is that device again): the scans running find it.</summary>
+        internal void Reach (BluetoothPeripheral peripheral)
+        {
+            BluetoothDevice device;
+            lock (inReach) {
+                device = inReach.FirstOrDefault (d => d.Address == peripheral.Address);
+                if (device == null)
+                    inReach.Add (device = new BluetoothDevice (peripheral.Address));
+                device.Peripheral = peripheral;
+                peripheral.Device = device;
+            }
+            BluetoothLeScanner.Found (device);
+        }
     }
 
     [Register ("android/bluetooth/BluetoothDevice", DoNotGenerateAcw = true)]
@@ -51,57 +93,193 @@ namespace Android.Bluetooth
         public const string ExtraBondState = "android.bluetooth.device.extra.BOND_STATE";
         public const string ExtraPreviousBondState = "android.bluetooth.device.extra.PREVIOUS_BOND_STATE";
 
-        BluetoothDevice ()
+        readonly List<BluetoothGatt> connections = new List<BluetoothGatt> ();
+
+        internal BluetoothDevice (string address)
         {
+            Address = address;
         }
 
-        public string Address { get; private set; }
+        public string Address { get; }
 
-        public string Name { get; private set; }
+        public string Name => Peripheral.Name;
 
-        public Bond BondState => Bond.None;
+        internal BluetoothPeripheral Peripheral { get; set; }
 
-        /// <summary>No Bluetooth here: bonding does not start.</summary>
-        public bool CreateBond () => false;
+        public Bond BondState { get; private set; } = Bond.None;
 
-        /// <summary>No Bluetooth here: no connection is made (null, as Android answers when Bluetooth is off).</summary>
-        public BluetoothGatt ConnectGatt (Context context, bool autoConnect, BluetoothGattCallback callback, BluetoothTransports transport) => null;
+        internal IList<BluetoothGatt> Connections {
+            get {
+                lock (connections)
+                    return connections.ToList ();
+            }
+        }
+
+        internal bool Connected => Connections.Any (c => c.Connected);
+
+        /// <summary>Starts bonding: the bond state goes through Bonding to Bonded, each change broadcast.</summary>
+        public bool CreateBond ()
+        {
+            if (BondState != Bond.None)
+                return false;
+            BluetoothAdapter.Post (() => ChangeBond (Bond.Bonding));
+            BluetoothAdapter.Post (() => ChangeBond (Bond.Bonded));
+            return true;
+        }
+
+        /// <summary>Android's hidden call (reached through Java reflection): the bond is removed, and the change broadcast.</summary>
+        [Register ("removeBond", "()Z", "")]
+        bool RemoveBond ()
+        {
+            if (BondState != Bond.Bonded)
+                return false;
+            BluetoothAdapter.Post (() => ChangeBond (Bond.None));
+            return true;
+        }
+
+        void ChangeBond (Bond state)
+        {
+            var intent = new Intent (ActionBondStateChanged).PutExtra (ExtraDevice, this)
+                .PutExtra (ExtraPreviousBondState, (int) BondState).PutExtra (ExtraBondState, (int) state);
+            BondState = state;
+            Context.Broadcast (intent);
+        }
+
+        /// <summary>A direct connection: the device answers it (it is in reach), reported on the callback.</summary>
+        public BluetoothGatt ConnectGatt (Context context, bool autoConnect, BluetoothGattCallback callback, BluetoothTransports transport)
+        {
+            var gatt = new BluetoothGatt (this, callback);
+            lock (connections)
+                connections.Add (gatt);
+            BluetoothAdapter.Post (() => gatt.ChangeState (true));
+            return gatt;
+        }
+
+        internal void Closed (BluetoothGatt gatt)
+        {
+            lock (connections)
+                connections.Remove (gatt);
+        }
     }
 
     [Register ("android/bluetooth/BluetoothGatt", DoNotGenerateAcw = true)]
     public sealed class BluetoothGatt : Java.Lang.Object
     {
+        const int MaxMtu = 517;
+        readonly BluetoothDevice device;
+        readonly BluetoothGattCallback callback;
         readonly List<BluetoothGattService> services = new List<BluetoothGattService> ();
+        readonly HashSet<BluetoothGattCharacteristic> notifying = new HashSet<BluetoothGattCharacteristic> ();
+        bool closed;
 
-        BluetoothGatt ()
+        internal BluetoothGatt (BluetoothDevice device, BluetoothGattCallback callback)
         {
+            this.device = device;
+            this.callback = callback;
         }
+
+        internal bool Connected { get; private set; }
 
         public IList<BluetoothGattService> Services => services;
 
         public BluetoothGattService GetService (Java.Util.UUID uuid) => services.FirstOrDefault (s => Equals (s.Uuid, uuid));
 
+        /// <summary>On the callback thread: the link is made or ends; a closed client hears nothing more.</summary>
+        internal void ChangeState (bool connected)
+        {
+            if (closed || Connected == connected)
+                return;
+            Connected = connected;
+            callback.OnConnectionStateChange (this, GattStatus.Success, connected ? ProfileState.Connected : ProfileState.Disconnected);
+        }
+
         public void Disconnect ()
         {
+            if (Connected)
+                BluetoothAdapter.Post (() => ChangeState (false));
         }
 
+        /// <summary>Ends the client: no more callbacks, and the link goes with it.</summary>
         public void Close ()
         {
+            closed = true;
+            Connected = false;
+            device.Closed (this);
         }
 
-        public bool DiscoverServices () => false;
+        /// <summary>A request of the connected client: sent (true), and answered on the callback thread unless the link ends first.</summary>
+        bool Send (Action answer)
+        {
+            if (!Connected)
+                return false;
+            BluetoothAdapter.Post (() => {
+                if (Connected && !closed)
+                    answer ();
+            });
+            return true;
+        }
 
-        public bool RequestMtu (int mtu) => false;
+        public bool DiscoverServices () => Send (() => {
+            services.Clear ();
+            foreach (var table in device.Peripheral.Services)
+                services.Add (new BluetoothGattService (table.Key, table.Value));
+            callback.OnServicesDiscovered (this, GattStatus.Success);
+        });
 
-        public bool ReadCharacteristic (BluetoothGattCharacteristic characteristic) => false;
+        public bool RequestMtu (int mtu) => Send (() => callback.OnMtuChanged (this, Math.Min (mtu, MaxMtu), GattStatus.Success));
 
-        public bool WriteCharacteristic (BluetoothGattCharacteristic characteristic) => false;
+        public bool ReadCharacteristic (BluetoothGattCharacteristic characteristic) => Send (() => {
+            characteristic.SetValue (device.Peripheral.Read (characteristic.Service.Uuid, characteristic.Uuid));
+            callback.OnCharacteristicRead (this, characteristic, GattStatus.Success);
+        });
 
-        public bool ReadDescriptor (BluetoothGattDescriptor descriptor) => false;
+        public bool WriteCharacteristic (BluetoothGattCharacteristic characteristic)
+        {
+            var value = characteristic.GetValue ()?.ToArray ();
+            // What the device does on the write (a notification, dropping the link) comes after the write's answer.
+            return Send (() => {
+                device.Peripheral.Write (characteristic.Service.Uuid, characteristic.Uuid, value);
+                callback.OnCharacteristicWrite (this, characteristic, GattStatus.Success);
+            });
+        }
 
-        public bool WriteDescriptor (BluetoothGattDescriptor descriptor) => false;
+        public bool ReadDescriptor (BluetoothGattDescriptor descriptor) => Send (() => {
+            descriptor.SetValue (device.Peripheral.Descriptor (descriptor));
+            callback.OnDescriptorRead (this, descriptor, GattStatus.Success);
+        });
 
-        public bool SetCharacteristicNotification (BluetoothGattCharacteristic characteristic, bool enable) => false;
+        public bool WriteDescriptor (BluetoothGattDescriptor descriptor)
+        {
+            var value = descriptor.GetValue ()?.ToArray ();
+            return Send (() => {
+                device.Peripheral.Descriptor (descriptor, value);
+                callback.OnDescriptorWrite (this, descriptor, GattStatus.Success);
+            });
+        }
+
+        /// <summary>Whether this client passes on the characteristic's notifications (the device is not asked).</summary>
+        public bool SetCharacteristicNotification (BluetoothGattCharacteristic characteristic, bool enable)
+        {
+            lock (notifying) {
+                if (enable)
+                    notifying.Add (characteristic);
+                else
+                    notifying.Remove (characteristic);
+            }
+            return true;
+        }
+
+        /// <summary>The device notifies a characteristic's new value: passed on where the app enabled it.</summary>
+        internal void Notified (Java.Util.UUID service, Java.Util.UUID uuid, byte[] value) => Send (() => {
+            var characteristic = GetService (service)?.GetCharacteristic (uuid);
+            bool enabled;
+            lock (notifying)
+                enabled = characteristic != null && notifying.Contains (characteristic);
+            if (!enabled)
+                return;
+            characteristic.SetValue (value);
+            callback.OnCharacteristicChanged (this, characteristic);
+        });
     }
 
     [Register ("android/bluetooth/BluetoothGattCallback", DoNotGenerateAcw = true)]
@@ -147,7 +325,13 @@ namespace Android.Bluetooth
     [Register ("android/bluetooth/BluetoothGattService", DoNotGenerateAcw = true)]
     public class BluetoothGattService : Java.Lang.Object
     {
-        readonly List<BluetoothGattCharacteristic> characteristics = new List<BluetoothGattCharacteristic> ();
+        readonly List<BluetoothGattCharacteristic> characteristics;
+
+        internal BluetoothGattService (Java.Util.UUID uuid, IEnumerable<Java.Util.UUID> characteristics)
+        {
+            Uuid = uuid;
+            this.characteristics = characteristics.Select (c => new BluetoothGattCharacteristic (c, this)).ToList ();
+        }
 
         public Java.Util.UUID Uuid { get; }
 
@@ -157,12 +341,22 @@ namespace Android.Bluetooth
     [Register ("android/bluetooth/BluetoothGattCharacteristic", DoNotGenerateAcw = true)]
     public class BluetoothGattCharacteristic : Java.Lang.Object
     {
-        readonly List<BluetoothGattDescriptor> descriptors = new List<BluetoothGattDescriptor> ();
+        /// <summary>The client characteristic configuration descriptor each characteristic of a device's table has here.</summary>
+        internal static readonly Java.Util.UUID ClientConfiguration = Java.Util.UUID.FromString ("00002902-0000-1000-8000-00805f9b34fb");
+
+        readonly List<BluetoothGattDescriptor> descriptors;
         byte[] value;
+
+        internal BluetoothGattCharacteristic (Java.Util.UUID uuid, BluetoothGattService service)
+        {
+            Uuid = uuid;
+            Service = service;
+            descriptors = new List<BluetoothGattDescriptor> { new BluetoothGattDescriptor (ClientConfiguration, this) };
+        }
 
         public Java.Util.UUID Uuid { get; }
 
-        public BluetoothGattService Service { get; internal set; }
+        public BluetoothGattService Service { get; }
 
         public GattWriteType WriteType { get; set; } = GattWriteType.Default;
 
@@ -215,9 +409,19 @@ namespace Android.Bluetooth
     [Register ("android/bluetooth/BluetoothGattDescriptor", DoNotGenerateAcw = true)]
     public class BluetoothGattDescriptor : Java.Lang.Object
     {
+        byte[] value;
+
+        internal BluetoothGattDescriptor (Java.Util.UUID uuid, BluetoothGattCharacteristic characteristic)
+        {
+            Uuid = uuid;
+            Characteristic = characteristic;
+        }
+
         internal Java.Util.UUID Uuid { get; }
 
-        byte[] value;
+        internal BluetoothGattCharacteristic Characteristic { get; }
+
+        internal byte[] GetValue () => value;
 
         public bool SetValue (byte[] value)
         {
@@ -247,6 +451,7 @@ namespace Android.Bluetooth
     public enum Bond
     {
         None = 10,
+        Bonding = 11,
         Bonded = 12,
     }
 

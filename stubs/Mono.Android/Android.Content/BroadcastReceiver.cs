@@ -1,6 +1,6 @@
 // Stand-in for Android.Content's BroadcastReceiver and IntentFilter (Mono.Android): a receiver of
 // broadcast intents and the actions it listens for. The filter keeps its actions; a context keeps the
-// receivers registered with it (see Context). Nothing broadcasts here.
+// receivers registered with it, which get the system's broadcasts (see Context).
 using System;
 using System.Collections.Generic;
 using Android.Runtime;
@@ -32,5 +32,7 @@ namespace Android.Content
         }
 
         internal void AddAction (string action) => actions.Add (action);
+
+        internal bool HasAction (string action) => actions.Contains (action);
     }
 }

@@ -1,9 +1,9 @@
 // Stand-in for Android.Content.Context and ContextWrapper (Mono.Android): the Android context the app
 // hands to views, services and libraries. Android is not on these machines: nothing is started by a
 // context; of the system services only the plain ones exist (layout inflater, input method manager,
-// notification manager, clipboard, power manager, and a Bluetooth manager with no adapter); the app's
-// external files live in a folder of this machine's local application data; registered receivers and
-// shared preferences are kept.
+// notification manager, clipboard, power manager, and the Bluetooth manager); the app's
+// external files live in a folder of this machine's local application data; registered receivers get the
+// system's broadcasts (the Bluetooth stack's); shared preferences are kept.
 using System;
 using System.Collections.Generic;
 using Android.Runtime;
@@ -97,19 +97,31 @@ namespace Android.Content
 
         public virtual Java.IO.File FilesDir => GetExternalFilesDir (null);
 
-        readonly List<(BroadcastReceiver receiver, IntentFilter filter)> receivers = new List<(BroadcastReceiver, IntentFilter)> ();
+        static readonly List<(Context context, BroadcastReceiver receiver, IntentFilter filter)> receivers = new List<(Context, BroadcastReceiver, IntentFilter)> ();
 
-        /// <summary>Keeps the receiver with its filter; no sticky broadcast is there to return.</summary>
+        /// <summary>Keeps the receiver with its filter, as the system keeps them; no sticky broadcast is there to return.</summary>
         public virtual Intent RegisterReceiver (BroadcastReceiver receiver, IntentFilter filter)
         {
-            receivers.Add ((receiver, filter ?? new IntentFilter ()));
+            lock (receivers)
+                receivers.Add ((this, receiver, filter ?? new IntentFilter ()));
             return null;
         }
 
         public virtual void UnregisterReceiver (BroadcastReceiver receiver)
         {
-            if (receivers.RemoveAll (r => r.receiver == receiver) == 0)
-                throw new Java.Lang.IllegalArgumentException ("Receiver not registered: " + receiver);
+            lock (receivers)
+                if (receivers.RemoveAll (r => r.receiver == receiver) == 0)
+                    throw new Java.Lang.IllegalArgumentException ("Receiver not registered: " + receiver);
+        }
+
+        /// <summary>The system's broadcast: each receiver registered for its action gets it, with the context it was registered with.</summary>
+        internal static void Broadcast (Intent intent)
+        {
+            List<(Context context, BroadcastReceiver receiver, IntentFilter filter)> registered;
+            lock (receivers)
+                registered = receivers.FindAll (r => r.filter.HasAction (intent.Action));
+            foreach (var (context, receiver, _) in registered)
+                receiver.OnReceive (context, intent);
         }
     }
 

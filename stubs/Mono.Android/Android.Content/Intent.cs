@@ -95,6 +95,12 @@ namespace Android.Content
             return this;
         }
 
+        internal Intent PutExtra (string name, int value)
+        {
+            Extras.Put (name, value);
+            return this;
+        }
+
         public virtual string GetStringExtra (string name) => extras?.Get<string> (name, null);
 
         public virtual int GetIntExtra (string name, int defaultValue) => extras?.GetInt (name, defaultValue) ?? defaultValue;
