@@ -17,7 +17,8 @@ namespace LorveNex.Example
     /// services and characteristics the head's Tracker and BluetoothLEDevice name; it answers the device-information reads (the
     /// firmware revision typed, by default the bundled one) and its battery level, keeps the trip start/stop messages written to
     /// it, notifies its activity (a cast, a hook set, a press) as TrackerUtils reads it, and takes a firmware image over SPOTA as
-    /// Tracker.UpdateFirmware sends it, then reboots into it, dropping the connection.
+    /// Tracker.UpdateFirmware sends it, then reboots into it. A restart (a reboot, or a firmware typed for one in reach) drops
+    /// its connection.
     /// </summary>
     public sealed partial class AppHost
     {
@@ -35,9 +36,14 @@ namespace LorveNex.Example
                 tracker = Trackers.GetValueOrDefault(second ?? string.Empty) ?? throw new InvalidOperationException($"no tracker has the address {second}");
                 tracker.Activity(activity);
             }
-            else if (!Trackers.TryGetValue(first ?? throw new ArgumentException("say the tracker's address"), out tracker) || second != null)
+            else if (Trackers.TryGetValue(first ?? throw new ArgumentException("say the tracker's address"), out tracker))
             {
-                // One in reach already stays as it is, unless a firmware is typed.
+                // One in reach already stays as it is; with a firmware typed, it restarts running it.
+                if (second != null)
+                    tracker.Restart(second);
+            }
+            else
+            {
                 tracker = Trackers[first] = new TrackerDevice(first, second ?? TrackerFirmware.FirmwareName);
                 tracker.ComeInReach();
             }
@@ -125,16 +131,25 @@ namespace LorveNex.Example
                         _imageVerified = _image != null && _image.ToArray().Aggregate(0, (crc, b) => crc ^ b) == 0;
                         Status(_imageVerified ? SpotaStatus.SPOTAR_CMP_OK : SpotaStatus.SPOTAR_CRC_ERR);
                         break;
-                    case 0xFD: // reboot, into the image received (the app's bundled one): the connection drops
-                        if (_imageVerified)
-                            _values[FirmwareRevision] = System.Text.Encoding.UTF8.GetBytes(TrackerFirmware.FirmwareName);
-                        _image = null;
-                        Drop();
+                    case 0xFD: // reboot, into the image received (the app's bundled one)
+                        Restart(_imageVerified ? TrackerFirmware.FirmwareName : null);
                         break;
                     case 0xFF: // the update is abandoned
                         _image = null;
                         break;
                 }
+            }
+
+            /// <summary>Restarts, running the firmware given (else its own): its connection drops.</summary>
+            public void Restart(string firmware)
+            {
+                lock (_values)
+                {
+                    if (firmware != null)
+                        _values[FirmwareRevision] = System.Text.Encoding.UTF8.GetBytes(firmware);
+                    _image = null;
+                }
+                Drop();
             }
 
             void Status(SpotaStatus status) => Notify(Spota, ServerStatus, new[] { (byte)status });

@@ -154,7 +154,7 @@ namespace LorveNex.Example
                     default:
                         return "commands: screen [Screen|path], screens, set <path> <value>, tap <path> [#n|value], tap #n (a list row), answer [text|n], back, signin [<id> <email> <name>], location <lat> <lon> [accuracy], press <lat> <lon> (a long press on the map), maptap <lat> <lon> [layer=<name> name=value ...] (a tap on the map, on a layer's feature), link <url>, push <url> [title | message], notification (tap it), button pair <address> [name] | button click|double|hold <address>, wait <seconds>, quit\n"
                             + "signin answers the pending Google, Facebook or Apple sign-in as the provider would, with the account typed (nothing typed: refused)\n"
-                            + "tracker <address> [firmware]: a tracker comes within reach (firmware: the bundled one); tracker cast|hook|press <address>: it notifies a cast, a hook set or a press\n"
+                            + "tracker <address> [firmware]: a tracker comes within reach (firmware: the bundled one; one in reach restarts running the firmware typed); tracker cast|hook|press <address>: it notifies a cast, a hook set or a press\n"
                             + "a path names a property or command: Name (of the screen now: names, else the newest that has it), Screen.Name (e.g. BottomNavBar.SelectedTabIndex), n.Name (of item n)\n";
                 }
             }

@@ -1,6 +1,9 @@
 using System;
 using System.Linq;
 using JalvoTro.Shared;
+using PelraRio;
+using PelraRio.Common.Models.Messages;
+using PelraRio.Domain;
 using PelraRio.Common.ServiceDefinition.Devices;
 using PelraRio.Common.Services.Data;
 using System.Threading.Tasks;
@@ -65,13 +68,36 @@ namespace LorveNex.JobTests
 
         IDevice Listed(string address) => Current<DevicesViewModel>().Devices.FirstOrDefault(d => d.Device.MacAddress == address)?.Device;
 
+        /// <summary>From Devices: the details of the device listed with the address.</summary>
+        async Task OpenDeviceDetails(string address)
+        {
+            var row = Current<DevicesViewModel>().Devices.ToList().FindIndex(d => d.Device.MacAddress == address) + 1;
+            await Do("screen Devices", $"tap ShowDeviceDetailsCommand #{row}");
+        }
+
         /// <summary>From Devices: the button's details, Forget; it is gone from the list.</summary>
         async Task ForgetButton(string address)
         {
-            var row = Current<DevicesViewModel>().Devices.ToList().FindIndex(d => d.Device.MacAddress == address) + 1;
-            await Do("screen Devices", $"tap ShowDeviceDetailsCommand #{row}", "tap ForgetDevice");
+            await OpenDeviceDetails(address);
+            await Do("tap ForgetDevice");
             Assert.Null(await Eventually(() => Listed(address)));
             await Do("tap DevicesViewModel.CloseCommand");
+        }
+
+        /// <summary>One tracker, as an angler has one (a firmware update goes to the first tracker connected).</summary>
+        const string TrackerAddress = "00:80:25:AA:10:01";
+
+        /// <summary>
+        /// Devices → Connect Bullseye (the app scans), the tracker comes within reach running the firmware (one in reach
+        /// restarts so), back to Devices: the app has found and connected it, and lists it.
+        /// </summary>
+        async Task<IDevice> ConnectTracker(string firmware)
+        {
+            await OpenDevices();
+            await Do("tap ConnectBullseyeCommand", $"tracker {TrackerAddress} {firmware}", "tap ButtonPressedCommand");
+            await WaitFor(() => Listed(TrackerAddress) is IDevice d && d.ConnectionStatus == DeviceStatusMessage.StatusEnum.Connected && d.FirmwareVersion == firmware,
+                "the tracker connected");
+            return Listed(TrackerAddress);
         }
 
         [Fact]
@@ -100,8 +126,7 @@ namespace LorveNex.JobTests
             await SignUpNewAngler("buttonowner");
             await OpenMap(startTrip: false);
             await PairButton(address);
-            var row = Current<DevicesViewModel>().Devices.ToList().FindIndex(d => d.Device.MacAddress == address) + 1;
-            await Do("screen Devices", $"tap ShowDeviceDetailsCommand #{row}");
+            await OpenDeviceDetails(address);
             var details = Current<BullseyeDetailsViewModel>();
 
             await Do("screen DeviceDetails", "tap ItemSelectedCommand #2", "answer Skiff Button"); // the Name row
@@ -153,6 +178,59 @@ namespace LorveNex.JobTests
 
             await OpenDevices();
             await ForgetButton(address);
+        }
+
+        [Fact]
+        public async Task F5_HandsFreeLoggingFromTheTracker()
+        {
+            await SignUpNewAngler("trackerangler");
+            await OpenMap(startTrip: true);
+            await ConnectTracker(TrackerFirmware.FirmwareName);
+            await Do("tap DevicesViewModel.CloseCommand"); // pairing mode ends with the list
+            var tripId = (int)Trips.TripId;
+            Cast[] Casts() => TripData.GetCastsForTrip(tripId).Payload;
+
+            await Do($"tracker cast {TrackerAddress}");
+            var first = await Eventually(() => Casts().SingleOrDefault());
+            // The next cast comes in a later second, as a rod's do (the backend tells a trip's casts apart by their second).
+            await WaitFor(() => DateTimeOffset.Now.ToUnixTimeSeconds() > first.Timestamp.ToUnixTimeSeconds(), "the next second");
+            await Do($"tracker cast {TrackerAddress}");
+            await WaitFor(() => Casts().Length == 2, "the second cast");
+            await Pulse();
+            await WaitFor(() => ServerCasts() == 2, "the casts on the backend");
+
+            var waypoints = Mvx.IoCProvider.Resolve<WaypointDataService>();
+            await Do($"tracker hook {TrackerAddress}");
+            Assert.NotNull(await Eventually(() => waypoints.GetWaypointsByType(WaypointType.Hookset).Payload.FirstOrDefault(w => w.TripId == tripId)));
+            await Do($"tracker press {TrackerAddress}");
+            var catchPin = await Eventually(() => waypoints.GetWaypointsByType(WaypointType.Catch).Payload.SingleOrDefault(w => w.TripId == tripId));
+            Assert.Equal((int)WaypointSource.Tracker, catchPin.WaypointSource);
+        }
+
+        /// <summary>This angler's casts on the backend.</summary>
+        static int ServerCasts()
+        {
+            lock (ApiServer.Server.Gate)
+                return ApiServer.Server.Store.TryGetValue("casts", out var rows) ? rows.Count(r => r.Owner == PelraRio.LoginManager.UserId) : 0;
+        }
+
+        [Fact]
+        public async Task F6_ConnectATrackerAndUpdateItsFirmware()
+        {
+            await SignUpNewAngler("trackerowner");
+            await OpenMap(startTrip: false);
+            Assert.Equal("87%", (await ConnectTracker("RC.0.5.0")).BatteryLevel);
+
+            await OpenDeviceDetails(TrackerAddress);
+            Assert.True(Current<DeviceDetailsViewModel>().UpdateFirmwareVisible);
+            await Do("tap UpdateFirmware", "tap ButtonCommand");
+            var update = Current<UpdateTrackerViewModel>();
+            await WaitFor(() => update.Status == "Firmware updated. Your Tracker will reboot and reconnect.", "the update's end");
+
+            // The tracker rebooted into the bundled firmware; back on Devices the app connects to it again.
+            await Do("back");
+            await WaitFor(() => Listed(TrackerAddress)?.FirmwareVersion == TrackerFirmware.FirmwareName, "the tracker running the bundled firmware");
+            await Do("tap DevicesViewModel.CloseCommand");
         }
     }
 }
