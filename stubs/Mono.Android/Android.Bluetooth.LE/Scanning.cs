@@ -21,8 +21,9 @@ namespace Android.Bluetooth.LE
 
         public void StartScan (IList<ScanFilter> filters, ScanSettings settings, ScanCallback callback)
         {
+            filters = filters?.ToList () ?? new List<ScanFilter> ();
             lock (scans)
-                scans.Add ((filters?.ToList () ?? new List<ScanFilter> (), callback));
+                scans.Add ((filters, callback));
             foreach (var device in BluetoothAdapter.DefaultAdapter.InReach)
                 Report (filters, callback, device);
         }
@@ -37,7 +38,7 @@ namespace Android.Bluetooth.LE
 
         static void Report (IList<ScanFilter> filters, ScanCallback callback, BluetoothDevice device)
         {
-            if (filters == null || filters.Count == 0 || filters.Any (f => f.ServiceUuid == null || Equals (f.ServiceUuid.Uuid, device.Peripheral.AdvertisedService)))
+            if (filters.Count == 0 || filters.Any (f => f.ServiceUuid == null || Equals (f.ServiceUuid.Uuid, device.Peripheral.AdvertisedService)))
                 BluetoothAdapter.Post (() => callback.OnScanResult (ScanCallbackType.AllMatches, new ScanResult (device)));
         }
     }

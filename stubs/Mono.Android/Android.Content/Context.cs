@@ -2,8 +2,8 @@
 // hands to views, services and libraries. Android is not on these machines: nothing is started by a
 // context; of the system services only the plain ones exist (layout inflater, input method manager,
 // notification manager, clipboard, power manager, and the Bluetooth manager); the app's
-// external files live in a folder of this machine's local application data; registered receivers get the
-// system's broadcasts (the Bluetooth stack's); shared preferences are kept.
+// external files live in a folder of this machine's local application data; registered receivers and
+// shared preferences are kept.
 using System;
 using System.Collections.Generic;
 using Android.Runtime;
@@ -114,7 +114,7 @@ namespace Android.Content
                     throw new Java.Lang.IllegalArgumentException ("Receiver not registered: " + receiver);
         }
 
-        /// <summary>The system's broadcast: each receiver registered for its action gets it, with the context it was registered with.</summary>
+        /// <summary>The system's broadcast (the Bluetooth stack's): each receiver registered for its action gets it, with the context it was registered with.</summary>
         internal static void Broadcast (Intent intent)
         {
             List<(Context context, BroadcastReceiver receiver, IntentFilter filter)> registered;
