@@ -148,10 +148,13 @@ namespace LorveNex.Example
                     case "notification": await TapNotification(); break;
                     case "button": await Button(words.ElementAtOrDefault(1), words.ElementAtOrDefault(2), words.Length > 3 ? string.Join(" ", words.Skip(3)) : null); break;
                     case "press": await Press(Number(words.ElementAtOrDefault(1)), Number(words.ElementAtOrDefault(2))); break;
+                    case "photo": await Photo(Arg(1)); break;
+                    case "gallery": await Gallery(words.ElementAtOrDefault(1), words.Skip(2).ToArray()); break;
                     case "maptap": await MapTap(Number(words.ElementAtOrDefault(1)), Number(words.ElementAtOrDefault(2)), words.Skip(3).ToArray()); break;
                     case "wait": await Task.Delay(TimeSpan.FromSeconds(Number(words.ElementAtOrDefault(1)))); break;
                     default:
                         return "commands: screen [Screen|path], screens, set <path> <value>, tap <path> [#n|value], tap #n (a list row), answer [text|n], back, signin [<id> <email> <name>], location <lat> <lon> [accuracy], press <lat> <lon> (a long press on the map), maptap <lat> <lon> [layer=<name> name=value ...] (a tap on the map, on a layer's feature), link <url>, push <url> [title | message], notification (tap it), button pair <address> [name] | button click|double|hold <address>, wait <seconds>, quit\n"
+                            + "photo <file> answers the camera or photo picker the app opened; gallery <file> [label ...] puts a photo in the phone's gallery, showing what the labels say\n"
                             + "signin answers the pending Google, Facebook or Apple sign-in as the provider would, with the account typed (nothing typed: refused)\n"
                             + "a path names a property or command: Name (of the screen now: names, else the newest that has it), Screen.Name (e.g. BottomNavBar.SelectedTabIndex), n.Name (of item n)\n";
                 }
@@ -519,8 +522,6 @@ namespace LorveNex.Example
                 return type.IsValueType && Nullable.GetUnderlyingType(type) == null ? Activator.CreateInstance(type) : null;
             if (text.StartsWith("#") && int.TryParse(text.Substring(1), out var numbered))
                 return Item(numbered);
-            if (type == typeof(byte[]))
-                return File.ReadAllBytes(text);
             var plain = Nullable.GetUnderlyingType(type) ?? type;
             if (plain == typeof(bool) && (text == "yes" || text == "no"))
                 return text == "yes";

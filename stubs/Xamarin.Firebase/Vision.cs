@@ -1,5 +1,10 @@
-// Stand-in for Firebase ML Vision (image labelling): the label detector and its options, images and labels. Plain:
-// the labelling model is not on these machines, so a detection task fails saying so and no label is made up.
+// Stand-in for Firebase ML Vision (image labelling): the label detector and its options, images and labels. The
+// labelling model is not on these machines: the user plays it, telling which labels a photo file shows
+// (Recognises); a detection answers those of the file the image's bitmap was decoded from, and none (nothing
+// recognised) for any other image.
+using System.Collections.Concurrent;
+using System.IO;
+using System.Linq;
 using Android.Gms.Tasks;
 using Firebase.ML.Vision.Common;
 using Firebase.ML.Vision.Label;
@@ -34,6 +39,8 @@ namespace Firebase.ML.Vision.Label
 {
     public sealed class FirebaseVisionLabel : Java.Lang.Object
     {
+        internal FirebaseVisionLabel(string label) => Label = label;
+
         public string Label { get; }
     }
 
@@ -63,11 +70,18 @@ namespace Firebase.ML.Vision.Label
 
         public FirebaseVisionLabelDetectorOptions Options { get; }
 
-        /// <summary>The model is not here: the task fails.</summary>
+        private static readonly ConcurrentDictionary<string, string[]> Recognised = new ConcurrentDictionary<string, string[]>();
+
+        /// <summary>The model's part, played by the user: the labels the photo file shows.</summary>
+        public static void Recognises(string photoFile, params string[] labels) => Recognised[Path.GetFullPath(photoFile)] = labels;
+
+        /// <summary>Succeeds with the labels of the photo the image was decoded from (a list, empty when nothing is recognised).</summary>
         public Task DetectInImage(FirebaseVisionImage image)
         {
+            var source = image.Bitmap?.Source;
+            var labels = source != null && Recognised.TryGetValue(Path.GetFullPath(source), out var found) ? found : new string[0];
             var task = new Task();
-            task.SetException(new Java.Lang.Exception("The ML Vision labelling model is not on this machine."));
+            task.SetResult(new Android.Runtime.JavaList(labels.Select(l => new FirebaseVisionLabel(l))));
             return task;
         }
 

@@ -1,7 +1,8 @@
 // Stand-in for AndroidX.Core.Content (AndroidX Core): ContextCompat and FileProvider. No Android
 // resources or permissions are here: a colour is read from the context's resources (which have none,
 // see Mono.Android's Resources), no permission is granted, and a file's content URI is the
-// content:// form Android's FileProvider gives (authority, then the path).
+// content:// form Android's FileProvider gives: the authority, then the path (here the file's whole
+// path, which the ContentResolver stand-in opens).
 using System;
 using Android.Content;
 using Android.Content.PM;
@@ -24,6 +25,6 @@ namespace AndroidX.Core.Content
     public class FileProvider : Java.Lang.Object
     {
         public static Android.Net.Uri GetUriForFile (Context context, string authority, Java.IO.File file)
-            => Android.Net.Uri.Parse ("content://" + authority + "/" + file.Name);
+            => Android.Net.Uri.Parse ("content://" + authority + file.AbsolutePath);
     }
 }

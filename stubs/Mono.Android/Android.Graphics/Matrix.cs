@@ -14,7 +14,10 @@ namespace Android.Graphics
         {
         }
 
-        static float[] Identity () => new float[] { 1, 0, 0, 0, 1, 0, 0, 0, 1 };
+        internal static float[] Identity () => new float[] { 1, 0, 0, 0, 1, 0, 0, 0, 1 };
+
+        /// <summary>The nine values, row by row, as Android's GetValues gives them.</summary>
+        internal float[] Values => v;
 
         static float[] Multiply (float[] a, float[] b)
         {

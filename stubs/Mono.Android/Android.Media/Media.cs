@@ -1,11 +1,15 @@
 // Stand-in for Android.Media (Mono.Android): EXIF orientation values, the platform ExifInterface, the
-// media scanner and the ringtones. Android's EXIF reader, media database and audio are not here: no tag
-// is read (every tag gives the caller's default), scanning a file adds it to no gallery, and no
-// ringtone can be played.
+// media scanner and the ringtones. EXIF tags are read through MetadataExtractor; the media scanner puts a
+// file in the phone's media store (see ContentResolver). Android's audio is not here: no ringtone can be
+// played.
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using Android.Content;
 using Android.Runtime;
+using MetadataExtractor;
+using MetadataExtractor.Formats.Exif;
 
 namespace Android.Media
 {
@@ -21,23 +25,54 @@ namespace Android.Media
     public class ExifInterface : Java.Lang.Object
     {
         public const string TagOrientation = "Orientation";
+        public const string TagDatetime = "DateTime";
+
+        static readonly Dictionary<string, int> TagIds = new Dictionary<string, int> {
+            [TagOrientation] = ExifDirectoryBase.TagOrientation,
+            [TagDatetime] = ExifDirectoryBase.TagDateTime,
+        };
+
+        readonly IReadOnlyList<MetadataExtractor.Directory> tags;
 
         public ExifInterface (string filename)
+            : this (() => ImageMetadataReader.ReadMetadata (filename))
         {
         }
 
         public ExifInterface (Stream inputStream)
+            : this (() => ImageMetadataReader.ReadMetadata (inputStream))
         {
         }
 
-        public int GetAttributeInt (string tag, int defaultValue) => defaultValue;
+        /// <summary>A file of a kind with no EXIF has no tags, as on Android; one that can't be read throws.</summary>
+        ExifInterface (Func<IReadOnlyList<MetadataExtractor.Directory>> read)
+        {
+            try {
+                tags = read ();
+            } catch (ImageProcessingException) {
+                tags = Array.Empty<MetadataExtractor.Directory> ();
+            }
+        }
+
+        /// <summary>The tag's value as text (a date as "yyyy:MM:dd HH:mm:ss"), or null when the image has none.</summary>
+        public string GetAttribute (string tag)
+            => TagIds.TryGetValue (tag, out var id) ? tags.OfType<ExifIfd0Directory> ().FirstOrDefault (d => d.ContainsTag (id))?.GetString (id) : null;
+
+        public int GetAttributeInt (string tag, int defaultValue) => int.TryParse (GetAttribute (tag), out var value) ? value : defaultValue;
+
+        /// <summary>The GPS position (latitude, longitude) the image was taken at, or null.</summary>
+        public double[] GetLatLong ()
+            => tags.OfType<GpsDirectory> ().FirstOrDefault ()?.GetGeoLocation () is GeoLocation at ? new[] { at.Latitude, at.Longitude } : null;
     }
 
     [Register ("android/media/MediaScannerConnection", DoNotGenerateAcw = true)]
     public class MediaScannerConnection : Java.Lang.Object
     {
+        /// <summary>Puts each file in the media store (again, if it was there) and tells the callback its content URI.</summary>
         public static void ScanFile (Context context, string[] paths, string[] mimeTypes, IOnScanCompletedListener callback)
         {
+            foreach (var path in paths)
+                callback?.OnScanCompleted (path, ContentResolver.Instance.AddImage (path));
         }
 
         [Register ("android/media/MediaScannerConnection$OnScanCompletedListener", "", "Android.Media.MediaScannerConnection/IOnScanCompletedListenerInvoker")]

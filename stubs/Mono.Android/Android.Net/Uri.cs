@@ -23,6 +23,8 @@ namespace Android.Net
 
         internal string Scheme => Parsed?.Scheme;
 
+        internal string Authority => Parsed?.Authority;
+
         internal string Path => Parsed == null ? text : System.Uri.UnescapeDataString (Parsed.AbsolutePath);
 
         public override string ToString () => text;

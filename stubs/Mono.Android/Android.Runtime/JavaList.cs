@@ -1,7 +1,7 @@
 // Stand-in for Android.Runtime.JavaList and JavaList<T> (Mono.Android): a java.util.List seen from C#.
 // No Java list exists here: the null reference gives null, as a null java.util.List does; a list a
 // call hands back (see Java.Interop's JniPeerMembers: empty, or what a test's Java side answered)
-// gives its items.
+// gives its items; a list made of items holds them.
 using System;
 using System.Collections.Generic;
 
@@ -12,6 +12,16 @@ namespace Android.Runtime
     public class JavaList : Java.Lang.Object, System.Collections.IEnumerable
     {
         readonly System.Collections.Generic.List<object> items = new System.Collections.Generic.List<object> ();
+
+        public JavaList ()
+        {
+        }
+
+        public JavaList (System.Collections.IEnumerable items)
+        {
+            foreach (var item in items)
+                this.items.Add (item);
+        }
 
         public System.Collections.IEnumerator GetEnumerator () => items.GetEnumerator ();
     }
