@@ -9,8 +9,9 @@ using Xamarin.Auth.Presenters;
 namespace LorveNex.Example
 {
     /// <summary>
-    /// An activity the app's activity started for a result (the share sheet, the camera, the photo picker, a sign-in screen) is on top of the app: the
-    /// screen shows it until it is answered or `back` cancels it; the app's activity then gets the result and resumes.
+    /// An activity the app's activity started for a result (the share sheet, the camera, the photo picker, a sign-in screen) is
+    /// on top of the app: the screen shows it until it is answered or `back` cancels it; the app's activity then gets the
+    /// result and resumes.
     /// An OAuth sign-in page (a browser) is on top too, until the provider's redirect answers it.
     /// </summary>
     public sealed partial class AppHost

@@ -11,6 +11,7 @@ using MvvmCross.Plugin.Location;
 using Newtonsoft.Json.Linq;
 using PelraRio;
 using PelraRio.Common.Services.Api;
+using PelraRio.Common.ServiceDefinition.Data;
 using PelraRio.Common.Services.Data;
 using PelraRio.Common.Services.Mapping;
 using PelraRio.Common.Services.Sync;
@@ -276,20 +277,26 @@ namespace LorveNex.JobTests
             await SignedIn();
             await Tab(BottomNavBarTab.Logbook);
             var before = TripData.GetTripCount().Payload;
+            // The phone's gallery: fish photos of two days where they were taken (one held sideways), and a dog's photo.
+            await Do($"gallery {TestPhotos.Write("trout", 64, 48, 1, new DateTime(2024, 5, 4, 7, 30, 0), new[] { 35.05, -85.31 })} Fish Trout",
+                $"gallery {TestPhotos.Write("bass", 64, 48, 6, new DateTime(2024, 6, 1, 8, 0, 0), new[] { 35.2, -85.31 })} Fish",
+                $"gallery {TestPhotos.Write("dog", 64, 48, 1, new DateTime(2024, 5, 4, 9, 0, 0), new[] { 35.06, -85.31 })} Dog");
             await Do("tap LogbookViewModel.BackTrackCommand", "tap GetStartedCommand");
-            var scan = Current<AnglrVisionViewModel>();
-            // The scan screen's part: the photo library's fish photos (location and time taken) as the labeller found them.
-            var photo = new byte[] { 0xFF, 0xD8, 0xFF, 0xE0, 0, 0x10, 0x4A, 0x46, 0x49, 0x46, 0, 0xFF, 0xD9 };
-            foreach (var (day, lat) in new[] { (new DateTime(2024, 5, 4, 7, 30, 0), 35.05), (new DateTime(2024, 5, 4, 9, 0, 0), 35.06), (new DateTime(2024, 6, 1, 8, 0, 0), 35.2) })
-                scan.ImageDetectedCommand.Execute(new FishPhotoItemViewModel(_ => Task.FromResult<Stream>(new MemoryStream(photo)),
-                    new MvxCoordinates { Latitude = lat, Longitude = -85.31 }, day));
-            await Do("tap ProcessingCompleteCommand");
+            await WaitFor<AnglrVisionDetectedTripsViewModel>();
             Assert.Equal(2, Current<AnglrVisionDetectedTripsViewModel>().TripItemViewModels.Count);
             await Do("tap SaveTripsCommand", "answer");
 
             Assert.Equal(before + 2, TripData.GetTripCount().Payload);
-            Assert.Contains(App.Presenter.ShownViews, v => v.ViewModel is LogbookViewModel);
+            // Each fish photo's day is a trip where the photo was taken, with the photo's catch.
+            var saved = TripData.GetTrips(100, 0).Payload.Where(t => t.TripStart.Year == 2024).Select(t => TripData.GetTrip(t.Id.Value).Payload).OrderBy(t => t.TripStart).ToList();
+            Assert.Equal(new[] { (new DateTime(2024, 5, 4), 35.05m), (new DateTime(2024, 6, 1), 35.2m) },
+                saved.Select(t => (t.TripStart.Date, Math.Round(t.Latitude.Value, 2))));
+            Assert.All(saved, t => Assert.Single(Mvx.IoCProvider.Resolve<ICatchDataService>().GetCatches(t.Id.Value).Payload));
             await Tab(BottomNavBarTab.Logbook);
+            await Do("tap ShowTripsTabCommand");
+            var listed = Current<LogbookViewModel>().TripTabViewModel.TripItemViewModels.Select(t => t.Name).ToList();
+            Assert.Contains("May 4, 2024", listed);
+            Assert.Contains("June 1, 2024", listed);
         }
     }
 }

@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Text.RegularExpressions;
@@ -6,6 +7,7 @@ using System.Threading.Tasks;
 using JalvoTro.Shared;
 using MvvmCross;
 using MvvmCross.Plugin.Location;
+using PelraRio;
 using PelraRio.Common.Models.CommandParameters;
 using PelraRio.Common.Models.Messages;
 using PelraRio.Common.Providers;
@@ -21,6 +23,7 @@ using PelraRio.Common.ViewModels.Gear;
 using PelraRio.Common.ViewModels.Gear.Tackle;
 using PelraRio.Common.ViewModels.Logbook;
 using PelraRio.Common.ViewModels.Trips;
+using SkiaSharp;
 using Xunit;
 
 namespace LorveNex.JobTests
@@ -54,19 +57,34 @@ namespace LorveNex.JobTests
         {
             await SignUpNewAngler("catcher");
             await StartTrip();
-            // Two catches, each with a species tapped in the species list (a catch's pick closes the list).
-            foreach (var (species, weight) in new[] { ("Rainbow Trout", "5.75"), ("Largemouth Bass", "3.5") })
+            // Two catches, each with a species tapped in the species list (a catch's pick closes the list) and a photo: the
+            // first taken with the camera held sideways (its EXIF says so), the second picked in the gallery.
+            var catches = new[] { ("Rainbow Trout", "5.75", "Camera", "camera: ", TestPhotos.Write("sideways", 64, 48, orientation: 6)),
+                ("Largemouth Bass", "3.5", "Gallery", "photo picker: ", TestPhotos.Write("picked", 64, 48)) };
+            foreach (var (species, weight, source, opened, photo) in catches)
             {
                 await Do("tap ShowCatchFishCommand");
                 await Do($"tap {Row("Species:")}.SelectItemCommand");
                 await Do($"tap #{Row(species)}");
                 Assert.Contains($"FieldValue=\"{species}\"", App.Screen());
+                // after issue 24: tap CameraButtonTapCommand, answer Camera (the second: answer Gallery)
+                await Do($"tap PhotoSourceSelectedCommand {source}");
+                Assert.StartsWith(opened, App.Screen());
+                await Do($"photo {photo}");
+                Assert.NotNull(Current<CatchFishViewModel>().CatchPhoto);
                 await Do($"tap {Row("Weight:")}.SelectItemCommand", $"answer {weight}", "tap SaveCatchCommand");
                 await CloseBadge();
                 Assert.IsType<FishMapViewModel>(App.Current.ViewModel);
             }
 
             var trip = TripId;
+            // The camera's photo was turned upright (the dark left half on top), the picked one kept as it was.
+            var photos = TripWaypoints(WaypointType.Catch).OrderBy(w => w.Id).Select(w => Path.Combine(FileManager.GetUserDataPath(), w.PhotoFileName)).ToArray();
+            Assert.Equal(new[] { (48, 64, true, false), (64, 48, true, true) }, photos.Select(f =>
+            {
+                using (var b = SKBitmap.Decode(f))
+                    return (b.Width, b.Height, b.GetPixel(1, 1).Red < 128, b.GetPixel(1, b.Height - 2).Red < 128);
+            }));
             var caught = Mvx.IoCProvider.Resolve<ICatchDataService>().GetCatches(trip).Payload;
             var subSpecies = Mvx.IoCProvider.Resolve<ISpeciesDataService>().GetAllSubSpecies().Payload;
             Assert.Equal(new[] { "Largemouth Bass", "Rainbow Trout" }, caught.Select(c => subSpecies.First(s => s.Id == c.SubSpeciesId).Name).OrderBy(n => n));
@@ -78,6 +96,9 @@ namespace LorveNex.JobTests
             string Cell(string label) => details.AllStatisticItemViewModels.OfType<PelraRio.Common.ViewModels.Profile.Stats.DataCell>().FirstOrDefault(c => c.DescriptionLabel == label)?.DataNumberLabel;
             await WaitFor(() => Cell("Species") != null, "the trip's statistics");
             Assert.Equal(("2", "2"), (Cell("Catches"), Cell("Species")));
+            // Their tiles show the photos.
+            await WaitFor(() => details.TripPhotoViewModels?.Count > 2, "the trip's photo tiles");
+            Assert.Equal(photos, details.TripPhotoViewModels.Take(2).Select(t => t.ImagePath));
         }
 
         [Fact]

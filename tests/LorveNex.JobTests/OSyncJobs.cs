@@ -1,13 +1,17 @@
 using System;
+using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
 using JalvoTro.Shared.Enums;
 using JalvoTro.Web.Api.Models;
+using ApiServer;
 using MvvmCross;
+using PelraRio;
 using PelraRio.LocalStorage;
 using PelraRio.Common.Services.Api;
 using PelraRio.Common.ViewModels;
 using PelraRio.Common.ViewModels.BottomNavBar;
+using SkiaSharp;
 using Xunit;
 
 namespace LorveNex.JobTests
@@ -47,6 +51,19 @@ namespace LorveNex.JobTests
             await Do("location 35.052 -85.308");
             await EndTrip();
             Assert.NotNull(await Eventually(() => TripData.GetTrips(100, 0).Payload.FirstOrDefault(t => t.Name == "From the tablet")));
+        }
+
+        [Fact]
+        public async Task O1_APhotoOver1024PxReachesTheServerScaledDown()
+        {
+            await SignedIn();
+            // A photo of 1600 x 1200 px among the angler's files, as a catch's photo is kept, sent as the image sync sends it.
+            var name = $"{Guid.NewGuid()}.jpg";
+            File.Move(TestPhotos.Write("large", 1600, 1200), Path.Combine(FileManager.GetUserDataPath(), name));
+            var sent = await Mvx.IoCProvider.Resolve<ApiService>().UploadUserMediaFile(name);
+            Assert.True(sent.Success, sent.FailureMessage);
+            using (var received = SKBitmap.Decode(Server.Files[(LoginManager.UserId, name)]))
+                Assert.Equal((1024, 768), (received.Width, received.Height));
         }
 
         [Fact]
