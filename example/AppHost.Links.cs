@@ -62,7 +62,7 @@ namespace LorveNex.Example
                 for (var end = DateTime.UtcNow + Timeout; App.PendingUrlNavigation != null && DateTime.UtcNow < end;)
                     await Task.Delay(50);
             });
-            await Settle(followed, _dialogs.Count, screens);
+            await Settle(followed, Asking, screens);
         }
 
         /// <summary>Android creates the activity it starts: its OnCreate runs.</summary>

@@ -3,9 +3,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using Android.App;
 using Android.Content;
-using JalvoTro.Web.Api.Models.Account;
 using LorveNex.Droid.Views.Fragments.Login;
-using PelraRio.Common.Models.Interaction;
 using Xamarin.Auth.Presenters;
 using FacebookLogin = Xamarin.Facebook.Login.LoginManager;
 
@@ -14,8 +12,8 @@ namespace LorveNex.Example
     /// <summary>
     /// `signin &lt;id&gt; &lt;email&gt; &lt;name...&gt;`: the user plays the sign-in provider and answers the pending request
     /// with the account the provider confirms. The answer goes back the way the provider's answer reaches the app: the
-    /// Apple ID request's success, the Facebook login screen's result to its activity, the OAuth provider's redirect to
-    /// the app's redirect activity. An answer without an id is refused, as the provider refuses it.
+    /// Facebook login screen's result to its activity, the OAuth provider's redirect to the app's redirect activity. An
+    /// answer without an id is refused, as the provider refuses it. (The Apple ID request has no handler in the head.)
     /// </summary>
     public sealed partial class AppHost
     {
@@ -25,15 +23,7 @@ namespace LorveNex.Example
             string id = words.ElementAtOrDefault(0), email = words.ElementAtOrDefault(1);
             string first = words.ElementAtOrDefault(2), last = words.Length > 3 ? string.Join(" ", words.Skip(3)) : null;
             var activity = Presenter.CurrentActivity;
-            if (_dialogs.LastOrDefault() is SiwaAction apple)
-            {
-                _dialogs.Remove(apple);
-                var answered = id == null ? apple.OnFailure?.Invoke("The user canceled the authorization.")
-                    : apple.OnSuccess?.Invoke(new SiwaModel { UserId = id, Email = email, FirstName = first, LastName = last });
-                await Settle(answered);
-                return;
-            }
-            else if (activity?.StartedForResult != null && activity.StartedForResult.GetParcelableExtra(Intent.ExtraIntent) == null)
+            if (activity?.StartedForResult != null && activity.StartedForResult.GetParcelableExtra(Intent.ExtraIntent) == null)
                 activity.FinishStartedActivity(id == null ? Result.Canceled : Result.Ok,
                     id == null ? null : new Intent((string)null).PutExtra(FacebookLogin.ExtraUserId, id));
             else if (OAuthLoginPresenter.Pending is var authenticator && authenticator != null)

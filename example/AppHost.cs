@@ -29,8 +29,8 @@ namespace LorveNex.Example
     /// <summary>
     /// Does Android's part for the head and is its screen: creates MainApplication and calls OnCreate,
     /// then shows what is on screen (the presenter's visible views, their view models, their Forms
-    /// pages) and takes the user's typing and taps. What the head's views would show as dialogs
-    /// (the view models' interactions and messages) waits here for an answer.
+    /// pages) and takes the user's typing and taps. The dialogs, sheets, pickers and toasts the head's own
+    /// code shows are on screen here too, and the user answers them through their own buttons (AppHost.Dialogs).
     /// </summary>
     public sealed partial class AppHost
     {
@@ -41,9 +41,7 @@ namespace LorveNex.Example
         static readonly object Gate = new object();
         static Task<AppHost> _start;
         readonly List<object> _items = new List<object>();
-        readonly List<object> _dialogs = new List<object>();
         readonly List<string> _notices = new List<string>();
-        readonly HashSet<object> _watched = new HashSet<object>(ReferenceEqualityComparer.Instance);
         int _changes;
         int _screenChanges;
         volatile bool _itemsStale;
@@ -79,8 +77,6 @@ namespace LorveNex.Example
             }
         }
 
-        public IReadOnlyList<object> Dialogs => _dialogs.ToList();
-
         /// <summary>Starts the app as Android does, once per process, and waits for its first screen.</summary>
         /// <param name="log">Given, it receives a writer to the app's log (logcat.txt in the data folder).</param>
         public static Task<AppHost> StartAsync(string dataFolder = null, Action<TextWriter> log = null)
@@ -112,8 +108,8 @@ namespace LorveNex.Example
             host.Application.OnCreate();
             host.WatchViews();
             // Numbers shown for items hold until the screen changes; then they count on the new screen.
-            host.Presenter.ShownViewsChanged += (s, e) => { Interlocked.Increment(ref host._changes); Interlocked.Increment(ref host._screenChanges); host._itemsStale = true; host.Watch(); };
-            host.Watch();
+            host.Presenter.ShownViewsChanged += (s, e) => { Interlocked.Increment(ref host._changes); Interlocked.Increment(ref host._screenChanges); host._itemsStale = true; };
+            host.WatchDialogs();
             host.WatchStartedActivities();
             await host.Settle(host.Application.StartTask);
             return host;
@@ -198,8 +194,7 @@ namespace LorveNex.Example
                     text.AppendLine("  | " + pageText);
             if (visible.Count > 1)
                 text.AppendLine("also on screen: " + string.Join(", ", visible.Where(s => s != shown).Select(s => s.ToString())));
-            for (var i = 0; i < _dialogs.Count; i++)
-                text.AppendLine($"dialog {i + 1}: {Brief(_dialogs[i], 8)}");
+            text.Append(OnTop());
             return text.ToString();
         }
 
@@ -348,6 +343,8 @@ namespace LorveNex.Example
                     yield return $"{input.GetType().Name} \"{(input as Entry)?.Placeholder ?? (input as SearchBar)?.Placeholder}\": \"{input.Text}\""; break;
                 case Button button:
                     yield return $"Button \"{button.Text}\""; break;
+                case WebView web when web.Source is UrlWebViewSource page:
+                    yield return $"WebView \"{page.Url}\""; break;
                 case View view when !(view is Label) && (view.GetType().GetProperty("Label") ?? view.GetType().GetProperty("Text"))?.GetValue(view) is string caption && caption.Length > 0:
                     yield return $"{view.GetType().Name} \"{caption}\""; break;
             }
@@ -402,7 +399,7 @@ namespace LorveNex.Example
             var executeAsync = command.GetType().GetMethods().FirstOrDefault(m => m.Name == "ExecuteAsync" && m.GetParameters().Length == 1
                 && (parameterType == null || m.GetParameters()[0].ParameterType == parameterType));
             Task work = null;
-            var dialogs = _dialogs.Count;
+            var dialogs = Asking;
             var screens = _screenChanges;
             if (executeAsync != null)
                 work = (Task)executeAsync.Invoke(command, new[] { parameter });
@@ -411,27 +408,10 @@ namespace LorveNex.Example
             await Settle(work, dialogs, screens);
         }
 
-        /// <summary>Answers the newest dialog: a button's text, the typed text, an action's number, yes/no, a photo's file; nothing cancels.</summary>
-        public async Task Answer(string text)
-        {
-            var dialog = _dialogs.LastOrDefault() ?? throw new InvalidOperationException("no dialog is open");
-            if (Member(dialog, "ActionItems") is Array actions && int.TryParse(text, out var n))
-                ((Action)Member(actions.GetValue(n - 1), "Callback"))?.Invoke();
-            else if (string.IsNullOrEmpty(text) && (Member(dialog, "Cancelled") ?? Member(dialog, "OnCancelled")) is Action cancel)
-                cancel();
-            else if (Member(dialog, "TaskCompletionSource") is object completion)
-                completion.GetType().GetMethod("TrySetResult").Invoke(completion, new[] { Typed(text, completion.GetType().GetGenericArguments()[0]) });
-            else if ((Member(dialog, "Callback") ?? Answers(dialog).OfType<Delegate>().FirstOrDefault()) is Delegate callback)
-                callback.DynamicInvoke(callback.Method.GetParameters().Select(p => Typed(text, p.ParameterType)).ToArray());
-            // Answered: an answer the example could not read (no such action, item or file) leaves the dialog open.
-            _dialogs.Remove(dialog);
-            await Settle(null);
-        }
-
         /// <summary>The system back button.</summary>
         public async Task Back()
         {
-            if (!BackFromStarted())
+            if (!BackFromStarted() && !BackFromDialog())
                 (Presenter.CurrentActivity ?? throw new InvalidOperationException("no activity is shown")).OnBackPressed();
             await Settle(null);
         }
@@ -501,17 +481,6 @@ namespace LorveNex.Example
         static PropertyInfo Property(object target, string name)
             => FindProperty(target, name) ?? throw new InvalidOperationException($"{target?.GetType().Name ?? "null"} has no {name}");
 
-        /// <summary>What a request takes its answer through: its callbacks, its completion source, its actions.</summary>
-        static IEnumerable<object> Answers(object request)
-            => request == null ? Enumerable.Empty<object>()
-                : request.GetType().GetProperties().Where(p => p.GetIndexParameters().Length == 0).Select(p => (p.Name, p.PropertyType))
-                    .Concat(request.GetType().GetFields().Select(f => (f.Name, Type: f.FieldType)))
-                    .Where(m => typeof(Delegate).IsAssignableFrom(m.Item2) || m.Item2.Name.StartsWith("TaskCompletionSource") || m.Item1 == "ActionItems")
-                    .Select(m => Member(request, m.Item1)).Where(v => v != null);
-
-        static object Member(object target, string name)
-            => target?.GetType().GetProperty(name)?.GetValue(target) ?? target?.GetType().GetField(name)?.GetValue(target);
-
         /// <summary>Typed text as a value of the type: #n (or n, for a type that is no simple value) is a numbered item.</summary>
         object Convert(string text, Type type)
         {
@@ -531,68 +500,10 @@ namespace LorveNex.Example
             return type.IsInstanceOfType(text) ? text : throw new InvalidOperationException($"\"{text}\" is no {type.Name}");
         }
 
-        /// <summary>Typed text as a dialog's view hands it on: the head's input dialogs parse a number with TryParse, so
-        /// text that is no number gives 0 and the app's own check decides.</summary>
-        object Typed(string text, Type type)
-        {
-            var plain = Nullable.GetUnderlyingType(type) ?? type;
-            var number = Type.GetTypeCode(plain) >= TypeCode.SByte && Type.GetTypeCode(plain) <= TypeCode.Decimal && !plain.IsEnum;
-            try { return Convert(text, type); }
-            catch (Exception) when (number) { return Activator.CreateInstance(plain); }
-        }
-
         static double Number(string text)
             => double.TryParse(text, NumberStyles.Float, CultureInfo.InvariantCulture, out var n) ? n : throw new ArgumentException($"\"{text}\" is no number");
 
-        // Background: dialogs, messages, settling
-
-        /// <summary>Listens to the interactions and events of each shown view model, as the head's views bind them.</summary>
-        void Watch()
-        {
-            foreach (var viewModel in Presenter.ShownViews.Select(s => (object)s.ViewModel).Where(vm => vm != null).ToList())
-            {
-                lock (_watched)
-                    if (!_watched.Add(viewModel))
-                        continue;
-                foreach (var property in Readable(viewModel.GetType()).Where(p => InteractionOf(p.PropertyType) != null))
-                    if (property.GetValue(viewModel) is object interaction)
-                        Listen(interaction, interaction.GetType().GetEvent("Requested"), property.Name);
-                foreach (var e in viewModel.GetType().GetEvents())
-                    if (e.EventHandlerType == typeof(EventHandler) || e.EventHandlerType.IsGenericType && e.EventHandlerType.GetGenericTypeDefinition() == typeof(EventHandler<>))
-                        Listen(viewModel, e, e.Name);
-            }
-        }
-
-        void Listen(object source, EventInfo e, string name)
-        {
-            var argumentType = e.EventHandlerType.IsGenericType ? e.EventHandlerType.GetGenericArguments()[0] : typeof(EventArgs);
-            var relay = Activator.CreateInstance(typeof(Relay<>).MakeGenericType(argumentType), (Action<object>)(value => Raised(name, value)));
-            e.AddEventHandler(source, Delegate.CreateDelegate(e.EventHandlerType, relay, "Invoke"));
-        }
-
-        sealed class Relay<T>
-        {
-            readonly Action<object> _raised;
-            public Relay(Action<object> raised) => _raised = raised;
-            public void Invoke(object sender, T value) => _raised(value);
-        }
-
-        /// <summary>A request that takes an answer becomes a dialog; anything else is a notice.</summary>
-        void Raised(string name, object value)
-        {
-            value = Member(value, "Value") is object inner && value.GetType().Name.StartsWith("MvxValueEventArgs") ? inner : value;
-            lock (_notices)
-            {
-                if (Answers(value).Any())
-                {
-                    _dialogs.Add(value);
-                    _notices.Add($"dialog {_dialogs.Count}: {Brief(value, 8)}");
-                }
-                else
-                    _notices.Add($"{name}: {(value?.GetType() == typeof(EventArgs) ? string.Empty : Brief(value, 6))}");
-            }
-            Interlocked.Increment(ref _changes);
-        }
+        // Background: notices, settling
 
         /// <summary>An exception nothing caught: its message on screen, where it was thrown in the log.</summary>
         void Report(Exception e)
@@ -612,6 +523,7 @@ namespace LorveNex.Example
                     text.AppendLine(notice);
                 _notices.Clear();
             }
+            text.Append(DialogsShown(NewDialogs()));
             var current = Current;
             return text.Append(current == null ? string.Empty : $"now: {current}\n").ToString();
         }
@@ -630,15 +542,14 @@ namespace LorveNex.Example
                     seen = _changes;
                     quietSince = DateTime.UtcNow;
                 }
-                var quiet = DateTime.UtcNow - quietSince >= Quiet;
+                var quiet = DateTime.UtcNow - quietSince >= Quiet && !Busy;
                 // A dialog or screen the work opened even before this wait began counts too (a dialog waits for an answer, so the work does).
-                if (quiet && (work == null || work.IsCompleted || seen != start || _dialogs.Count > dialogs || _screenChanges > screens))
+                if (quiet && (work == null || work.IsCompleted || seen != start || Asking > dialogs || _screenChanges > screens))
                     break;
                 await Task.Delay(50);
             }
             if (work?.IsFaulted == true)
                 Report(work.Exception);
-            Watch();
         }
     }
 }

@@ -29,8 +29,7 @@ namespace LorveNex.JobTests
         [Theory]
         [InlineData("GoogleLoginCommand")]
         [InlineData("FacebookLoginCommand")]
-        [InlineData("AppleLoginCommand")]
-        public async Task A2_SignInWithGoogleFacebookOrAppleRegistersANewAngler(string provider)
+        public async Task A2_SignInWithGoogleOrFacebookRegistersANewAngler(string provider)
         {
             await SignOut();
             var id = Guid.NewGuid().ToString("N");
@@ -108,7 +107,7 @@ namespace LorveNex.JobTests
             Assert.Contains("You must end your current trip before you log out.", shown);
             Assert.True(LoginManager.UserIsLoggedIn);
 
-            await Do("set BottomNavBar.SelectedTabIndex 2", "tap StartStopTripCommand", "answer yes", "answer");
+            await Do("set BottomNavBar.SelectedTabIndex 2", "tap StartStopTripCommand", "answer yes");
             await CloseBadge(); // the first trip's badge
             await Do("set BottomNavBar.SelectedTabIndex 4", "tap SettingsCommand");
             await TapRow("Sign Out");

@@ -89,10 +89,10 @@ namespace LorveNex.JobTests
             Assert.True(Trips.TripRunning);
         }
 
-        /// <summary>Map → stop, confirm; the map view's snapshot request is answered without a picture. Lands on the trip's details.</summary>
+        /// <summary>Map → stop, confirm (the map view draws no snapshot: the trip ends without one). Lands on the trip's details.</summary>
         protected async Task EndTrip()
         {
-            await Do("tap StartStopTripCommand", "answer yes", "answer");
+            await Do("tap StartStopTripCommand", "answer yes");
             Assert.False(Trips.TripRunning);
             await CloseBadge(); // the badge a first trip earns
         }
@@ -238,7 +238,7 @@ namespace LorveNex.JobTests
             var trip = Trips.TripId.Value;
             var shown = await Do("tap StartStopTripCommand");
             Assert.Contains("Are you sure you want to end the current trip?", shown);
-            await Do("answer yes", "answer");
+            await Do("answer yes");
             await CloseBadge();
 
             Assert.False(Trips.TripRunning);
@@ -285,7 +285,7 @@ namespace LorveNex.JobTests
                     new MvxCoordinates { Latitude = lat, Longitude = -85.31 }, day));
             await Do("tap ProcessingCompleteCommand");
             Assert.Equal(2, Current<AnglrVisionDetectedTripsViewModel>().TripItemViewModels.Count);
-            await Do("tap SaveTripsCommand", "answer");
+            await Do("tap SaveTripsCommand", "answer OK");
 
             Assert.Equal(before + 2, TripData.GetTripCount().Payload);
             Assert.Contains(App.Presenter.ShownViews, v => v.ViewModel is LogbookViewModel);

@@ -72,7 +72,7 @@ namespace LorveNex.JobTests
             Assert.Equal(new[] { "Largemouth Bass", "Rainbow Trout" }, caught.Select(c => subSpecies.First(s => s.Id == c.SubSpeciesId).Name).OrderBy(n => n));
             Assert.Contains(caught, c => decimal.Parse(c.Weight, System.Globalization.CultureInfo.InvariantCulture) == 5.75m);
             // The trip's details, shown when it ends, list both.
-            await Do("tap StartStopTripCommand", "answer yes", "answer");
+            await Do("tap StartStopTripCommand", "answer yes");
             await CloseBadge();
             var details = Current<TripDetailsViewModel>();
             string Cell(string label) => details.AllStatisticItemViewModels.OfType<PelraRio.Common.ViewModels.Profile.Stats.DataCell>().FirstOrDefault(c => c.DescriptionLabel == label)?.DataNumberLabel;
@@ -141,7 +141,7 @@ namespace LorveNex.JobTests
             var change = Assert.Single(TripWaypoints(WaypointType.GearChange)).GearSnapshot.AllGear;
             Assert.Equal(new[] { (rig.Id.Value, "UserRig"), (shad.Id.Value, "UserLure") }, change.Select(g => (g.Id, g.Type)));
             // Ending the trip on the map puts the gear away (the next angler's trips start without it).
-            await Do("tap StartStopTripCommand", "answer yes", "answer");
+            await Do("tap StartStopTripCommand", "answer yes");
             await CloseBadge();
         }
 
@@ -161,7 +161,7 @@ namespace LorveNex.JobTests
             // The harmless mistake: coordinates that are no "lat, long" are refused with a message.
             await Do("tap EditWaypointCommand", "answer 2", "answer somewhere on the lake");
             Assert.Contains("Please enter coordinates in the format", App.Screen());
-            await Do("answer");
+            await Do("answer OK");
 
             await Do("tap EditWaypointCommand", "answer 2", "answer 35.2, -85.4");
             var moved = Mvx.IoCProvider.Resolve<WaypointDataService>().GetWaypoint(waypoint.Id.Value).Payload;
@@ -174,7 +174,7 @@ namespace LorveNex.JobTests
             await SignUpNewAngler("lateentry");
             await StartTrip();
             var trip = TripId;
-            await Do("location 35.052 -85.308", "tap StartStopTripCommand", "answer yes", "answer");
+            await Do("location 35.052 -85.308", "tap StartStopTripCommand", "answer yes");
             await CloseBadge(); // the badge a first trip earns
             // From the Logbook tab, the trip's details, whose Add Waypoint tile opens the trip's map.
             await Do("set BottomNavBar.SelectedTabIndex 0", "set BottomNavBar.SelectedTabIndex 3", "tap ShowTripsTabCommand");

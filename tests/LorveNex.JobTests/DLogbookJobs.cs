@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using JalvoTro.Shared;
@@ -86,10 +87,12 @@ namespace LorveNex.JobTests
             await LogTrip("Replay me");
             await Do("tap ShowFullScreenMapCommand false");
             var replay = Current<FullScreenTripMapViewModel>();
-            var shown = await Do("tap ToggleReplayCommand");
-            // The camera follows the track from the start to the end point.
-            Assert.Contains("MoveCameraInteracion: MvxCoordinates {Latitude=35.05, Longitude=-85.31}", shown);
-            Assert.Contains("MoveCameraInteracion: MvxCoordinates {Latitude=35.052, Longitude=-85.308}", shown);
+            var moves = new List<(double, double)>();
+            replay.MoveCameraInteracion.Requested += (s, e) => moves.Add((e.Value.Latitude, e.Value.Longitude));
+            await Do("tap ToggleReplayCommand");
+            // The map view is asked to move the camera along the track from the start to the end point.
+            Assert.Contains((35.05, -85.31), moves);
+            Assert.Contains((35.052, -85.308), moves);
             // It stops by itself at the end, the whole trip drawn again.
             Assert.NotNull(await Eventually(() => replay.IsReplaying ? null : replay));
             var drawn = ((GMapsServiceDroid)Mvx.IoCProvider.Resolve<IGMapsService>()).GetRectForTrip();

@@ -69,11 +69,10 @@ namespace LorveNex.JobTests
         public async Task E2_MyGear()
         {
             await GearTab();
-            var shown = await Do("tap MyGearCommand");
+            await Do("tap MyGearCommand");
 
             var myGear = Current<UserGearViewModel>();
             Assert.True(myGear.ShouldShowGlobalEmptyState);
-            Assert.Contains("JumpSubtabInteraction: 0", shown);
             Assert.Empty(myGear.UserTackleCategoryItems);
         }
 
@@ -128,11 +127,13 @@ namespace LorveNex.JobTests
         public async Task E5_AddAKayak()
         {
             await GearTab();
-            var shown = await AddKayak();
+            await AddKayak();
 
             var saved = Assert.Single(Mvx.IoCProvider.Resolve<UserVesselDataService>().GetAll().Payload);
             Assert.Equal("Trail 12 Kayak", saved.Vessel.Name);
-            Assert.Contains("JumpSubtabInteraction: 2", shown);
+            // My Gear's view turns to its Kayaks tab.
+            var myGear = (AndroidX.Fragment.App.Fragment)App.Visible.First(v => v.ViewModel is UserGearViewModel).View;
+            Assert.Equal(2, myGear.View.FindViewById<AndroidX.ViewPager.Widget.ViewPager>(LorveNex.Droid.Resource.Id.viewPager).CurrentItem);
             Assert.Single(Current<UserGearViewModel>().UserKayaksItems);
         }
 

@@ -126,7 +126,7 @@ namespace LorveNex.JobTests
             // The harmless mistake: an address that is no IP address.
             await Do("tap ConnectByIpCommand", "answer the boat");
             Assert.Contains("Invalid IP address entered.", App.Screen());
-            await Do("answer");
+            await Do("answer OK");
 
             await Do("tap ConnectByIpCommand", "answer 192.168.43.20");
             await WaitFor(() => adding.Body == "Connecting to device at 192.168.43.20...", "the connection attempt");

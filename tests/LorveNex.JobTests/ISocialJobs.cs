@@ -152,7 +152,7 @@ namespace LorveNex.JobTests
             Assert.True(share.ShareToFriendsEnabled);
             var shown = await Do("tap ShareToFriendsCommand");
             Assert.Contains("Shared successfully.", shown);
-            await Do("answer");
+            await Do("answer OK");
 
             // As a link: the share sheet shows the challenge's link; back returns to the app.
             shown = await Do("tap ShareLinkCommand");

@@ -110,7 +110,7 @@ namespace LorveNex.JobTests
             await Do("tap ShowCatchFishCommand", "tap SaveCatchCommand");
             Assert.Equal(("Beginner's Luck", "Logged 1 catch with Zaldevan!"), await Earned());
             await Do("tap NextCommand");
-            await Do("tap StartStopTripCommand", "answer yes", "answer");
+            await Do("tap StartStopTripCommand", "answer yes");
             Assert.Equal(("Just Gettin' Started", "Tracked 1 trip with Zaldevan!"), await Earned());
             await Do("tap NextCommand");
             Assert.DoesNotContain(App.Visible, v => v.ViewModel is BadgeEarnedViewModel);

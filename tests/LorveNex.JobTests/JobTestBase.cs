@@ -4,6 +4,8 @@ using System.Reflection;
 using System.Text.RegularExpressions;
 using MvvmCross;
 using System.Threading.Tasks;
+using Android.App;
+using Android.Content;
 using ApiServer;
 using LorveNex.Droid;
 using LorveNex.Example;
@@ -178,9 +180,9 @@ namespace LorveNex.JobTests
             handler.DynamicInvoke(plugin, argument);
         }
 
-        /// <summary>The message of the newest open dialog (acknowledgement or prompt).</summary>
+        /// <summary>The message of the newest open dialog that waits for the user (a message, a prompt).</summary>
         protected string DialogMessage()
-            => App.Dialogs.LastOrDefault() is object d ? (string)d.GetType().GetProperty("Message")?.GetValue(d) : null;
+            => App.Dialogs.OfType<AlertDialog>().LastOrDefault(d => !(d is ProgressDialog))?.Message;
 
         /// <summary>
         /// Signs out as the app does (the Sign Out command); signed out already, closes open dialogs and
@@ -197,8 +199,13 @@ namespace LorveNex.JobTests
                 await CloseBadge(); // one the last job earned may be on its way
                 await Do("tap LogoutCommand");
             }
-            while (App.Dialogs.Count > 0)
-                await Do("answer");
+            // A dialog a job left open is cancelled, or one that takes no cancel answered with its first button.
+            while (App.Dialogs.LastOrDefault() is Dialog dialog && !(dialog is ProgressDialog))
+            {
+                await App.Execute("answer");
+                if (dialog.IsShowing)
+                    await Do("answer " + ((AlertDialog)dialog).GetButton((int)DialogButtonType.Positive).Text);
+            }
             for (var i = 0; i < 5 && !(App.Current?.ViewModel is InitialLoginViewModel); i++)
             {
                 await CloseBadge(0);

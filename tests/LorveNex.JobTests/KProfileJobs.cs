@@ -87,7 +87,7 @@ namespace LorveNex.JobTests
             Assert.Contains(Server.Files.Keys, k => k.Owner == id && k.Name.StartsWith(id + "_local_db_"));
 
             // The button library's log goes up as well (empty: no button has logged anything).
-            await Do("answer", "tap UploadDeviceLogsCommand", "answer Upload");
+            await Do("answer OK", "tap UploadDeviceLogsCommand", "answer Upload");
             Assert.Equal("Device logs uploaded successfully.", DialogMessage());
             Assert.Contains(Server.Files.Keys, k => k.Owner == id && k.Name.StartsWith(id + "_device_logs_"));
         }

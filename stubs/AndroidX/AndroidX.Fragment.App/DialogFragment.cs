@@ -1,6 +1,7 @@
 // Stand-in for AndroidX.Fragment.App.DialogFragment (AndroidX Fragment): a fragment shown as a dialog.
 // Showing adds it to the given manager under the tag (so the code can find and dismiss it); its dialog
-// is the one OnCreateDialog gives, kept while it is shown.
+// is the one OnCreateDialog gives, holding the fragment's view (OnCreateView with no container), kept
+// while the fragment is added and dismissed when it leaves.
 using System;
 using Android.App;
 using Android.OS;
@@ -34,8 +35,26 @@ namespace AndroidX.Fragment.App
         public virtual void Show (FragmentManager manager, string tag)
         {
             manager.BeginTransaction ().Add (this, tag).Commit ();
-            Dialog = OnCreateDialog (null);
             Dialog?.Show ();
+        }
+
+        /// <summary>Android's part once the fragment is added: its dialog is made and shows the fragment's view (made with no container).</summary>
+        internal override void OnActivityCreated (Bundle savedInstanceState)
+        {
+            Dialog = OnCreateDialog (savedInstanceState);
+            if (View == null && OnCreateView (LayoutInflater, null, savedInstanceState) is Android.Views.View view) {
+                View = view;
+                OnViewCreated (view, savedInstanceState);
+            }
+            if (View != null)
+                Dialog?.SetContentView (View);
+        }
+
+        /// <summary>The fragment leaves: its dialog goes with it.</summary>
+        internal override void OnDetach ()
+        {
+            Dialog?.Dismiss ();
+            Dialog = null;
         }
 
         public virtual void Dismiss ()

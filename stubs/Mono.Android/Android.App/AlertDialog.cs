@@ -1,20 +1,21 @@
 // Stand-in for Android.App.AlertDialog and its Builder (Mono.Android), with ProgressDialog and the date
-// and time picker dialogs: dialogs with a title, a message and up to three buttons. They keep what the
-// code sets; no screen shows them and no one taps their buttons here (the handlers are kept with their
-// buttons, and a picker keeps its callback).
+// and time picker dialogs: dialogs with a title, a message, a view and up to three buttons. They keep what
+// the code sets for the host that is the screen; a tap on a button (its view, GetButton) runs the button's
+// handler, then dismisses the dialog, as Android does. A picker dialog's view is its picker, and its OK
+// button hands the picker's date or time to the callback.
 using System;
 using System.Collections.Generic;
 using Android.Content;
 using Android.Runtime;
 using Android.Views;
+using Android.Widget;
 
 namespace Android.App
 {
     [Register ("android/app/AlertDialog", DoNotGenerateAcw = true)]
     public class AlertDialog : Dialog
     {
-        readonly Dictionary<DialogButtonType, (string text, EventHandler<DialogClickEventArgs> handler)> buttons =
-            new Dictionary<DialogButtonType, (string, EventHandler<DialogClickEventArgs>)> ();
+        readonly Dictionary<DialogButtonType, Button> buttons = new Dictionary<DialogButtonType, Button> ();
 
         protected AlertDialog (Context context)
             : base (context)
@@ -26,11 +27,12 @@ namespace Android.App
         {
         }
 
-        internal string Title { get; private set; }
+        public string Title { get; private set; }
 
-        internal string Message { get; private set; }
+        public string Message { get; private set; }
 
-        internal View View { get; private set; }
+        /// <summary>The view the code set (an input field, a picker).</summary>
+        public View View { get; private set; }
 
         public void SetTitle (string title) => Title = title;
 
@@ -38,7 +40,18 @@ namespace Android.App
 
         internal void SetView (View view) => View = view;
 
-        internal void SetButton (DialogButtonType whichButton, string text, EventHandler<DialogClickEventArgs> handler) => buttons[whichButton] = (text, handler);
+        internal void SetButton (DialogButtonType whichButton, string text, EventHandler<DialogClickEventArgs> handler)
+        {
+            var button = new Button (Context) { Text = text };
+            button.Click += (s, e) => {
+                handler?.Invoke (this, new DialogClickEventArgs ());
+                Dismiss ();
+            };
+            buttons[whichButton] = button;
+        }
+
+        /// <summary>The button (Positive -1, Negative -2, Neutral -3), or null when the dialog has none.</summary>
+        public Button GetButton (int whichButton) => buttons.TryGetValue ((DialogButtonType) whichButton, out var button) ? button : null;
 
         public void SetButton (string text, EventHandler<DialogClickEventArgs> handler) => SetButton (DialogButtonType.Positive, text, handler);
 
@@ -118,13 +131,24 @@ namespace Android.App
         public DatePickerDialog (Context context, EventHandler<DateSetEventArgs> callBack, int year, int monthOfYear, int dayOfMonth)
             : base (context)
         {
-            DateSet = callBack;
+            DatePicker = new DatePicker (context);
+            DatePicker.UpdateDate (year, monthOfYear, dayOfMonth);
+            SetView (DatePicker);
+            SetButton (DialogButtonType.Positive, "OK", (s, e) => callBack?.Invoke (this, new DateSetEventArgs (DatePicker, DatePicker.Year, DatePicker.Month, DatePicker.DayOfMonth)));
+            SetButton (DialogButtonType.Negative, "Cancel", null);
         }
 
-        internal EventHandler<DateSetEventArgs> DateSet { get; }
+        public DatePicker DatePicker { get; }
 
         public class DateSetEventArgs : EventArgs
         {
+            public DateSetEventArgs (DatePicker view, int year, int month, int dayOfMonth)
+            {
+                Year = year;
+                Month = month;
+                DayOfMonth = dayOfMonth;
+            }
+
             public int Year { get; }
 
             public int Month { get; }
@@ -139,13 +163,20 @@ namespace Android.App
         public TimePickerDialog (Context context, EventHandler<TimeSetEventArgs> callBack, int hourOfDay, int minute, bool is24HourView)
             : base (context)
         {
-            TimeSet = callBack;
+            var picker = new TimePicker (context) { Hour = hourOfDay, Minute = minute };
+            SetView (picker);
+            SetButton (DialogButtonType.Positive, "OK", (s, e) => callBack?.Invoke (this, new TimeSetEventArgs (picker, picker.Hour, picker.Minute)));
+            SetButton (DialogButtonType.Negative, "Cancel", null);
         }
-
-        internal EventHandler<TimeSetEventArgs> TimeSet { get; }
 
         public class TimeSetEventArgs : EventArgs
         {
+            public TimeSetEventArgs (TimePicker view, int hourOfDay, int minute)
+            {
+                HourOfDay = hourOfDay;
+                Minute = minute;
+            }
+
             public int HourOfDay { get; }
 
             public int Minute { get; }

@@ -1,7 +1,9 @@
-// Stand-in for Android.App.Dialog (Mono.Android): a window over the screen. Nothing is shown on a
-// screen here; the dialog keeps whether it is showing, its content view and its cancelable flag, and
-// raises its dismiss/cancel events when the code dismisses or cancels it.
+// Stand-in for Android.App.Dialog (Mono.Android): a window over the screen. There is no screen here: the
+// dialogs on show are kept, oldest first, for the host that is the screen (Showing, ShowingChanged); a
+// dialog keeps its content view and cancelable flag, and raises its dismiss/cancel events when the code
+// or the user (the back key) dismisses or cancels it.
 using System;
+using System.Collections.Generic;
 using Android.Content;
 using Android.Runtime;
 using Android.Views;
@@ -11,6 +13,8 @@ namespace Android.App
     [Register ("android/app/Dialog", DoNotGenerateAcw = true)]
     public class Dialog : Java.Lang.Object, IDialogInterface
     {
+        static readonly List<Dialog> showing = new List<Dialog> ();
+
         public Dialog (Context context)
         {
             Context = context;
@@ -21,13 +25,28 @@ namespace Android.App
         {
         }
 
-        internal Context Context { get; }
+        /// <summary>The dialogs on show (shown, neither hidden nor dismissed), oldest first.</summary>
+        public static IReadOnlyList<Dialog> Showing
+        {
+            get {
+                lock (showing)
+                    return showing.ToArray ();
+            }
+        }
+
+        /// <summary>Raised when a dialog shows, hides or is dismissed (for the host, which shows what is on screen).</summary>
+        public static event EventHandler ShowingChanged;
+
+        public Context Context { get; }
+
+        bool shown;
 
         public bool IsShowing { get; private set; }
 
         public virtual Window Window { get; } = new Window ();
 
-        internal View ContentView { get; private set; }
+        /// <summary>What the dialog shows (for the host, which reads it as the screen).</summary>
+        public View ContentView { get; private set; }
 
         internal bool Cancelable { get; private set; } = true;
 
@@ -53,18 +72,21 @@ namespace Android.App
 
         public virtual void Show ()
         {
-            IsShowing = true;
+            shown = true;
+            SetShowing (true);
         }
 
         public virtual void Hide ()
         {
+            SetShowing (false);
         }
 
         public virtual void Dismiss ()
         {
-            if (!IsShowing)
+            if (!shown)
                 return;
-            IsShowing = false;
+            shown = false;
+            SetShowing (false);
             DismissEvent?.Invoke (this, EventArgs.Empty);
         }
 
@@ -72,6 +94,27 @@ namespace Android.App
         {
             CancelEvent?.Invoke (this, EventArgs.Empty);
             Dismiss ();
+        }
+
+        /// <summary>The user's back key: a cancelable dialog is cancelled, another stays.</summary>
+        public virtual void OnBackPressed ()
+        {
+            if (Cancelable)
+                Cancel ();
+        }
+
+        void SetShowing (bool show)
+        {
+            lock (showing) {
+                if (IsShowing == show)
+                    return;
+                IsShowing = show;
+                if (show)
+                    showing.Add (this);
+                else
+                    showing.Remove (this);
+            }
+            ShowingChanged?.Invoke (this, EventArgs.Empty);
         }
     }
 }

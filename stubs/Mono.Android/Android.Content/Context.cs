@@ -1,9 +1,9 @@
 // Stand-in for Android.Content.Context and ContextWrapper (Mono.Android): the Android context the app
 // hands to views, services and libraries. Android is not on these machines: nothing is started by a
-// context; of the system services only the plain ones exist (layout inflater, input method manager,
-// notification manager, clipboard, power manager, and a Bluetooth manager with no adapter); the app's
-// external files live in a folder of this machine's local application data; registered receivers and
-// shared preferences are kept.
+// context (the host is told what it starts); of the system services only the plain ones exist (layout
+// inflater, input method manager, notification manager, clipboard, power manager, and a Bluetooth manager
+// with no adapter); the app's external files live in a folder of this machine's local application data;
+// registered receivers and shared preferences are kept.
 using System;
 using System.Collections.Generic;
 using Android.Runtime;
@@ -30,10 +30,11 @@ namespace Android.Content
 
         public virtual Android.Content.Res.AssetManager Assets { get; } = new Android.Content.Res.AssetManager ();
 
-        /// <summary>Android is not here to start anything: the request is dropped.</summary>
-        public virtual void StartActivity (Intent intent)
-        {
-        }
+        /// <summary>Raised when the code starts an activity (for the host, which shows what opens, e.g. a browser's address).</summary>
+        public static event EventHandler<Intent> ActivityStarted;
+
+        /// <summary>Android is not here to start anything: the host is told (ActivityStarted).</summary>
+        public virtual void StartActivity (Intent intent) => ActivityStarted?.Invoke (this, intent);
 
         /// <summary>Android is not here to start anything: the request is dropped.</summary>
         public virtual ComponentName StartService (Intent service) => null;

@@ -152,6 +152,8 @@ namespace Android.Views
 
         public event EventHandler Click;
 
+        public bool HasOnClickListeners => Click != null;
+
         /// <summary>A tap on the view, as a finger's: its click handlers run.</summary>
         public virtual bool PerformClick ()
         {
