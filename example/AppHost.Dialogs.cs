@@ -153,7 +153,7 @@ namespace LorveNex.Example
                         var day = DateTime.ParseExact(text, "yyyy-MM-dd", CultureInfo.InvariantCulture);
                         date.UpdateDate(day.Year, day.Month - 1, day.Day); break;
                     case TimePicker time:
-                        var clock = TimeSpan.ParseExact(text, @"h\:mm", CultureInfo.InvariantCulture);
+                        var clock = TimeSpan.ParseExact(text, new[] { @"h\:mm", @"hh\:mm" }, CultureInfo.InvariantCulture);
                         time.Hour = clock.Hours;
                         time.Minute = clock.Minutes; break;
                 }

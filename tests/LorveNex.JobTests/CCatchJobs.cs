@@ -166,6 +166,10 @@ namespace LorveNex.JobTests
             await Do("tap EditWaypointCommand", "answer 2", "answer 35.2, -85.4");
             var moved = Mvx.IoCProvider.Resolve<WaypointDataService>().GetWaypoint(waypoint.Id.Value).Payload;
             Assert.Equal((35.2m, -85.4m), (moved.Latitude, moved.Longitude));
+
+            // Its date, then its time, through the head's picker dialogs.
+            await Do("tap EditWaypointCommand", "answer 1", "answer 2024-05-04", "answer 6:45");
+            Assert.Equal(new DateTime(2024, 5, 4, 6, 45, 0), Mvx.IoCProvider.Resolve<WaypointDataService>().GetWaypoint(waypoint.Id.Value).Payload.Timestamp.DateTime);
         }
 
         [Fact]
