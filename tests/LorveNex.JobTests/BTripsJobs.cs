@@ -93,7 +93,7 @@ namespace LorveNex.JobTests
         protected async Task EndTrip()
         {
             await Do("tap StartStopTripCommand", "answer yes");
-            Assert.False(Trips.TripRunning);
+            await WaitFor(() => !Trips.TripRunning, "the trip's end"); // after the map view's snapshot is waited for
             await CloseBadge(); // the badge a first trip earns
         }
 
