@@ -90,11 +90,11 @@ namespace LorveNex.JobTests
             Assert.True(Trips.TripRunning);
         }
 
-        /// <summary>Map → stop, confirm; the map view's snapshot request is answered without a picture. Lands on the trip's details.</summary>
+        /// <summary>Map → stop, confirm (the map view draws no snapshot: the trip ends without one). Lands on the trip's details.</summary>
         protected async Task EndTrip()
         {
-            await Do("tap StartStopTripCommand", "answer yes", "answer");
-            Assert.False(Trips.TripRunning);
+            await Do("tap StartStopTripCommand", "answer yes");
+            await WaitFor(() => !Trips.TripRunning, "the trip's end"); // after the map view's snapshot is waited for
             await CloseBadge(); // the badge a first trip earns
         }
 
@@ -239,7 +239,7 @@ namespace LorveNex.JobTests
             var trip = Trips.TripId.Value;
             var shown = await Do("tap StartStopTripCommand");
             Assert.Contains("Are you sure you want to end the current trip?", shown);
-            await Do("answer yes", "answer");
+            await Do("answer yes");
             await CloseBadge();
 
             Assert.False(Trips.TripRunning);
@@ -284,7 +284,7 @@ namespace LorveNex.JobTests
             await Do("tap LogbookViewModel.BackTrackCommand", "tap GetStartedCommand");
             await WaitFor<AnglrVisionDetectedTripsViewModel>();
             Assert.Equal(2, Current<AnglrVisionDetectedTripsViewModel>().TripItemViewModels.Count);
-            await Do("tap SaveTripsCommand", "answer");
+            await Do("tap SaveTripsCommand", "answer OK");
 
             Assert.Equal(before + 2, TripData.GetTripCount().Payload);
             // Each fish photo's day is a trip where the photo was taken, with the photo's catch.
