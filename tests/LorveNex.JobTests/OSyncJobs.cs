@@ -4,6 +4,7 @@ using System.Threading.Tasks;
 using JalvoTro.Shared.Enums;
 using JalvoTro.Web.Api.Models;
 using MvvmCross;
+using Newtonsoft.Json.Linq;
 using PelraRio.LocalStorage;
 using PelraRio.Common.Services.Api;
 using PelraRio.Common.ViewModels;
@@ -47,6 +48,8 @@ namespace LorveNex.JobTests
             await Do("location 35.052 -85.308");
             await EndTrip();
             Assert.NotNull(await Eventually(() => TripData.GetTrips(100, 0).Payload.FirstOrDefault(t => t.Name == "From the tablet")));
+            // The trip, uploaded at its start, reaches the server again with its end.
+            Assert.NotNull(await Eventually(() => ServerTrip("Ended here") is JObject t && (DateTimeOffset?)t["TripEnd"] != null ? t : null));
         }
 
         [Fact]

@@ -202,8 +202,9 @@ namespace PelraRio.Common.Services.Sync.Helpers
         {
             try
             {
-                // only upload item if we havent already.
-                if (!item.ServerId.HasValue)
+                // upload an item the server lacks, and send an item marked to sync again (an edit, an
+                // end, a deletion) through its SendItemToServer's update path.
+                if (!item.ServerId.HasValue || item.ShouldSync)
                 {
                     var uploadResult = await SendItemToServer(item, cancelToken);
                     if (uploadResult.Failure)
