@@ -1,5 +1,6 @@
 // Stand-in for Esri ArcGIS Runtime (maps and layers): a map keeps what it is given. A web map cannot be
-// fetched here, so a map loaded from a URI holds no layers until the host adds some to AllLayers.
+// fetched here: a map loaded from a URI holds the web map's operational layers by the names the app turns
+// them on by, each hidden until shown; their services are outside, so a layer draws no features.
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
@@ -84,7 +85,20 @@ namespace Esri.ArcGISRuntime.Mapping
 
         public event EventHandler<LoadStatusEventArgs> LoadStatusChanged;
 
-        public static Task<Map> LoadFromUriAsync(Uri uri) => Task.FromResult(new Map(uri));
+        static readonly string[] WebMapLayers =
+        {
+            "Precipitation Radar", "National Weather Service Wind Forecast", "Great Lakes Bathymetry", "USA Bathymetric Contours",
+            "World Ocean Base", "National Water Model Maximum Flow (10 Day Forecast)", "Eastern NOAA Stations",
+            "USGS Topo Maps (Map Service)", "NOAA Chart Display Map Service", "USGS Historical Topographic Maps",
+        };
+
+        public static Task<Map> LoadFromUriAsync(Uri uri)
+        {
+            var map = new Map(uri);
+            foreach (var name in WebMapLayers)
+                map.AllLayers.Add(new Layer { Name = name, IsVisible = false });
+            return Task.FromResult(map);
+        }
 
         public Task RetryLoadAsync() => Task.CompletedTask;
     }

@@ -1,9 +1,13 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text.RegularExpressions;
 using System.Threading.Tasks;
+using ApiServer;
+using JalvoTro.Web.Api.Models;
 using MvvmCross;
-using PelraRio.Common.Models.Mapping.EsriLayerItems;
+using PelraRio;
+using PelraRio.LocalStorage;
 using PelraRio.Common.ServiceDefinition.Data;
 using PelraRio.Common.ViewModels.FishMode;
 using PelraRio.Common.ViewModels.FishMode.StartTrip;
@@ -56,22 +60,45 @@ namespace LorveNex.JobTests
         }
 
         [Fact]
-        public async Task G3_GageFeatureDetailsFromTheMapLayer()
+        public async Task G3_MapLayerFeatureDetails()
         {
-            await SignUpNewAngler("gage");
+            await SignUpNewAngler("layers");
+            // The test's own call: the backend holds a verified purchase of this angler (billing answers unpaid otherwise).
+            lock (Server.Gate)
+                Server.Users[LoginManager.UserId].Subscriptions.Add(new UserSubscriptionModel { SubscriptionProductName = "Premium Yearly", StartDate = DateTimeOffset.Now });
+            // The map opened a second time: the process's first map screen loads its map before any position and stalls.
             await OpenMapTab("35.05 -85.31");
-            // The map renderer reports a tap on a gage feature of the USGS layer, with the feature's attributes.
-            var feature = new USGSGageLayerItem(new Dictionary<string, object>
-            {
-                ["name"] = "Pine Hollow Outlet", ["org"] = "USGS", ["flow_cfs"] = 8800.0, ["stage_ft"] = 6.1,
-            });
-            await Current<FishMapViewModel>().USGSGageSelectedCommand.ExecuteAsync(feature);
-            await WaitFor<USGSGageDetailViewModel>();
+            await Do("set BottomNavBar.SelectedTabIndex 0");
+            await OpenMapTab();
+            await Do("tap MapStyleCommand");
+            await WaitFor(() => App.Current?.ViewModel is MapLayersViewModel m && m.MapLayersItems.All(i => i.FeatureIsAvailable), "the layers unlocked");
+            var listing = await Do("screen MapLayersItems");
+            await Do($"tap MapLayerSelectedCommand #{Row("10 Day Streamflow", listing)}", $"tap MapLayerSelectedCommand #{Row("Eastern NOAA Stations", listing)}");
+            // The sheet closes with its layers on a base map's tap (back drops it: the presenter stand-in cancels no dialog fragment).
+            listing = await Do("screen EsriBaseMapItems");
+            await Do($"tap EsriBaseMapSelectedCommand #{Row("Name=\"Satellite\"", listing)}");
+            // The map view takes the Esri renderer the layers need when the map screen opens again (bindings hand a value once).
+            await WaitFor(() => Mvx.IoCProvider.Resolve<LocalDataService>().GetSetting("FishMap.EnabledMapLayers").Payload?.Contains("TideStations") == true, "the layers saved");
+            await Do("set BottomNavBar.SelectedTabIndex 0");
+            await OpenMapTab();
+            var esri = Current<FishMapViewModel>().MapService.EsriService;
+            await WaitFor(() => esri.SevenDayStreamflowLayer?.IsVisible == true && esri.EastCoastTideStations?.IsVisible == true, "the two layers shown");
 
-            var details = Current<USGSGageDetailViewModel>();
-            Assert.Equal(("Pine Hollow Outlet", "[USGS]", "8800", "6.1"), (details.Name, details.DataSource, details.FlowCfs, details.HeightInFeet));
-            Assert.Equal("--", details.LastUpdatedText);
-            Assert.True(details.NoGraphImageFound);
+            // A tap on a streamflow reach: its details show the feature's attributes.
+            const string forecast = "2024-05-01T12:00:00Z";
+            await Do("maptap 35.06 -85.30 layer=National Water Model Maximum Flow (10 Day Forecast) egdb.dbo.LargeScale_v2.gnis_name=Cedar River "
+                     + $"egdb.dbo.medium_term_current.qout=1240.5 egdb.dbo.medium_term_current.qdiff=-12.25 egdb.dbo.medium_term_current.velocity=0.8 egdb.dbo.medium_term_current.timevalue={forecast}");
+            await WaitFor<SevenDayStreamflowDetailsVieweModel>();
+            var flow = Current<SevenDayStreamflowDetailsVieweModel>();
+            Assert.Equal(("Cedar River", 1240.5.ToString(), (-12.25).ToString(), 0.8.ToString(), DateTimeOffset.Parse(forecast).ToString("g")),
+                (flow.Name, flow.FlowCfs, flow.Deviation, flow.AverageVelocity, flow.ForecastDate));
+            await Do("back");
+
+            // A tap on a tide station opens the station's page at the link among its attributes.
+            var opened = new List<string>();
+            Current<FishMapViewModel>().OpenWebUrl += (s, e) => opened.Add(e.Url);
+            await Do("maptap 35.04 -85.32 layer=Eastern NOAA Stations DESCRIPTION=\"<p>The Battery <a href='https://tides.example/stations?id=8518750'>data</a></p>\"");
+            Assert.Equal("https://tides.example/stations?id=8518750", Assert.Single(opened));
         }
     }
 }

@@ -338,11 +338,13 @@ namespace PelraRio.Common.Services.Esri
 			}
 		}
 		
-		public Layer SevenDayStreamflowLayer => _map?.AllLayers
-			?.FirstOrDefault(l => l.Id == MapLayer.SevenDayStreamflow.GetEsriLayerInfo()[0].MapId);
+		public Layer SevenDayStreamflowLayer => FindLayer(MapLayer.SevenDayStreamflow.GetEsriLayerInfo()[0]);
 
-		public Layer EastCoastTideStations => _map?.AllLayers
-			?.FirstOrDefault(l => l.Id == MapLayer.TideStations.GetEsriLayerInfo()[0].MapId);
+		public Layer EastCoastTideStations => FindLayer(MapLayer.TideStations.GetEsriLayerInfo()[0]);
+
+		// A layer with no MapId is found by its name, as ToggleMapLayer finds it.
+		private Layer FindLayer(EsriMapLayerAttribute info) => _map?.AllLayers
+			?.FirstOrDefault(l => info.MapId == null ? l.Name == info.LayerName : l.Id == info.MapId);
 
 		public async Task SetMapStyle(BaseMap mapStyle)
 		{
