@@ -86,7 +86,9 @@ namespace LorveNex.JobTests
             await SignUpNewAngler("dropper");
             await StartTrip();
             await Do("location 35.06 -85.32", "tap DropWaypointAtCurrentLocationCommand");
-            Assert.DoesNotContain(Current<WaypointTypeSelectionViewModel>().WaypointItems, i => i.WaypointType == WaypointType.Catch);
+            // Offered: what the trip's details list (no catch here, no trip markers).
+            Assert.DoesNotContain(Current<WaypointTypeSelectionViewModel>().WaypointItems, i => i.WaypointType is WaypointType.Catch
+                or WaypointType.StartTrip or WaypointType.EndTrip or WaypointType.PauseTrip or WaypointType.ResumeTrip);
             await Do($"tap TypeSelectedCommand #{Row("Access Point")}");
 
             var waypoint = Assert.Single(TripWaypoints(WaypointType.AccessPoint));

@@ -22,13 +22,17 @@ namespace PelraRio.Common.ViewModels.FishMode
         private WaypointType[] _excludedTypes;
 
         /// <summary>
-        /// Always excluded, whatever the bundle asks for, so these two types never appear in the
-        /// list.
+        /// Always excluded, whatever the bundle asks for, so these types never appear in the list:
+        /// the trip's own markers (start, end, pause, resume) are not listed in the trip's details.
         /// </summary>
         private WaypointType[] _defaultExcludedTypes { get; } = new WaypointType[]
         {
             WaypointType.SonarRecording,
-            WaypointType.Track
+            WaypointType.Track,
+            WaypointType.StartTrip,
+            WaypointType.EndTrip,
+            WaypointType.PauseTrip,
+            WaypointType.ResumeTrip
         };
 
         public WaypointItem[] WaypointItems { get; private set; }
