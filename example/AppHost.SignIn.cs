@@ -35,7 +35,7 @@ namespace LorveNex.Example
             }
             else if (activity?.StartedForResult != null && activity.StartedForResult.GetParcelableExtra(Intent.ExtraIntent) == null)
                 activity.FinishStartedActivity(id == null ? Result.Canceled : Result.Ok,
-                    id == null ? null : new Intent((string)null).PutExtra(FacebookLogin.ExtraUserId, id));
+                    id == null ? null : new Intent((string)null).PutExtra(FacebookLogin.ExtraUserId, id).PutExtra("email", email).PutExtra("first_name", first).PutExtra("last_name", last));
             else if (OAuthLoginPresenter.Pending is var authenticator && authenticator != null)
             {
                 var answered = id == null ? "error=access_denied"

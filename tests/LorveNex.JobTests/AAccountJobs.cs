@@ -45,9 +45,7 @@ namespace LorveNex.JobTests
             await WaitFor<CompleteUserProfileViewModel>();
             var account = Server.Users[LoginManager.UserId];
             Assert.Contains(id, new[] { account.GoogleId, account.FacebookId, account.AppleId });
-            // The app reads only the id from the Facebook SDK's login result.
-            if (provider != "FacebookLoginCommand")
-                Assert.Equal(($"{id}@example.com", "Sam", "Troll"), (account.User.Email, account.User.FirstName, account.User.LastName));
+            Assert.Equal(($"{id}@example.com", "Sam", "Troll"), (account.User.Email, account.User.FirstName, account.User.LastName));
         }
 
         [Fact]

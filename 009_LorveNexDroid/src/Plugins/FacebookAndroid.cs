@@ -1,5 +1,6 @@
 using System.Threading;
 using System.Threading.Tasks;
+using Newtonsoft.Json;
 using Plugin.CurrentActivity;
 using PelraRio.Common.Providers;
 using PelraRio.OldModels;
@@ -10,9 +11,10 @@ namespace LorveNex.Droid.Plugins
 {
     /// <summary>
     /// Facebook sign-in through the Facebook SDK. The login screen's activity result reaches the
-    /// SDK through CallbackManager; a successful login gives the user's Facebook id.
+    /// SDK through CallbackManager; a successful login gives a token, with which the Graph API
+    /// gives the user's id, e-mail and name.
     /// </summary>
-    public class FacebookAndroid : Java.Lang.Object, IFacebook, IFacebookCallback
+    public class FacebookAndroid : Java.Lang.Object, IFacebook, IFacebookCallback, GraphRequest.ICallback
     {
         TaskCompletionSource<FacebookUserObject> _loginTcs;
 
@@ -37,11 +39,15 @@ namespace LorveNex.Droid.Plugins
         public void OnError(FacebookException error) => _loginTcs?.TrySetException(error);
 
         public void OnSuccess(Java.Lang.Object result)
+            => GraphRequest.NewGraphPathRequest(((LoginResult)result).AccessToken, "me?fields=id,email,first_name,last_name", this).ExecuteAsync();
+
+        public void OnCompleted(GraphResponse response)
         {
-            var accessToken = ((LoginResult)result).AccessToken;
-            // The login result carries no profile picture: the user object gets an empty one, which
-            // the sign-in request reads.
-            _loginTcs?.TrySetResult(new FacebookUserObject { id = accessToken.UserId, Picture = new FacebookPicture { Data = new FacebookPicData() } });
+            var user = JsonConvert.DeserializeObject<FacebookUserObject>(response.RawResponse);
+            // The profile asked for holds no picture: the user object gets an empty one, which the
+            // sign-in request reads.
+            user.Picture = new FacebookPicture { Data = new FacebookPicData() };
+            _loginTcs?.TrySetResult(user);
         }
     }
 }
