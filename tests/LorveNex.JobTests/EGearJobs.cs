@@ -51,16 +51,16 @@ namespace LorveNex.JobTests
             await Do("tap SaveCommand", "tap AddLineCommand");
             var line = Current<AddLineViewModel>();
             line.SelectedLineCategory = line.LineCategories.Single(c => c.Name == "Braided Line");
-            line.SelectedLineBrand = line.LineBrands.Single(b => b.Name == "Northfork Tackle");
-            line.SelectedLine = line.Lines.Single(l => l.Name == "Braid 10lb");
-            await Do("tap SaveCommand");
+            // A line the catalogue lacks: its brand and model typed.
+            await Do("tap UserDefinedLineBrandSelectedCommand", "answer Riverline", "tap UserDefinedLineSelectedCommand", "answer Superbraid 20", "tap SaveCommand");
+            Assert.Equal("Riverline Superbraid 20", Current<AddRodComboViewModel>().LineName);
 
             await Do("tap SaveCommand");
 
             var rig = Assert.Single(Mvx.IoCProvider.Resolve<UserRigDataService>().GetUserRigs().Payload);
             Assert.Equal("Weekend Combo", rig.Name);
             Assert.Equal("Spinning Reel 2500", rig.UserReel.GearFamily.Name);
-            Assert.Equal(("Casting Rod 7ft Medium Heavy", "Braid 10lb"), (rig.UserRod.Rod.Name, rig.UserLine.Line.Name));
+            Assert.Equal(("Casting Rod 7ft Medium Heavy", "Riverline", "Superbraid 20"), (rig.UserRod.Rod.Name, rig.UserLine.CustomBrand, rig.UserLine.CustomLine));
             var myGear = Current<UserGearViewModel>();
             Assert.Equal("Weekend Combo", myGear.UserRodComboCategoryItems.SelectMany(c => c.Items).Single().Name);
         }
