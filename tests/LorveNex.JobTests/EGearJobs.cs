@@ -176,11 +176,11 @@ namespace LorveNex.JobTests
             var browse = Current<PelraRio.Common.ViewModels.Gear.Browse.BrowseGearViewModel>();
             Assert.Equal(new[] { "13 Fishing", "Alrevia", "FenreNia", "Lightning Kayaks", "Northfork Tackle", "Riverbend Paddle Co.", "Vibe" }, browse.AllManufacturers.Select(b => b.Name));
 
-            await Do("screen", $"tap ManufacturerSelectedCommand #{Row("Northfork Tackle")}");
+            await Do("screen", $"tap ManufacturerSelectedCommand #{Row("13 Fishing")}");
 
             var brand = Current<PelraRio.Common.ViewModels.Gear.Browse.BrandDetailsViewModel>();
-            Assert.Equal("Northfork Tackle", brand.Title);
-            Assert.Contains("Shad Crank 2.5", brand.ProductItemGroupViewModels.SelectMany(g => g.Items).Select(p => p.Name));
+            Assert.Equal(("13 Fishing", 0x21), (brand.Title, brand.BrandColor.R)); // its colour as the backend gives it
+            Assert.Contains("Swimbait 4in", brand.ProductItemGroupViewModels.SelectMany(g => g.Items).Select(p => p.Name));
         }
 
         [Fact]
