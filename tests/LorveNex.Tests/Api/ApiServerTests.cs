@@ -144,7 +144,7 @@ namespace LorveNex.Tests.Api
             Assert.Equal(new[] { "Lake Marrow", "Cedar River" }, waters.Select(w => w.Name));
             Assert.Equal((35.05m, -85.31m), (waters[0].Location.Latitude, waters[0].Location.Longitude));
             Assert.Equal(new[] { "Catfish" }, (await Api.GetNewOrUpdatedSpecies(new DateTimeOffset(2024, 3, 1, 0, 0, 0, TimeSpan.Zero))).Payload.Select(s => s.Name));
-            Assert.Equal(23, (await Api.GetNewOrUpdatedGearFamilies(new DateTimeOffset(2024, 1, 1, 0, 0, 0, TimeSpan.Zero))).Payload.Length);
+            Assert.Equal(25, (await Api.GetNewOrUpdatedGearFamilies(new DateTimeOffset(2024, 1, 1, 0, 0, 0, TimeSpan.Zero))).Payload.Length);
             Assert.Empty((await Api.GetNewOrUpdatedGearFamilies(new DateTimeOffset(2024, 2, 1, 0, 0, 0, TimeSpan.Zero))).Payload);
         }
 
