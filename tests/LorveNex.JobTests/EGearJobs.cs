@@ -51,16 +51,16 @@ namespace LorveNex.JobTests
             await Do("tap SaveCommand", "tap AddLineCommand");
             var line = Current<AddLineViewModel>();
             line.SelectedLineCategory = line.LineCategories.Single(c => c.Name == "Braided Line");
-            line.SelectedLineBrand = line.LineBrands.Single(b => b.Name == "Northfork Tackle");
-            line.SelectedLine = line.Lines.Single(l => l.Name == "Braid 10lb");
-            await Do("tap SaveCommand");
+            // A line the catalogue lacks: its brand and model typed.
+            await Do("tap UserDefinedLineBrandSelectedCommand", "answer Riverline", "tap UserDefinedLineSelectedCommand", "answer Superbraid 20", "tap SaveCommand");
+            Assert.Equal("Riverline Superbraid 20", Current<AddRodComboViewModel>().LineName);
 
             await Do("tap SaveCommand");
 
             var rig = Assert.Single(Mvx.IoCProvider.Resolve<UserRigDataService>().GetUserRigs().Payload);
             Assert.Equal("Weekend Combo", rig.Name);
             Assert.Equal("Spinning Reel 2500", rig.UserReel.GearFamily.Name);
-            Assert.Equal(("Casting Rod 7ft Medium Heavy", "Braid 10lb"), (rig.UserRod.Rod.Name, rig.UserLine.Line.Name));
+            Assert.Equal(("Casting Rod 7ft Medium Heavy", "Riverline", "Superbraid 20"), (rig.UserRod.Rod.Name, rig.UserLine.CustomBrand, rig.UserLine.CustomLine));
             var myGear = Current<UserGearViewModel>();
             Assert.Equal("Weekend Combo", myGear.UserRodComboCategoryItems.SelectMany(c => c.Items).Single().Name);
         }
@@ -177,11 +177,11 @@ namespace LorveNex.JobTests
             var browse = Current<PelraRio.Common.ViewModels.Gear.Browse.BrowseGearViewModel>();
             Assert.Equal(new[] { "13 Fishing", "Alrevia", "FenreNia", "Lightning Kayaks", "Northfork Tackle", "Riverbend Paddle Co.", "Vibe" }, browse.AllManufacturers.Select(b => b.Name));
 
-            await Do("screen", $"tap ManufacturerSelectedCommand #{Row("Northfork Tackle")}");
+            await Do("screen", $"tap ManufacturerSelectedCommand #{Row("13 Fishing")}");
 
             var brand = Current<PelraRio.Common.ViewModels.Gear.Browse.BrandDetailsViewModel>();
-            Assert.Equal("Northfork Tackle", brand.Title);
-            Assert.Contains("Shad Crank 2.5", brand.ProductItemGroupViewModels.SelectMany(g => g.Items).Select(p => p.Name));
+            Assert.Equal(("13 Fishing", 0x21), (brand.Title, brand.BrandColor.R)); // its colour as the backend gives it
+            Assert.Contains("Swimbait 4in", brand.ProductItemGroupViewModels.SelectMany(g => g.Items).Select(p => p.Name));
         }
 
         [Fact]

@@ -6,6 +6,7 @@ using JalvoTro.Shared.Enums;
 using JalvoTro.Web.Api.Models;
 using ApiServer;
 using MvvmCross;
+using Newtonsoft.Json.Linq;
 using PelraRio;
 using PelraRio.LocalStorage;
 using PelraRio.Common.Services.Api;
@@ -51,6 +52,8 @@ namespace LorveNex.JobTests
             await Do("location 35.052 -85.308");
             await EndTrip();
             Assert.NotNull(await Eventually(() => TripData.GetTrips(100, 0).Payload.FirstOrDefault(t => t.Name == "From the tablet")));
+            // The trip, uploaded at its start, reaches the server again with its end.
+            Assert.NotNull(await Eventually(() => ServerTrip("Ended here") is JObject t && (DateTimeOffset?)t["TripEnd"] != null ? t : null));
         }
 
         [Fact]
