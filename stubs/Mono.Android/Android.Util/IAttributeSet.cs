@@ -1,5 +1,5 @@
 // Stand-in for Android.Util.IAttributeSet (Mono.Android): the XML attributes a layout hands to a view's
-// constructor. No layout XML is inflated here, so callers only pass it along.
+// constructor (the inflater gives each view those of its element).
 using Android.Runtime;
 
 namespace Android.Util
@@ -7,5 +7,7 @@ namespace Android.Util
     [Register ("android/util/AttributeSet", "", "Android.Util.IAttributeSetInvoker")]
     public interface IAttributeSet : IJavaObject
     {
+        /// <summary>The resource id the attribute names (e.g. "@layout/row"), else the default.</summary>
+        int GetAttributeResourceValue (string namespaceURI, string attribute, int defaultValue);
     }
 }

@@ -3,8 +3,8 @@
 // layout's name is the one the app's Resource.Layout gives the id) and makes a view of each element's class
 // (a framework name such as TextView, or a full class name, matched without regard to case), with the id its
 // android:id names in the app's Resource.Id and its parent's kind of layout parameters (width and height), children
-// added in order. Nothing is drawn and no other
-// attribute is read. Android's two-line list item has its two text views; a layout the app ships no file for gives
+// added in order; the view's constructor gets the element's attributes. Nothing is drawn and no other
+// attribute is read here. Android's two-line list item has its two text views; a layout the app ships no file for gives
 // an empty FrameLayout carrying the layout's id.
 using System;
 using System.Collections.Generic;
@@ -75,7 +75,7 @@ namespace Android.Views
         {
             var type = TypeOf (element.Name.LocalName);
             var view = (View) (type.GetConstructor (new[] { typeof (Context), typeof (IAttributeSet) }) != null
-                ? Activator.CreateInstance (type, Context, null)
+                ? Activator.CreateInstance (type, Context, new ElementAttributes (element))
                 : Activator.CreateInstance (type, Context));
             var id = (string) element.Attribute (AndroidNs + "id");
             if (id != null && id.Contains ("/")) {
@@ -128,6 +128,26 @@ namespace Android.Views
             } catch (ReflectionTypeLoadException e) {
                 return e.Types.Where (t => t != null);
             }
+        }
+    }
+
+    /// <summary>A layout element's attributes; a reference ("@layout/name") is the id the app's Resource gives that name.</summary>
+    sealed class ElementAttributes : Java.Lang.Object, IAttributeSet
+    {
+        readonly XElement element;
+
+        internal ElementAttributes (XElement element)
+        {
+            this.element = element;
+        }
+
+        public int GetAttributeResourceValue (string namespaceURI, string attribute, int defaultValue)
+        {
+            var value = (string) element.Attribute (XName.Get (attribute, namespaceURI ?? string.Empty));
+            var slash = value?.StartsWith ("@") == true ? value.IndexOf ('/') : -1;
+            var field = slash < 2 ? null : LayoutInflater.AppResource (char.ToUpperInvariant (value[1]) + value.Substring (2, slash - 2))
+                ?.GetField (value.Substring (slash + 1), BindingFlags.Public | BindingFlags.Static);
+            return field == null ? defaultValue : (int) field.GetValue (null);
         }
     }
 

@@ -106,14 +106,16 @@ namespace MvvmCross.Binding.BindingContext
 
         /// <summary>
         /// The target's property gets the value at the source path (through the converter given as an object), when the
-        /// value fits it; a default (unnamed) target property, a converter given by name and a source-only mode hand nothing.
+        /// value fits it; an unnamed target property is a text view's Text (a button's is its click, which is not handed);
+        /// a converter given by name and a source-only mode hand nothing.
         /// </summary>
         private static void Hand(MvxBindingDescription binding, object source)
         {
-            if (binding.Target == null || string.IsNullOrEmpty(binding.TargetName) || string.IsNullOrEmpty(binding.SourcePath)
+            var targetName = binding.TargetName ?? (binding.Target is global::Android.Widget.TextView && !(binding.Target is global::Android.Widget.Button) ? "Text" : null);
+            if (binding.Target == null || string.IsNullOrEmpty(targetName) || string.IsNullOrEmpty(binding.SourcePath)
                 || binding.Mode == MvxBindingMode.OneWayToSource || binding.Converter is string)
                 return;
-            var property = PropertyOf(binding.Target, binding.TargetName);
+            var property = PropertyOf(binding.Target, targetName);
             if (property?.SetMethod == null || !property.SetMethod.IsPublic)
                 return;
             var value = source;

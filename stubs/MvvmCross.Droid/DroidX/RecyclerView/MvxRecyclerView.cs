@@ -1,7 +1,8 @@
 // Stand-in for MvvmCross.DroidX.RecyclerView: MvxRecyclerView, MvxRecyclerAdapter, MvxRecyclerViewHolder and the item
-// template selector. Plain: the adapter keeps its items (and follows the collection's changes as Android would be
-// told of them); holders are made and bound only when the Android host asks for them (a tap on a row runs the item-click command),
-// and nothing is drawn.
+// template selector. Plain: the recycler takes its item template from its layout (MvxItemTemplate); the adapter keeps its
+// items (and follows the collection's changes as Android would be told of them); holders are made and bound only when the
+// Android host asks for them (a tap on a bound row runs the adapter's item-click command, whoever made its holder), and
+// nothing is drawn.
 using System;
 using System.Collections;
 using System.Collections.Specialized;
@@ -22,6 +23,7 @@ namespace MvvmCross.DroidX.RecyclerView
         public MvxRecyclerView(Context context, IAttributeSet attrs)
             : this(context, attrs, 0, new MvxRecyclerAdapter())
         {
+            ItemTemplateId = attrs?.GetAttributeResourceValue("http://schemas.android.com/apk/res-auto", "MvxItemTemplate", 0) ?? 0;
         }
 
         public MvxRecyclerView(Context context, IAttributeSet attrs, int defStyle, IMvxRecyclerAdapter adapter)
@@ -149,20 +151,22 @@ namespace MvvmCross.DroidX.RecyclerView
         public override AndroidX.RecyclerView.Widget.RecyclerView.ViewHolder OnCreateViewHolder(ViewGroup parent, int viewType)
         {
             var itemBindingContext = new MvxAndroidBindingContext(parent?.Context, BindingContext.LayoutInflaterHolder);
-            return new MvxRecyclerViewHolder(InflateViewForHolder(parent, viewType, itemBindingContext), itemBindingContext)
-            {
-                Click = ItemClick,
-                LongClick = ItemLongClick,
-            };
+            return new MvxRecyclerViewHolder(InflateViewForHolder(parent, viewType, itemBindingContext), itemBindingContext);
         }
 
         protected virtual View InflateViewForHolder(ViewGroup parent, int viewType, IMvxAndroidBindingContext bindingContext)
             => bindingContext.BindingInflate(ItemTemplateSelector?.GetItemLayoutId(viewType) ?? viewType, parent, false);
 
+        /// <summary>The row gets its item, and its taps go to the item-click commands.</summary>
         public override void OnBindViewHolder(AndroidX.RecyclerView.Widget.RecyclerView.ViewHolder holder, int position)
         {
             if (holder is IMvxBindingContextOwner owner)
                 owner.BindingContext.DataContext = GetItem(position);
+            if (holder is MvxRecyclerViewHolder row)
+            {
+                row.Click = ItemClick;
+                row.LongClick = ItemLongClick;
+            }
         }
 
         public override void OnViewRecycled(AndroidX.RecyclerView.Widget.RecyclerView.ViewHolder holder)
@@ -216,15 +220,15 @@ namespace MvvmCross.DroidX.RecyclerView.ItemTemplates
         int GetItemLayoutId(int fromViewType);
     }
 
-    /// <summary>One layout for every item.</summary>
+    /// <summary>One layout for every item: its id is the item's view type (an adapter's own view type is a layout id too).</summary>
     public class MvxDefaultTemplateSelector : IMvxTemplateSelector
     {
         public MvxDefaultTemplateSelector(int itemTemplateId) => ItemTemplateId = itemTemplateId;
 
         public int ItemTemplateId { get; set; }
 
-        public int GetItemViewType(object forItemObject) => 0;
+        public int GetItemViewType(object forItemObject) => ItemTemplateId;
 
-        public int GetItemLayoutId(int fromViewType) => ItemTemplateId;
+        public int GetItemLayoutId(int fromViewType) => fromViewType;
     }
 }
