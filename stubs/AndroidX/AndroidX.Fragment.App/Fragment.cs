@@ -24,12 +24,12 @@ namespace AndroidX.Fragment.App
         {
         }
 
-        public FragmentActivity Activity => FragmentManager?.Host;
+        public FragmentActivity Activity => Host;
 
         public Context Context => Activity;
 
-        /// <summary>The host of the fragment: its activity.</summary>
-        public FragmentActivity Host => Activity;
+        /// <summary>The host of the fragment: its activity, from when it is added until it is removed (with its activity, at the latest).</summary>
+        public FragmentActivity Host { get; internal set; }
 
         public virtual View View { get; internal set; }
 

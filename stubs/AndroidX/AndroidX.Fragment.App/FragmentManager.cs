@@ -2,12 +2,14 @@
 // bookkeeping as the code relies on it: a manager keeps the fragments added to it (with their container
 // id and tag) and counts the committed transactions that asked to go on the back stack. A fragment is
 // attached and created when added, and gets a view when its host activity (or parent fragment) has a view
-// for its container id; a fragment replaced or removed is taken down. As on Android, a transaction
-// committed while another one runs (from a fragment's lifecycle code) runs after it. Nothing is drawn and no
+// for its container id; a fragment replaced or removed is taken down, and keeps its host until then. As on
+// Android, where they run on the main thread, transactions run one at a time: one committed while another
+// runs (from a fragment's lifecycle code, or on another thread) runs after it. Nothing is drawn and no
 // animation runs.
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Runtime.ExceptionServices;
 using Android.Runtime;
 using Android.Views;
 
@@ -38,24 +40,39 @@ namespace AndroidX.Fragment.App
 
         public virtual FragmentTransaction BeginTransaction () => new FragmentTransaction (this);
 
-        [ThreadStatic] static Queue<Action> pending;
+        /// <summary>The transactions waiting for the main thread; running, while one runs.</summary>
+        static readonly Queue<Action> pending = new Queue<Action> ();
+        static bool running;
 
+        /// <summary>Runs the transaction, or queues it while another runs; the thread that runs one runs those queued meanwhile
+        /// (what the first of them throws, it throws after them).</summary>
         internal void Commit (FragmentTransaction transaction)
         {
-            if (transaction.AddedToBackStack)
-                backStackEntryCount++;
-            if (pending != null) {
+            lock (pending) {
+                if (transaction.AddedToBackStack)
+                    backStackEntryCount++;
                 pending.Enqueue (transaction.Apply);
-                return;
+                if (running)
+                    return;
+                running = true;
             }
-            pending = new Queue<Action> ();
-            try {
-                transaction.Apply ();
-                while (pending.Count > 0)
-                    pending.Dequeue () ();
-            } finally {
-                pending = null;
+            ExceptionDispatchInfo failed = null;
+            while (true) {
+                Action next;
+                lock (pending) {
+                    if (pending.Count == 0) {
+                        running = false;
+                        break;
+                    }
+                    next = pending.Dequeue ();
+                }
+                try {
+                    next ();
+                } catch (Exception e) {
+                    failed = failed ?? ExceptionDispatchInfo.Capture (e);
+                }
             }
+            failed?.Throw ();
         }
 
         internal void AddFragment (Fragment fragment, int containerViewId, string tag)
@@ -65,6 +82,7 @@ namespace AndroidX.Fragment.App
             fragment.IsRemoving = false;
             fragments.Add (fragment);
             fragment.FragmentManager = this;
+            fragment.Host = Host;
             fragment.OnAttach (Host);
             fragment.OnCreate (null);
             var container = containerViewId == 0 ? null : (ParentFragment?.View?.FindViewById (containerViewId) ?? Host?.ContentView?.FindViewById (containerViewId)) as ViewGroup;
@@ -98,6 +116,7 @@ namespace AndroidX.Fragment.App
             fragment.OnDestroy ();
             fragment.OnDetach ();
             fragment.FragmentManager = null;
+            fragment.Host = null;
         }
 
         internal IEnumerable<Fragment> InContainer (int containerViewId) => fragments.Where (f => f.Id == containerViewId).ToList ();

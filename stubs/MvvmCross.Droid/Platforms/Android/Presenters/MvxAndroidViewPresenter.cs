@@ -7,8 +7,10 @@
 // when covered, OnDestroy when finished; a fragment is added to its host's fragment manager, which creates it and its
 // view, and removed from it when closed), gives an activity the fragment containers its fragments name that its own
 // content lacks, raises the activity's resume, and runs the view model's view lifecycle (created, appearing/appeared,
-// disappearing/disappeared, destroy) as views are shown, covered, uncovered and closed. An exception a view's
-// lifecycle code throws is raised as ViewFailed (the view stays shown); nothing is drawn.
+// disappearing/disappeared, destroy) as views are shown, covered, uncovered and closed. As on Android's main thread,
+// requests, finished activities and the back button are handled one at a time, in the order they come; the async part of a
+// view model's lifecycle call is followed until it ends (IsWorking). An exception a view's lifecycle code throws is raised
+// as ViewFailed (the view stays shown); nothing is drawn.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -72,6 +74,9 @@ namespace MvvmCross.Platforms.Android.Presenters
     public class MvxAndroidViewPresenter : IMvxViewPresenter
     {
         private readonly object _lock = new object();
+        private readonly object _mainThread = new object();
+        private int _calls;
+        private readonly List<(int Call, MvxShownView Shown)> _working = new List<(int, MvxShownView)>();
         private readonly List<MvxShownView> _shown = new List<MvxShownView>();
         private Dictionary<Type, List<Type>> _viewsByViewModel;
         private readonly Dictionary<Type, IList<MvxAndroidPresentationAttribute>> _attributes = new Dictionary<Type, IList<MvxAndroidPresentationAttribute>>();
@@ -106,6 +111,22 @@ namespace MvvmCross.Platforms.Android.Presenters
         /// <summary>A view's lifecycle code threw (the sender is the view); without a listener it is written to the trace.</summary>
         public event EventHandler<Exception> ViewFailed;
 
+        /// <summary>How many times a view model's view lifecycle has been called (as a change of the stack calls it) so far.</summary>
+        public int LifecycleCalls
+        {
+            get { lock (_lock) return _calls; }
+        }
+
+        /// <summary>
+        /// True while the async part of a lifecycle call made after the given one (an async void ViewAppeared that asks the
+        /// server what to show, say) still runs and its view is on screen: what it brings is on its way.
+        /// </summary>
+        public bool IsWorking(int afterCall)
+        {
+            lock (_lock)
+                return _working.Any(w => w.Call > afterCall && w.Shown.IsVisible);
+        }
+
         /// <summary>A fragment request waiting for its host activity to resume.</summary>
         protected MvxViewModelRequest PendingRequest { get; set; }
 
@@ -118,6 +139,7 @@ namespace MvvmCross.Platforms.Android.Presenters
 
         public virtual Task<bool> Show(MvxViewModelRequest request)
         {
+            using var turn = MainThread();
             var attribute = (MvxAndroidPresentationAttribute)GetPresentationAttribute(request);
             switch (attribute)
             {
@@ -140,6 +162,7 @@ namespace MvvmCross.Platforms.Android.Presenters
         /// <summary>Closes the newest view of the view model; a view model that no view shows is not closed.</summary>
         public virtual Task<bool> Close(IMvxViewModel viewModel)
         {
+            using var turn = MainThread();
             MvxShownView shown;
             lock (_lock)
                 shown = _shown.LastOrDefault(s => ReferenceEquals(s.ViewModel, viewModel));
@@ -349,6 +372,7 @@ namespace MvvmCross.Platforms.Android.Presenters
         /// <summary>An activity finished: it leaves the stack with all it hosts, and the activity below resumes.</summary>
         internal void OnActivityFinished(Activity activity)
         {
+            using var turn = MainThread();
             Activity resumed = null;
             var removed = false;
             Change(() =>
@@ -399,16 +423,20 @@ namespace MvvmCross.Platforms.Android.Presenters
 
         /// <summary>A fragment went away by itself (a dialog dismissed): it leaves the stack.</summary>
         internal void OnFragmentGone(Fragment fragment)
-            => Change(() =>
+        {
+            using var turn = MainThread();
+            Change(() =>
             {
                 var shown = _shown.LastOrDefault(s => s.View == fragment);
                 if (shown != null)
                     RemoveWithChildren(shown);
             });
+        }
 
         /// <summary>The back button in the activity: its newest dialog, else its newest back-stacked fragment, leaves. False when there is none.</summary>
         internal bool PopBackStack(Activity activity)
         {
+            using var turn = MainThread();
             var popped = false;
             Change(() =>
             {
@@ -461,6 +489,63 @@ namespace MvvmCross.Platforms.Android.Presenters
             }
         }
 
+        /// <summary>
+        /// Android's main thread, held while a request, a finished activity or the back button is handled: they are handled one
+        /// at a time, in the order they come; one that the handling's own code makes (on its thread) is handled within it.
+        /// </summary>
+        private IDisposable MainThread() => new Turn(_mainThread);
+
+        private sealed class Turn : IDisposable
+        {
+            private readonly object _gate;
+
+            public Turn(object gate) => System.Threading.Monitor.Enter(_gate = gate);
+
+            public void Dispose() => System.Threading.Monitor.Exit(_gate);
+        }
+
+        /// <summary>Calls the view model's view lifecycle in a context that counts its async (async void) parts until they end.</summary>
+        private void Call(MvxShownView shown, Action<IMvxViewModel> call)
+        {
+            if (shown.ViewModel == null)
+                return;
+            var previous = System.Threading.SynchronizationContext.Current;
+            System.Threading.SynchronizationContext.SetSynchronizationContext(new LifecycleCall(this, shown));
+            try
+            {
+                call(shown.ViewModel);
+            }
+            finally
+            {
+                System.Threading.SynchronizationContext.SetSynchronizationContext(previous);
+            }
+        }
+
+        private sealed class LifecycleCall : System.Threading.SynchronizationContext
+        {
+            private readonly MvxAndroidViewPresenter _presenter;
+            private readonly (int Call, MvxShownView Shown) _call;
+
+            public LifecycleCall(MvxAndroidViewPresenter presenter, MvxShownView shown)
+            {
+                _presenter = presenter;
+                lock (presenter._lock)
+                    _call = (++presenter._calls, shown);
+            }
+
+            public override void OperationStarted()
+            {
+                lock (_presenter._lock)
+                    _presenter._working.Add(_call);
+            }
+
+            public override void OperationCompleted()
+            {
+                lock (_presenter._lock)
+                    _presenter._working.Remove(_call);
+            }
+        }
+
         /// <summary>Runs a step of a view's lifecycle; what it throws is raised as ViewFailed.</summary>
         private void Run(object view, Action step)
         {
@@ -503,8 +588,8 @@ namespace MvvmCross.Platforms.Android.Presenters
                 {
                     if (shown.View is Activity activity)
                         activity.PerformDestroy();
-                    else if (shown.View is Fragment fragment && fragment.FragmentManager != null)
-                        fragment.FragmentManager.BeginTransaction().Remove(fragment).Commit();
+                    else if (shown.View is Fragment fragment)
+                        ManagerOf(shown)?.BeginTransaction().Remove(fragment).Commit();
                 });
             foreach (var shown in created.Where(s => !s.IsActivity))
                 Run(shown.View, () =>
@@ -735,19 +820,21 @@ namespace MvvmCross.Platforms.Android.Presenters
             }
 
             foreach (var shown in Enumerable.Reverse(hidden))
-            {
-                shown.ViewModel?.ViewDisappearing();
-                shown.ViewModel?.ViewDisappeared();
-            }
+                Call(shown, viewModel =>
+                {
+                    viewModel.ViewDisappearing();
+                    viewModel.ViewDisappeared();
+                });
             foreach (var shown in Enumerable.Reverse(destroyed))
-                shown.ViewModel?.ViewDestroy(true);
+                Call(shown, viewModel => viewModel.ViewDestroy(true));
             foreach (var shown in created)
-                shown.ViewModel?.ViewCreated();
+                Call(shown, viewModel => viewModel.ViewCreated());
             foreach (var shown in appeared)
-            {
-                shown.ViewModel?.ViewAppearing();
-                shown.ViewModel?.ViewAppeared();
-            }
+                Call(shown, viewModel =>
+                {
+                    viewModel.ViewAppearing();
+                    viewModel.ViewAppeared();
+                });
             ResumeHosted(hidden, false, before);
             ResumeHosted(appeared.Except(created), true, before);
             ShownViewsChanged?.Invoke(this, EventArgs.Empty);
