@@ -14,15 +14,31 @@ using PelraRio.Common.AppStart;
 namespace LorveNex.Example
 {
     /// <summary>
-    /// Android's part for links: a link the user follows reaches DeepLinkingActivity as its intent's data; a push
+    /// Android's part for links: a link the user follows reaches DeepLinkingActivity as its intent's data where the activity's
+    /// intent filter takes it (else the browser opens it); a push
     /// message reaches the app's messaging service, and a tap on the notification it posts starts the activity its
     /// pending intent names (NotificationActivity) with that intent.
     /// </summary>
     public sealed partial class AppHost
     {
-        /// <summary>Follows a link as Android delivers it to the activity whose intent filter takes it.</summary>
-        public Task Link(string url)
-            => Open(new Intent(Intent.ActionView, Android.Net.Uri.Parse(url ?? throw new ArgumentException("say which link"))), typeof(DeepLinkingActivity));
+        /// <summary>
+        /// Follows a link as Android delivers it: to DeepLinkingActivity where its intent filter takes the link's scheme and host
+        /// (a host "*.name" takes the subdomains of name), else to the browser, outside the app.
+        /// </summary>
+        public async Task<string> Link(string url)
+        {
+            var link = new System.Uri(url ?? throw new ArgumentException("say which link"));
+            if (!typeof(DeepLinkingActivity).GetCustomAttributes<IntentFilterAttribute>().Any(filter => Takes(filter, link)))
+                return $"the browser opens {url}: no activity of the app takes it\n";
+            await Open(new Intent(Intent.ActionView, Android.Net.Uri.Parse(url)), typeof(DeepLinkingActivity));
+            return string.Empty;
+        }
+
+        static bool Takes(IntentFilterAttribute filter, System.Uri link)
+            => filter.DataSchemes?.Contains(link.Scheme) == true
+               && (filter.DataHosts == null || filter.DataHosts.Any(host => host.StartsWith("*.")
+                   ? link.Host.EndsWith(host.Substring(1), StringComparison.OrdinalIgnoreCase)
+                   : string.Equals(host, link.Host, StringComparison.OrdinalIgnoreCase)));
 
         /// <summary>A push message (its deep link, then "title | message") reaches the messaging service.</summary>
         public async Task<string> Push(string url, string text)

@@ -16,8 +16,6 @@ namespace LorveNex.Example
     /// <summary>The head's views as their own code builds them: what their lifecycle throws, the rows of their lists, a tap on a row.</summary>
     public sealed partial class AppHost
     {
-        const int RowsShown = 20;
-
         /// <summary>An exception of a view's lifecycle code is shown, as a crash would be.</summary>
         void WatchViews()
             => Presenter.ViewFailed += (view, e) =>
@@ -50,7 +48,7 @@ namespace LorveNex.Example
                 if (rows.Count == 0)
                     continue;
                 text.AppendLine($"{indent}list {IdName(list.Id)} ({rows.Count})");
-                foreach (var row in rows.Take(RowsShown))
+                foreach (var row in rows)
                 {
                     _items.Add(row);
                     text.AppendLine($"{indent}  [{_items.Count}] {row}");

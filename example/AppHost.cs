@@ -46,6 +46,8 @@ namespace LorveNex.Example
         readonly HashSet<object> _watched = new HashSet<object>(ReferenceEqualityComparer.Instance);
         int _changes;
         int _screenChanges;
+        int _requests;
+        int _callsBefore;
         volatile bool _itemsStale;
 
         AppHost(string dataFolder) => DataFolder = dataFolder;
@@ -111,6 +113,7 @@ namespace LorveNex.Example
             host.Application = new MainApplication(IntPtr.Zero, JniHandleOwnership.DoNotTransfer);
             host.Application.OnCreate();
             host.WatchViews();
+            host.WatchRequests();
             // Numbers shown for items hold until the screen changes; then they count on the new screen.
             host.Presenter.ShownViewsChanged += (s, e) => { Interlocked.Increment(ref host._changes); Interlocked.Increment(ref host._screenChanges); host._itemsStale = true; host.Watch(); };
             host.Watch();
@@ -131,6 +134,7 @@ namespace LorveNex.Example
             var parts = line.Split((char[])null, 3, StringSplitOptions.RemoveEmptyEntries);
             string Arg(int i) => parts.Length > i ? parts[i].Trim() : null;
             var output = new StringBuilder();
+            _callsBefore = Presenter.LifecycleCalls;
             try
             {
                 switch (words[0].ToLowerInvariant())
@@ -143,7 +147,7 @@ namespace LorveNex.Example
                     case "back": await Back(); break;
                     case "signin": await SignIn(line.Substring(words[0].Length).Trim()); break;
                     case "location": await Location(Number(words.ElementAtOrDefault(1)), Number(words.ElementAtOrDefault(2)), words.Length > 3 ? Number(words[3]) : 5); break;
-                    case "link": await Link(Arg(1)); break;
+                    case "link": output.Append(await Link(Arg(1))); break;
                     case "push": output.Append(await Push(Arg(1), Arg(2))); break;
                     case "notification": await TapNotification(); break;
                     case "button": await Button(words.ElementAtOrDefault(1), words.ElementAtOrDefault(2), words.Length > 3 ? string.Join(" ", words.Skip(3)) : null); break;
@@ -224,7 +228,7 @@ namespace LorveNex.Example
                 return indent + Brief(target, 0) + "\n";
             if (target is IEnumerable items)
             {
-                foreach (var item in items.Cast<object>().Take(ItemsShown * 4))
+                foreach (var item in items.Cast<object>())
                 {
                     _items.Add(item);
                     text.AppendLine($"{indent}[{_items.Count}] {Brief(item, 4)}");
@@ -616,7 +620,24 @@ namespace LorveNex.Example
             return text.Append(current == null ? string.Empty : $"now: {current}\n").ToString();
         }
 
-        /// <summary>Waits for the work to finish, or for the screen to change and stay quiet (the work then waits on the new screen).</summary>
+        /// <summary>
+        /// The app's requests to its server count as work on its way (as a UI test's idling resource counts them): the screens
+        /// their answers bring come before a command returns.
+        /// </summary>
+        void WatchRequests()
+            => ActivitySource.AddActivityListener(new ActivityListener
+            {
+                ShouldListenTo = source => source.Name == "System.Net.Http",
+                Sample = (ref ActivityCreationOptions<ActivityContext> options) => ActivitySamplingResult.PropagationData,
+                ActivityStarted = request => Interlocked.Increment(ref _requests),
+                ActivityStopped = request => { Interlocked.Decrement(ref _requests); Interlocked.Increment(ref _changes); },
+            });
+
+        /// <summary>
+        /// Waits until what the command brings has landed: no request of the app on its way, no view's lifecycle work since the
+        /// command on its way to a screen (unless a dialog waits for the user), the screen quiet; and then for the work to finish or
+        /// for a dialog or screen to have opened (the work then waits on it; work given without counts of them: for any change).
+        /// </summary>
         async Task Settle(Task work, int? dialogs = null, int? screens = null)
         {
             var start = _changes;
@@ -630,9 +651,11 @@ namespace LorveNex.Example
                     seen = _changes;
                     quietSince = DateTime.UtcNow;
                 }
-                var quiet = DateTime.UtcNow - quietSince >= Quiet;
+                var quiet = DateTime.UtcNow - quietSince >= Quiet && Volatile.Read(ref _requests) == 0
+                            && (_dialogs.Count > 0 || !Presenter.IsWorking(_callsBefore));
                 // A dialog or screen the work opened even before this wait began counts too (a dialog waits for an answer, so the work does).
-                if (quiet && (work == null || work.IsCompleted || seen != start || _dialogs.Count > dialogs || _screenChanges > screens))
+                var opened = screens == null ? seen != start : _dialogs.Count > dialogs || _screenChanges > screens;
+                if (quiet && (work == null || work.IsCompleted || opened))
                     break;
                 await Task.Delay(50);
             }
