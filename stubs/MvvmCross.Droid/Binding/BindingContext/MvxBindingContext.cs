@@ -1,9 +1,11 @@
 // Stand-in for MvvmCross (binding context): the data context a view binds to, the bindings made on it and the
 // bindings waiting for a data context (DelayBind). Plain: Android is not here to render to, so a binding is kept
-// as a description of what is bound, and the target is handed the source's value once (when the binding is made
-// with a data context, or when the data context is set), as a binding does first; later changes are not followed.
+// as a description of what is bound, and the target is handed the source's value when the binding is made with a data
+// context, when the data context is set, and when the data context tells of a change of the property its path starts
+// with (the data context is followed without being kept alive by it; a binding that fails is written to the trace).
 using System;
 using System.Collections.Generic;
+using System.ComponentModel;
 using System.Globalization;
 using System.Linq;
 using System.Reflection;
@@ -65,12 +67,13 @@ namespace MvvmCross.Binding.BindingContext
         private readonly List<MvxBindingDescription> _bindings = new List<MvxBindingDescription>();
         private readonly List<Action> _delayed = new List<Action>();
         private object _dataContext;
+        private Follower _follower;
 
         public MvxBindingContext()
         {
         }
 
-        public MvxBindingContext(object dataContext) => _dataContext = dataContext;
+        public MvxBindingContext(object dataContext) => Follow(_dataContext = dataContext);
 
         public event EventHandler DataContextChanged;
 
@@ -80,9 +83,9 @@ namespace MvvmCross.Binding.BindingContext
             get => _dataContext;
             set
             {
-                _dataContext = value;
+                Follow(_dataContext = value);
                 if (value != null)
-                    foreach (var binding in _bindings.ToList())
+                    foreach (var binding in Snapshot())
                         Hand(binding, value);
                 if (value != null && _delayed.Count > 0)
                 {
@@ -99,7 +102,8 @@ namespace MvvmCross.Binding.BindingContext
 
         public void AddBinding(MvxBindingDescription binding)
         {
-            _bindings.Add(binding);
+            lock (_bindings)
+                _bindings.Add(binding);
             if (_dataContext != null)
                 Hand(binding, _dataContext);
         }
@@ -128,6 +132,60 @@ namespace MvvmCross.Binding.BindingContext
             property.SetValue(binding.Target, value);
         }
 
+        private List<MvxBindingDescription> Snapshot()
+        {
+            lock (_bindings)
+                return _bindings.ToList();
+        }
+
+        private void Follow(object source)
+        {
+            _follower?.Stop();
+            _follower = source is INotifyPropertyChanged notifying ? new Follower(this, notifying) : null;
+        }
+
+        /// <summary>The bindings whose path starts with the changed property (all, for a change of every property) get its value again.</summary>
+        private void SourceChanged(object source, string property)
+        {
+            if (!ReferenceEquals(source, _dataContext))
+                return;
+            foreach (var binding in Snapshot().Where(b => b.Mode != MvxBindingMode.OneTime && (string.IsNullOrEmpty(property) || b.SourcePath?.Split('.')[0] == property)))
+            {
+                try
+                {
+                    Hand(binding, source);
+                }
+                catch (Exception e)
+                {
+                    System.Diagnostics.Trace.WriteLine($"binding {binding}: {e.GetBaseException().Message}");
+                }
+            }
+        }
+
+        /// <summary>Listens to a data context's changes for a binding context, without keeping the binding context alive.</summary>
+        private sealed class Follower
+        {
+            private readonly WeakReference<MvxBindingContext> _context;
+            private readonly INotifyPropertyChanged _source;
+
+            public Follower(MvxBindingContext context, INotifyPropertyChanged source)
+            {
+                _context = new WeakReference<MvxBindingContext>(context);
+                _source = source;
+                source.PropertyChanged += OnChanged;
+            }
+
+            public void Stop() => _source.PropertyChanged -= OnChanged;
+
+            private void OnChanged(object sender, PropertyChangedEventArgs e)
+            {
+                if (_context.TryGetTarget(out var context))
+                    context.SourceChanged(_source, e.PropertyName);
+                else
+                    Stop();
+            }
+        }
+
         private static PropertyInfo PropertyOf(object target, string name)
             => target.GetType().GetProperties(BindingFlags.Public | BindingFlags.Instance).FirstOrDefault(p => p.Name == name && p.GetIndexParameters().Length == 0);
 
@@ -142,7 +200,8 @@ namespace MvvmCross.Binding.BindingContext
 
         public void ClearAllBindings()
         {
-            _bindings.Clear();
+            lock (_bindings)
+                _bindings.Clear();
             _delayed.Clear();
         }
     }
