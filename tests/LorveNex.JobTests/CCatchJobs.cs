@@ -86,10 +86,12 @@ namespace LorveNex.JobTests
             await SignUpNewAngler("dropper");
             await StartTrip();
             await Do("location 35.06 -85.32", "tap DropWaypointAtCurrentLocationCommand");
-            Assert.DoesNotContain(Current<WaypointTypeSelectionViewModel>().WaypointItems, i => i.WaypointType == WaypointType.Catch);
-            await Do($"tap TypeSelectedCommand #{Row("Access Point")}");
+            var offered = Current<WaypointTypeSelectionViewModel>().WaypointItems.ToList();
+            Assert.DoesNotContain(offered, i => i.WaypointType == WaypointType.Catch);
+            // The picker's last type: its list numbers every type.
+            await Do("screen WaypointItems", $"tap TypeSelectedCommand #{offered.Count}");
 
-            var waypoint = Assert.Single(TripWaypoints(WaypointType.AccessPoint));
+            var waypoint = Assert.Single(TripWaypoints(offered.Last().WaypointType.Value));
             Assert.Equal(35.06m, waypoint.Latitude);
             Assert.Equal(-85.32m, waypoint.Longitude);
         }

@@ -78,6 +78,12 @@ namespace LorveNex.JobTests
             await EndTrip();
             var details = Current<TripDetailsViewModel>();
             Assert.Contains("Honey Hole", (await Eventually(() => details.TripPhotoViewModels)).Select(p => p.Name));
+            // Its tile and the add-gear tile are shown, as the head's holders build them; a tap on the tile opens the waypoint.
+            await WaitFor(() => App.Screen().Contains("] Honey Hole") && App.Screen().Contains("] Add Gear"), "the tiles");
+            await Do($"tap #{Row("] Honey Hole")}");
+            var opened = Current<DefaultWaypointDetailsViewModel>();
+            Assert.Equal("Honey Hole", await Eventually(() => opened.WaypointType));
+            await Do("back");
         }
 
         [Fact]

@@ -69,12 +69,19 @@ namespace LorveNex.JobTests
         public async Task E2_MyGear()
         {
             await GearTab();
-            var shown = await Do("tap MyGearCommand");
+            await AddKayak();
+            await Do("tap AddGearCommand", "tap GearTypeSelectedCommand #5");
+            var kayak = Current<PelraRio.Common.ViewModels.Gear.Vessels.Kayaks.AddKayakViewModel>();
+            kayak.SelectedBrand = kayak.Manufacturers.Single(b => b.Name == "Riverbend Paddle Co.");
+            await Do("tap InputUserDefinedVesselCommand", "answer Old Faithful 12", "tap SaveCommand");
 
-            var myGear = Current<UserGearViewModel>();
-            Assert.True(myGear.ShouldShowGlobalEmptyState);
-            Assert.Contains("JumpSubtabInteraction: 0", shown);
-            Assert.Empty(myGear.UserTackleCategoryItems);
+            // Opened from the gear hub, My Gear shows its Kayaks tab (no tackle, no rod combo) with both kayaks, in rows the head's holders build.
+            await Do("back", "tap MyGearCommand");
+            var tabs = App.Visible.Select(v => v.View).OfType<LorveNex.Droid.Views.Fragments.Gear.UserGearFragment>().Single().View
+                .FindViewById<AndroidX.ViewPager.Widget.ViewPager>(LorveNex.Droid.Resource.Id.viewPager);
+            await WaitFor(() => tabs.CurrentItem == 2 && App.Screen().Contains("list rec_kayaks (2)"), "both kayaks on the Kayaks tab");
+            Assert.Contains("] Riverbend Paddle Co. | Trail 12 Kayak", App.Screen());
+            Assert.Contains("] Riverbend Paddle Co. | Old Faithful 12", App.Screen());
         }
 
         [Fact]
@@ -176,7 +183,9 @@ namespace LorveNex.JobTests
             var browse = Current<PelraRio.Common.ViewModels.Gear.Browse.BrowseGearViewModel>();
             Assert.Equal(new[] { "13 Fishing", "Alrevia", "FenreNia", "Lightning Kayaks", "Northfork Tackle", "Riverbend Paddle Co.", "Vibe" }, browse.AllManufacturers.Select(b => b.Name));
 
-            await Do("screen", $"tap ManufacturerSelectedCommand #{Row("Northfork Tackle")}");
+            // The brand list's rows, as the head's adapter builds them; a tap on one opens its brand.
+            await WaitFor(() => App.Screen().Contains("] Northfork Tackle"), "the brand rows");
+            await Do($"tap #{Row("] Northfork Tackle")}");
 
             var brand = Current<PelraRio.Common.ViewModels.Gear.Browse.BrandDetailsViewModel>();
             Assert.Equal("Northfork Tackle", brand.Title);
@@ -215,8 +224,9 @@ namespace LorveNex.JobTests
             var found = Assert.Single(Current<SearchGearViewModel>().SearchResults);
             Assert.Equal("Shad Crank 2.5", found.Name);
 
-            // Picking the result opens Add Lure with the product filled in.
-            await Do("screen", "tap SearchItemSelectedCommand #1");
+            // A tap on the result's row opens Add Lure with the product filled in.
+            await WaitFor(() => App.Screen().Contains("] Shad Crank 2.5"), "the result's row");
+            await Do($"tap #{Row("] Shad Crank 2.5")}");
             Assert.Equal("Shad Crank 2.5", Current<PelraRio.Common.ViewModels.Gear.Tackle.AddLureViewModel>().SelectedLure.Name);
         }
 

@@ -36,6 +36,10 @@ namespace LorveNex.JobTests
             Assert.EndsWith("℉", weather.CurrentWeatherViewModel.AirTemp);
             Assert.Matches(@"^\d{1,2}%$", weather.CurrentWeatherViewModel.Humidity); // a fraction below 1 in data.json
             Assert.NotEmpty(weather.Hourly);
+            // The screen's list has a row for each hour, built by the head's adapter: hour, temperature, wind.
+            var first = weather.Hourly[0];
+            await WaitFor(() => App.Screen().Contains($"list weatherHourlyListView ({weather.Hourly.Length})"), "the hourly rows");
+            Assert.Contains($"] {first.Hour} | {first.AirTemp} | {first.WindSpeed}", App.Screen());
         }
 
         [Fact]

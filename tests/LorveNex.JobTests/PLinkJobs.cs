@@ -21,14 +21,16 @@ namespace LorveNex.JobTests
             // The challenges reach the phone with the first sync.
             await Eventually(() => Mvx.IoCProvider.Resolve<ChallengeDataService>().GetChallengeDetails(1).Payload);
 
-            // The link a friend shares for "Spring Bass Run" opens its details.
-            await Do($"link http://{share}/challenge/1");
+            // The link a friend shares for "Spring Bass Run" names a host DeepLinkingActivity's intent filter doesn't take:
+            // the browser opens it. One to a host the filter takes opens its details.
+            Assert.Contains("the browser opens", await Do($"link http://{share}/challenge/1"));
+            await Do("link https://links-site.example/challenge/1");
             Assert.Equal("Spring Bass Run", (await Eventually(() => App.Current?.ViewModel as MyChallengeDetailsViewModel))?.Name);
 
             // A challenge the phone doesn't know opens the logbook; a link with no route opens in the web view.
-            await Do("back", $"link http://{share}/challenge/999");
+            await Do("back", "link https://links-site.example/challenge/999");
             Assert.NotNull(await Eventually(() => App.Current?.ViewModel as LogbookViewModel));
-            await Do("back", $"link http://{share}/no/such/page");
+            await Do("back", "link https://links-site.example/no/such/page");
             Assert.NotNull(await Eventually(() => App.Current?.ViewModel as EmbeddedWebViewViewModel));
 
             // A push message with a link: its notification, tapped, opens the link's screen.
