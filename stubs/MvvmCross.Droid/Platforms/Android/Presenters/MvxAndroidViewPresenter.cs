@@ -504,13 +504,17 @@ namespace MvvmCross.Platforms.Android.Presenters
             public void Dispose() => System.Threading.Monitor.Exit(_gate);
         }
 
-        /// <summary>Calls the view model's view lifecycle in a context that counts its async (async void) parts until they end.</summary>
-        private void Call(MvxShownView shown, Action<IMvxViewModel> call)
+        /// <summary>
+        /// Calls the view model's view lifecycle method; one that is async (async void) is followed until it ends, in a context that
+        /// its start takes (and leaves at once, so that what it starts in turn runs as before).
+        /// </summary>
+        private void Call(MvxShownView shown, string method, Action<IMvxViewModel> call)
         {
             if (shown.ViewModel == null)
                 return;
             var previous = System.Threading.SynchronizationContext.Current;
-            System.Threading.SynchronizationContext.SetSynchronizationContext(new LifecycleCall(this, shown));
+            if (shown.ViewModel.GetType().GetMethod(method, Type.EmptyTypes)?.GetCustomAttribute<System.Runtime.CompilerServices.AsyncStateMachineAttribute>() != null)
+                System.Threading.SynchronizationContext.SetSynchronizationContext(new LifecycleCall(this, shown, previous));
             try
             {
                 call(shown.ViewModel);
@@ -525,10 +529,12 @@ namespace MvvmCross.Platforms.Android.Presenters
         {
             private readonly MvxAndroidViewPresenter _presenter;
             private readonly (int Call, MvxShownView Shown) _call;
+            private readonly System.Threading.SynchronizationContext _previous;
 
-            public LifecycleCall(MvxAndroidViewPresenter presenter, MvxShownView shown)
+            public LifecycleCall(MvxAndroidViewPresenter presenter, MvxShownView shown, System.Threading.SynchronizationContext previous)
             {
                 _presenter = presenter;
+                _previous = previous;
                 lock (presenter._lock)
                     _call = (++presenter._calls, shown);
             }
@@ -537,6 +543,7 @@ namespace MvvmCross.Platforms.Android.Presenters
             {
                 lock (_presenter._lock)
                     _presenter._working.Add(_call);
+                SetSynchronizationContext(_previous);
             }
 
             public override void OperationCompleted()
@@ -820,21 +827,19 @@ namespace MvvmCross.Platforms.Android.Presenters
             }
 
             foreach (var shown in Enumerable.Reverse(hidden))
-                Call(shown, viewModel =>
-                {
-                    viewModel.ViewDisappearing();
-                    viewModel.ViewDisappeared();
-                });
+            {
+                shown.ViewModel?.ViewDisappearing();
+                shown.ViewModel?.ViewDisappeared();
+            }
             foreach (var shown in Enumerable.Reverse(destroyed))
-                Call(shown, viewModel => viewModel.ViewDestroy(true));
+                shown.ViewModel?.ViewDestroy(true);
             foreach (var shown in created)
-                Call(shown, viewModel => viewModel.ViewCreated());
+                Call(shown, nameof(IMvxViewModel.ViewCreated), viewModel => viewModel.ViewCreated());
             foreach (var shown in appeared)
-                Call(shown, viewModel =>
-                {
-                    viewModel.ViewAppearing();
-                    viewModel.ViewAppeared();
-                });
+            {
+                Call(shown, nameof(IMvxViewModel.ViewAppearing), viewModel => viewModel.ViewAppearing());
+                Call(shown, nameof(IMvxViewModel.ViewAppeared), viewModel => viewModel.ViewAppeared());
+            }
             ResumeHosted(hidden, false, before);
             ResumeHosted(appeared.Except(created), true, before);
             ShownViewsChanged?.Invoke(this, EventArgs.Empty);
