@@ -57,13 +57,14 @@ namespace LorveNex.JobTests
         }
 
         /// <summary>
-        /// The flow's first screen is on top; it moves on by itself, then the flow's Close leaves it for My Gear (while a
-        /// flow is open the app ignores the buttons' clicks and holds, and only its Close turns them on again).
+        /// The flow's first screen moves on by itself to the flow's next one (the save that brings it returns once it has), then
+        /// the flow's Close leaves it for My Gear (while a flow is open the app ignores the buttons' clicks and holds, and only
+        /// its Close turns them on again).
         /// </summary>
         async Task LeaveFlow(string first)
         {
-            Assert.Equal(first, App.Current.ViewModel.GetType().Name);
             await WaitFor(() => App.Current.ViewModel.GetType().Name != first, first + " moving on");
+            Assert.StartsWith(first.Replace("YouDidItViewModel", string.Empty), App.Current.ViewModel.GetType().Name);
             await Do($"tap {App.Current.ViewModel.GetType().Name}.CloseCommand");
             for (var i = 0; i < 4 && !(App.Current.ViewModel is UserGearViewModel); i++)
                 await Do("back");
