@@ -107,12 +107,14 @@ namespace LorveNex.JobTests
             await SignUpNewAngler("dropper");
             await StartTrip();
             await Do("location 35.06 -85.32", "tap DropWaypointAtCurrentLocationCommand");
+            var offered = Current<WaypointTypeSelectionViewModel>().WaypointItems.ToList();
             // Offered: what the trip's details list (no catch here, no trip markers).
-            Assert.DoesNotContain(Current<WaypointTypeSelectionViewModel>().WaypointItems, i => i.WaypointType is WaypointType.Catch
+            Assert.DoesNotContain(offered, i => i.WaypointType is WaypointType.Catch
                 or WaypointType.StartTrip or WaypointType.EndTrip or WaypointType.PauseTrip or WaypointType.ResumeTrip);
-            await Do($"tap TypeSelectedCommand #{Row("Access Point")}");
+            // The picker's last type: its list numbers every type.
+            await Do("screen WaypointItems", $"tap TypeSelectedCommand #{offered.Count}");
 
-            var waypoint = Assert.Single(TripWaypoints(WaypointType.AccessPoint));
+            var waypoint = Assert.Single(TripWaypoints(offered.Last().WaypointType.Value));
             Assert.Equal(35.06m, waypoint.Latitude);
             Assert.Equal(-85.32m, waypoint.Longitude);
         }
