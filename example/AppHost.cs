@@ -248,7 +248,7 @@ namespace LorveNex.Example
                     (property.DeclaringType == typeof(ViewModelBase) ? common : commands).Add($"{property.Name}{(CanExecute(command) ? string.Empty : " (disabled)")}");
                 else if (typeof(ICommand).IsAssignableFrom(property.PropertyType) || IsInteraction(property.PropertyType) || property.PropertyType.Namespace?.EndsWith(".Style") == true)
                     continue;
-                else if (value is IEnumerable list && !(value is string))
+                else if (value is IEnumerable list && !(value is string) && !(value is byte[]))
                 {
                     var all = list.Cast<object>().ToList();
                     text.AppendLine($"{indent}{property.Name} ({all.Count})");
@@ -301,6 +301,7 @@ namespace LorveNex.Example
                 case null: return "null";
                 case string s: return "\"" + (s.Length > 80 ? s.Substring(0, 77) + "..." : s).Replace("\n", "\\n") + "\"";
                 case IFormattable f when IsSimple(value.GetType()): return f.ToString(null, CultureInfo.InvariantCulture);
+                case byte[] bytes: return $"{bytes.Length} bytes";
                 case IEnumerable list: return $"[{list.Cast<object>().Count()} items]";
                 case MvxGeoLocation fix: return $"({fix.Coordinates?.Latitude.ToString(CultureInfo.InvariantCulture)}, {fix.Coordinates?.Longitude.ToString(CultureInfo.InvariantCulture)}) at {fix.Timestamp:u}";
             }
