@@ -96,7 +96,7 @@ namespace LorveNex.Example
             Directory.CreateDirectory(host.DataFolder);
             if (log != null)
             {
-                var writer = TextWriter.Synchronized(new StreamWriter(Path.Combine(host.DataFolder, "logcat.txt"), true) { AutoFlush = true });
+                var writer = TextWriter.Synchronized(new AppLog(Path.Combine(host.DataFolder, "logcat.txt"), () => Interlocked.Increment(ref host._changes)) { AutoFlush = true });
                 log(writer);
                 Trace.Listeners.Add(new TextWriterTraceListener(writer));
                 Trace.AutoFlush = true;
@@ -577,6 +577,26 @@ namespace LorveNex.Example
             }
             if (work?.IsFaulted == true)
                 Report(work.Exception);
+        }
+
+        /// <summary>The app's log (logcat.txt): a line the app writes counts as a change, so a command waits while the app works in the background.</summary>
+        sealed class AppLog : StreamWriter
+        {
+            readonly Action _written;
+
+            public AppLog(string path, Action written) : base(path, true) => _written = written;
+
+            public override void Write(string value)
+            {
+                base.Write(value);
+                _written();
+            }
+
+            public override void WriteLine(string value)
+            {
+                base.WriteLine(value);
+                _written();
+            }
         }
     }
 }

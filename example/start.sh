@@ -4,8 +4,13 @@
 # example then reads commands from standard input ("help" lists them). Run from anywhere.
 set -e
 root=$(cd "$(dirname "$0")/.." && pwd)
-dotnet build "$root/stubs/ApiServer/ApiServer.csproj" -nologo -v q >/dev/null
-dotnet build "$root/example/LorveNex.Example.csproj" -nologo -v q >/dev/null
+# Sessions started together build one at a time (they share the build's folders); a failed build shows its errors.
+exec 9>"${TMPDIR:-/tmp}/lorvenex-build.lock"
+flock 9
+for project in stubs/ApiServer/ApiServer.csproj example/LorveNex.Example.csproj; do
+  out=$(dotnet build "$root/$project" -nologo -v q -clp:ErrorsOnly 9>&-) || { echo "$out" >&2; exit 1; }
+done
+flock -u 9
 port=$(python3 -c 'import socket; s=socket.socket(); s.bind(("127.0.0.1", 0)); print(s.getsockname()[1])')
 log="${TMPDIR:-/tmp}/lorvenex-server-$port.log"
 dotnet run --no-build --project "$root/stubs/ApiServer" -- --urls "http://127.0.0.1:$port" --Logging:LogLevel:Default=Warning >"$log" 2>&1 &
