@@ -211,7 +211,14 @@ namespace MvvmCross.Platforms.Android.Presenters
             activity.SetContentView(containers);
             Run(activity, activity.PerformCreate);
             AddMissingContainers(activity, containers);
-            Change(() => _shown.Add(new MvxShownView(viewModel, activity, attribute, null, 0, true)));
+            Change(() =>
+            {
+                var below = TopActivity();
+                _shown.Add(new MvxShownView(viewModel, activity, attribute, null, 0, true));
+                // An activity marked NoHistory (its [Activity]) finishes once another is started over it, as on Android.
+                if (below?.ViewType.GetCustomAttribute<ActivityAttribute>()?.NoHistory == true)
+                    RemoveWithChildren(below);
+            });
             Resumed(activity);
             ActivityLifetimeListenerOnActivityChanged(this, new MvxActivityEventArgs(activity, MvxActivityState.OnCreate));
             ActivityLifetimeListenerOnActivityChanged(this, new MvxActivityEventArgs(activity, MvxActivityState.OnResume));
