@@ -99,6 +99,10 @@ namespace LorveNex.JobTests
             // Their tiles show the photos.
             await WaitFor(() => details.TripPhotoViewModels?.Count > 2, "the trip's photo tiles");
             Assert.Equal(photos, details.TripPhotoViewModels.Take(2).Select(t => t.ImagePath));
+            // A tile's tap opens its catch, the photo fitted to the phone's screen.
+            await WaitFor(() => App.Screen().Contains("] Rainbow Trout"), "the tiles");
+            Assert.DoesNotContain("view failed", await Do($"tap #{Row("] Rainbow Trout")}"));
+            Assert.NotNull(Current<CatchDetailsViewModel>().ImageData);
         }
 
         [Fact]

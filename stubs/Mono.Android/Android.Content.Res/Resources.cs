@@ -1,7 +1,7 @@
 // Stand-in for Android.Content.Res.Resources (Mono.Android): the app's compiled resources. No APK is
 // installed here, so no resource value is there to read: asking for one throws
 // Resources.NotFoundException, as Android does for an id it does not have; a drawable the app ships is a blank one. The display metrics are
-// those of no screen (density 1, size 0).
+// the stand-in phone's (see DisplayMetrics).
 using System;
 using Android.Runtime;
 using Android.Util;
@@ -17,7 +17,7 @@ namespace Android.Content.Res
 
         internal static Resources System { get; } = new Resources ();
 
-        public DisplayMetrics DisplayMetrics { get; } = new DisplayMetrics ();
+        public DisplayMetrics DisplayMetrics { get; } = DisplayMetrics.Phone (new DisplayMetrics ());
 
         public Configuration Configuration { get; } = new Configuration ();
 

@@ -1,6 +1,6 @@
 // Stand-in for Android.Views.Window and IWindowManager (Mono.Android): the window of an activity or a
 // dialog. It keeps the flags, layout size, gravity and background the code sets. The default display
-// is that of no screen (see DisplayMetrics).
+// is the stand-in phone's screen (see DisplayMetrics).
 using System;
 using Android.Runtime;
 
@@ -54,10 +54,8 @@ namespace Android.Views
     [Register ("android/view/Display", DoNotGenerateAcw = true)]
     public class Display : Java.Lang.Object
     {
-        /// <summary>There is no screen: the metrics keep the values of no screen (see DisplayMetrics).</summary>
-        public void GetMetrics (Android.Util.DisplayMetrics outMetrics)
-        {
-        }
+        /// <summary>The stand-in phone's screen (see DisplayMetrics).</summary>
+        public void GetMetrics (Android.Util.DisplayMetrics outMetrics) => Android.Util.DisplayMetrics.Phone (outMetrics);
     }
 
     internal sealed class NoScreenWindowManager : Java.Lang.Object, IWindowManager
