@@ -128,7 +128,8 @@ namespace Android.Widget
 
         public virtual bool Indeterminate { get; set; }
 
-        public virtual Android.Graphics.Drawables.Drawable IndeterminateDrawable { get; set; }
+        /// <summary>The theme's spinner: a blank placeholder drawable.</summary>
+        public virtual Android.Graphics.Drawables.Drawable IndeterminateDrawable { get; set; } = new Android.Graphics.Drawables.GradientDrawable ();
 
         public virtual Android.Graphics.Drawables.Drawable ProgressDrawable { get; set; }
     }

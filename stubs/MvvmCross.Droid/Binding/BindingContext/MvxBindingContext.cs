@@ -116,14 +116,15 @@ namespace MvvmCross.Binding.BindingContext
         private static void Hand(MvxBindingDescription binding, object source)
         {
             var targetName = binding.TargetName ?? (binding.Target is global::Android.Widget.TextView && !(binding.Target is global::Android.Widget.Button) ? "Text" : null);
-            if (binding.Target == null || string.IsNullOrEmpty(targetName) || string.IsNullOrEmpty(binding.SourcePath)
+            if (binding.Target == null || string.IsNullOrEmpty(targetName) || binding.SourcePath == null
                 || binding.Mode == MvxBindingMode.OneWayToSource || binding.Converter is string)
                 return;
             var property = PropertyOf(binding.Target, targetName);
             if (property?.SetMethod == null || !property.SetMethod.IsPublic)
                 return;
             var value = source;
-            foreach (var part in binding.SourcePath.Split('.'))
+            // An empty path (vm => vm) is the data context itself.
+            foreach (var part in binding.SourcePath.Split(new[] { '.' }, StringSplitOptions.RemoveEmptyEntries))
                 value = value == null ? null : PropertyOf(value, part)?.GetValue(value);
             if (binding.Converter is IMvxValueConverter converter)
                 value = converter.Convert(value, property.PropertyType, binding.ConverterParameter, CultureInfo.CurrentUICulture);
