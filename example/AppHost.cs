@@ -275,10 +275,8 @@ namespace LorveNex.Example
                 .OrderBy(p => p.Name, StringComparer.Ordinal);
 
         static bool IsInteraction(Type type)
-            => typeof(IMvxInteraction).IsAssignableFrom(type) || InteractionOf(type) != null;
-
-        static Type InteractionOf(Type type)
-            => type.GetInterfaces().Append(type).FirstOrDefault(i => i.IsGenericType && i.GetGenericTypeDefinition() == typeof(IMvxInteraction<>));
+            => typeof(IMvxInteraction).IsAssignableFrom(type)
+               || type.GetInterfaces().Append(type).Any(i => i.IsGenericType && i.GetGenericTypeDefinition() == typeof(IMvxInteraction<>));
 
         static bool CanExecute(ICommand command)
         {
