@@ -69,19 +69,13 @@ namespace LorveNex.JobTests
         public async Task E2_MyGear()
         {
             await GearTab();
-            await AddKayak();
-            await Do("tap AddGearCommand", "tap GearTypeSelectedCommand #5");
-            var kayak = Current<PelraRio.Common.ViewModels.Gear.Vessels.Kayaks.AddKayakViewModel>();
-            kayak.SelectedBrand = kayak.Manufacturers.Single(b => b.Name == "Riverbend Paddle Co.");
-            await Do("tap InputUserDefinedVesselCommand", "answer Old Faithful 12", "tap SaveCommand");
+            await Do("tap MyGearCommand");
 
-            // Opened from the gear hub, My Gear shows its Kayaks tab (no tackle, no rod combo) with both kayaks, in rows the head's holders build.
-            await Do("back", "tap MyGearCommand");
-            var tabs = App.Visible.Select(v => v.View).OfType<LorveNex.Droid.Views.Fragments.Gear.UserGearFragment>().Single().View
-                .FindViewById<AndroidX.ViewPager.Widget.ViewPager>(LorveNex.Droid.Resource.Id.viewPager);
-            await WaitFor(() => tabs.CurrentItem == 2 && App.Screen().Contains("list rec_kayaks (2)"), "both kayaks on the Kayaks tab");
-            Assert.Contains("] Riverbend Paddle Co. | Trail 12 Kayak", App.Screen());
-            Assert.Contains("] Riverbend Paddle Co. | Old Faithful 12", App.Screen());
+            // A new angler's My Gear: empty lists, and the view shows the empty state that asks for gear.
+            var myGear = Current<UserGearViewModel>();
+            Assert.Empty(myGear.UserTackleCategoryItems.Concat<object>(myGear.UserRodComboCategoryItems).Concat(myGear.UserKayaksItems));
+            var view = App.Visible.Select(v => v.View).OfType<LorveNex.Droid.Views.Fragments.Gear.UserGearFragment>().Single();
+            await WaitFor(() => view.ShouldShowGlobalEmptyState, "the empty state");
         }
 
         [Fact]
@@ -122,13 +116,13 @@ namespace LorveNex.JobTests
         }
 
         /// <summary>From the gear hub: My Gear, Add, Kayak, the maker and model picked, saved; back on My Gear.</summary>
-        async Task<string> AddKayak()
+        async Task AddKayak()
         {
             await Do("tap MyGearCommand", "tap AddGearCommand", "screen", "tap GearTypeSelectedCommand #5");
             var kayak = Current<PelraRio.Common.ViewModels.Gear.Vessels.Kayaks.AddKayakViewModel>();
             kayak.SelectedBrand = kayak.Manufacturers.Single(b => b.Name == "Riverbend Paddle Co.");
             kayak.SelectedKayak = kayak.Vessels.Single(v => v.Name == "Trail 12 Kayak");
-            return await Do("tap SaveCommand");
+            await Do("tap SaveCommand");
         }
 
         [Fact]
@@ -158,7 +152,10 @@ namespace LorveNex.JobTests
 
             var saved = Mvx.IoCProvider.Resolve<UserVesselDataService>().GetAll().Payload;
             Assert.Equal(new[] { ("Old Faithful 12", "Riverbend Paddle Co."), ("Cedar Strip", "Homebuilt Boats") }, saved.Select(v => (v.CustomModel, v.GetBrandName())));
-            Assert.Equal(2, Current<UserGearViewModel>().UserKayaksItems.Count);
+            // Back on My Gear, its Kayaks tab lists both, in rows the head's holders build.
+            await WaitFor(() => App.Screen().Contains("list rec_kayaks (2)"), "both kayaks on the Kayaks tab");
+            Assert.Contains("] Riverbend Paddle Co. | Old Faithful 12", App.Screen());
+            Assert.Contains("] Homebuilt Boats | Cedar Strip", App.Screen());
         }
 
         [Fact]
