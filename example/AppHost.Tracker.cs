@@ -17,8 +17,8 @@ namespace LorveNex.Example
     /// services and characteristics the head's Tracker and BluetoothLEDevice name; it answers the device-information reads (the
     /// firmware revision typed, by default the bundled one) and its battery level, keeps the trip start/stop messages written to
     /// it, notifies its activity (a cast, a hook set, a press) as TrackerUtils reads it, and takes a firmware image over SPOTA as
-    /// Tracker.UpdateFirmware sends it, then reboots into it. A restart (a reboot, or a firmware typed for one in reach) drops
-    /// its connection.
+    /// Tracker.UpdateFirmware sends it (kept, less its CRC byte, once checked), then reboots. A restart (a reboot, or a firmware
+    /// typed for one in reach) drops its connection.
     /// </summary>
     public sealed partial class AppHost
     {
@@ -51,6 +51,9 @@ namespace LorveNex.Example
             return tracker + "\n";
         }
 
+        /// <summary>The firmware image the tracker with the address last took over SPOTA (null before one checks out).</summary>
+        public byte[] TrackerImage(string address) => Trackers[address].Image;
+
         sealed class TrackerDevice : BluetoothPeripheral
         {
             static readonly UUID Anglr = Id(ZaldevanServiceUuid), Spota = Id(SpotaService), ActivityDetail = Id(ActivityDetailCharacteristic),
@@ -61,7 +64,8 @@ namespace LorveNex.Example
             readonly List<string> _trips = new List<string>();
             MemoryStream _image, _block;
             int _blockLength;
-            bool _imageVerified;
+
+            public byte[] Image { get; private set; }
 
             public TrackerDevice(string address, string firmware) : base(address, "AngLR Tracker", Anglr)
             {
@@ -124,15 +128,17 @@ namespace LorveNex.Example
                     case 0x13: // an image into the SPI flash, in blocks of the patch length
                         _image = new MemoryStream();
                         _block = new MemoryStream();
-                        _imageVerified = false;
                         Status(SpotaStatus.SPOTAR_IMG_STARTED);
                         break;
                     case 0xFE: // the image's end: its last byte is the XOR of the others
-                        _imageVerified = _image != null && _image.ToArray().Aggregate(0, (crc, b) => crc ^ b) == 0;
-                        Status(_imageVerified ? SpotaStatus.SPOTAR_CMP_OK : SpotaStatus.SPOTAR_CRC_ERR);
+                        var written = _image?.ToArray();
+                        var verified = written != null && written.Aggregate(0, (crc, b) => crc ^ b) == 0;
+                        if (verified)
+                            Image = written[..^1];
+                        Status(verified ? SpotaStatus.SPOTAR_CMP_OK : SpotaStatus.SPOTAR_CRC_ERR);
                         break;
-                    case 0xFD: // reboot, into the image received (the app's bundled one)
-                        Restart(_imageVerified ? TrackerFirmware.FirmwareName : null);
+                    case 0xFD: // reboot
+                        Restart(null);
                         break;
                     case 0xFF: // the update is abandoned
                         _image = null;

@@ -227,10 +227,11 @@ namespace LorveNex.JobTests
             var update = Current<UpdateTrackerViewModel>();
             await WaitFor(() => update.Status == "Firmware updated. Your Tracker will reboot and reconnect.", "the update's end");
 
-            // The tracker rebooted into the bundled firmware; back on Devices the app connects to it again.
-            await Do("back");
-            await WaitFor(() => Listed(TrackerAddress)?.FirmwareVersion == TrackerFirmware.FirmwareName, "the tracker running the bundled firmware");
-            await Do("tap DevicesViewModel.CloseCommand");
+            // The tracker took the app's bundled image.
+            var bundled = new System.IO.MemoryStream();
+            TrackerFirmware.Firmware().CopyTo(bundled);
+            Assert.Equal(bundled.ToArray(), App.TrackerImage(TrackerAddress));
+            await Do("back", "tap DevicesViewModel.CloseCommand");
         }
     }
 }
