@@ -23,16 +23,14 @@ namespace PelraRio.Common.ViewModels.FishMode
 
         /// <summary>
         /// Always excluded, whatever the bundle asks for, so these types never appear in the list:
-        /// the trip's own markers (start, end, pause, resume) are not listed in the trip's details.
+        /// the trip's own start and end markers are not listed in the trip's details.
         /// </summary>
         private WaypointType[] _defaultExcludedTypes { get; } = new WaypointType[]
         {
             WaypointType.SonarRecording,
             WaypointType.Track,
             WaypointType.StartTrip,
-            WaypointType.EndTrip,
-            WaypointType.PauseTrip,
-            WaypointType.ResumeTrip
+            WaypointType.EndTrip
         };
 
         public WaypointItem[] WaypointItems { get; private set; }
