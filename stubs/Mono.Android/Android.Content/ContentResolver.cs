@@ -8,7 +8,6 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Linq;
-using System.Text.RegularExpressions;
 using Android.Database;
 using Android.Runtime;
 using MediaImages = Android.Provider.MediaStore.Images.Media;
@@ -21,8 +20,6 @@ namespace Android.Content
         internal static ContentResolver Instance { get; } = new ContentResolver ();
 
         static readonly string[] ImageColumns = { "_id", "_data", "datetaken" };
-        static readonly Regex Clause = new Regex (@"^\s*(\w+)\s*(>=|<=|!=|<>|=|>|<)\s*\?\s*$");
-        static readonly Regex Order = new Regex (@"^\s*(\w+)(?:\s+(ASC|DESC))?\s*$", RegexOptions.IgnoreCase);
 
         /// <summary>The media store's images: id, file and when taken (ms since 1970).</summary>
         readonly List<object[]> images = new List<object[]> ();
@@ -46,55 +43,18 @@ namespace Android.Content
         }
 
         /// <summary>
-        /// The media store's images matching the selection (clauses "column op ?" joined by AND, the arguments in
-        /// turn), in the order asked ("column [ASC|DESC]"), with the columns of the projection (null: all).
+        /// The media store's images taken at or after the time given (the app's selection "datetaken >= ?", in ms since
+        /// 1970), oldest first (its order "datetaken ASC"), with the columns of the projection.
         /// </summary>
         public ICursor Query (Android.Net.Uri uri, string[] projection, string selection, string[] selectionArgs, string sortOrder)
         {
             if (!uri.Equals (MediaImages.ExternalContentUri))
                 return null;
-            IEnumerable<object[]> rows;
+            var cursor = new MatrixCursor (projection);
             lock (images)
-                rows = images.ToList ();
-            var args = new Queue<string> (selectionArgs ?? Array.Empty<string> ());
-            foreach (var part in Regex.Split (selection ?? string.Empty, @"\s+AND\s+", RegexOptions.IgnoreCase).Where (p => p.Trim ().Length > 0)) {
-                var clause = Clause.Match (part);
-                if (!clause.Success)
-                    throw new Java.Lang.IllegalArgumentException ("Unsupported selection: " + selection);
-                var (column, op, arg) = (Column (clause.Groups[1].Value), clause.Groups[2].Value, args.Dequeue ());
-                rows = rows.Where (r => Holds (Compare (r[column], arg), op)).ToList ();
-            }
-            if (!string.IsNullOrWhiteSpace (sortOrder)) {
-                var order = Order.Match (sortOrder);
-                if (!order.Success)
-                    throw new Java.Lang.IllegalArgumentException ("Unsupported order: " + sortOrder);
-                var column = Column (order.Groups[1].Value);
-                var comparer = Comparer<object>.Create ((a, b) => Compare (a, b.ToString ()));
-                rows = order.Groups[2].Value.ToUpperInvariant () == "DESC" ? rows.OrderByDescending (r => r[column], comparer) : rows.OrderBy (r => r[column], comparer);
-            }
-            var cursor = new MatrixCursor (projection ?? ImageColumns);
-            foreach (var row in rows)
-                cursor.AddRow ((projection ?? ImageColumns).Select (c => row[Column (c)]).ToArray ());
+                foreach (var row in images.Where (i => (long) i[2] >= long.Parse (selectionArgs[0])).OrderBy (i => (long) i[2]))
+                    cursor.AddRow (projection.Select (c => row[Array.IndexOf (ImageColumns, c)]).ToArray ());
             return cursor;
-        }
-
-        static int Column (string name)
-            => Array.IndexOf (ImageColumns, name) is var i && i >= 0 ? i : throw new Java.Lang.IllegalArgumentException ("no such column: " + name);
-
-        /// <summary>A number compares as a number (an argument is text, as SQLite takes it), anything else as text.</summary>
-        static int Compare (object value, string arg)
-            => value is long number && long.TryParse (arg, out var other) ? number.CompareTo (other) : string.CompareOrdinal (value?.ToString (), arg);
-
-        static bool Holds (int comparison, string op)
-        {
-            switch (op) {
-            case ">=": return comparison >= 0;
-            case "<=": return comparison <= 0;
-            case ">": return comparison > 0;
-            case "<": return comparison < 0;
-            case "=": return comparison == 0;
-            default: return comparison != 0;
-            }
         }
 
         /// <summary>The media scanner's part: the image file is in the media store (its row kept if it was), taken when its EXIF says, else when the file was written.</summary>
