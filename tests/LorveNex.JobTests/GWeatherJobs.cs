@@ -80,10 +80,7 @@ namespace LorveNex.JobTests
             // The sheet closes with its layers on a base map's tap (back drops it: the presenter stand-in cancels no dialog fragment).
             listing = await Do("screen EsriBaseMapItems");
             await Do($"tap EsriBaseMapSelectedCommand #{Row("Name=\"Satellite\"", listing)}");
-            // The map view takes the Esri renderer the layers need when the map screen opens again (bindings hand a value once).
-            await WaitFor(() => Mvx.IoCProvider.Resolve<LocalDataService>().GetSetting("FishMap.EnabledMapLayers").Payload?.Contains("TideStations") == true, "the layers saved");
-            await Do("set BottomNavBar.SelectedTabIndex 0");
-            await OpenMapTab();
+            // The map view follows its view model to the Esri renderer the layers need.
             var esri = Current<FishMapViewModel>().MapService.EsriService;
             await WaitFor(() => esri.SevenDayStreamflowLayer?.IsVisible == true && esri.EastCoastTideStations?.IsVisible == true, "the two layers shown");
 

@@ -29,7 +29,7 @@ namespace Android.App
 
         public virtual Window Window { get; } = new Window ();
 
-        public virtual IWindowManager WindowManager { get; } = new NoScreenWindowManager ();
+        public virtual IWindowManager WindowManager { get; } = new PhoneScreenWindowManager ();
 
         public override Context ApplicationContext => Application.Context ?? this;
 

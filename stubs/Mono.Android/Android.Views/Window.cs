@@ -58,7 +58,7 @@ namespace Android.Views
         public void GetMetrics (Android.Util.DisplayMetrics outMetrics) => Android.Util.DisplayMetrics.Phone (outMetrics);
     }
 
-    internal sealed class NoScreenWindowManager : Java.Lang.Object, IWindowManager
+    internal sealed class PhoneScreenWindowManager : Java.Lang.Object, IWindowManager
     {
         public Display DefaultDisplay { get; } = new Display ();
     }
