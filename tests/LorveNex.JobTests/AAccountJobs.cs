@@ -6,6 +6,8 @@ using PelraRio;
 using PelraRio.Common.Services.Trips;
 using PelraRio.Common.ViewModels;
 using PelraRio.Common.ViewModels.BottomNavBar;
+using PelraRio.Common.ViewModels.Feed;
+using PelraRio.Common.ViewModels.Gear;
 using PelraRio.Common.ViewModels.Login;
 using Xunit;
 
@@ -17,6 +19,7 @@ namespace LorveNex.JobTests
         public async Task A1_SignInWithEmailAndPassword()
         {
             var email = await SignUpNewAngler("signin");
+            await Do("set BottomNavBar.SelectedTabIndex 1");
             await SignOut();
 
             await Do("tap LoginCommand", $"set Username {email}", $"set Password {Password}", "tap CommandToLogin");
@@ -24,6 +27,10 @@ namespace LorveNex.JobTests
             await WaitFor<BottomNavBarViewModel>();
             Assert.Equal(email, LoginManager.UserEmail);
             Assert.True(Server.Tokens.ContainsKey(LoginManager.LoginToken));
+            // Signed in again, the main screen opens on the Feed, and the tab selected at sign-out opens.
+            await WaitFor(() => App.Current?.ViewModel is FeedViewModel, "the Feed");
+            await Do("set BottomNavBar.SelectedTabIndex 1");
+            await WaitFor(() => App.Current?.ViewModel is GearViewModel, "Gear");
         }
 
         [Theory]

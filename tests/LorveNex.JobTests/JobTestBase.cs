@@ -120,7 +120,7 @@ namespace LorveNex.JobTests
                 if (App.Current?.ViewModel is EmbeddedWebViewViewModel)
                     await Do("back");
             }
-            // The bar's selected tab is kept for the process (a tab tapped again is ignored): tap Feed first.
+            // The bar's selected tab is kept while the angler stays signed in (a tab tapped again is ignored): tap Feed first.
             await Do("set BottomNavBar.SelectedTabIndex 0");
             Current<BottomNavBarViewModel>();
             return email;

@@ -408,6 +408,7 @@ namespace PelraRio.Common.ViewModels
                         InvokeShowProgress();
                         Mvx.IoCProvider.Resolve<HeartbeatService>().StopService();
                         LoginManager.Logout();
+                        BottomNavBar.BottomNavBarViewModel.ResetTabs();
                         InvokeHideProgress();
                         ((IMvxCommand)this.ShowInitialLogin).Execute();
                     }

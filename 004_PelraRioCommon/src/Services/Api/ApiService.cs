@@ -1017,6 +1017,7 @@ using UserGearReference = JalvoTro.Web.Api.Models.UserGear.UserGearReference;
                 headbeatService.StopService();
 
                 LoginManager.Logout();
+                ViewModels.BottomNavBar.BottomNavBarViewModel.ResetTabs();
 
                 var navigationService = Mvx.IoCProvider.Resolve<IMvxNavigationService>();
                 navigationService.Navigate<InitialLoginViewModel>();

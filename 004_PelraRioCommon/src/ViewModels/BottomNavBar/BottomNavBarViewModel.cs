@@ -18,11 +18,18 @@ namespace PelraRio.Common.ViewModels.BottomNavBar
         private List<BottomNavBarItemViewModel> _bottomItems;
         /// <summary>
         /// Both fields are static, so the selection and the first-launch setup are shared by every
-        /// instance and carry over when the bar is rebuilt.
+        /// instance and carry over when the bar is rebuilt; ResetTabs clears them at sign-out.
         /// </summary>
         private static bool _tabsInitialized = false;
         private static int _selectedTabIndex;
         public List<BottomNavBarItemViewModel> BottomItems { get { return _bottomItems; } }
+
+        /// <summary>At sign-out: the next angler's bar picks its first tab again.</summary>
+        public static void ResetTabs()
+        {
+            _tabsInitialized = false;
+            _selectedTabIndex = 0;
+        }
         private bool _isTextVisible = true;
 
         public BottomNavBarViewModel()
@@ -86,7 +93,7 @@ namespace PelraRio.Common.ViewModels.BottomNavBar
             {
                 _tabsInitialized = true;
                 // Opens on the map while a trip is live, otherwise on the feed; this happens only
-                // once per process.
+                // once per sign-in.
                 SelectedTabIndex = TripService.TripIsLive ? (int)BottomNavBarTab.Map : (int)BottomNavBarTab.Feed;
             }
         }

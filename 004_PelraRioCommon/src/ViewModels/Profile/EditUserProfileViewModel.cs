@@ -444,6 +444,7 @@ namespace PelraRio.Common.ViewModels.Profile
                                 Mvx.IoCProvider.Resolve<HeartbeatService>().StopService();
 
                                 LoginManager.Logout();
+                                BottomNavBar.BottomNavBarViewModel.ResetTabs();
                                 InvokeHideProgress();
                                 ShowInitialLogin.Execute();
                             }
