@@ -57,10 +57,15 @@ namespace LorveNex.JobTests
         [Fact]
         public async Task A3_CreateAnAccount()
         {
+            var taken = await SignUpNewAngler("taken");
             await SignOut();
             var email = $"new-{Guid.NewGuid():N}@example.com";
 
-            await Do("tap CommandToRegister", $"set Email {email}", $"set Password {Password}", $"set ConfirmPassword {Password}", "tap CommandToContinue");
+            // An e-mail in use is refused with the server's message; Continue then works for another.
+            await Do("tap CommandToRegister", $"set Email {taken}", $"set Password {Password}", $"set ConfirmPassword {Password}", "tap CommandToContinue");
+            await WaitFor(() => DialogMessage() != null, "the server's answer");
+            Assert.Equal("This e-mail address is already in use.", DialogMessage());
+            await Do("answer OK", $"set Email {email}", "tap CommandToContinue");
 
             await WaitFor<CompleteUserProfileViewModel>();
             Assert.Equal(email, LoginManager.UserEmail);

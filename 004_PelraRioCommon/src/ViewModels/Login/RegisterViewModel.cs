@@ -203,7 +203,9 @@ namespace PelraRio.Common.ViewModels.Login
 
 		private async Task HandleUserRegister(ServiceResult<PelraRio.OldModels.RegisterModelResult> args)
         {
-			if (args.Success)
+			// The request can go through while the server refuses the account (e.g. an e-mail in
+			// use); its own Success and Error say so.
+			if (args.Success && args.Payload.Success)
 			{
 				await FinishRegister(_email, _password);
 			}
@@ -213,7 +215,7 @@ namespace PelraRio.Common.ViewModels.Login
 				// as they are while sign-in proceeds.
 				ContinueButtonEnabled = true;
 				InvokeHideProgress();
-				InvokeShowMessage(ErrorTitle, args.FailureMessage);
+				InvokeShowMessage(ErrorTitle, args.Success ? args.Payload.Error : args.FailureMessage);
 			}
 		}
     }
