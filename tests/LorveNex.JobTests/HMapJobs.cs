@@ -27,9 +27,11 @@ namespace LorveNex.JobTests
             Assert.NotEmpty(premium);
             Assert.All(premium, i => Assert.False(i.FeatureIsAvailable)); // the billing stand-in answers unpaid
 
-            // Tapping a locked layer does not switch it on; the premium upsell opens instead.
+            // Each row shows its layer's name; tapping a locked one does not switch it on: the premium upsell opens instead.
+            var shown = App.Screen();
+            Assert.All(layers.MapLayersItems, i => Assert.Contains("] " + i.Name + "\n", shown));
             var locked = premium.First();
-            await layers.MapLayerSelectedCommand.ExecuteAsync(locked);
+            await Do($"tap #{Row("] " + locked.Name)}");
             await WaitFor<UpsellWebViewViewModel>();
             Assert.False(locked.IsSelected);
             Current<UpsellWebViewViewModel>();

@@ -3,9 +3,10 @@
 // layout's name is the one the app's Resource.Layout gives the id) and makes a view of each element's class
 // (a framework name such as TextView, or a full class name, matched without regard to case), with the id its
 // android:id names in the app's Resource.Id and its parent's kind of layout parameters (width and height), children
-// added in order; the view's constructor gets the element's attributes. Nothing is drawn and no other
-// attribute is read here. Android's two-line list item has its two text views; a layout the app ships no file for gives
-// an empty FrameLayout carrying the layout's id.
+// added in order; the view's constructor gets the element's attributes (so does OnCreateView, through which an
+// inflater of its own, such as MvvmCross's, makes each view). Nothing is drawn and no other attribute is read here.
+// Android's two-line list item has its two text views; a layout the app ships no file for gives an empty FrameLayout
+// carrying the layout's id.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -28,7 +29,7 @@ namespace Android.Views
             Context = context;
         }
 
-        internal Context Context { get; }
+        public Context Context { get; }
 
         public static LayoutInflater From (Context context) => new LayoutInflater (context);
 
@@ -71,12 +72,18 @@ namespace Android.Views
             return item;
         }
 
-        View Build (XElement element)
+        /// <summary>The view of the class an element names, made with its attributes.</summary>
+        protected virtual View OnCreateView (View parent, string name, IAttributeSet attrs)
         {
-            var type = TypeOf (element.Name.LocalName);
-            var view = (View) (type.GetConstructor (new[] { typeof (Context), typeof (IAttributeSet) }) != null
-                ? Activator.CreateInstance (type, Context, new ElementAttributes (element))
+            var type = TypeOf (name);
+            return (View) (type.GetConstructor (new[] { typeof (Context), typeof (IAttributeSet) }) != null
+                ? Activator.CreateInstance (type, Context, attrs)
                 : Activator.CreateInstance (type, Context));
+        }
+
+        View Build (XElement element, View parent = null)
+        {
+            var view = OnCreateView (parent, element.Name.LocalName, new ElementAttributes (element));
             var id = (string) element.Attribute (AndroidNs + "id");
             if (id != null && id.Contains ("/")) {
                 var field = AppResource ("Id")?.GetField (id.Substring (id.IndexOf ('/') + 1), BindingFlags.Public | BindingFlags.Static);
@@ -84,7 +91,7 @@ namespace Android.Views
                     view.Id = (int) field.GetValue (null);
             }
             foreach (var child in element.Elements ()) {
-                var childView = Build (child);
+                var childView = Build (child, view);
                 childView.LayoutParameters = LayoutParamsOf (view.GetType (), child) ?? childView.LayoutParameters;
                 ((ViewGroup) view).AddView (childView);
             }
@@ -141,9 +148,11 @@ namespace Android.Views
             this.element = element;
         }
 
+        public string GetAttributeValue (string namespaceURI, string name) => (string) element.Attribute (XName.Get (name, namespaceURI ?? string.Empty));
+
         public int GetAttributeResourceValue (string namespaceURI, string attribute, int defaultValue)
         {
-            var value = (string) element.Attribute (XName.Get (attribute, namespaceURI ?? string.Empty));
+            var value = GetAttributeValue (namespaceURI, attribute);
             var slash = value?.StartsWith ("@") == true ? value.IndexOf ('/') : -1;
             var field = slash < 2 ? null : LayoutInflater.AppResource (char.ToUpperInvariant (value[1]) + value.Substring (2, slash - 2))
                 ?.GetField (value.Substring (slash + 1), BindingFlags.Public | BindingFlags.Static);
