@@ -6,6 +6,8 @@ using PelraRio;
 using PelraRio.Common.Services.Trips;
 using PelraRio.Common.ViewModels;
 using PelraRio.Common.ViewModels.BottomNavBar;
+using PelraRio.Common.ViewModels.Feed;
+using PelraRio.Common.ViewModels.Gear;
 using PelraRio.Common.ViewModels.Login;
 using Xunit;
 
@@ -17,6 +19,7 @@ namespace LorveNex.JobTests
         public async Task A1_SignInWithEmailAndPassword()
         {
             var email = await SignUpNewAngler("signin");
+            await Do("set BottomNavBar.SelectedTabIndex 1");
             await SignOut();
 
             await Do("tap LoginCommand", $"set Username {email}", $"set Password {Password}", "tap CommandToLogin");
@@ -24,6 +27,10 @@ namespace LorveNex.JobTests
             await WaitFor<BottomNavBarViewModel>();
             Assert.Equal(email, LoginManager.UserEmail);
             Assert.True(Server.Tokens.ContainsKey(LoginManager.LoginToken));
+            // Signed in again, the main screen opens on the Feed, and the tab selected at sign-out opens.
+            await WaitFor(() => App.Current?.ViewModel is FeedViewModel, "the Feed");
+            await Do("set BottomNavBar.SelectedTabIndex 1");
+            await WaitFor(() => App.Current?.ViewModel is GearViewModel, "Gear");
         }
 
         [Theory]
@@ -50,10 +57,15 @@ namespace LorveNex.JobTests
         [Fact]
         public async Task A3_CreateAnAccount()
         {
+            var taken = await SignUpNewAngler("taken");
             await SignOut();
             var email = $"new-{Guid.NewGuid():N}@example.com";
 
-            await Do("tap CommandToRegister", $"set Email {email}", $"set Password {Password}", $"set ConfirmPassword {Password}", "tap CommandToContinue");
+            // An e-mail in use is refused with the server's message; Continue then works for another.
+            await Do("tap CommandToRegister", $"set Email {taken}", $"set Password {Password}", $"set ConfirmPassword {Password}", "tap CommandToContinue");
+            await WaitFor(() => DialogMessage() != null, "the server's answer");
+            Assert.Equal("This e-mail address is already in use.", DialogMessage());
+            await Do("answer OK", $"set Email {email}", "tap CommandToContinue");
 
             await WaitFor<CompleteUserProfileViewModel>();
             Assert.Equal(email, LoginManager.UserEmail);
