@@ -1,5 +1,6 @@
 // Stand-in for Google Play services maps (Android.Gms.Maps): the map, its UI settings, camera updates, the map view
-// and its options. Plain: no map is drawn; the map keeps its markers, type, camera and settings as the code sets them.
+// and its options. Plain: no map is drawn; the map keeps its markers, type, camera and settings as the code sets them, and
+// a camera update moves its camera at once.
 using System;
 using System.Collections.Generic;
 using Android.Content;
@@ -27,6 +28,8 @@ namespace Android.Gms.Maps
         public IReadOnlyList<Marker> Markers => _markers.AsReadOnly();
 
         public CameraPosition CameraPosition { get; private set; }
+
+        internal GoogleMap(CameraPosition camera) => CameraPosition = camera;
 
         public Marker AddMarker(MarkerOptions options)
         {
@@ -62,9 +65,12 @@ namespace Android.Gms.Maps
 
         public void SetOnCameraMoveListener(IOnCameraMoveListener listener) => OnCameraMoveListener = listener;
 
-        /// <summary>Nothing draws the map, so no animation runs and the callback is not called.</summary>
+        /// <summary>Nothing draws the map, so the camera is where the update takes it at once: it tells the move and the animation's end.</summary>
         public void AnimateCamera(CameraUpdate update, int durationMs, ICancelableCallback callback)
         {
+            CameraPosition = update.Apply(CameraPosition);
+            OnCameraMoveListener?.OnCameraMove();
+            callback?.OnFinish();
         }
 
         /// <summary>Nothing draws the map, so there is no snapshot and the callback is not called.</summary>
@@ -122,25 +128,35 @@ namespace Android.Gms.Maps
         }
     }
 
-    /// <summary>A camera move, as the factory described it.</summary>
+    /// <summary>A camera move: the camera position it makes of the current one.</summary>
     public sealed class CameraUpdate : Java.Lang.Object
     {
-        internal CameraUpdate(string description) => Description = description;
+        internal CameraUpdate(Func<CameraPosition, CameraPosition> apply) => Apply = apply;
 
-        public string Description { get; }
+        internal Func<CameraPosition, CameraPosition> Apply { get; }
     }
 
     public static class CameraUpdateFactory
     {
-        public static CameraUpdate NewCameraPosition(CameraPosition cameraPosition) => new CameraUpdate($"position {cameraPosition.Target?.Latitude},{cameraPosition.Target?.Longitude} zoom {cameraPosition.Zoom}");
+        public static CameraUpdate NewCameraPosition(CameraPosition cameraPosition) => new CameraUpdate(_ => cameraPosition);
 
-        public static CameraUpdate NewLatLng(LatLng latLng) => new CameraUpdate($"center {latLng.Latitude},{latLng.Longitude}");
+        public static CameraUpdate NewLatLng(LatLng latLng) => new CameraUpdate(c => new CameraPosition(latLng, c.Zoom, c.Tilt, c.Bearing));
 
-        public static CameraUpdate NewLatLngZoom(LatLng latLng, float zoom) => new CameraUpdate($"center {latLng.Latitude},{latLng.Longitude} zoom {zoom}");
+        public static CameraUpdate NewLatLngZoom(LatLng latLng, float zoom) => new CameraUpdate(c => new CameraPosition(latLng, zoom, c.Tilt, c.Bearing));
 
-        public static CameraUpdate NewLatLngBounds(LatLngBounds bounds, int width, int height, int padding) => new CameraUpdate($"bounds {bounds.Southwest.Latitude},{bounds.Southwest.Longitude} {bounds.Northeast.Latitude},{bounds.Northeast.Longitude} in {width}x{height} padding {padding}");
+        /// <summary>As a map fits bounds: centred on them, north up, at the greatest zoom (at most 21) at which they fit in the size less
+        /// the padding (the world is 256 dp wide at zoom 0, in Mercator).</summary>
+        public static CameraUpdate NewLatLngBounds(LatLngBounds bounds, int width, int height, int padding) => new CameraUpdate(_ =>
+        {
+            double Y(double latitude) => Math.Log(Math.Tan(Math.PI / 4 + latitude * Math.PI / 360));
+            var world = 256 * Android.App.Application.Context.Resources.DisplayMetrics.Density;
+            var zoom = Math.Min(Math.Log((width - 2 * padding) / world * 360 / (bounds.Northeast.Longitude - bounds.Southwest.Longitude), 2),
+                                Math.Log((height - 2 * padding) / world * 2 * Math.PI / (Y(bounds.Northeast.Latitude) - Y(bounds.Southwest.Latitude)), 2));
+            var center = new LatLng((bounds.Southwest.Latitude + bounds.Northeast.Latitude) / 2, (bounds.Southwest.Longitude + bounds.Northeast.Longitude) / 2);
+            return new CameraPosition(center, (float)Math.Min(zoom, 21), 0, 0);
+        });
 
-        public static CameraUpdate ZoomTo(float zoom) => new CameraUpdate($"zoom {zoom}");
+        public static CameraUpdate ZoomTo(float zoom) => new CameraUpdate(c => new CameraPosition(c.Target, zoom, c.Tilt, c.Bearing));
     }
 
     public static class MapsInitializer
@@ -195,19 +211,22 @@ namespace Android.Gms.Maps
         public MapView(Context context, GoogleMapOptions options)
             : base(context)
         {
+            _options = options;
         }
+
+        private readonly GoogleMapOptions _options;
 
         protected MapView(IntPtr javaReference, JniHandleOwnership transfer)
             : base(javaReference, transfer)
         {
         }
 
-        /// <summary>The map this view shows, once asked for.</summary>
+        /// <summary>The map this view shows (its camera where the options put it), once asked for.</summary>
         public GoogleMap Map { get; private set; }
 
         public void GetMapAsync(IOnMapReadyCallback callback)
         {
-            callback.OnMapReady(Map ?? (Map = new GoogleMap()));
+            callback.OnMapReady(Map ?? (Map = new GoogleMap(_options?.Camera)));
         }
 
         public void OnCreate(Android.OS.Bundle savedInstanceState)

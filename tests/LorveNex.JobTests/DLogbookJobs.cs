@@ -1,12 +1,10 @@
 using System;
-using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using JalvoTro.Shared;
 using JalvoTro.Shared.Enums;
-using LorveNex.Droid.Mapping.GMaps;
+using LorveNex.Droid.Views.Subviews.Mapping;
 using MvvmCross;
-using PelraRio.Common.Services.Mapping;
 using PelraRio.Common.Services.Api;
 using PelraRio.Common.ViewModels;
 using PelraRio.Common.ViewModels.BottomNavBar;
@@ -93,16 +91,19 @@ namespace LorveNex.JobTests
             await LogTrip("Replay me");
             await Do("tap ShowFullScreenMapCommand false");
             var replay = Current<FullScreenTripMapViewModel>();
-            var moves = new List<(double, double)>();
-            replay.MoveCameraInteracion.Requested += (s, e) => moves.Add((e.Value.Latitude, e.Value.Longitude));
+            var view = ((Android.App.Activity)App.Current.View).FindViewById<AnglrMapView>(LorveNex.Droid.Resource.Id.mapView);
+            var camera = ((Android.Gms.Maps.MapView)view.GetChildAt(0)).Map;
+            // The map tells its view of each move of its camera (the view hands on the rotation): the camera's target then is kept.
+            var targets = new System.Collections.Concurrent.ConcurrentQueue<(double, double)>();
+            view.MapRotated += _ => targets.Enqueue((Math.Round(camera.CameraPosition.Target.Latitude, 6), Math.Round(camera.CameraPosition.Target.Longitude, 6)));
             await Do("tap ToggleReplayCommand");
-            // The map view is asked to move the camera along the track from the start to the end point.
-            Assert.Contains((35.05, -85.31), moves);
-            Assert.Contains((35.052, -85.308), moves);
-            // It stops by itself at the end, the whole trip drawn again.
+            // It stops by itself at the end. The view moved the camera along the track from the start to the end point, then fits the
+            // whole trip in the map again: centred on it, zoomed out from the replay's zoom.
             Assert.NotNull(await Eventually(() => replay.IsReplaying ? null : replay));
-            var drawn = ((GMapsServiceDroid)Mvx.IoCProvider.Resolve<IGMapsService>()).GetRectForTrip();
-            Assert.True(drawn.SouthLat <= 35.05 && drawn.NorthLat >= 35.052, $"{drawn.SouthLat}..{drawn.NorthLat}");
+            Assert.Contains((35.05, -85.31), targets);
+            Assert.Contains((35.052, -85.308), targets);
+            Assert.NotNull(await Eventually(() => targets.LastOrDefault() == (35.051, -85.309) ? targets : null));
+            Assert.True(camera.CameraPosition.Zoom < GoogleMapView.DefaultZoom, $"zoom {camera.CameraPosition.Zoom}");
             await Do("tap CloseCommand");
         }
 

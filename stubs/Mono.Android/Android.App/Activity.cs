@@ -62,7 +62,7 @@ namespace Android.App
         /// <summary>Android's part: created (OnCreate) when shown.</summary>
         public void PerformCreate () => OnCreate (null);
 
-        /// <summary>Android's part: started and resumed when on screen (OnPostCreate after the first start).</summary>
+        /// <summary>Android's part: started and resumed when on screen (OnPostCreate after the first start), its window then laid out.</summary>
         public void PerformResume ()
         {
             OnStart ();
@@ -71,6 +71,7 @@ namespace Android.App
                 OnPostCreate (null);
             }
             OnResume ();
+            ContentView?.LayOut ();
         }
 
         /// <summary>Android's part: paused and stopped when covered or finished.</summary>

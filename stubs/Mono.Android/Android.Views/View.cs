@@ -1,7 +1,9 @@
 // Stand-in for Android.Views.View (Mono.Android): a view on screen. Nothing is drawn or measured here;
 // the view keeps what the code sets on it (id, tag, visibility, enabled, alpha, layout parameters,
-// padding, listeners) and hands it back, and its size stays 0 as nothing lays it out.
+// padding, listeners) and hands it back; a shown window's layout gives each view the size its layout
+// parameters give it.
 using System;
+using System.Linq;
 using Android.Content;
 using Android.Runtime;
 using Android.Util;
@@ -124,9 +126,30 @@ namespace Android.Views
 
         public IViewParent Parent { get; internal set; }
 
-        public int Width => 0;
+        public int Width { get; private set; }
 
-        public int Height => 0;
+        public int Height { get; private set; }
+
+        /// <summary>Android's layout of a shown window whose root this is (filling the screen): each view takes the size its layout
+        /// parameters give it in its parent (match_parent fills it, a size is that, wrap_content measures nothing here: 0); then the
+        /// global-layout listeners are told.</summary>
+        internal void LayOut ()
+        {
+            var views = new System.Collections.Generic.List<View> ();
+            AddTree (views);
+            Width = Resources.DisplayMetrics.WidthPixels;
+            Height = Resources.DisplayMetrics.HeightPixels;
+            foreach (var view in views.Skip (1)) {
+                view.Width = SizeIn (view.LayoutParameters?.Width, ((View) view.Parent).Width);
+                view.Height = SizeIn (view.LayoutParameters?.Height, ((View) view.Parent).Height);
+            }
+            foreach (var view in views)
+                view.viewTreeObserver?.DispatchOnGlobalLayout ();
+        }
+
+        static int SizeIn (int? size, int parent) => size == ViewGroup.LayoutParams.MatchParent ? parent : Math.Max (size ?? 0, 0);
+
+        internal virtual void AddTree (System.Collections.Generic.List<View> views) => views.Add (this);
 
         public int PaddingLeft { get; private set; }
 

@@ -1,5 +1,5 @@
 // Stand-in for Android.Views.ViewGroup (Mono.Android): a view holding child views. It keeps its
-// children in order (added, removed, looked up by index or id); nothing lays them out.
+// children in order (added, removed, looked up by index or id); a window's layout lays them out in it (see View).
 using System;
 using System.Collections.Generic;
 using Android.Content;
@@ -90,6 +90,13 @@ namespace Android.Views
                     return found;
             }
             return null;
+        }
+
+        internal override void AddTree (List<View> views)
+        {
+            base.AddTree (views);
+            foreach (var child in children)
+                child.AddTree (views);
         }
 
         [Register ("android/view/ViewGroup$LayoutParams", DoNotGenerateAcw = true)]

@@ -1,5 +1,5 @@
 // Stand-in for Android.Views.ViewTreeObserver (Mono.Android): tells listeners when a view tree is laid
-// out. Nothing is laid out here, so no layout pass happens to tell of; the listeners are kept.
+// out (a shown window's layout, see View).
 using System.Collections.Generic;
 using Android.Runtime;
 
@@ -17,6 +17,12 @@ namespace Android.Views
         public void AddOnGlobalLayoutListener (IOnGlobalLayoutListener listener) => globalLayoutListeners.Add (listener);
 
         public void RemoveOnGlobalLayoutListener (IOnGlobalLayoutListener victim) => globalLayoutListeners.Remove (victim);
+
+        internal void DispatchOnGlobalLayout ()
+        {
+            foreach (var listener in globalLayoutListeners.ToArray ())
+                listener.OnGlobalLayout ();
+        }
 
         [Register ("android/view/ViewTreeObserver$OnGlobalLayoutListener", "", "Android.Views.ViewTreeObserver/IOnGlobalLayoutListenerInvoker")]
         public interface IOnGlobalLayoutListener : IJavaObject
