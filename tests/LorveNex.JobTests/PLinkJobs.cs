@@ -36,6 +36,8 @@ namespace LorveNex.JobTests
             // A push message with a link: its notification, tapped, opens the link's screen.
             await Do("back", "push https://links-site.example/view?viewName=myprofile New follower | See your profile", "notification");
             Assert.NotNull(await Eventually(() => App.Current?.ViewModel as LocalUserProfileViewModel));
+            // Each link brought the one main screen to the front: none started a second one.
+            Assert.Single(App.Presenter.ShownViews, v => v.ViewModel is MainViewModel);
         }
     }
 }

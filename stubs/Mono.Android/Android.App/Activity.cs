@@ -83,6 +83,9 @@ namespace Android.App
         /// <summary>Android's part: destroyed when finished.</summary>
         public void PerformDestroy () => OnDestroy ();
 
+        /// <summary>Android's part: a start of this activity that its launch mode turns into a new intent for it.</summary>
+        public void PerformNewIntent (Intent intent) => OnNewIntent (intent);
+
         protected virtual void OnSaveInstanceState (Bundle outState)
         {
         }

@@ -4,10 +4,11 @@
 // and, for a fragment, its host and container. Android is not on these machines, so the presenter also does Android's
 // part for what it shows, and no more: it creates the activity or fragment, hands it its view model, runs the view's
 // Android lifecycle as Android calls it (an activity's OnCreate, then OnStart/OnResume when on screen, OnPause/OnStop
-// when covered, OnDestroy when finished; a fragment is added to its host's fragment manager, which creates it and its
-// view, and removed from it when closed), gives an activity the fragment containers its fragments name that its own
-// content lacks, raises the activity's resume, and runs the view model's view lifecycle (created, appearing/appeared,
-// disappearing/disappeared, destroy) as views are shown, covered, uncovered and closed. As on Android's main thread,
+// when covered, OnDestroy when finished, OnNewIntent when a singleTask one is started again; a fragment is added to its
+// host's fragment manager, which creates it and its view, and removed from it when closed), gives an activity the
+// fragment containers its fragments name that its own content lacks, raises the activity's resume, and runs the view
+// model's view lifecycle (created, appearing/appeared, disappearing/disappeared, destroy) as views are shown, covered,
+// uncovered and closed. As on Android's main thread,
 // requests, finished activities and the back button are handled one at a time, in the order they come; the async part of a
 // view model's lifecycle call is followed until it ends (IsWorking). An exception a view's lifecycle code throws is raised
 // as ViewFailed (the view stays shown); nothing is drawn.
@@ -144,9 +145,7 @@ namespace MvvmCross.Platforms.Android.Presenters
             switch (attribute)
             {
                 case MvxActivityPresentationAttribute activity:
-                    var shown = ShowActivity(activity.ViewType, activity, request);
-                    FinishAboveSingleTask(activity.ViewType);
-                    return shown;
+                    return ShowActivity(activity.ViewType, activity, request);
                 case MvxDialogFragmentPresentationAttribute dialog:
                     return ShowDialogFragment(dialog.ViewType, dialog, request);
                 case MvxFragmentPresentationAttribute fragment:
@@ -205,6 +204,8 @@ namespace MvvmCross.Platforms.Android.Presenters
 
         protected virtual Task<bool> ShowActivity(Type view, MvxActivityPresentationAttribute attribute, MvxViewModelRequest request)
         {
+            if (BringToFront(view))
+                return Task.FromResult(true);
             var viewModel = LoadViewModel(request);
             var activity = (Activity)CreateView(view, viewModel);
             var containers = CreateFragmentContainers(activity, viewModel.GetType());
@@ -752,20 +753,26 @@ namespace MvvmCross.Platforms.Android.Presenters
         }
 
         /// <summary>
-        /// A singleTask activity (its [Activity] launch mode) already in the task comes to the front, and Android finishes
-        /// the activities above it; here the one just shown takes its place, so the older one finishes with them.
+        /// A singleTask activity (its [Activity] launch mode) already in the task is not created again: as on Android, it
+        /// gets the new intent, the activities above it finish, and it comes to the front and resumes with its view model.
         /// </summary>
-        private void FinishAboveSingleTask(Type view)
+        private bool BringToFront(Type view)
         {
-            if (view.GetCustomAttribute<ActivityAttribute>()?.LaunchMode == global::Android.Content.PM.LaunchMode.SingleTask)
-                Change(() =>
-                {
-                    var top = TopActivity();
-                    var older = _shown.FindIndex(s => s.ViewType == view && s != top);
-                    if (older >= 0)
-                        foreach (var gone in _shown.Skip(older).Where(s => s.Host == null && s != top).ToList())
-                            RemoveWithChildren(gone);
-                });
+            MvxShownView existing;
+            lock (_lock)
+                existing = _shown.LastOrDefault(s => s.ViewType == view);
+            if (existing == null || view.GetCustomAttribute<ActivityAttribute>()?.LaunchMode != global::Android.Content.PM.LaunchMode.SingleTask)
+                return false;
+            var activity = (Activity)existing.View;
+            Run(activity, () => activity.PerformNewIntent(new global::Android.Content.Intent(activity, view)));
+            Change(() =>
+            {
+                foreach (var gone in _shown.Skip(_shown.IndexOf(existing) + 1).Where(s => s.Host == null).ToList())
+                    RemoveWithChildren(gone);
+            });
+            Resumed(activity);
+            ActivityLifetimeListenerOnActivityChanged(this, new MvxActivityEventArgs(activity, MvxActivityState.OnResume));
+            return true;
         }
 
         /// <summary>Pops the host's back-stacked fragments, newest first, down to the one of that tag (itself too when inclusive).</summary>
