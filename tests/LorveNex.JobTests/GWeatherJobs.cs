@@ -60,6 +60,13 @@ namespace LorveNex.JobTests
             var water = Current<WaterToolkitViewModel>();
             Assert.Equal(("Cedar River at Millbrook", "1240.0", "3.82", "54.3 ℉"), (water.SelectedGageName, water.WaterFlowValue, water.WaterHeightValue, water.WaterTempValue));
             Assert.Equal("03566000", Mvx.IoCProvider.Resolve<IUsgsGageService>().CurrentGageNumber);
+
+            // Another gage, chosen from the Water screen elsewhere: the list opens over it, which then shows that gage (no second main screen).
+            await Do("location 44.95 -93.09", "tap SelectWaterGageCommand");
+            await WaitFor(() => App.Screen().Contains("Pine Hollow Outlet ("), "the gages near the new position");
+            await Do($"tap #{Row("Pine Hollow Outlet (")}");
+            await WaitFor(() => App.Current?.ViewModel is WaterToolkitViewModel w && w.SelectedGageName == "Pine Hollow Outlet", "the other gage's water data");
+            Assert.Single(App.Presenter.ShownViews, v => v.ViewModel is PelraRio.Common.ViewModels.MainViewModel);
         }
 
         [Fact]

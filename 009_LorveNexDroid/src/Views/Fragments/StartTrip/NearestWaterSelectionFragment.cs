@@ -13,10 +13,11 @@ using MvvmCross.Platforms.Android.Presenters.Attributes;
 namespace LorveNex.Droid.Views.Fragments.StartTrip
 {
     /// <summary>
-    /// Shown in the main container; when hosted by NearestWaterSelectionContainerActivity, back
-    /// closes that activity's view model instead.
+    /// Shown in the main container, or over the Water screen in NearestWaterSelectionContainerActivity,
+    /// where back closes that activity's view model instead.
     /// </summary>
     [MvxFragmentPresentation(typeof(MainViewModel),Resource.Id.container_main, true)] 
+    [MvxFragmentPresentation(typeof(PelraRio.Common.ViewModels.FishMode.NearestWaterSelectionContainerViewModel), Resource.Id.water_toolkit_container_view, true)]
     public class NearestWaterSelectionFragment : FragmentBase<NearestWaterSelectionViewModel>
     {
         private FATextView _backButton;
