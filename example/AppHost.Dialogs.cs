@@ -7,6 +7,8 @@ using System.Threading;
 using System.Threading.Tasks;
 using Android.App;
 using Android.Content;
+using Android.Text;
+using Android.Text.Method;
 using Android.Views;
 using Android.Widget;
 using AndroidX.Fragment.App;
@@ -148,7 +150,7 @@ namespace LorveNex.Example
                 switch (input)
                 {
                     case EditText field:
-                        field.Type(text); break;
+                        TypeKeys(field, text); break;
                     case DatePicker date:
                         var day = DateTime.ParseExact(text, "yyyy-MM-dd", CultureInfo.InvariantCulture);
                         date.UpdateDate(day.Year, day.Month - 1, day.Day); break;
@@ -162,6 +164,18 @@ namespace LorveNex.Example
             else
                 throw new InvalidOperationException($"the dialog has no button \"{text}\"");
             await Settle(null);
+        }
+
+        /// <summary>
+        /// The keyboard: the user clears the field and types the keys; those the field takes go in, as its key listener (a
+        /// digits one, or the one a number input type brings) lets them through.
+        /// </summary>
+        static void TypeKeys(EditText field, string keys)
+        {
+            var number = (field.InputType & InputTypes.ClassPhone) == InputTypes.ClassNumber;
+            var accepted = (field.KeyListener as DigitsKeyListener)?.Accepted
+                ?? (number ? "0123456789" + (field.InputType.HasFlag(InputTypes.NumberFlagDecimal) ? "." : string.Empty) : null);
+            field.Text = accepted == null ? keys : string.Concat(keys.Where(c => accepted.IndexOf(c) >= 0));
         }
 
         /// <summary>The back key goes to the newest dialog first (one that takes no cancel stays); false when none is open.</summary>

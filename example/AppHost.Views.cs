@@ -9,6 +9,7 @@ using Android.Views;
 using Android.Widget;
 using AndroidX.Fragment.App;
 using AndroidX.RecyclerView.Widget;
+using MvvmCross.Binding.BindingContext;
 using MvvmCross.Platforms.Android.Presenters;
 
 namespace LorveNex.Example
@@ -82,6 +83,18 @@ namespace LorveNex.Example
                 throw new InvalidOperationException($"row {number} takes no tap");
             await Settle(null);
         }
+
+        /// <summary>
+        /// The bindings of a shown view's binding contexts (its activity's or fragment's, its subviews'), as the MvvmCross stand-in
+        /// keeps them: the target, the owner of the bound property and its name, and whether the user's input goes back to it (a
+        /// two-way or source-ward binding, or by MvvmCross's default: an edit text's text, a target with a change event of it).
+        /// </summary>
+        static IEnumerable<(object View, object Owner, string Name, bool Input)> AndroidBindings(MvxShownView shown)
+            => Descendants(RootOf(shown)).Prepend<object>(shown.View).OfType<IMvxBindingContextOwner>().Select(o => o.BindingContext)
+                .Where(c => c?.DataContext != null).SelectMany(c => c.Bindings.Select(b => (b, path: (b.SourcePath ?? string.Empty).Split('.'), c.DataContext)))
+                .Select(p => (p.b.Target, Walk(p.DataContext, p.path.Take(p.path.Length - 1)), p.path.Last(),
+                    p.b.Mode == MvxBindingMode.TwoWay || p.b.Mode == MvxBindingMode.OneWayToSource || p.b.Mode == MvxBindingMode.Default
+                    && (p.b.Target is EditText && (p.b.TargetName ?? "Text") == "Text" || p.b.Target?.GetType().GetEvent(p.b.TargetName + "Changed") != null)));
 
         /// <summary>The view an activity or fragment on screen shows (its content, or its fragment view).</summary>
         static View RootOf(MvxShownView shown) => shown.View is Activity activity ? activity.ContentView : (shown.View as Fragment)?.View;

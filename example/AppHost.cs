@@ -158,7 +158,7 @@ namespace LorveNex.Example
                             + "photo <file> answers the camera or photo picker the app opened; gallery <file> [label ...] puts a photo in the phone's gallery, showing what the labels say\n"
                             + "signin answers the pending Google or Facebook sign-in as the provider would, with the account typed (nothing typed: refused)\n"
                             + "tracker <address> [firmware]: a tracker comes within reach (firmware: the bundled one; one in reach restarts running the firmware typed); tracker cast|hook|press <address>: it notifies a cast, a hook set or a press\n"
-                            + "a path names a property or command: Name (of the screen now: names, else the newest that has it), Screen.Name (e.g. BottomNavBar.SelectedTabIndex), n.Name (of item n)\n";
+                            + "a path names a property or command: Name (of the screen now: names, else the newest that has it), Screen.Name (e.g. BottomNavBar.SelectedTabIndex), n.Name (of item n), no longer; set types only into what a view on screen takes input for, tap refuses a command whose button on screen is disabled\n";
                 }
             }
             catch (Exception e) when (!(e is OutOfMemoryException))
@@ -237,6 +237,7 @@ namespace LorveNex.Example
             }
             var commands = new List<string>();
             var common = new List<string>();
+            var bound = Bound(target, null).ToList();
             foreach (var property in Readable(target.GetType()))
             {
                 if (property.DeclaringType.Assembly == typeof(MvxViewModel).Assembly)
@@ -245,7 +246,7 @@ namespace LorveNex.Example
                 try { value = property.GetValue(target); }
                 catch (Exception e) { text.AppendLine($"{indent}{property.Name} = !{(e.InnerException ?? e).GetType().Name}"); continue; }
                 if (value is ICommand command)
-                    (property.DeclaringType == typeof(ViewModelBase) ? common : commands).Add($"{property.Name}{(CanExecute(command) ? string.Empty : " (disabled)")}");
+                    (property.DeclaringType == typeof(ViewModelBase) ? common : commands).Add($"{property.Name}{(CanExecute(command) && !Disabled(bound.Where(b => b.Name == property.Name)) ? string.Empty : " (disabled)")}");
                 else if (typeof(ICommand).IsAssignableFrom(property.PropertyType) || IsInteraction(property.PropertyType) || property.PropertyType.Namespace?.EndsWith(".Style") == true)
                     continue;
                 else if (value is IEnumerable list && !(value is string) && !(value is byte[]))
@@ -350,7 +351,7 @@ namespace LorveNex.Example
                 case InputView input:
                     yield return $"{input.GetType().Name} \"{(input as Entry)?.Placeholder ?? (input as SearchBar)?.Placeholder}\": \"{input.Text}\""; break;
                 case Button button:
-                    yield return $"Button \"{button.Text}\""; break;
+                    yield return $"Button \"{button.Text}\"" + (button.IsEnabled ? string.Empty : " (disabled)"); break;
                 case WebView web when web.Source is UrlWebViewSource page:
                     yield return $"WebView \"{page.Url}\""; break;
                 case View view when !(view is Label) && (view.GetType().GetProperty("Label") ?? view.GetType().GetProperty("Text"))?.GetValue(view) is string caption && caption.Length > 0:
@@ -377,6 +378,49 @@ namespace LorveNex.Example
             }
         }
 
+        /// <summary>
+        /// The bindings of the element and its children, as Xamarin.Forms keeps them (it has no public reader): the view, the
+        /// object that owns the bound property and its name, and whether the user's input goes back to it (a two-way or
+        /// source-ward binding, also by the property's default, as an Entry's text, a switch or a picker's selection bind).
+        /// </summary>
+        static IEnumerable<(object View, object Owner, string Name, bool Input)> FormsBindings(Element element)
+        {
+            var contexts = (IDictionary)typeof(BindableObject).GetField("_properties", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(element);
+            foreach (var context in contexts.Values.Cast<object>().ToList())
+            {
+                var binding = context.GetType().GetField("Binding").GetValue(context) as BindingBase;
+                var mode = binding?.Mode == BindingMode.Default ? ((BindableProperty)context.GetType().GetField("Property").GetValue(context)).DefaultBindingMode : binding?.Mode;
+                var input = mode == BindingMode.TwoWay || mode == BindingMode.OneWayToSource;
+                // A compiled binding listens to each part of its path: the last part's owner and name.
+                var handlers = binding?.GetType().GetField("_handlers", BindingFlags.NonPublic | BindingFlags.Instance)?.GetValue(binding) as Array;
+                if (binding is Binding plain && plain.Path != null)
+                {
+                    var parts = plain.Path.Split('.');
+                    yield return (element, Walk(plain.Source ?? element.BindingContext, parts.Take(parts.Length - 1)), parts.Last(), input);
+                }
+                else if (handlers?.Length > 0 && handlers.GetValue(handlers.Length - 1) is object last)
+                    yield return (element, Member(last, "Part"), (string)Member(last, "PropertyName"), input);
+            }
+            foreach (var child in ((IElementController)element).LogicalChildren)
+                foreach (var bound in FormsBindings(child))
+                    yield return bound;
+        }
+
+        static object Member(object target, string name)
+            => target.GetType().GetProperty(name, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance).GetValue(target);
+
+        /// <summary>The bindings of the views on screen (Android views' and Forms pages') to the owner's property or command (any, for no name).</summary>
+        IEnumerable<(object View, object Owner, string Name, bool Input)> Bound(object owner, string name)
+            => Visible.SelectMany(s => AndroidBindings(s).Concat(PageOf(s) is Page page ? FormsBindings(page) : Enumerable.Empty<(object View, object Owner, string Name, bool Input)>()))
+                .Where(b => b.Owner != null && ReferenceEquals(b.Owner, owner) && (name == null || b.Name == name));
+
+        /// <summary>A command's views on screen are all disabled (a Forms view's IsEnabled, an Android view's Enabled); with none, it is not.</summary>
+        static bool Disabled(IEnumerable<(object View, object Owner, string Name, bool Input)> bound)
+        {
+            var views = bound.Select(b => b.View).ToList();
+            return views.Count > 0 && views.All(v => v is VisualElement forms ? !forms.IsEnabled : v is Android.Views.View android && !android.Enabled);
+        }
+
         // The user's input
 
         /// <summary>Types into a property (of the newest view model on screen that has it, or a path such as 3.Name).</summary>
@@ -384,6 +428,9 @@ namespace LorveNex.Example
         {
             var target = Resolve(path, out var name);
             var property = Property(target, name);
+            // The user types or chooses only through a view on screen that takes input for the property.
+            if (!Bound(target, property.Name).Any(b => b.Input))
+                throw new InvalidOperationException($"no view on screen takes input for {property.Name}");
             // No value types an empty text, as clearing a field does.
             property.SetValue(target, value == null && property.PropertyType == typeof(string) ? string.Empty : Convert(value, property.PropertyType));
             await Settle(null);
@@ -398,7 +445,10 @@ namespace LorveNex.Example
                 return;
             }
             var target = Resolve(path, out var name);
-            var command = Property(target, name).GetValue(target) as ICommand ?? throw new InvalidOperationException($"{name} is not a command");
+            var property = Property(target, name);
+            var command = property.GetValue(target) as ICommand ?? throw new InvalidOperationException($"{name} is not a command");
+            if (Disabled(Bound(target, property.Name)))
+                throw new InvalidOperationException($"{name}: its button on screen is disabled");
             var parameterType = command.GetType().GetInterfaces()
                 .FirstOrDefault(i => i.IsGenericType && i.GetGenericTypeDefinition() == typeof(IMvxCommand<>))?.GetGenericArguments()[0];
             var parameter = argument == null ? null : Convert(argument, parameterType ?? typeof(object));
@@ -437,7 +487,9 @@ namespace LorveNex.Example
 
         /// <summary>
         /// The object a path names, and the member left at its end: "Name" is on the current screen, else on the
-        /// newest view model on screen that has it; "3.Name" on item 3; "Prop.Name" on that property's value.
+        /// newest view model on screen that has it; "3.Name" on item 3; "Screen.Name" on that screen's view model, or on
+        /// the view model a property of a view model on screen holds (a part of the screen, e.g. StatsViewModel.Command).
+        /// A longer path (into services, the renderer, other objects) is no finger's reach.
         /// </summary>
         public object Resolve(string path, out string member)
         {
@@ -445,6 +497,8 @@ namespace LorveNex.Example
                 throw new ArgumentException("say which property or command");
             var parts = path.Split('.');
             member = parts[parts.Length - 1];
+            if (parts.Length > 2)
+                throw new InvalidOperationException($"{path}: a path is Name, Screen.Name or n.Name (of a view model on screen or a numbered item), no longer");
             if (parts.Length == 1 && int.TryParse(member, out var alone))
                 return Item(alone);
             var first = parts.Length == 1 ? member : parts[0];
@@ -455,9 +509,7 @@ namespace LorveNex.Example
             if (parts.Length == 1)
                 return target;
             if (screen == null && !int.TryParse(first, out _))
-                target = Property(target, first).GetValue(target);
-            foreach (var part in parts.Skip(1).Take(parts.Length - 2))
-                target = Property(target, part).GetValue(target);
+                target = Property(target, first).GetValue(target) as IMvxViewModel ?? throw new InvalidOperationException($"{first} is no screen, numbered item or view model on screen");
             return target;
         }
 
@@ -485,6 +537,9 @@ namespace LorveNex.Example
                 .Where(p => p.GetIndexParameters().Length == 0)
                 .OrderBy(p => p.Name == name ? 0 : 1)
                 .FirstOrDefault(p => string.Equals(p.Name, name, StringComparison.OrdinalIgnoreCase));
+
+        /// <summary>The value at the end of the property names from the object (null where one is missing).</summary>
+        static object Walk(object from, IEnumerable<string> names) => names.Aggregate(from, (value, name) => FindProperty(value, name)?.GetValue(value));
 
         static PropertyInfo Property(object target, string name)
             => FindProperty(target, name) ?? throw new InvalidOperationException($"{target?.GetType().Name ?? "null"} has no {name}");

@@ -131,14 +131,12 @@ namespace Android.App
         public DatePickerDialog (Context context, EventHandler<DateSetEventArgs> callBack, int year, int monthOfYear, int dayOfMonth)
             : base (context)
         {
-            DatePicker = new DatePicker (context);
-            DatePicker.UpdateDate (year, monthOfYear, dayOfMonth);
-            SetView (DatePicker);
-            SetButton (DialogButtonType.Positive, "OK", (s, e) => callBack?.Invoke (this, new DateSetEventArgs (DatePicker, DatePicker.Year, DatePicker.Month, DatePicker.DayOfMonth)));
+            var picker = new DatePicker (context);
+            picker.UpdateDate (year, monthOfYear, dayOfMonth);
+            SetView (picker);
+            SetButton (DialogButtonType.Positive, "OK", (s, e) => callBack?.Invoke (this, new DateSetEventArgs (picker, picker.Year, picker.Month, picker.DayOfMonth)));
             SetButton (DialogButtonType.Negative, "Cancel", null);
         }
-
-        public DatePicker DatePicker { get; }
 
         public class DateSetEventArgs : EventArgs
         {

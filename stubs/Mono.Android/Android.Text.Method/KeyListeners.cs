@@ -1,5 +1,5 @@
 // Stand-in for Android.Text.Method's key listeners (Mono.Android): what keys an input view accepts. A
-// digits listener keeps the characters it accepts; no keyboard types here.
+// digits listener keeps the characters it accepts, for the keyboard (which the example plays).
 using Android.Runtime;
 
 namespace Android.Text.Method
@@ -18,7 +18,7 @@ namespace Android.Text.Method
             Accepted = accepted;
         }
 
-        internal string Accepted { get; }
+        public string Accepted { get; }
 
         public InputTypes InputType => InputTypes.ClassNumber | InputTypes.NumberFlagDecimal;
 

@@ -1,6 +1,6 @@
 // Stand-in for Android.Widget's text views (Mono.Android): TextView, EditText, Button. They keep the text,
 // hint, colour, size and type the code sets and hand them back; nothing is drawn. A button has a background
-// drawable, as the theme gives it. The user types into an edit text through its key listener.
+// drawable, as the theme gives it.
 using System;
 using Android.Content;
 using Android.Runtime;
@@ -163,18 +163,6 @@ namespace Android.Widget
         public EditText (Context context, IAttributeSet attrs, int defStyleAttr)
             : base (context, attrs, defStyleAttr)
         {
-        }
-
-        /// <summary>
-        /// The user clears the field and types the keys (for the host, which is the keyboard): those the field takes
-        /// go in, as its key listener (a digits one, or the one a number input type brings) lets them through.
-        /// </summary>
-        public void Type (string keys)
-        {
-            var number = (InputType & Android.Text.InputTypes.ClassPhone) == Android.Text.InputTypes.ClassNumber;
-            var accepted = (KeyListener as Android.Text.Method.DigitsKeyListener)?.Accepted
-                ?? (number ? "0123456789" + (InputType.HasFlag (Android.Text.InputTypes.NumberFlagDecimal) ? "." : string.Empty) : null);
-            Text = accepted == null ? keys : string.Concat (System.Linq.Enumerable.Where (keys, c => accepted.IndexOf (c) >= 0));
         }
     }
 
