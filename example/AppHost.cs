@@ -412,7 +412,7 @@ namespace LorveNex.Example
         /// <summary>The bindings of the views on screen (Android views' and Forms pages') to the owner's property or command (any, for no name).</summary>
         IEnumerable<(object View, object Owner, string Name, bool Input)> Bound(object owner, string name)
             => Visible.SelectMany(s => AndroidBindings(s).Concat(PageOf(s) is Page page ? FormsBindings(page) : Enumerable.Empty<(object View, object Owner, string Name, bool Input)>()))
-                .Where(b => b.Owner != null && ReferenceEquals(b.Owner, owner) && (name == null || b.Name == name));
+                .Where(b => ReferenceEquals(b.Owner, owner) && (name == null || b.Name == name));
 
         /// <summary>A command's views on screen are all disabled (a Forms view's IsEnabled, an Android view's Enabled); with none, it is not.</summary>
         static bool Disabled(IEnumerable<(object View, object Owner, string Name, bool Input)> bound)
