@@ -147,8 +147,12 @@ namespace LorveNex.JobTests
             {
                 DeviceReports("BullseyeHold", new Device(DeviceType.Flic2, "Bullseye", DeviceStatusMessage.StatusEnum.Connected, "D0:F0:18:00:00:03", "D0:F0:18:00:00:03", "3 V", "1", 3));
                 await WaitFor<SelectGearViewModel>(); // the gear screen the hold opens
-                await Do("tap SelectRodComboCommand", "screen", "screen 1.Items", "tap RodComboSelectedCommand #1");
-                await Do("tap SelectTackleCommand", "screen", "screen 1.Items", "tap TackleItemSelectedCommand #1", "tap SaveCommand");
+                // Each list loads in the background after its screen opens.
+                await Do("tap SelectRodComboCommand");
+                await WaitFor(() => App.Current?.ViewModel is SelectRodComboViewModel r && r.UserRodComboCategoryItems.Any(), "the angler's rod combos");
+                await Do("screen", "screen 1.Items", "tap RodComboSelectedCommand #1", "tap SelectTackleCommand");
+                await WaitFor(() => App.Current?.ViewModel is SelectTackleViewModel t && t.UserTackleCategoryItems?.Any() == true, "the angler's tackle");
+                await Do("screen", "screen 1.Items", "tap TackleItemSelectedCommand #1", "tap SaveCommand");
                 // Each map screen kept on the stack (starting the trip showed the map again) asks in its turn: left unchanged.
                 await CloseBadge();
                 while (App.Current.ViewModel is SelectGearViewModel)
