@@ -164,17 +164,11 @@ namespace MvvmCross.Navigation
             return closed;
         }
 
-        /// <summary>
-        /// The result reaches the awaiting caller once the view has closed, as on the UI thread; the view model lets go of
-        /// its completion source first, so that its teardown cannot cancel it.
-        /// </summary>
-        public virtual async Task<bool> Close<TResult>(IMvxViewModelResult<TResult> viewModel, TResult result, CancellationToken cancellationToken = default)
+        /// <summary>The result reaches the awaiting caller before the view closes, so the view's teardown cannot cancel it.</summary>
+        public virtual Task<bool> Close<TResult>(IMvxViewModelResult<TResult> viewModel, TResult result, CancellationToken cancellationToken = default)
         {
-            var completion = viewModel.CloseCompletionSource;
-            viewModel.CloseCompletionSource = null;
-            var closed = await Close(viewModel, cancellationToken).ConfigureAwait(false);
-            completion?.TrySetResult(result);
-            return closed;
+            viewModel.CloseCompletionSource?.TrySetResult(result);
+            return Close(viewModel, cancellationToken);
         }
 
         public virtual async Task<bool> ChangePresentation(MvxPresentationHint hint, CancellationToken cancellationToken = default)
