@@ -158,7 +158,7 @@ namespace LorveNex.Example
                             + "photo <file> answers the camera or photo picker the app opened; gallery <file> [label ...] puts a photo in the phone's gallery, showing what the labels say\n"
                             + "signin answers the pending Google or Facebook sign-in as the provider would, with the account typed (nothing typed: refused)\n"
                             + "tracker <address> [firmware]: a tracker comes within reach (firmware: the bundled one; one in reach restarts running the firmware typed); tracker cast|hook|press <address>: it notifies a cast, a hook set or a press\n"
-                            + "a path names a property or command: Name (of the screen now: names, else the newest that has it), Screen.Name (e.g. BottomNavBar.SelectedTabIndex), n.Name (of item n), no longer; set types only into what a view on screen takes input for, tap refuses a command whose button on screen is disabled\n";
+                            + "a path names a property or command: Name (of the screen now: names, else the newest that has it), Screen.Name (e.g. BottomNavBar.SelectedTabIndex), n.Name (of item n), longer only to what a view on screen binds (as screen lists a row's buttons, e.g. 1.Relationship.RelationshipCommand); set types only into what a view on screen takes input for, tap refuses a command whose button on screen is disabled\n";
                 }
             }
             catch (Exception e) when (!(e is OutOfMemoryException))
@@ -199,8 +199,11 @@ namespace LorveNex.Example
                 text.Append(Describe(shown.ViewModel, "  "));
             text.Append(ListRows(shown, "  "));
             if (page != null)
+            {
                 foreach (var pageText in PageTexts(page).Take(40))
                     text.AppendLine("  | " + pageText);
+                text.Append(PageLists(page, "  ", Bindings().ToList()));
+            }
             if (visible.Count > 1)
                 text.AppendLine("also on screen: " + string.Join(", ", visible.Where(s => s != shown).Select(s => s.ToString())));
             text.Append(OnTop());
@@ -226,18 +229,16 @@ namespace LorveNex.Example
             var text = new StringBuilder();
             if (target == null || IsSimple(target.GetType()))
                 return indent + Brief(target, 0) + "\n";
+            var bindings = Bindings().ToList();
             if (target is IEnumerable items)
             {
                 foreach (var item in items.Cast<object>())
-                {
-                    _items.Add(item);
-                    text.AppendLine($"{indent}[{_items.Count}] {Brief(item, 4)}");
-                }
+                    text.Append(Numbered(item, indent, bindings));
                 return text.ToString();
             }
             var commands = new List<string>();
             var common = new List<string>();
-            var bound = Bound(target, null).ToList();
+            var bound = bindings.Where(b => ReferenceEquals(b.Owner, target)).ToList();
             foreach (var property in Readable(target.GetType()))
             {
                 if (property.DeclaringType.Assembly == typeof(MvxViewModel).Assembly)
@@ -254,19 +255,26 @@ namespace LorveNex.Example
                     var all = list.Cast<object>().ToList();
                     text.AppendLine($"{indent}{property.Name} ({all.Count})");
                     foreach (var item in all.Take(ItemsShown))
-                    {
-                        _items.Add(item);
-                        text.AppendLine($"{indent}  [{_items.Count}] {Brief(item, 4)}");
-                    }
+                        text.Append(Numbered(item, indent + "  ", bindings));
                 }
                 else
                     text.AppendLine($"{indent}{property.Name} = {Brief(value, 3)}");
             }
+            commands.AddRange(HeldCommands(target, string.Empty, false, bindings));
             if (commands.Count > 0)
                 text.AppendLine($"{indent}commands: {string.Join(", ", commands)}");
             if (common.Count > 0)
                 text.AppendLine($"{indent}commands of every screen: {string.Join(", ", common)}");
             return text.ToString();
+        }
+
+        /// <summary>An item, numbered, in one line, and the commands that views on screen bind on it or the view models it holds.</summary>
+        string Numbered(object item, string indent, List<(object View, object Owner, string Name, bool Input)> bindings)
+        {
+            _items.Add(item);
+            var number = _items.Count;
+            var commands = HeldCommands(item, number + ".", true, bindings).ToList();
+            return $"{indent}[{number}] {Brief(item, 4)}\n" + (commands.Count > 0 ? $"{indent}    commands: {string.Join(", ", commands)}\n" : string.Empty);
         }
 
         static IEnumerable<PropertyInfo> Readable(Type type)
@@ -360,6 +368,32 @@ namespace LorveNex.Example
             foreach (var child in ((IElementController)element).LogicalChildren)
                 foreach (var text in PageTexts(child))
                     yield return text;
+            foreach (var row in Rows(element))
+                foreach (var text in PageTexts(row))
+                    yield return "  " + text;
+        }
+
+        /// <summary>The items of the page's lists on screen that the view model's are not, numbered, with the commands that their rows' views bind.</summary>
+        string PageLists(Element element, string indent, List<(object View, object Owner, string Name, bool Input)> bindings)
+        {
+            if (element is VisualElement visual && !visual.IsVisible)
+                return string.Empty;
+            var text = new StringBuilder();
+            if (((element as ItemsView)?.ItemsSource ?? (element as ListView)?.ItemsSource) is IEnumerable source
+                && source.Cast<object>().ToList() is var all && all.Count > 0 && !all.Take(ItemsShown).Any(item => _items.Contains(item)))
+            {
+                text.AppendLine($"{indent}page list ({all.Count})");
+                foreach (var item in all.Take(ItemsShown))
+                    text.Append(Numbered(item, indent + "  ", bindings));
+            }
+            foreach (var child in ((IElementController)element).LogicalChildren)
+                text.Append(PageLists(child, indent, bindings));
+            return text.ToString();
+        }
+
+        /// <summary>The first rows a list shows, each made from its template for its item, as the list makes them.</summary>
+        static IEnumerable<View> Rows(Element element)
+        {
             var source = (element as ItemsView)?.ItemsSource ?? (element as ListView)?.ItemsSource;
             var template = (element as ItemsView)?.ItemTemplate ?? (element as ListView)?.ItemTemplate;
             if (source == null || template == null)
@@ -373,13 +407,12 @@ namespace LorveNex.Example
                     continue;
                 row.Parent = element;
                 row.BindingContext = item;
-                foreach (var text in PageTexts(row))
-                    yield return "  " + text;
+                yield return row;
             }
         }
 
         /// <summary>
-        /// The bindings of the element and its children, as Xamarin.Forms keeps them (it has no public reader): the view, the
+        /// The bindings of the element and its children (its list's rows and gestures too), as Xamarin.Forms keeps them (it has no public reader): the view, the
         /// object that owns the bound property and its name, and whether the user's input goes back to it (a two-way or
         /// source-ward binding, also by the property's default, as an Entry's text, a switch or a picker's selection bind).
         /// </summary>
@@ -401,7 +434,7 @@ namespace LorveNex.Example
                 else if (handlers?.Length > 0 && handlers.GetValue(handlers.Length - 1) is object last)
                     yield return (element, Member(last, "Part"), (string)Member(last, "PropertyName"), input);
             }
-            foreach (var child in ((IElementController)element).LogicalChildren)
+            foreach (var child in ((IElementController)element).LogicalChildren.Concat(Rows(element)).Concat((element as View)?.GestureRecognizers.OfType<Element>() ?? Enumerable.Empty<Element>()))
                 foreach (var bound in FormsBindings(child))
                     yield return bound;
         }
@@ -411,8 +444,35 @@ namespace LorveNex.Example
 
         /// <summary>The bindings of the views on screen (Android views' and Forms pages') to the owner's property or command (any, for no name).</summary>
         IEnumerable<(object View, object Owner, string Name, bool Input)> Bound(object owner, string name)
-            => Visible.SelectMany(s => AndroidBindings(s).Concat(PageOf(s) is Page page ? FormsBindings(page) : Enumerable.Empty<(object View, object Owner, string Name, bool Input)>()))
-                .Where(b => ReferenceEquals(b.Owner, owner) && (name == null || b.Name == name));
+            => Bindings().Where(b => owner != null && ReferenceEquals(b.Owner, owner) && (name == null || b.Name == name));
+
+        IEnumerable<(object View, object Owner, string Name, bool Input)> Bindings()
+            => Visible.SelectMany(s => AndroidBindings(s).Concat(PageOf(s) is Page page ? FormsBindings(page) : Enumerable.Empty<(object View, object Owner, string Name, bool Input)>()));
+
+        /// <summary>
+        /// The commands that views on screen bind on view models the object holds (a row's or a header's own buttons; with the
+        /// object's own, for an item), by their path from the prefix, "(disabled)" where so.
+        /// </summary>
+        IEnumerable<string> HeldCommands(object target, string prefix, bool own, List<(object View, object Owner, string Name, bool Input)> bindings)
+        {
+            var held = new Dictionary<object, string>(ReferenceEqualityComparer.Instance);
+            Hold(target, string.Empty, 3, held);
+            return bindings.Where(b => b.Owner != null && held.TryGetValue(b.Owner, out var path) && (own || path.Length > 0) && FindProperty(b.Owner, b.Name)?.GetValue(b.Owner) is ICommand)
+                .GroupBy(b => (path: held[b.Owner], b.Name)).Select(g => prefix + g.Key.path + g.Key.Name
+                    + (CanExecute((ICommand)Property(g.First().Owner, g.Key.Name).GetValue(g.First().Owner)) && !Disabled(g) ? string.Empty : " (disabled)"));
+        }
+
+        /// <summary>The object and the view models it holds (not in lists), each with its property path from the object ("A.B.", empty for itself).</summary>
+        static void Hold(object from, string path, int depth, Dictionary<object, string> held)
+        {
+            if (from == null || !held.TryAdd(from, path) || depth == 0 || !(from is INotifyPropertyChanged))
+                return;
+            foreach (var property in Readable(from.GetType()).Where(p => typeof(INotifyPropertyChanged).IsAssignableFrom(p.PropertyType) && !typeof(IEnumerable).IsAssignableFrom(p.PropertyType)))
+            {
+                try { Hold(property.GetValue(from), path + property.Name + ".", depth - 1, held); }
+                catch (Exception) { }
+            }
+        }
 
         /// <summary>A command's views on screen are all disabled (a Forms view's IsEnabled, an Android view's Enabled); with none, it is not.</summary>
         static bool Disabled(IEnumerable<(object View, object Owner, string Name, bool Input)> bound)
@@ -489,7 +549,8 @@ namespace LorveNex.Example
         /// The object a path names, and the member left at its end: "Name" is on the current screen, else on the
         /// newest view model on screen that has it; "3.Name" on item 3; "Screen.Name" on that screen's view model, or on
         /// the view model a property of a view model on screen holds (a part of the screen, e.g. StatsViewModel.Command).
-        /// A longer path (into services, the renderer, other objects) is no finger's reach.
+        /// A longer path reaches only what a view on screen binds (a row's or a header's button, through the view model it holds);
+        /// into services, the renderer, other objects it is no finger's reach.
         /// </summary>
         public object Resolve(string path, out string member)
         {
@@ -498,7 +559,12 @@ namespace LorveNex.Example
             var parts = path.Split('.');
             member = parts[parts.Length - 1];
             if (parts.Length > 2)
-                throw new InvalidOperationException($"{path}: a path is Name, Screen.Name or n.Name (of a view model on screen or a numbered item), no longer");
+            {
+                // Longer: only to what a view on screen binds (a row's or a header's own view, through the view model it holds).
+                var owner = Walk(Value(parts[0] + "." + parts[1]), parts.Skip(2).Take(parts.Length - 3));
+                return FindProperty(owner, member) is PropertyInfo bound && Bound(owner, bound.Name).Any() ? owner
+                    : throw new InvalidOperationException($"{path}: a path is Name, Screen.Name, n.Name (of a view model on screen or a numbered item) or the path of what a view on screen binds");
+            }
             if (parts.Length == 1 && int.TryParse(member, out var alone))
                 return Item(alone);
             var first = parts.Length == 1 ? member : parts[0];

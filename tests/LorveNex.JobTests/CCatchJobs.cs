@@ -131,10 +131,9 @@ namespace LorveNex.JobTests
             await Do("set BottomNavBar.SelectedTabIndex 1", "tap MyGearCommand", "tap AddGearCommand", "screen", "tap GearTypeSelectedCommand #4");
             await Do("tap ComboNameSelectedCommand", "answer Weekend Combo", "tap SaveCommand");
             await Do("tap AddGearCommand", "screen", "tap GearTypeSelectedCommand #1");
-            var lure = Current<AddLureViewModel>();
-            lure.SelectedCategory = lure.Categories.Single(c => c.Name == "Crankbait");
-            lure.SelectedBrand = lure.Brands.Single(b => b.Name == "Northfork Tackle");
-            lure.SelectedLure = lure.Lures.Single(l => l.Name == "Shad Crank 2.5");
+            await Pick("SelectedCategory", "Categories", "Crankbait");
+            await Pick("SelectedBrand", "Brands", "Northfork Tackle");
+            await Pick("SelectedLure", "Lures", "Shad Crank 2.5");
             await Do("tap SaveCommand", "back");
             await StartTrip();
 

@@ -37,20 +37,18 @@ namespace LorveNex.JobTests
             await GearTab();
             await Do("tap MyGearCommand", "tap AddGearCommand", "screen", "tap GearTypeSelectedCommand #4");
             await Do("tap ComboNameSelectedCommand", "answer Weekend Combo", "tap AddReelCommand");
-            var reel = Current<AddReelViewModel>();
-            reel.SelectedReelCategory = reel.ReelCategories.Single(c => c.Name == "Spinning Reel");
-            reel.SelectedReelBrand = reel.ReelBrands.Single(b => b.Name == "Northfork Tackle");
-            reel.SelectedModel = reel.Models.Single(m => m.Name == "Spinning Reel 2500");
+            await Pick("SelectedReelCategory", "ReelCategories", "Spinning Reel");
+            await Pick("SelectedReelBrand", "ReelBrands", "Northfork Tackle");
+            await Pick("SelectedModel", "Models", "Spinning Reel 2500");
             await Do("tap SaveCommand");
             Assert.Equal("Northfork Tackle Spinning Reel 2500", Current<AddRodComboViewModel>().ReelName);
             await Do("tap AddRodCommand");
-            var rod = Current<AddRodViewModel>();
-            rod.SelectedRodCategory = rod.RodCategories.Single(c => c.Name == "Baitcasting Rod");
-            rod.SelectedBrand = rod.Brands.Single(b => b.Name == "Northfork Tackle");
-            rod.SelectedRod = rod.Rods.Single(); // the plain rod; the connected one is left out
+            await Pick("SelectedRodCategory", "RodCategories", "Baitcasting Rod");
+            await Pick("SelectedBrand", "Brands", "Northfork Tackle");
+            Assert.Single(Current<AddRodViewModel>().Rods); // the plain rod; the connected one is left out
+            await Pick("SelectedRod", "Rods", "Casting Rod 7ft Medium Heavy");
             await Do("tap SaveCommand", "tap AddLineCommand");
-            var line = Current<AddLineViewModel>();
-            line.SelectedLineCategory = line.LineCategories.Single(c => c.Name == "Braided Line");
+            await Pick("SelectedLineCategory", "LineCategories", "Braided Line");
             // A line the catalogue lacks: its brand and model typed.
             await Do("tap UserDefinedLineBrandSelectedCommand", "answer Riverline", "tap UserDefinedLineSelectedCommand", "answer Superbraid 20", "tap SaveCommand");
             Assert.Equal("Riverline Superbraid 20", Current<AddRodComboViewModel>().LineName);
@@ -83,10 +81,9 @@ namespace LorveNex.JobTests
         {
             await GearTab();
             await Do("tap MyGearCommand", "tap AddGearCommand", "screen", "tap GearTypeSelectedCommand #1");
-            var lure = Current<PelraRio.Common.ViewModels.Gear.Tackle.AddLureViewModel>();
-            lure.SelectedCategory = lure.Categories.Single(c => c.Name == "Crankbait");
-            lure.SelectedBrand = lure.Brands.Single(b => b.Name == "Northfork Tackle");
-            lure.SelectedLure = lure.Lures.Single(l => l.Name == "Shad Crank 2.5");
+            await Pick("SelectedCategory", "Categories", "Crankbait");
+            await Pick("SelectedBrand", "Brands", "Northfork Tackle");
+            await Pick("SelectedLure", "Lures", "Shad Crank 2.5");
             await Do("tap SaveCommand");
 
             var saved = Assert.Single(Mvx.IoCProvider.Resolve<UserLureDataService>().GetAll().Payload);
@@ -102,12 +99,10 @@ namespace LorveNex.JobTests
         {
             await GearTab();
             await Do("tap MyGearCommand", "tap AddGearCommand", "tap GearTypeSelectedCommand #2");
-            var bait = Current<PelraRio.Common.ViewModels.Gear.Tackle.AddBaitViewModel>();
-            bait.SelectedCategory = bait.Categories.Single(c => c.Name == "Live Bait");
-            bait.SelectedBait = bait.Baits.Single(b => b.Name == "Nightcrawler");
+            await Pick("SelectedCategory", "Categories", "Live Bait");
+            await Pick("SelectedBait", "Baits", "Nightcrawler");
             await Do("tap SaveCommand", "tap AddGearCommand", "tap GearTypeSelectedCommand #3");
-            var fly = Current<PelraRio.Common.ViewModels.Gear.Tackle.AddFlyViewModel>();
-            fly.SelectedCategory = fly.Categories.Single(c => c.Name == "Dry Fly");
+            await Pick("SelectedCategory", "Categories", "Dry Fly");
             await Do("tap NameSelectedCommand", "answer Parachute Adams", "tap SaveCommand");
 
             Assert.Equal("Nightcrawler", Assert.Single(Mvx.IoCProvider.Resolve<UserBaitDataService>().GetAll().Payload).GearFamily.Name);
@@ -119,9 +114,9 @@ namespace LorveNex.JobTests
         async Task AddKayak()
         {
             await Do("tap MyGearCommand", "tap AddGearCommand", "screen", "tap GearTypeSelectedCommand #5");
-            var kayak = Current<PelraRio.Common.ViewModels.Gear.Vessels.Kayaks.AddKayakViewModel>();
-            kayak.SelectedBrand = kayak.Manufacturers.Single(b => b.Name == "Riverbend Paddle Co.");
-            kayak.SelectedKayak = kayak.Vessels.Single(v => v.Name == "Trail 12 Kayak");
+            await Pick("SelectedBrand", "Manufacturers", "Riverbend Paddle Co.");
+            await Pick("SelectedKayak", "Vessels", "Trail 12 Kayak");
+            await Do($"set SelectedManufacturerColor #{Row("ColorName=\"Olive\"", await Do("screen ManufacturerColors"))}");
             await Do("tap SaveCommand");
         }
 
@@ -132,7 +127,7 @@ namespace LorveNex.JobTests
             await AddKayak();
 
             var saved = Assert.Single(Mvx.IoCProvider.Resolve<UserVesselDataService>().GetAll().Payload);
-            Assert.Equal("Trail 12 Kayak", saved.Vessel.Name);
+            Assert.Equal(("Trail 12 Kayak", "Olive"), (saved.Vessel.Name, saved.GearItem.ColorName));
             // My Gear's view turns to its Kayaks tab.
             var myGear = (AndroidX.Fragment.App.Fragment)App.Visible.First(v => v.ViewModel is UserGearViewModel).View;
             Assert.Equal(2, myGear.View.FindViewById<AndroidX.ViewPager.Widget.ViewPager>(LorveNex.Droid.Resource.Id.viewPager).CurrentItem);
@@ -144,8 +139,7 @@ namespace LorveNex.JobTests
         {
             await GearTab();
             await Do("tap MyGearCommand", "tap AddGearCommand", "tap GearTypeSelectedCommand #5");
-            var kayak = Current<PelraRio.Common.ViewModels.Gear.Vessels.Kayaks.AddKayakViewModel>();
-            kayak.SelectedBrand = kayak.Manufacturers.Single(b => b.Name == "Riverbend Paddle Co.");
+            await Pick("SelectedBrand", "Manufacturers", "Riverbend Paddle Co.");
             await Do("tap InputUserDefinedVesselCommand", "answer Old Faithful 12", "tap SaveCommand");
             await Do("tap AddGearCommand", "tap GearTypeSelectedCommand #5", "tap InputUserDefinedManufacturerCommand", "answer Homebuilt Boats",
                 "tap InputUserDefinedVesselCommand", "answer Cedar Strip", "tap SaveCommand");

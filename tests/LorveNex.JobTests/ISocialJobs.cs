@@ -54,9 +54,11 @@ namespace LorveNex.JobTests
             await OpenFeed();
 
             var item = Current<FeedViewModel>().AllTabViewModel.FeedViewModel.FeedItemViewModels.OfType<TripFeedItemViewModel>().Single(i => i.ProfileImageViewModel.UserId == bob.Guid);
-            await TapOn(item.BumpCommand);
+            var row = Row("TripName=\"Cedar River\"");
+            await Do($"tap {row}.BumpCommand");
             Assert.Equal("1 Bump", item.TotalBumpsText);
-            await TapOn(item.CommentDiscussionTappedCommand, () => App.Current?.ViewModel is DiscussionViewModel);
+            await Do($"tap {row}.CommentDiscussionTappedCommand");
+            await WaitFor<DiscussionViewModel>();
             await Do("set Comment Nice bass", "tap SaveCommentCommand");
 
             Assert.Equal("Nice bass", Current<DiscussionViewModel>().ListOfComments.Single().Text);
@@ -74,7 +76,7 @@ namespace LorveNex.JobTests
             await Do("tap FindFriendCommand", $"set SearchText {bob.Handle}");
 
             var found = Assert.Single(Current<FindFriendViewModel>().SearchResults.Anglers);
-            await TapOn(found.Relationship.RelationshipCommand);
+            await Do($"tap {Row(bob.Handle)}.Relationship.RelationshipCommand");
             Assert.Equal("Pending", found.Relationship.RequestButtonText);
             Assert.True((await As(bob, api => api.AcceptRequestAsync(me))).Success);
             Assert.Contains((await As(bob, api => api.GetFriends(bob.Guid))).Payload, f => f.UserId.ToString() == me);
@@ -104,7 +106,8 @@ namespace LorveNex.JobTests
 
             var request = Current<NotificationsViewModel>().Events.Single(e => e.Relationship != null);
             Assert.Equal("Accept", request.Relationship.RequestButtonText);
-            await TapOn(request.Relationship.RelationshipCommand, () => !Current<NotificationsViewModel>().Events.Contains(request));
+            await Do($"tap {Row("sent you a friend request")}.Relationship.RelationshipCommand");
+            await WaitFor(() => !Current<NotificationsViewModel>().Events.Contains(request), "the request leaving the list");
             Assert.DoesNotContain(request, Current<NotificationsViewModel>().Events);
             await Do("back", "tap UserProfileHeaderViewModel.SeeAllFriendsCommand");
 
@@ -118,12 +121,12 @@ namespace LorveNex.JobTests
             var bob = await OtherAngler("bob");
             await As(bob, api => api.SaveTrip(PublicTrip("Cedar River", ended: true), NoOne));
             await OpenFeed();
-            var item = Current<FeedViewModel>().AllTabViewModel.FeedViewModel.FeedItemViewModels.OfType<TripFeedItemViewModel>().Single(i => i.ProfileImageViewModel.UserId == bob.Guid);
-            await TapOn(item.ViewProfileCommand, () => App.Current?.ViewModel is OtherUserProfileViewModel);
+            await Do($"tap {Row("TripName=\"Cedar River\"")}.ViewProfileCommand");
+            await WaitFor<OtherUserProfileViewModel>();
 
             var header = Current<OtherUserProfileViewModel>().UserProfileHeaderViewModel;
             Assert.Equal(("bob Tester", "1"), (header.DisplayName, header.TripCount));
-            await TapOn(header.Relationship.RelationshipCommand);
+            await Do("tap UserProfileHeaderViewModel.Relationship.RelationshipCommand");
             Assert.Equal("Pending", header.Relationship.RequestButtonText);
             var me = LoginManager.UserId;
             Assert.Contains((await As(bob, api => api.GetNotifications(0, 20))).Payload,
@@ -225,14 +228,6 @@ namespace LorveNex.JobTests
                 Name = name, Permissions = Permissions.Public, TripStart = start.Ticks, TripStartDto = start.ToString("o"),
                 LastUpdated = end.Ticks, LastUpdatedDto = end.ToString("o"), TripEnd = ended ? end.Ticks : (long?)null, TripEndDto = ended ? end.ToString("o") : null,
             };
-        }
-
-        /// <summary>A tap on a command of an item in a list; waits for it, and for what it brings (the screen it opens, a row it removes) when given.</summary>
-        async Task TapOn(MvvmCross.Commands.IMvxAsyncCommand command, Func<bool> brought = null)
-        {
-            await Task.WhenAny(command.ExecuteAsync(), Task.Delay(App.Timeout));
-            if (brought != null)
-                await WaitFor(brought, "what the tap brings");
         }
 
         /// <summary>The Feed tab of the bottom bar, from another tab, and its first load.</summary>

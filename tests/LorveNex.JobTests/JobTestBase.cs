@@ -171,6 +171,10 @@ namespace LorveNex.JobTests
             return int.Parse(Regex.Match(line, @"\[(\d+)\]").Groups[1].Value);
         }
 
+        /// <summary>Picks the item of the screen's list with the name, as the angler picks it in the picker on screen bound to the property.</summary>
+        protected async Task Pick(string property, string list, string name)
+            => await Do($"set {property} #{Row($"Name=\"{name}\"", await Do("screen " + list))}");
+
         /// <summary>The device reports an event through the head's plugin, as its library's callback does.</summary>
         protected static void DeviceReports(string deviceEvent, object argument)
         {

@@ -38,19 +38,17 @@ namespace LorveNex.JobTests
             foreach (var (brand, flow) in new[] { ("Vibe", "VibeKayakYouDidItViewModel"), ("Lightning Kayaks", "LightningYouDidItViewModel"), ("FenreNia", "FenreNiaYouDidItViewModel") })
             {
                 await Do("tap AddGearCommand", "tap GearTypeSelectedCommand #5");
-                var kayak = Current<PelraRio.Common.ViewModels.Gear.Vessels.Kayaks.AddKayakViewModel>();
-                kayak.SelectedBrand = kayak.Manufacturers.Single(b => b.Name == brand);
-                kayak.SelectedKayak = kayak.Vessels.Single();
+                await Pick("SelectedBrand", "Manufacturers", brand);
+                await Do("screen Vessels", "set SelectedKayak #1");
                 await Do("tap SaveCommand");
                 await LeaveFlow(flow);
             }
             foreach (var (category, brand, flow) in new[] { ("Soft Plastic", "13 Fishing", "TfYouDidItViewModel"), ("Crankbait", "Alrevia", "AlreviaYouDidItViewModel") })
             {
                 await Do("tap AddGearCommand", "tap GearTypeSelectedCommand #1");
-                var lure = Current<PelraRio.Common.ViewModels.Gear.Tackle.AddLureViewModel>();
-                lure.SelectedCategory = lure.Categories.Single(c => c.Name == category);
-                lure.SelectedBrand = lure.Brands.Single(b => b.Name == brand);
-                lure.SelectedLure = lure.Lures.Single();
+                await Pick("SelectedCategory", "Categories", category);
+                await Pick("SelectedBrand", "Brands", brand);
+                await Do("screen Lures", "set SelectedLure #1");
                 await Do("tap SaveCommand");
                 await LeaveFlow(flow);
             }

@@ -100,78 +100,71 @@ namespace LorveNex.Droid.Views.Fragments.Gear.Vessels
             titleTextViewBinding.To(vm => vm.Title);
 
             //manufacturer picker
-            var manufacturePickerBinding = BindingSet.Bind(_brandPickerControl);
-            manufacturePickerBinding.For(p => p.ItemsSource).To(vm => vm.Manufacturers);
+            BindingSet.Bind(_brandPickerControl).For(p => p.ItemsSource).To(vm => vm.Manufacturers);
             // SelectedItem is bound by name string, so renaming the property on the control will
             // not fail the build.
-            manufacturePickerBinding.For(nameof(_brandPickerControl.SelectedItem)).To(vm => vm.SelectedBrand);
-            manufacturePickerBinding.For(v => v.CustomInputSelectedCommand).To(vm => vm.InputUserDefinedManufacturerCommand);
+            BindingSet.Bind(_brandPickerControl).For(nameof(_brandPickerControl.SelectedItem)).To(vm => vm.SelectedBrand);
+            BindingSet.Bind(_brandPickerControl).For(v => v.CustomInputSelectedCommand).To(vm => vm.InputUserDefinedManufacturerCommand);
 
             // Binding to the activity itself hands the view-model interaction to the property
             // setter, which wraps it so text prompts reach OnTextRequested.
             BindingSet.Bind(this).For(v => v.RequestUserDefinedManufacturerInteracion).To(vm => vm.RequestUserDefinedManufacturer);
 
-            manufacturePickerBinding.For(v => v.ValueText).To(vm => vm.SelectedManufacturerName);
-            manufacturePickerBinding.For(v => v.ClearCommand).To(vm => vm.ClearManufacturerCommand);
+            BindingSet.Bind(_brandPickerControl).For(v => v.ValueText).To(vm => vm.SelectedManufacturerName);
+            BindingSet.Bind(_brandPickerControl).For(v => v.ClearCommand).To(vm => vm.ClearManufacturerCommand);
 
             //vessel picker
-            var vesselPicker = BindingSet.Bind(_modelPickerControl);
-            vesselPicker.For(p => p.ItemsSource).To(vm => vm.Vessels);
-            vesselPicker.For(nameof(_modelPickerControl.SelectedItem)).To(vm => vm.SelectedKayak);
-            vesselPicker.For(v => v.CustomInputSelectedCommand).To(vm => vm.InputUserDefinedVesselCommand);
+            BindingSet.Bind(_modelPickerControl).For(p => p.ItemsSource).To(vm => vm.Vessels);
+            BindingSet.Bind(_modelPickerControl).For(nameof(_modelPickerControl.SelectedItem)).To(vm => vm.SelectedKayak);
+            BindingSet.Bind(_modelPickerControl).For(v => v.CustomInputSelectedCommand).To(vm => vm.InputUserDefinedVesselCommand);
 
             // The view model's property name is spelled "Interacion"; the binding must use that
             // spelling.
             BindingSet.Bind(this).For(v => v.RequestUserDefinedVesselInteraction).To(vm => vm.RequestUserDefinedVesselInteracion);
 
-            vesselPicker.For(v => v.ValueText).To(vm => vm.SelectedKayakName);
+            BindingSet.Bind(_modelPickerControl).For(v => v.ValueText).To(vm => vm.SelectedKayakName);
             // The model picker can be disabled by the view model, so it only becomes usable when
             // CanSelectVessel allows it.
-            vesselPicker.For(v => v.IsEnabled).To(vm => vm.CanSelectVessel);
+            BindingSet.Bind(_modelPickerControl).For(v => v.IsEnabled).To(vm => vm.CanSelectVessel);
             // The model picker clears through ClearLureCommand, not a vessel-named command.
-            vesselPicker.For(v => v.ClearCommand).To(vm => vm.ClearLureCommand);
+            BindingSet.Bind(_modelPickerControl).For(v => v.ClearCommand).To(vm => vm.ClearLureCommand);
 
             // manufacturer color picker
-            var manufacturerColorPicker = BindingSet.Bind(_manufacturerColorFormControl);
-            manufacturerColorPicker.For(p => p.ItemsSource).To(vm => vm.ManufacturerColors);
-            manufacturerColorPicker.For(nameof(_manufacturerColorFormControl.SelectedItem)).To(vm => vm.SelectedManufacturerColor);
-            manufacturerColorPicker.For(v => v.CustomInputSelectedCommand).To(vm => vm.InputUserDefinedManufacturerColorCommand);
+            BindingSet.Bind(_manufacturerColorFormControl).For(p => p.ItemsSource).To(vm => vm.ManufacturerColors);
+            BindingSet.Bind(_manufacturerColorFormControl).For(nameof(_manufacturerColorFormControl.SelectedItem)).To(vm => vm.SelectedManufacturerColor);
+            BindingSet.Bind(_manufacturerColorFormControl).For(v => v.CustomInputSelectedCommand).To(vm => vm.InputUserDefinedManufacturerColorCommand);
 
             BindingSet.Bind(this).For(v => v.RequestUserDefinedManufacturerColor).To(vm => vm.RequestUserDefinedManufacturerColor);
 
-            manufacturerColorPicker.For(v => v.ValueText).To(vm => vm.SelectedManufacturerColorName);
-            manufacturerColorPicker.For(v => v.IsEnabled).To(vm => vm.CanSelectManufacturerColor);
-            manufacturerColorPicker.For(v => v.ClearCommand).To(vm => vm.ClearManufacturerColorCommand);
+            BindingSet.Bind(_manufacturerColorFormControl).For(v => v.ValueText).To(vm => vm.SelectedManufacturerColorName);
+            BindingSet.Bind(_manufacturerColorFormControl).For(v => v.IsEnabled).To(vm => vm.CanSelectManufacturerColor);
+            BindingSet.Bind(_manufacturerColorFormControl).For(v => v.ClearCommand).To(vm => vm.ClearManufacturerColorCommand);
 
             //year
-            var yearInputBinding = BindingSet.Bind(_yearTextControl);
             // Year, HIN, paddles and PFD fields are not typed into directly: a tap runs a command
             // that asks for text through the matching interaction.
-            yearInputBinding.For("Click").To(vm => vm.SelectYearCommand);
-            yearInputBinding.For(v => v.ValueText).To(vm => vm.Year);
+            BindingSet.Bind(_yearTextControl).For("Click").To(vm => vm.SelectYearCommand);
+            BindingSet.Bind(_yearTextControl).For(v => v.ValueText).To(vm => vm.Year);
 
             BindingSet.Bind(this).For(v => v.RequestYearInteraction).To(vm => vm.RequestYearInteraction);
 
             //hin
-            var hinEventBinding = BindingSet.Bind(_hinTextControl);
-            hinEventBinding.For("Click").To(vm => vm.SelectHinCommand);
-            hinEventBinding.For(v => v.ValueText).To(vm => vm.Hin);
+            BindingSet.Bind(_hinTextControl).For("Click").To(vm => vm.SelectHinCommand);
+            BindingSet.Bind(_hinTextControl).For(v => v.ValueText).To(vm => vm.Hin);
 
             BindingSet.Bind(this).For(v => v.RequestHinInteraction).To(vm => vm.RequestHinInteraction);
 
             //paddles
-            var paddlesBinding = BindingSet.Bind(_paddlesTextControl);
-            paddlesBinding.For("Click").To(vm => vm.PaddlesSelectedCommand);
-            paddlesBinding.For(v => v.ValueText).To(vm => vm.Paddles);
+            BindingSet.Bind(_paddlesTextControl).For("Click").To(vm => vm.PaddlesSelectedCommand);
+            BindingSet.Bind(_paddlesTextControl).For(v => v.ValueText).To(vm => vm.Paddles);
 
             // The view's property and the view model's property are both spelled "Interacion"
             // here, and bindings resolve them by exact name.
             BindingSet.Bind(this).For(v => v.RequestPaddlesInteracion).To(vm => vm.RequestPaddlesInteracion);
 
             //pfd
-            var pfdBinding = BindingSet.Bind(_pfdTextControl);
-            pfdBinding.For("Click").To(vm => vm.PFDSelectedCommand);
-            pfdBinding.For(v => v.ValueText).To(vm => vm.PFD);
+            BindingSet.Bind(_pfdTextControl).For("Click").To(vm => vm.PFDSelectedCommand);
+            BindingSet.Bind(_pfdTextControl).For(v => v.ValueText).To(vm => vm.PFD);
 
             // The view-model side is named RequestPFDTextInteration; a rename there breaks this
             // binding silently at run time.
