@@ -242,8 +242,7 @@ namespace LorveNex.JobTests
             Assert.True(Current<FishMapViewModel>().ShowHistoricalWaypoints);
             await Do("tap MapStyleCommand");
             await WaitFor<MapLayersViewModel>();
-            var layers = Current<MapLayersViewModel>();
-            await layers.MapLayerSelectedCommand.ExecuteAsync(layers.MapLayersItems.First(i => i.MapLayer == PelraRio.Common.Models.Enums.MapLayer.Historical));
+            await Do($"tap MapLayerSelectedCommand #{Row("MapLayer=Historical", await Do("screen MapLayersItems"))}");
             await WaitFor<HistoricWaypointSelectorViewModel>();
 
             var selector = Current<HistoricWaypointSelectorViewModel>();

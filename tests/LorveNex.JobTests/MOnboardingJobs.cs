@@ -17,8 +17,7 @@ namespace LorveNex.JobTests
             await Do("set BottomNavBar.SelectedTabIndex 0", "set BottomNavBar.SelectedTabIndex 1", "tap MyGearCommand", "tap AddGearCommand");
 
             // Add gear offers a Virtual Rod (the sixth type, below the five the screen lists first); picking it starts that product's onboarding.
-            var types = Current<AddGearTypeViewModel>();
-            await types.GearTypeSelectedCommand.ExecuteAsync(types.GearTypes.Single(t => t.GearType == PelraRio.Common.Models.Enums.GearType.VirtualRod));
+            await Do($"tap GearTypeSelectedCommand #{Row("GearType=VirtualRod", await Do("screen GearTypes"))}");
             await WaitFor<PelraRio.Common.ViewModels.ProductOnboarding.VirtualRod.VirtualRodConnectViewModel>();
 
             var connect = Current<PelraRio.Common.ViewModels.ProductOnboarding.VirtualRod.VirtualRodConnectViewModel>();
@@ -41,6 +40,13 @@ namespace LorveNex.JobTests
                 await Pick("SelectedBrand", "Manufacturers", brand);
                 await Do("screen Vessels", "set SelectedKayak #1");
                 await Do("tap SaveCommand");
+                if (brand == "Vibe")
+                {
+                    // Past its video (which can't play here), its carousel's two pages lead to the reward.
+                    await WaitFor<PelraRio.Common.ViewModels.ProductOnboarding.VibeKayak.VibeKayakCarouselViewModel>();
+                    await Do("tap ContinueCommnad", "tap ContinueCommnad");
+                    await WaitFor<PelraRio.Common.ViewModels.ProductOnboarding.VibeKayak.VibeKayakRedeemRewardsViewModel>();
+                }
                 await LeaveFlow(flow);
             }
             foreach (var (category, brand, flow) in new[] { ("Soft Plastic", "13 Fishing", "TfYouDidItViewModel"), ("Crankbait", "Alrevia", "AlreviaYouDidItViewModel") })
@@ -55,13 +61,13 @@ namespace LorveNex.JobTests
         }
 
         /// <summary>
-        /// The flow's first screen moves on by itself to the flow's next one (the save that brings it returns once it has), then
+        /// The flow's first screen moves on by itself to the flow's next one, past a video (the save that brings it returns once it has), then
         /// the flow's Close leaves it for My Gear (while a flow is open the app ignores the buttons' clicks and holds, and only
         /// its Close turns them on again).
         /// </summary>
         async Task LeaveFlow(string first)
         {
-            await WaitFor(() => App.Current.ViewModel.GetType().Name != first, first + " moving on");
+            await WaitFor(() => App.Current.ViewModel.GetType().Name != first && !(App.Current.ViewModel is PelraRio.Common.ViewModels.ProductOnboarding.Base.BaseVideoViewModel), first + " moving on");
             Assert.StartsWith(first.Replace("YouDidItViewModel", string.Empty), App.Current.ViewModel.GetType().Name);
             await Do($"tap {App.Current.ViewModel.GetType().Name}.CloseCommand");
             for (var i = 0; i < 4 && !(App.Current.ViewModel is UserGearViewModel); i++)

@@ -3,12 +3,14 @@
 // as a description of what is bound, and the target is handed the source's value when the binding is made with a data
 // context, when the data context is set, and when the data context tells of a change of the property its path starts
 // with (the data context is followed without being kept alive by it; a binding that fails is written to the trace).
+// A binding that names an event of the target (a click, a video's end) runs the command at its source path when the event comes.
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Globalization;
 using System.Linq;
 using System.Reflection;
+using System.Windows.Input;
 using MvvmCross.Converters;
 
 namespace MvvmCross.Binding.BindingContext
@@ -104,8 +106,31 @@ namespace MvvmCross.Binding.BindingContext
         {
             lock (_bindings)
                 _bindings.Add(binding);
+            Listen(binding);
             if (_dataContext != null)
                 Hand(binding, _dataContext);
+        }
+
+        /// <summary>The target's event that the binding names runs the command at the source path, while the binding is kept.</summary>
+        private void Listen(MvxBindingDescription binding)
+        {
+            var raised = binding.Target == null || string.IsNullOrEmpty(binding.TargetName) || PropertyOf(binding.Target, binding.TargetName) != null
+                ? null : binding.Target.GetType().GetEvent(binding.TargetName);
+            if (raised == null)
+                return;
+            EventHandler run = (sender, e) =>
+            {
+                if (Snapshot().Contains(binding) && ValueAt(_dataContext, binding.SourcePath) is ICommand command && command.CanExecute(binding.CommandParameter))
+                    command.Execute(binding.CommandParameter);
+            };
+            try
+            {
+                raised.AddEventHandler(binding.Target, Delegate.CreateDelegate(raised.EventHandlerType, run.Target, run.Method));
+            }
+            catch (ArgumentException e)
+            {
+                System.Diagnostics.Trace.WriteLine($"binding {binding}: {e.Message}");
+            }
         }
 
         /// <summary>
@@ -122,15 +147,20 @@ namespace MvvmCross.Binding.BindingContext
             var property = PropertyOf(binding.Target, targetName);
             if (property?.SetMethod == null || !property.SetMethod.IsPublic)
                 return;
-            var value = source;
-            // An empty path (vm => vm) is the data context itself.
-            foreach (var part in binding.SourcePath.Split(new[] { '.' }, StringSplitOptions.RemoveEmptyEntries))
-                value = value == null ? null : PropertyOf(value, part)?.GetValue(value);
+            var value = ValueAt(source, binding.SourcePath);
             if (binding.Converter is IMvxValueConverter converter)
                 value = converter.Convert(value, property.PropertyType, binding.ConverterParameter, CultureInfo.CurrentUICulture);
             if (value == null ? property.PropertyType.IsValueType : !property.PropertyType.IsInstanceOfType(value))
                 return;
             property.SetValue(binding.Target, value);
+        }
+
+        /// <summary>The value at the path from the source; an empty path (vm => vm) is the source itself.</summary>
+        private static object ValueAt(object source, string path)
+        {
+            foreach (var part in (path ?? string.Empty).Split(new[] { '.' }, StringSplitOptions.RemoveEmptyEntries))
+                source = source == null ? null : PropertyOf(source, part)?.GetValue(source);
+            return source;
         }
 
         private List<MvxBindingDescription> Snapshot()
