@@ -412,9 +412,10 @@ namespace LorveNex.Example
         }
 
         /// <summary>
-        /// The bindings of the element and its children (its list's rows and gestures too), as Xamarin.Forms keeps them (it has no public reader): the view, the
-        /// object that owns the bound property and its name, and whether the user's input goes back to it (a two-way or
-        /// source-ward binding, also by the property's default, as an Entry's text, a switch or a picker's selection bind).
+        /// The bindings of the element and its children (its list's rows and its gestures too), as Xamarin.Forms keeps them (it
+        /// has no public reader): the view, the object that owns the bound property and its name, and whether the user's input
+        /// goes back to it (a two-way or source-ward binding, also by the property's default, as an Entry's text, a switch or a
+        /// picker's selection bind).
         /// </summary>
         static IEnumerable<(object View, object Owner, string Name, bool Input)> FormsBindings(Element element)
         {
