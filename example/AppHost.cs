@@ -186,7 +186,7 @@ namespace LorveNex.Example
                 var value = Value(name);
                 _items.Clear();
                 _itemsStale = false;
-                return Describe(value, "  ");
+                return Describe(value, "  ", Bindings().ToList());
             }
             if (shown == null)
                 return "nothing is shown\n";
@@ -194,15 +194,16 @@ namespace LorveNex.Example
             _itemsStale = false;
             var text = new StringBuilder();
             var page = PageOf(shown);
+            var bindings = Bindings().ToList();
             text.AppendLine($"{shown.ViewType.Name} ({shown.ViewModel?.GetType().Name})" + (page == null ? string.Empty : $" page {page.GetType().Name}"));
             if (shown.ViewModel != null)
-                text.Append(Describe(shown.ViewModel, "  "));
+                text.Append(Describe(shown.ViewModel, "  ", bindings));
             text.Append(ListRows(shown, "  "));
             if (page != null)
             {
                 foreach (var pageText in PageTexts(page).Take(40))
                     text.AppendLine("  | " + pageText);
-                text.Append(PageLists(page, "  ", Bindings().ToList()));
+                text.Append(PageLists(page, "  ", bindings));
             }
             if (visible.Count > 1)
                 text.AppendLine("also on screen: " + string.Join(", ", visible.Where(s => s != shown).Select(s => s.ToString())));
@@ -224,12 +225,11 @@ namespace LorveNex.Example
         }
 
         /// <summary>An object's properties with values (collections: count and first items, numbered) and its commands.</summary>
-        string Describe(object target, string indent)
+        string Describe(object target, string indent, List<(object View, object Owner, string Name, bool Input)> bindings)
         {
             var text = new StringBuilder();
             if (target == null || IsSimple(target.GetType()))
                 return indent + Brief(target, 0) + "\n";
-            var bindings = Bindings().ToList();
             if (target is IEnumerable items)
             {
                 foreach (var item in items.Cast<object>())

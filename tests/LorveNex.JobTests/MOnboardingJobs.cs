@@ -38,6 +38,7 @@ namespace LorveNex.JobTests
             {
                 await Do("tap AddGearCommand", "tap GearTypeSelectedCommand #5");
                 await Pick("SelectedBrand", "Manufacturers", brand);
+                Assert.Single(Current<PelraRio.Common.ViewModels.Gear.Vessels.Kayaks.AddKayakViewModel>().Vessels);
                 await Do("screen Vessels", "set SelectedKayak #1");
                 await Do("tap SaveCommand");
                 if (brand == "Vibe")
@@ -54,6 +55,7 @@ namespace LorveNex.JobTests
                 await Do("tap AddGearCommand", "tap GearTypeSelectedCommand #1");
                 await Pick("SelectedCategory", "Categories", category);
                 await Pick("SelectedBrand", "Brands", brand);
+                Assert.Single(Current<PelraRio.Common.ViewModels.Gear.Tackle.AddLureViewModel>().Lures);
                 await Do("screen Lures", "set SelectedLure #1");
                 await Do("tap SaveCommand");
                 await LeaveFlow(flow);
