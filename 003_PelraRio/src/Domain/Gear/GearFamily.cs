@@ -25,6 +25,7 @@ namespace PelraRio.Domain.Gear
             GearType = gearFamily.GearType;
             GearCategory = gearFamily.GearCategory;
             Discontinued = gearFamily.Discontinued;
+            ConnectedDeviceType = gearFamily.ConnectedDeviceType;
         }
 
         public string Name { get; set; }
