@@ -23,9 +23,9 @@ namespace PelraRio.Domain.UserGear
         public abstract GearType GearType { get; }
 
         /// <summary>
-        /// GearFamily must not be null here. A catalogue brand wins over the brand the user typed.
+        /// GearFamily may be null here. A catalogue brand wins over the brand the user typed.
         /// </summary>
-        public virtual string GetBrandName() => GearFamily.Brand?.Name ?? CustomBrand;
+        public virtual string GetBrandName() => GearFamily?.Brand?.Name ?? CustomBrand;
 
         public virtual string GetDisplayName(bool includeBrand = false)
         {
