@@ -2,6 +2,7 @@ using System;
 using PelraRio.Domain;
 using System.Text.RegularExpressions;
 using System.Linq;
+using System.Globalization;
 
 namespace PelraRio
 {
@@ -63,7 +64,7 @@ namespace PelraRio
 			{
 				var theta = lon1 - lon2;
 				var dist = Math.Sin(deg2rad(lat1)) * Math.Sin(deg2rad(lat2)) + Math.Cos(deg2rad(lat1)) * Math.Cos(deg2rad(lat2)) * Math.Cos(deg2rad(theta));
-				dist = Math.Acos(dist);
+				dist = Math.Acos(Math.Max(-1.0, Math.Min(1.0, dist)));
 				dist = rad2deg(dist);
 				// Degrees of arc times 60 nautical miles per degree times 1.1515 gives statute
 				// miles.
@@ -128,7 +129,7 @@ namespace PelraRio
 				if(!match.Success)
 					return false;
 
-				coordinates = (decimal.Parse(match.Groups["lat"].Value), decimal.Parse(match.Groups["lon"].Value));
+				coordinates = (decimal.Parse(match.Groups["lat"].Value, CultureInfo.InvariantCulture), decimal.Parse(match.Groups["lon"].Value, CultureInfo.InvariantCulture));
 				return true;
 			}
 			catch
