@@ -15,7 +15,11 @@ namespace PelraRio.Common
         public async Task LockAsync(T key, CancellationToken cancelToken = default)
         {
             var lockDisposer = await _lock.LockAsync(cancelToken);
-            cancelToken.ThrowIfCancellationRequested();
+            if (cancelToken.IsCancellationRequested)
+            {
+                lockDisposer.Dispose();
+                cancelToken.ThrowIfCancellationRequested();
+            }
 
             if (_queues.ContainsKey(key))
             {
@@ -42,7 +46,7 @@ namespace PelraRio.Common
                 while (myQueue.Any())
                 {
                     var poppedTask = myQueue.Dequeue();
-                    if (poppedTask.Task.Status != TaskStatus.Canceled)
+                    if (poppedTask.TrySetResult(true))
                     {
                         nextTask = poppedTask;
                         break;
