@@ -949,10 +949,10 @@ using UserGearReference = JalvoTro.Web.Api.Models.UserGear.UserGearReference;
                 {
                     var tripIsRunning = Mvx.IoCProvider.Resolve<TripService>().TripRunning;
 
-                    // The user is logged out only when the device is online, the call did not time
-                    // out, and no trip is running. A network problem or an active trip keeps the
-                    // current session.
-                    if (apiResult.StatusCode != HttpStatusCode.RequestTimeout && CrossConnectivity.Current.IsConnected && !tripIsRunning)
+                    // The user is logged out only when a status code came back, the device is
+                    // online, the call did not time out, and no trip is running. A network problem
+                    // or an active trip keeps the current session.
+                    if (apiResult.StatusCode.HasValue && apiResult.StatusCode != HttpStatusCode.RequestTimeout && CrossConnectivity.Current.IsConnected && !tripIsRunning)
                     {
                         //If an obviously invalid token is sent to the server, it will attempt a refresh
                         //of an invalid refresh token. That in turn will cause the server, upon failure,
