@@ -193,6 +193,7 @@ namespace PelraRio.Common.Services.Api {
                 case HttpStatusCode.OK:
                 case HttpStatusCode.Accepted:
                 case HttpStatusCode.Created:
+                case HttpStatusCode.NoContent:
                     return ApiServiceResult.IsSuccess(response.StatusCode);
 
                 case HttpStatusCode.Unauthorized:
