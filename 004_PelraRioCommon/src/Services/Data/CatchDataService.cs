@@ -190,10 +190,11 @@ namespace PelraRio.Common.Services.Data
                     localCatch.Harvest = @catch.Harvest;
 
                     var updateResult = _catchRepository.Update(localCatch);
+                    if (updateResult.Failure) return updateResult;
                     if (updateResult.Success)
                     {
                         // Only a successful update is queued, and it uses the trip from the saved
-                        // waypoint; a failed update still returns success.
+                        // waypoint.
                         _uploader.Enqueue(typeof(Domain.Catch), @catch.WaypointId, waypointResult.Payload.TripId);
                     }
 
@@ -209,9 +210,9 @@ namespace PelraRio.Common.Services.Data
                     @catch.WaypointId = waypointResult.Payload.Id.Value;
                     
                     var localCatch = @catch.ToDatabase();
-                    // The insert result is not checked; the catch is queued and success returned
-                    // even if the insert failed.
+                    // A failed insert is returned as a failure; nothing is queued for it.
                     var catchResult = _catchRepository.Insert(localCatch);
+                    if (catchResult.Failure) return catchResult;
 
                     // ...get the result back with the saved id
                     @catch.Id = localCatch.Id;
