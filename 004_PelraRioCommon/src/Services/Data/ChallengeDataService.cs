@@ -110,8 +110,8 @@ namespace PelraRio.Common.Services.Data
 				return ServiceResult<IReadOnlyCollection<Participation>>.IsFailure(participatingQuery);
 
 			var participating = participatingQuery.Payload;
-			// Given-up participations are left out of the tournament lookup, but the mapping below
-			// still receives all participants.
+			// Given-up participations are left out of the tournament lookup and of the mapping
+			// below.
 			var ids = participating.Where(p => p.Deleted.HasValue == false).Select(p => p.TournamentId).ToList();
 
 			var challengesQuery = _tournamentRepository.GetByServerIds(ids);
@@ -120,7 +120,7 @@ namespace PelraRio.Common.Services.Data
 
 			var challenges = challengesQuery.Payload;
 
-			var mapped = ToParticipation(participating, challenges).ToList();
+			var mapped = ToParticipation(participating.Where(p => p.Deleted.HasValue == false), challenges).ToList();
 			return ServiceResult<IReadOnlyCollection<Participation>>.IsSuccess(mapped);
 		}
 
