@@ -48,9 +48,15 @@ namespace PelraRio.Common.Services.Data.Gear
                 return ServiceResult<Gear.Brand>.IsFailure(brands.FailureMessage);
             }
 
-            // Picks the first brand whose name occurs inside the given name, ignoring case. First
-            // throws if no brand matches, and a null name throws as well.
-            return ServiceResult<Gear.Brand>.IsSuccess(brands.Payload.First(m => name.Contains(m.Name, System.StringComparison.OrdinalIgnoreCase)));
+            // Picks the first brand whose name occurs inside the given name, ignoring case. No
+            // match, or a null name, yields a failure result.
+            Gear.Brand match = name == null ? null : brands.Payload.FirstOrDefault(m => name.Contains(m.Name, System.StringComparison.OrdinalIgnoreCase));
+            if (match == null)
+            {
+                return ServiceResult<Gear.Brand>.IsFailure("No brand matches the given name.");
+            }
+
+            return ServiceResult<Gear.Brand>.IsSuccess(match);
         }
 
         public ServiceResult<Gear.Brand> GetByName(string name)
