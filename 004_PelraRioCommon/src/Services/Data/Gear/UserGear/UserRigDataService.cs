@@ -131,6 +131,7 @@ namespace PelraRio.Common.Services.Data.Gear.UserGear
                         Notes = userRig.Notes,
                         ShouldSync = true,
                         Name = userRig.Name,
+                        ServerId = userRig.ServerId,
                         CreatedDto = saveTime.ToString(System.Globalization.CultureInfo.InvariantCulture),
                     };
 
@@ -295,6 +296,10 @@ namespace PelraRio.Common.Services.Data.Gear.UserGear
                     if (deleteRodResult.Failure)
                         return deleteRodResult;
                     dataRig.UserRodId = null;
+                    var now = DateTimeOffset.Now;
+                    dataRig.LastUpdated = now.Ticks;
+                    dataRig.LastUpdatedDto = now.ToStringWithMs();
+                    dataRig.ShouldSync = true;
                     var updateResult = _userRigRepository.Update(dataRig);
                     if (updateResult.Failure)
                         return updateResult;
@@ -328,6 +333,10 @@ namespace PelraRio.Common.Services.Data.Gear.UserGear
                     if (deleteReelResult.Failure)
                         return deleteReelResult;
                     dataRig.UserReelId = null;
+                    var now = DateTimeOffset.Now;
+                    dataRig.LastUpdated = now.Ticks;
+                    dataRig.LastUpdatedDto = now.ToStringWithMs();
+                    dataRig.ShouldSync = true;
                     var updateResult = _userRigRepository.Update(dataRig);
                     if (updateResult.Failure)
                         return updateResult;
@@ -361,6 +370,10 @@ namespace PelraRio.Common.Services.Data.Gear.UserGear
                     if (deleteResult.Failure)
                         return deleteResult;
                     dataRig.UserLineId = null;
+                    var now = DateTimeOffset.Now;
+                    dataRig.LastUpdated = now.Ticks;
+                    dataRig.LastUpdatedDto = now.ToStringWithMs();
+                    dataRig.ShouldSync = true;
                     var updateResult = _userRigRepository.Update(dataRig);
                     if (updateResult.Failure)
                         return updateResult;
