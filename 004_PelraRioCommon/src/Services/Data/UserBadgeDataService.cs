@@ -204,13 +204,15 @@ namespace PelraRio.Common.Services.Data
                 data.Id = insert.Payload;
 
 
-                // The result of this Get is not checked; if the brand lookup fails, Payload is
-                // returned as the badge even though the insert succeeded.
+                // If the brand lookup or mapping fails, the row is still queued but a failure is
+                // returned to the caller.
                 var createRes = Get(data);
                 var ret = createRes.Payload;
 
                 // Queued after the insert, only once the row exists with its id.
                 _uploader.Enqueue(typeof(UserBadge), data.Id);
+
+                if (createRes.Failure) return ServiceResult<UserBadge>.IsFailure(createRes.FailureMessage);
 
                 return ServiceResult<UserBadge>.IsSuccess(ret);
             }
@@ -290,9 +292,9 @@ namespace PelraRio.Common.Services.Data
             var dbBadgesRes = _userBadgeRepository.GetByIds(ubIds);
             if (dbBadgesRes.Failure)
             {
-                // Execution continues after this failure; the loop then reads Payload of the
-                // failed result.
+                // The failure is logged and nothing is marked.
                 LoggingService.LogServiceResult(dbBadgesRes, "Failed to get UserBadges by IDs");
+                return;
             }
             foreach (var dbUb in dbBadgesRes.Payload)
             {
