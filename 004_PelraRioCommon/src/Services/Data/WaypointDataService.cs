@@ -190,6 +190,9 @@ namespace PelraRio.Common.Services.Data
 
                     }
 
+                    if (result.Failure)
+                        return ServiceResult<Waypoint>.IsFailure(result.FailureMessage);
+
                     // Returned from the stored row, not the caller's object. The gear snapshot is
                     // not attached here.
                     return ServiceResult<Waypoint>.IsSuccess(waypointToUpdate.ToDomain());
