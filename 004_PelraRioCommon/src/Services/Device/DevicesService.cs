@@ -522,6 +522,7 @@ namespace PelraRio.Common.Services.Device
                         DeviceType.Tracker => TripTimeTrackType.TRACKERDISCONNECTED,
                         _ => default(TripTimeTrackType)
                     },
+                    DeviceId = e.Device?.MacAddress,
                     TripId = this._tripService.TripId.GetValueOrDefault(),
                     EventTime = DateTimeOffset.Now
                 });
