@@ -893,7 +893,8 @@ namespace PelraRio.Common.Services.Esri
 					// line is dotted or solid.
 					_currentSegmentIsDashed = currentPointHasGap;
 
-					_currentPathSegment.Add(orderedPathSegment.Dequeue());
+					lastCurrentPoint = orderedPathSegment.Dequeue();
+					_currentPathSegment.Add(lastCurrentPoint);
 					anyDrawn = false;
 				}
 				// Current point is mid segment
@@ -919,7 +920,8 @@ namespace PelraRio.Common.Services.Esri
 				// Same type => no difference so far
 				else
 				{
-					_currentPathSegment.Add(orderedPathSegment.Dequeue());
+					lastCurrentPoint = orderedPathSegment.Dequeue();
+					_currentPathSegment.Add(lastCurrentPoint);
 
 					// Lines are capped at 50 points; a full line is finished and left alone, and
 					// the next line starts at its last point with its style chosen again.
