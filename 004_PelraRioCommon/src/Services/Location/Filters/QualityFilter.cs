@@ -41,7 +41,7 @@ namespace PelraRio.Common.Services.Location.Filters
             const int allowedDistance = 5; // Allowed noise caused by odraz buildings, high objects, particulates in atmosphere, clouds, Sun...
             var distance = location.Coordinates.DistanceTo(LocationEstimated.Coordinates);
             // Rejects readings within 5 units of the current estimate.
-            if (distance > allowedDistance) return true;
+            if (distance <= allowedDistance) return true;
             Message = $"Short distance: {distance}";
             return false;
         }
