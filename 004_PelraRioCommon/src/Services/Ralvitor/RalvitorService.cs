@@ -8,6 +8,7 @@ using MvvmCross.Plugin.Messenger;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
@@ -242,9 +243,18 @@ public partial class RalvitorService : IRalvitorService
                 continue;
 
             var str = System.Text.Encoding.ASCII.GetString(t);
-            // Any packet that is not valid JSON throws here, outside the try. That ends the task
-            // with _isScanning still true.
-            MFD mfd = JsonConvert.DeserializeObject<MFD>(str);
+            // Packets that are not valid discovery JSON are skipped.
+            MFD mfd;
+            try
+            {
+                mfd = JsonConvert.DeserializeObject<MFD>(str);
+            }
+            catch (Exception)
+            {
+                continue;
+            }
+            if (mfd?.Services == null)
+                continue;
             var deviceInfo = $"MFD: {mfd.Name}\tModel: {mfd.Model}\tIP: {mfd.IP}";
 
             for (uint k = 0; k < mfd.Services.Count(); ++k)
@@ -374,6 +384,7 @@ public partial class RalvitorService : IRalvitorService
 
     private void OnReconnect(ReconnectionInfo info)
     {
+        if (info.Type == ReconnectionType.Initial) return;
         // This dereferences CurrentDevice without a null check.
         CurrentDevice.ConnectionStatus = DeviceStatusMessage.StatusEnum.Connected;
         PublishDeviceStatusMessage(CurrentDevice);
@@ -392,9 +403,12 @@ public partial class RalvitorService : IRalvitorService
 
         // The field is cleared before Dispose, so nothing else can use a client that is being
         // disposed.
-        var prevClient = _wsClient;
-        _wsClient = null;
-        prevClient?.Dispose();
+        if (info.Type == DisconnectionType.Exit || info.Type == DisconnectionType.ByUser)
+        {
+            var prevClient = _wsClient;
+            _wsClient = null;
+            prevClient?.Dispose();
+        }
 
         if (CurrentDevice != null)
         {
@@ -521,7 +535,7 @@ public partial class RalvitorService : IRalvitorService
 
             if(id == "48") // 48 = Water temperature
             {
-                var temp = Convert.ToDouble(data["valStr"].ToString());
+                var temp = Convert.ToDouble(data["valStr"].ToString(), CultureInfo.InvariantCulture);
                 // The unit is fixed, not read from the frame; the display is assumed to report
                 // Fahrenheit and feet.
                 var unit = "F";
@@ -535,7 +549,7 @@ public partial class RalvitorService : IRalvitorService
 
             if (id == "77")
             {
-                var depth = Convert.ToDouble(data["valStr"].ToString());
+                var depth = Convert.ToDouble(data["valStr"].ToString(), CultureInfo.InvariantCulture);
                 var unit = "ft";
 
                 WaterDepthMessage waterDepthMsg = new WaterDepthMessage(this, depth, unit);
