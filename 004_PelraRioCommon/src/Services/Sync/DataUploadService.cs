@@ -56,9 +56,9 @@ namespace PelraRio.Common.Services.Sync
                 _running = true;
                 _canceller = new CancellationTokenSource();
                 _uploadQueue = new AsyncProducerConsumerQueue<SyncItem>();
-                // StartNew with an async lambda returns a Task<Task>, so _uploadTask completes
-                // when UploadTask reaches its first await, not when the loop ends.
-                _uploadTask  = Task.Factory.StartNew(() => UploadTask(_canceller.Token), TaskCreationOptions.LongRunning);
+                // StartNew with an async lambda returns a Task<Task>; Unwrap makes _uploadTask
+                // complete when the loop ends.
+                _uploadTask  = Task.Factory.StartNew(() => UploadTask(_canceller.Token), TaskCreationOptions.LongRunning).Unwrap();
             }
         }
 
@@ -70,15 +70,21 @@ namespace PelraRio.Common.Services.Sync
             // _running is cleared before awaiting so that a Start call during shutdown is not
             // blocked by the old state.
             _running = false;
-            _canceller.Cancel();
-            await _uploadTask;
+            var canceller = _canceller;
+            var uploadTask = _uploadTask;
+            canceller.Cancel();
+            await uploadTask;
 
-            _canceller.Dispose();
-            _canceller = null;
+            canceller.Dispose();
+            if (_canceller == canceller)
+                _canceller = null;
 
-            _uploadTask.Dispose();
-            _uploadTask = null;
-            _running = false;
+            uploadTask.Dispose();
+            if (_uploadTask == uploadTask)
+            {
+                _uploadTask = null;
+                _running = false;
+            }
         }
 
         private Task Enqueue(SyncItem item)
