@@ -86,9 +86,9 @@ namespace PelraRio.Common.Services.Sync.Helpers
 
                 return DateTimeOffset.MinValue;
             }
-            // Written with the current culture's format but read back with the invariant culture,
-            // so the round trip depends on the device culture matching well enough to parse.
-            set => _localDataService.SaveSetting(LastSyncKey, value.ToString());
+            // Written and read back with the invariant culture, so the round trip does not depend
+            // on the device culture.
+            set => _localDataService.SaveSetting(LastSyncKey, value.ToString(CultureInfo.InvariantCulture));
         }
         //this value is here for backwards compatible.
         //when we get only get values in the new format, we can remove this
@@ -219,7 +219,7 @@ namespace PelraRio.Common.Services.Sync.Helpers
                     }
                     
                     var dbResult = await SaveAfterUpload(item);
-                    if (dbResult.Failure) return false;
+                    if (dbResult.Failure && !(dbResult is CannotPerformOperationResult)) return false;
                 }
 
                 // The following is done even if the item has already synced successfully. 
