@@ -210,7 +210,7 @@ namespace PelraRio.Common.Services.Sync.Helpers
 
                 return DateTimeOffset.MinValue;
             }
-            set => _localDataService.SaveSetting(LastSyncKey, value.ToString());
+            set => _localDataService.SaveSetting(LastSyncKey, value.ToString(CultureInfo.InvariantCulture));
         }
         //this value is here for backwards compatible.
         //when we get only get values in the new format, we can remove this
