@@ -218,9 +218,11 @@ namespace PelraRio.Common.Services.Sync.Helpers
             }
 
             // Load water used by the downloaded items that already exist Locally:
-            _tripDataService.DownloadAnyMissingWater(matchingLocal
-                .Where(l => l.BodyOfWaterId != null)
-                .Select(l => l.BodyOfWaterId.Value)
+            _tripDataService.DownloadAnyMissingWater(tripModels
+                .Where(p => !missingServerIds.Contains(p.TripId))
+                .Select(p => (int?)p.BodyOfWaterId)
+                .Where(b => b != null)
+                .Select(b => b.Value)
                 .Distinct(), cancellationToken);
             
 
