@@ -171,9 +171,9 @@ namespace PelraRio.Common.Services.Sync.Helpers.Tournaments
             //409, map new record as item to use to override local copy 
             else if (result.StatusCode == System.Net.HttpStatusCode.Conflict)
             {
-                // On a conflict the server's copy replaces the local one. The new object has no
-                // local identity copied from item, so SaveAfterUpload receives only server data.
-                item = MapToLocal(result.Payload);
+                // On a conflict the server's copy replaces the local one. The server data is mapped
+                // onto item, so the local identity is kept for SaveAfterUpload.
+                MapToLocal(result.Payload, item);
             }
             //OK or 201, then assume server ID of result is new server ID (could have been 200 for latest settings)
             else if (item.ServerId == null)
