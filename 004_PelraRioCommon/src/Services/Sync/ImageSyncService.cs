@@ -93,14 +93,19 @@ namespace PelraRio.Common.Services.Sync
             // and after a previous Stop.
             if (_userUploadTask != null && _userDownloadTask != null && _anglrDownloadTask != null)
             {
+                var userUploadTask = _userUploadTask;
                 await Task.WhenAll(new Task[]
                 {
                     _userUploadTask, _userDownloadTask, _anglrDownloadTask
                 }).ConfigureAwait(false);
 
-                _userUploadTask = null;
-                _userDownloadTask = null;
-                _anglrDownloadTask = null;
+                // A Start during the wait has set new loops; those are left for the next Stop.
+                if (_userUploadTask == userUploadTask)
+                {
+                    _userUploadTask = null;
+                    _userDownloadTask = null;
+                    _anglrDownloadTask = null;
+                }
             }
         }
 
@@ -163,9 +168,9 @@ namespace PelraRio.Common.Services.Sync
             // Set before the loops start, so Pulse measures the hour from the moment the queues
             // were filled.
             _lastReset = DateTimeOffset.Now;
-            _userUploadTask = Task.Factory.StartNew(() => UserMediaUploadTask(_canceller.Token), TaskCreationOptions.LongRunning);
-            _userDownloadTask = Task.Factory.StartNew(() => UserMediaDownloadTask(_canceller.Token), TaskCreationOptions.LongRunning);
-            _anglrDownloadTask = Task.Factory.StartNew(() => AnglrMediaDownloadTask(_canceller.Token), TaskCreationOptions.LongRunning);
+            _userUploadTask = Task.Factory.StartNew(() => UserMediaUploadTask(_canceller.Token), TaskCreationOptions.LongRunning).Unwrap();
+            _userDownloadTask = Task.Factory.StartNew(() => UserMediaDownloadTask(_canceller.Token), TaskCreationOptions.LongRunning).Unwrap();
+            _anglrDownloadTask = Task.Factory.StartNew(() => AnglrMediaDownloadTask(_canceller.Token), TaskCreationOptions.LongRunning).Unwrap();
             // Set last, so a Start during the awaits above begins another reset rather than
             // returning early.
             _running = true;
@@ -369,9 +374,9 @@ namespace PelraRio.Common.Services.Sync
                     await ConnectivityHelper.WaitForConnectivity(cancelToken).ConfigureAwait(false);
                     if (!LoginManager.UserIsLoggedIn)
                     {
-                        // Stop awaits all three loops, this one included, while running inside it;
-                        // returning here depends on the token already being cancelled by Stop.
-                        await Stop();
+                        // Stop awaits all three loops, this one included, so it is not awaited
+                        // here; returning lets Stop finish once the other loops see the token.
+                        _ = Stop();
                         return;
                     }
                     if (_queuedUserMediaToUpload.TryDequeue(out string fileToUpload))
@@ -403,7 +408,7 @@ namespace PelraRio.Common.Services.Sync
                     await ConnectivityHelper.WaitForConnectivity(cancelToken).ConfigureAwait(false);
                     if (!LoginManager.UserIsLoggedIn)
                     {
-                        await Stop().ConfigureAwait(false);
+                        _ = Stop();
                         return;
                     }
                     if (_queuedUserMediaToDownload.TryDequeue(out MediaDescriptor fileToDownload))
@@ -432,7 +437,7 @@ namespace PelraRio.Common.Services.Sync
                     await ConnectivityHelper.WaitForConnectivity(cancelToken).ConfigureAwait(false);
                     if (!LoginManager.UserIsLoggedIn)
                     {
-                        await Stop().ConfigureAwait(false);
+                        _ = Stop();
                         return;
                     }
                     if (_queuedAnglrMediaToDownload.TryDequeue(out string fileToDownload))
