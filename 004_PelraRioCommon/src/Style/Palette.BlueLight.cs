@@ -49,12 +49,12 @@ namespace PelraRio.Common.Style
             public Color SelectedColor => Color;
 
             /// <summary>
-            /// Text switches to the inverted colour (white) only on bright backgrounds, where luma
-            /// is over 180. White gives 255, so it switches, and (242, 242, 242) gives 242, so it
-            /// switches too.
+            /// Text switches to the inverted colour (white) only on dark backgrounds, where luma
+            /// is 180 or less. White gives 255, so it does not switch, and (242, 242, 242) gives 242,
+            /// so it does not switch either.
             /// </summary>
             public bool ShouldUseInvertedColorForBackground(Color backgroundColor) =>
-                backgroundColor.LumaValue() > 180;
+                backgroundColor.LumaValue() <= 180;
         }
 
         public class SecondaryTextPalette : ITextColorPalette
@@ -69,11 +69,11 @@ namespace PelraRio.Common.Style
             public Color SelectedColor => Color;
 
             /// <summary>
-            /// Uses the same threshold as the primary text palette: luma over 180 selects the
+            /// Uses the same threshold as the primary text palette: luma of 180 or less selects the
             /// inverted colour.
             /// </summary>
             public bool ShouldUseInvertedColorForBackground(Color backgroundColor) =>
-                backgroundColor.LumaValue() > 180;
+                backgroundColor.LumaValue() <= 180;
         }
 
         public class PrimaryButtonPalette : IButtonColorPalette
