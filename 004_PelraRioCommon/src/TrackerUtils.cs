@@ -65,6 +65,7 @@ namespace PelraRio.Common
             if (eventBits[1]) { activityFlags = ActivityFlags.Cast; }
             else if (eventBits[2]) { activityFlags = ActivityFlags.Reeling; }
             else if (eventBits[3]) { activityFlags = ActivityFlags.OnHook; }
+            else if (eventBits[4]) { activityFlags = ActivityFlags.Catch; }
             else if (eventBits[5]) { activityFlags = ActivityFlags.Pin; }
 
             var eventDateArray = SubArray(inputArray, 7, 2);
