@@ -181,7 +181,7 @@ namespace PelraRio.Common.ViewModels.BodyOfWater
                     {
                         // Matches by Id when one exists, otherwise falls back to name, so
                         // hand-typed waters without an Id are still preselected.
-                        if (_bodyOfWaterSelectorParams.SelectedBodyOfWater != null && ((_bodyOfWaterSelectorParams.SelectedBodyOfWater.Id.HasValue && _bodyOfWaterSelectorParams.SelectedBodyOfWater.Id == bowModel.Id) || _bodyOfWaterSelectorParams.SelectedBodyOfWater.Name == bowModel.Name ))
+                        if (_bodyOfWaterSelectorParams.SelectedBodyOfWater != null && (_bodyOfWaterSelectorParams.SelectedBodyOfWater.Id.HasValue ? _bodyOfWaterSelectorParams.SelectedBodyOfWater.Id == bowModel.Id : _bodyOfWaterSelectorParams.SelectedBodyOfWater.Name == bowModel.Name ))
                         {
                             bowModel.IsSelected = true;
                         }
