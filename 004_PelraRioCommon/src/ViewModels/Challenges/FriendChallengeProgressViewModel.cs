@@ -60,7 +60,7 @@ namespace PelraRio.Common.ViewModels.Challenges
         {
             // Only catches with a stored photo path open a full-size view; a tap on an item
             // without one, or with no matching catch, does nothing.
-            var selectedCastToViewDetail = _catches.FirstOrDefault(c => vm.WaypointId == c.Id.Value);
+            var selectedCastToViewDetail = _catches.FirstOrDefault(c => c.Id.HasValue && vm.WaypointId == c.Id.Value);
             if (string.IsNullOrWhiteSpace(selectedCastToViewDetail?.PhotoPath)) return;
 
             try
