@@ -225,9 +225,9 @@ namespace PelraRio.Common.ViewModels.Challenges
 		public System.Threading.Tasks.TaskCompletionSource<object> CloseCompletionSource { get; set; }
 
         /// <summary>
-        /// Truncates rather than rounds; the value is whatever scale CompletionPercent is stored
-        /// in.
+        /// Truncates rather than rounds; the CompletionPercent fraction is scaled to a whole
+        /// percentage.
         /// </summary>
-        public int Progress { get => (int)CompletionPercent; }
+        public int Progress { get => (int)(CompletionPercent * 100); }
     }
 }
