@@ -71,8 +71,12 @@ namespace PelraRio.Common.ViewModels.Common
             // Get full feed item results.
             ApiServiceResult<string[]> photosResult = await _apiService.GetFeedItemPhotos(parameter.FeedItemId);
 
-            // On failure the collection and the loading state are left as they are.
-            if (photosResult.Failure) return;
+            // On failure the collection is left as it is and loading ends.
+            if (photosResult.Failure)
+            {
+                Loading = false;
+                return;
+            }
             TripPhotos.Clear();
 
             var tripPhotos = new List<TripPhotoViewModel>();
