@@ -49,6 +49,11 @@ namespace PelraRio.Common.ViewModels.Common
 
                 FriendsSelectionResult fishingWith = await NavigationService.Navigate<FriendsViewModel, FriendsViewParams, FriendsSelectionResult>(friendsViewParams);
 
+                if (fishingWith == null)
+                {
+                    return;
+                }
+
                 Participants.Clear();
 
                 foreach (ProfileImageViewModel item in fishingWith.SelectedFriends)
