@@ -52,7 +52,11 @@ namespace PelraRio.Common.ViewModels.Common
 
         public IMvxAsyncCommand PhotoSelectedCommand => new MvxAsyncCommand(async () =>
         {
-            // UserId has no value unless one was passed in, and .Value then throws.
+            // UserId has no value unless one was passed in, so navigation is skipped without one.
+            if (!UserId.HasValue)
+            {
+                return;
+            }
             await NavigationService.Navigate<FeedPhotosViewModel, FeedPhotosSelection>(new FeedPhotosSelection(FeedItemId, UserId.Value, TotalPhotos));
         });
     }
