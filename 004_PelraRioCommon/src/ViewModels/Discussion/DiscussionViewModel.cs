@@ -581,7 +581,7 @@ namespace PelraRio.Common.ViewModels.Discussion
                 Loading = true;
 
                 var saveCommentResult = await _apiService.CommentOnFeedItem(_feedItemId, Comment);
-                if (saveCommentResult.Failure) { return; }
+                if (saveCommentResult.Failure) { Loading = false; return; }
 
                 // Reloading shows the new comment and the server's updated counts.
                 await LoadComments();
