@@ -29,8 +29,8 @@ namespace PelraRio.Common.ViewModels {
 					if(!string.IsNullOrWhiteSpace(queryString)) {
 						var queryPairs = queryString.TrimStart('?').Split('&');
 						foreach(var pair in queryPairs) {
-							var keyAndValue = pair.Split('=');
-							queryParams[keyAndValue[0]] = keyAndValue[1];
+							var keyAndValue = pair.Split(new[] { '=' }, 2);
+							queryParams[keyAndValue[0]] = keyAndValue.Length > 1 ? keyAndValue[1] : string.Empty;
 						}
 					}
 					queryParams["token"] = LoginManager.LoginToken;
