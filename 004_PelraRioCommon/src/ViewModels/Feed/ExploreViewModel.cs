@@ -26,7 +26,7 @@ namespace PelraRio.Common.ViewModels.Feed
         {
         });
         /// <summary>
-        /// Not raised when Challenges is replaced, so bindings are not notified of a new value.
+        /// Raised when Challenges is replaced, so bindings are notified of a new value.
         /// </summary>
         public bool ShowChallenges => Challenges.Any();
         
@@ -34,7 +34,11 @@ namespace PelraRio.Common.ViewModels.Feed
         public MvxObservableCollection<ChallengeListItemViewModel> Challenges
         {
             get => _challenges;
-            set => SetProperty(ref _challenges, value);
+            set
+            {
+                if (SetProperty(ref _challenges, value))
+                    RaisePropertyChanged(nameof(ShowChallenges));
+            }
         }
 
         /// <summary>
