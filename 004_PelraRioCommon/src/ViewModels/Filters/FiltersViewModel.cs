@@ -157,7 +157,7 @@ namespace PelraRio.Common.ViewModels.Filters
             ModeSelectionViewModel.SelectMode(PreviousSelectedTripMode = parameter?.TripMode);
             // SafeToArray keeps a missing participant list from leaving the baseline null, which
             // the comparison in FieldsChanged needs.
-            FishingWithSelectionViewModel.SelectParticipants(PreviousProfileImageViewModels = parameter?.ProfileImageViewModels.SafeToArray());
+            FishingWithSelectionViewModel.SelectParticipants(PreviousProfileImageViewModels = parameter?.ProfileImageViewModels.SafeToArray() ?? Array.Empty<ProfileImageViewModel>());
             SelectedBodyOfWater = parameter?.SelectedBodyOfWater;
         }
 
