@@ -85,7 +85,7 @@ namespace PelraRio.Common.ViewModels.FishMode.CatchFish
                 _messenger.Publish(message);
             }
 
-            NavigationService.Close(this);
+            CloseAsync();
         }
 
 
