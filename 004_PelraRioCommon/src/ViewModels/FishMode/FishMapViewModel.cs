@@ -42,6 +42,7 @@ using PelraRio.Domain.UserGear;
 using PelraRio.LocalStorage.Models.Packs;
 using PelraRio.LocalStorage.Models.Trips;
 using PelraRio.LocalStorage.Repository;
+using MvvmCross;
 using MvvmCross.Commands;
 using MvvmCross.Navigation.EventArguments;
 using MvvmCross.Plugin.Location;
@@ -176,6 +177,7 @@ namespace PelraRio.Common.ViewModels.FishMode
             _devicesService = devicesService;
             _mediaService = mediaService;
             _userRigDataService = userRigDataService;
+            Mvx.IoCProvider.TryResolve(out _syncTrips);
             
 
             // Subscribed in the constructor, not in ViewCreated, and released only by the
@@ -1053,9 +1055,8 @@ namespace PelraRio.Common.ViewModels.FishMode
                             await ShowViewModelForResult<HistoricWaypointSelectorViewModel, List<WaypointType>,
                                 HistoricWaypointSelectorNavigationResult>(CurrentShownHistoricalWaypoints ??= new List<WaypointType>());
                         ShowHistoricalWaypoints = result?.SelectedWaypointTypes?.Any() ?? false;
-                        // A cancelled selector sets this to null, which RefreshHistoricalWaypoints
-                        // then replaces with the defaults.
-                        CurrentShownHistoricalWaypoints = result?.SelectedWaypointTypes.ToList();
+                        // A cancelled selector restores the defaults.
+                        CurrentShownHistoricalWaypoints = result?.SelectedWaypointTypes?.ToList() ?? _defaultHistoricalWaypoints;
                         RefreshHistoricalWaypoints();
                     }
                     else if (navResult.ViewPacks)
