@@ -128,7 +128,13 @@ namespace PelraRio.Common.ViewModels.FishMode.StartTrip
                 // and is kept.
                 var sortedGages = allGages.Where(site => site.Distance.HasValue && Math.Round(site.Distance.Value * 0.000621371m, 1) <= 10).OrderBy(site => site.Distance);
 
-                return sortedGages.ToList();
+                var nearbyGages = sortedGages.ToList();
+                if (!nearbyGages.Any())
+                {
+                    return new List<ClientWaterDataSearchModel>() { new ClientWaterDataSearchModel() { StationName = NoGagesFound } };
+                }
+
+                return nearbyGages;
             }
             catch (OperationCanceledException)
             {
