@@ -286,6 +286,9 @@ namespace PelraRio.Common.ViewModels.FishMode.Toolkit
 
             // Just update the view - don't hide it because they're probably looking at the screen of a connection they just established
             RaisePropertyChanged("DeviceDetails");
+            RaisePropertyChanged("DeviceActionTitle");
+            RaisePropertyChanged("UpdateFirmwareVisible");
+            RaisePropertyChanged("ForgetDeviceVisible");
         }
 
         private string ConnectedDeviceTypeDisplayName(ConnectedDeviceTypeEnum? deviceType)
