@@ -63,8 +63,8 @@ namespace PelraRio.Common.ViewModels.FishMode.Toolkit
 
         /// <summary>
         /// There are three outcomes. With no tracker connected, it only shows a status. With no
-        /// stored task, it starts the update. Otherwise it cancels the update and disables the
-        /// button.
+        /// stored task, or a finished one, it starts the update. Otherwise it cancels the update
+        /// and disables the button.
         /// </summary>
         private void HandleStartCancelButtonPress()
         {
@@ -72,12 +72,12 @@ namespace PelraRio.Common.ViewModels.FishMode.Toolkit
             {
                 Status = _noTrackerText;
             }
-            else if (_firmwareUpdateTask == null) // firmware update task is not running currently, so start the update process
+            else if (_firmwareUpdateTask == null || _firmwareUpdateTask.IsCompleted) // firmware update task is not running currently, so start the update process
             {
                 // The task is stored so that later presses and ShouldClose can see that an update
                 // was started.
-                _firmwareUpdateTask = UpdateFirmware();
                 ButtonText = _cancelText;
+                _firmwareUpdateTask = UpdateFirmware();
             }
             else // firmware is being updated so allow for user to cancel the update
             {
@@ -106,6 +106,7 @@ namespace PelraRio.Common.ViewModels.FishMode.Toolkit
             catch (Exception e)
             {
                 Status = "Firmware update failed:  " + e.Message;
+                ButtonText = _startText;
             }
         }
 
