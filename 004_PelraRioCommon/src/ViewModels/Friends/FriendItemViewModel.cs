@@ -33,6 +33,7 @@ namespace PelraRio.Common.ViewModels.Friends
             // name, but the next lines still dereference friend.
             FullName = (friend?.FirstName + " " + friend?.LastName).Trim();
             ProfilePhoto = friend.ProfilePhoto;
+            UserId = friend.UserId.ToString();
             Handle = friend.Handle;
 
             // Image loading is fire-and-forget; its exceptions are caught inside LoadImage.
