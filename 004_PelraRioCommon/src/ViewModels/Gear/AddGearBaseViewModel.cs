@@ -380,7 +380,7 @@ namespace PelraRio.Common.ViewModels.Gear
             }
             // Placeholder text saves as null; other notes are trimmed, for example "  Rig  " saves
             // as "Rig".
-            return Notes.Trim() == NotesPlaceholderText.Trim() ? null : Notes.Trim();
+            return Notes?.Trim() == NotesPlaceholderText.Trim() ? null : Notes?.Trim();
         }
         
         /// <summary>
