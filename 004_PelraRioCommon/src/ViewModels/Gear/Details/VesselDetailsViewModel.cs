@@ -73,12 +73,12 @@ public class VesselDetailsViewModel : BaseUserGearDetailsViewModel<UserVessel,
         var cells = new List<DataCell>(base.LoadSharedStatistics());
         if (!(SharedGearStatistics is null))
         {
-            // Here the value is placed in DescriptionLabel and the caption in DataNumberLabel, the
-            // reverse of LoadUserStatistics.
-            cells.Add(new DataCell {DescriptionLabel = SharedGearStatistics.Time.ToString(), DataNumberLabel = "Time"});
+            // Here the value is placed in DataNumberLabel and the caption in DescriptionLabel, the
+            // same as LoadUserStatistics.
+            cells.Add(new DataCell {DataNumberLabel = SharedGearStatistics.Time.ToString(), DescriptionLabel = "Time"});
             cells.Add(new DataCell
             {
-                DescriptionLabel = SharedGearStatistics.DistanceMiles.ToString(), DataNumberLabel = "Distance"
+                DataNumberLabel = SharedGearStatistics.DistanceMiles.ToString(), DescriptionLabel = "Distance"
             });
         }
         return cells.ToArray();
