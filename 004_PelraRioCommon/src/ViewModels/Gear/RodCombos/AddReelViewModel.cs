@@ -356,6 +356,11 @@ namespace PelraRio.Common.ViewModels.Gear.RodCombos
             set
             {
                 SetProperty(ref _selectedReelBrand, value);
+                if (_selectedReelBrand != null)
+                {
+                    UserDefinedReelBrand = null;
+                }
+
                 SelectedReelBrandName = _selectedReelBrand?.Name;
                 LoadReelModelsForBrand();
                 ResetFieldAvailability();
