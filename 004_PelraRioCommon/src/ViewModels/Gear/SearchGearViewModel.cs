@@ -127,7 +127,7 @@ namespace PelraRio.Common.ViewModels.Gear
         /// </summary>
         private void SearchTextChanged(string newText)
         {
-            newText = newText.ToLower();
+            newText = (newText ?? string.Empty).ToLower();
             var keys = newText.Split(' ').Take(4);
             // Drops duplicate products and ranks them by how many retrieved hits share their
             // ServerId. A product matched by three query words, for example, comes before one
