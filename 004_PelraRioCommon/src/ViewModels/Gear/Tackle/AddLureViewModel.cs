@@ -494,8 +494,8 @@ namespace PelraRio.Common.ViewModels.Gear.Tackle
 					// Assigned again here because setting SelectedLure above cleared
 					// UserDefinedLure.
 					UserDefinedLure = ExistingGear.CustomLure;
-					// Shows the catalogue name, or the typed name when the catalogue name is null.
-					SelectedLureName = SelectedLure.Name ?? ExistingGear.CustomLure;
+					// Shows the catalogue name, or the typed name when the catalogue name is null or blank.
+					SelectedLureName = string.IsNullOrWhiteSpace(SelectedLure.Name) ? ExistingGear.CustomLure : SelectedLure.Name;
 
 					// A stored custom colour name takes priority over the linked GearItem.
 					if (string.IsNullOrWhiteSpace(ExistingGear.CustomColorName))
@@ -664,7 +664,9 @@ namespace PelraRio.Common.ViewModels.Gear.Tackle
 				// new brand's one, so a typed lure name stays linked to the right brand.
 				if (SelectedLure != null && SelectedLure.Id == _lureForUserDefinedLure?.Id)
 				{
+					var userDefinedLure = UserDefinedLure;
 					SelectedLure = lureForUserDefinedBrand;
+					UserDefinedLure = userDefinedLure;
 				}
 				_lureForUserDefinedLure = lureForUserDefinedBrand;
 			}
