@@ -288,6 +288,7 @@ namespace PelraRio.Common.ViewModels.Gear{
             if (result != null)
             {
                 var newGear = await _addGearNavigationAdapter.AddGear(result.SelectedType, GetType());
+                if (newGear == null) return;
 
                 // Show the tab of the new gear on return. A rig wins over a vessel when both were
                 // added, and anything else (lures, baits, flies) goes to tackle at 0.
