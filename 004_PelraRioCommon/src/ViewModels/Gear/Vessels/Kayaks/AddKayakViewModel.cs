@@ -411,6 +411,11 @@ namespace PelraRio.Common.ViewModels.Gear.Vessels.Kayaks
             set
             {
                 SetProperty(ref _selectedManufacturerColor, value);
+                if (_selectedManufacturerColor != null)
+                {
+                    // A picked colour replaces any typed colour.
+                    UserDefinedManufacturerColor = null;
+                }
                 SelectedManufacturerColorName = _selectedManufacturerColor?.ColorName;
                 // If the colour has no image, the model's image is shown. If neither has one, the
                 // current image is left as it is.
