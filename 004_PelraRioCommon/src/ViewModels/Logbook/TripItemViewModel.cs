@@ -48,7 +48,11 @@ namespace PelraRio.Common.ViewModels.Logbook
         public TripMode? TripMode
         {
             get => _tripMode;
-            set => SetProperty(ref _tripMode, value);
+            set
+            {
+                SetProperty(ref _tripMode, value);
+                RaisePropertyChanged(nameof(TripModeIcon));
+            }
         }
 
         /// <summary>
