@@ -193,9 +193,9 @@ namespace PelraRio.Common.ViewModels.Logbook
                     var tripStart = DateTimeOffset.Parse(trip.TripStartDto, CultureInfo.InvariantCulture);
 
                     // A saved trip is inserted only when it falls within what is already shown:
-                    // either every trip is loaded, or it is older than the oldest loaded one.
+                    // either every trip is loaded, or it is newer than the oldest loaded one.
                     // Otherwise a later page fetch will include it.
-                    if (!TripItemViewModels.Any(t => t.TripId == trip.Id) && (_allTripsLoaded || tripStart < _lastDateTimeFromPaginatedQuery))
+                    if (!TripItemViewModels.Any(t => t.TripId == trip.Id) && (_allTripsLoaded || tripStart > _lastDateTimeFromPaginatedQuery))
                         TripItemViewModels.AddSorted(new TripItemViewModel(this, trip.Id, (TripMode?)trip.TripMode, tripStart, !string.IsNullOrWhiteSpace(trip.PhotoFileName)
                             ? System.IO.Path.Combine(FileManager.GetUserDataPath(), trip.PhotoFileName) : null, trip.Name));
                 }
