@@ -195,7 +195,7 @@ namespace PelraRio.Common.ViewModels.Logbook
         /// Placeholder and "unknown" entries have no Id, so they alone never count as data.
         /// Example: 3 waters plus "unknown" gives true; only the placeholder gives false.
         /// </summary>
-        public bool HasData => BodiesOfWater.Count(bw => bw.Id != null) > 0;
+        public bool HasData => (BodiesOfWater?.Count(bw => bw.Id != null) ?? 0) > 0;
 
         private void OnItemSelected(object sender, EventArgs e)
         {
