@@ -137,8 +137,9 @@ namespace PelraRio.Common.ViewModels.Login
 		}
 
 		/// <summary>
-		/// Success with a payload id records the provider through LoginManager. A success without a
-		/// payload or id is treated as Exception. A failure message is parsed as an
+		/// Success with a payload id records the provider through LoginManager. A success with a
+		/// payload but no id, or an Apple success without a payload, is treated as Exception; any
+		/// other success without a payload goes on to registration. A failure message is parsed as an
 		/// EnumServerResult, and anything that does not parse leaves the default value for the
 		/// switch.
 		/// </summary>
@@ -159,7 +160,7 @@ namespace PelraRio.Common.ViewModels.Login
 			if (!result.Success)
 				Enum.TryParse(result.FailureMessage, out enumOut);
 			else {
-				if (result.Payload == null || string.IsNullOrWhiteSpace(result.Payload.Id)) {
+				if ((result.Payload != null && string.IsNullOrWhiteSpace(result.Payload.Id)) || (result.Payload == null && isAppleLogin)) {
 					enumOut = EnumServerResult.Error;
 				}
 				else {
@@ -287,7 +288,13 @@ namespace PelraRio.Common.ViewModels.Login
 				// Runs on a continuation, so ProcessLoginResponse starts from whatever thread the
 				// login task finishes on.
 				task.ContinueWith(async t => {
-				                  	await ProcessLoginResponse(t.Result);
+				                  	try {
+				                  		await ProcessLoginResponse(await t);
+				                  	}
+				                  	catch (Exception ex) {
+				                  		InvokeHideProgress();
+				                  		InvokeShowMessage(ErrorTitle, ex.Message);
+				                  	}
 				                  });
 			}
 			else {
@@ -300,6 +307,7 @@ namespace PelraRio.Common.ViewModels.Login
 		{
 			if (result.Failure) {
 				if (result.StatusCode == HttpStatusCode.RequestTimeout || result.Exception != null) {
+					InvokeHideProgress();
 					InvokeShowMessage(ErrorTitle, "Error contacting server");
 					LoggingService.LogException(result.Exception, "Login failed");
 				}
@@ -309,10 +317,11 @@ namespace PelraRio.Common.ViewModels.Login
 				return;
 			}
 
-			// A null payload is reported as bad credentials only for password login. With external
-			// auth it goes on to the next line.
-			if (result.Payload == null && !DidUseExternalAuth) {
-				InvokeShowMessage(ErrorTitle, _invalidCredentialsMessage);
+			// A null payload is reported as bad credentials for password login. With external
+			// auth it is reported as a failed authentication.
+			if (result.Payload == null) {
+				InvokeHideProgress();
+				InvokeShowMessage(ErrorTitle, DidUseExternalAuth ? ErrorMessage : _invalidCredentialsMessage);
 				return;
 			}
 
@@ -458,8 +467,11 @@ namespace PelraRio.Common.ViewModels.Login
 				};
 				LoggingService.LogEvent("LoginWithFacebookAfterFacebookDialog", analyticsProperties: props);
 
-				// The native Facebook path leaves _currentToken as it was, so ProviderKey carries
-				// whatever value was last stored.
+				// The native Facebook profile supplies the provider id sent as ProviderKey.
+				_facebookUser = user;
+				_googleUser = null;
+				_currentToken = user?.id;
+				_generatedPassword = Utilities.GenerateToken(8);
 				TryExternialLogin(null, Facebook, false, null, user);
 			}
 			catch (Exception e) {
