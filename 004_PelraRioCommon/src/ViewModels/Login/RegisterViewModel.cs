@@ -207,7 +207,16 @@ namespace PelraRio.Common.ViewModels.Login
 			// use); its own Success and Error say so.
 			if (args.Success && args.Payload.Success)
 			{
-				await FinishRegister(_email, _password);
+				try
+				{
+					await FinishRegister(_email, _password);
+				}
+				catch (Exception ex)
+				{
+					ContinueButtonEnabled = true;
+					InvokeHideProgress();
+					InvokeShowMessage(ErrorTitle, ex.Message);
+				}
 			}
 			else
 			{
