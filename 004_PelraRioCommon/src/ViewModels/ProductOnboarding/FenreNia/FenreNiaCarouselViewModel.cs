@@ -107,11 +107,13 @@ namespace PelraRio.Common.ViewModels.ProductOnboarding.FenreNia
             }
             catch (System.OperationCanceledException)
             {
-                // Keep empty - Intentional
+                // Only the progress indicator is cleared - Intentional
+                InvokeHideProgress();
             }
             catch (System.Exception e)
             {
                 LoggingService.LogException(e);
+                InvokeHideProgress();
                 HandleGearLoadingError();
             }
         }
