@@ -107,10 +107,12 @@ namespace PelraRio.Common.ViewModels.ProductOnboarding.FenveTro
             }
             catch (System.OperationCanceledException)
             {
-                // Keep empty - Intentional
+                InvokeHideProgress();
+                // Nothing else to do - Intentional
             }
             catch (System.Exception e)
             {
+                InvokeHideProgress();
                 LoggingService.LogException(e);
                 HandleGearLoadingError();
             }
