@@ -107,10 +107,12 @@ namespace PelraRio.Common.ViewModels.ProductOnboarding.Lightning
             }
             catch (System.OperationCanceledException)
             {
-                // Keep empty - Intentional
+                // No message on cancellation - Intentional
+                InvokeHideProgress();
             }
             catch (System.Exception e)
             {
+                InvokeHideProgress();
                 LoggingService.LogException(e);
                 HandleGearLoadingError();
             }
