@@ -108,10 +108,12 @@ namespace PelraRio.Common.ViewModels.ProductOnboarding.VibeKayak
             }
             catch (System.OperationCanceledException)
             {
-                // Keep empty - Intentional
+                // Intentional - only the progress overlay is hidden
+                InvokeHideProgress();
             }
             catch (System.Exception e)
             {
+                InvokeHideProgress();
                 LoggingService.LogException(e);
                 HandleGearLoadingError();
             }
