@@ -25,11 +25,16 @@ namespace PelraRio.Common.ViewModels.ProductOnboarding.VirtualRod
             // synced gear.
             InvokeShowProgress("Loading Rod Data", null);
 
-            // If the sync throws, the progress indicator is not hidden and navigation does not
+            // If the sync throws, the progress indicator is still hidden and navigation does not
             // happen.
-            await GearSyncStausHelper.EnsureAllGearSynced();
-            
-            InvokeHideProgress();
+            try
+            {
+                await GearSyncStausHelper.EnsureAllGearSynced();
+            }
+            finally
+            {
+                InvokeHideProgress();
+            }
 
             await base.NavigateToNextPage();
         }
