@@ -97,7 +97,10 @@ namespace PelraRio.Common.ViewModels.Profile
                 await LoadAllProfileData(ViewDestroyedCancellationTokenSource.Token);
                 // LoadAllProfileData already builds the bar items when it loads, so this second
                 // call rebuilds them with the same header and statistics.
-                SetupProfileBarItems();
+                if (UserProfileHeaderViewModel != null && PublicLogbookStatisticsViewModel != null)
+                {
+                    SetupProfileBarItems();
+                }
             }
 
             ShowNotificationIcon = _notificationState.ShowNotificationIcon;
@@ -116,6 +119,11 @@ namespace PelraRio.Common.ViewModels.Profile
                 base.ViewAppearing();
                 Loading = true;
                 _appeared++;
+                if (_appeared > 1 && !SyncComplete)
+                {
+                    _syncMessageListener.Subscribe( HandleSyncMessage );
+                    HandleSyncMessage(null);
+                }
                 // This handler is removed again in ViewDisappearing. Each appearance must be
                 // paired with a disappearance, or the handler is attached more than once.
                 Connectivity.ConnectivityChanged += Connectivity_ConnectivityChanged;
@@ -150,8 +158,7 @@ namespace PelraRio.Common.ViewModels.Profile
         {
             base.ViewDisappearing();
             // This stops waiting for sync once the view goes away. If the view disappeared before
-            // sync completed, a later appearance does not subscribe again, because only Initialize
-            // subscribes.
+            // sync completed, a later appearance subscribes again.
             _syncMessageListener.Unsubscribe();
             Loading = false;
             Connectivity.ConnectivityChanged -= Connectivity_ConnectivityChanged;
