@@ -27,9 +27,9 @@ namespace PelraRio.Common.ViewModels.Profile.Challenges
         public ChallengeGroupViewModel EndedChallenges { get => _endedChallenges; set => SetProperty(ref _endedChallenges, value); }
 
         /// <summary>
-        /// Reads Count on all three groups, so all of them must be assigned before this is read.
+        /// Reads Count on all three groups. A group that has not been assigned counts as empty.
         /// </summary>
-        protected override bool HasData => LiveChallenges.Count > 0 || UpcomingChallenges.Count > 0 || EndedChallenges.Count > 0;
+        protected override bool HasData => LiveChallenges?.Count > 0 || UpcomingChallenges?.Count > 0 || EndedChallenges?.Count > 0;
 
         protected override EmptyProfileStateViewModel MyEmptyStateViewModel => new EmptyProfileStateViewModel
         {
