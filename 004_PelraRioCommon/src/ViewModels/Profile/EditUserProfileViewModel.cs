@@ -343,6 +343,8 @@ namespace PelraRio.Common.ViewModels.Profile
             {
                 LoggingService.LogException(ex,
                     $"{nameof(EditUserProfileViewModel)}.{nameof(SaveData)}: Error updating profile data for {LoginManager.UserHandle}");
+                LoginManager.SaveCoverPhoto(CoverPhotoViewModel.PreviousImageName);
+                LoginManager.SaveProfilePicture(ProfileImageViewModel.PreviousImageName);
                 errorMessage = $"A server error occurred while saving your profile."
                                + Environment.NewLine + Environment.NewLine +
                                "Please try again.";
