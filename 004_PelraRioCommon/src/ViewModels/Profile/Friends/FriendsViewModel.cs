@@ -43,6 +43,8 @@ namespace PelraRio.Common.ViewModels.Profile.Friends
         private readonly MvxObservableCollection<FriendItemViewModel> _sortedFriends = new MvxObservableCollection<FriendItemViewModel>();
 
         private string _searchText;
+
+        private List<FriendItemViewModel> _selectedBeforeReload;
         #endregion
 
         #region Properties 
@@ -55,10 +57,11 @@ namespace PelraRio.Common.ViewModels.Profile.Friends
         /// so the same friends in a different order also count as changed.
         /// </summary>
         public bool _fieldsChanged =>
+            Friends != null && (
             Friends?.Count(x => x.IsSelected) != PreviouslySelectedFriends?.Count() ||
             Friends?.Where(x => x.IsSelected)
                 .Select(x => x.ProfileImageViewModel.UserId)
-                .SequenceEqual(PreviouslySelectedFriends.Select(x => x)) == false;
+                .SequenceEqual(PreviouslySelectedFriends.Select(x => x)) == false);
 
         public FishingWithSelectionViewModel FishingWithSelectionViewModel { get; } = new FishingWithSelectionViewModel();
 
@@ -324,6 +327,7 @@ namespace PelraRio.Common.ViewModels.Profile.Friends
         {
             // Each time the view appears, the list is cleared and reloaded. Setting Loading to
             // true keeps the empty state hidden until the reload finishes.
+            _selectedBeforeReload = Friends?.Where(x => x.IsSelected).ToList() ?? _selectedBeforeReload;
             Friends = null;
             Loading = true;
             base.ViewAppearing();
@@ -356,9 +360,9 @@ namespace PelraRio.Common.ViewModels.Profile.Friends
 
                 if (friendsResponse.Success)
                 {
-                    // Captures the current selections before Friends is replaced, so the choices
+                    // Uses the selections captured before the list was cleared, so the choices
                     // made before a reload can be applied again.
-                    var listOfSelectedFriends = Friends?.Where(x => x.IsSelected).ToList();
+                    var listOfSelectedFriends = _selectedBeforeReload;
                     var friendsData = friendsResponse.Payload;
                     Friends = friendsData.SafeToArray().Select(i => 
                         new FriendItemViewModel(i, ShowStats, AllowSelection, IsFishingWith)
