@@ -124,25 +124,25 @@ namespace PelraRio.Common.ViewModels.Profile.Stats
             try
             {
                 var getTripsPerMonthResult = TripDataService.GetTripCountForLastTwelveMonths();
-                if (!getTripsPerMonthResult.Success) new Exception(getTripsPerMonthResult.FailureMessage);
+                if (!getTripsPerMonthResult.Success) throw new Exception(getTripsPerMonthResult.FailureMessage);
 
                 var getTripsResult = TripDataService.GetTripCount();
-                if (!getTripsResult.Success) new Exception(getTripsResult.FailureMessage);
+                if (!getTripsResult.Success) throw new Exception(getTripsResult.FailureMessage);
 
                 var getCatchesResult = WaypointDataService.GetCatchCount();
-                if (!getCatchesResult.Success) new Exception(getCatchesResult.FailureMessage);
+                if (!getCatchesResult.Success) throw new Exception(getCatchesResult.FailureMessage);
 
                 var getCatchesPerMonthResult = WaypointDataService.GetCatchCountForLastTwelveMonths();
-                if (!getCatchesPerMonthResult.Success) new Exception(getCatchesPerMonthResult.FailureMessage);
+                if (!getCatchesPerMonthResult.Success) throw new Exception(getCatchesPerMonthResult.FailureMessage);
 
                 var userDistanceResult = TripDataService.GetAllTripsDistance();
-                if (!userDistanceResult.Success) new Exception(userDistanceResult.FailureMessage);
+                if (!userDistanceResult.Success) throw new Exception(userDistanceResult.FailureMessage);
 
                 var speciesCountResult = SpeciesDataService.GetSpeciesCount();
-                if (!speciesCountResult.Success) new Exception(speciesCountResult.FailureMessage);
+                if (!speciesCountResult.Success) throw new Exception(speciesCountResult.FailureMessage);
 
                 var getCatchWaypointResult = WaypointDataService.GetWaypointsByType(WaypointType.Catch);
-                if (!getCatchWaypointResult.Success) new Exception(getCatchWaypointResult.FailureMessage);
+                if (!getCatchWaypointResult.Success) throw new Exception(getCatchWaypointResult.FailureMessage);
 
                 var topLureViewModel = new TopGearModel(true, MediaService, ActionSheetInteraction) { Title = "Top Lure", GearType = GearType.Lure };
                 var lureBreakdownViewModels = new List<LureBreakdownViewModel>();
@@ -161,7 +161,7 @@ namespace PelraRio.Common.ViewModels.Profile.Stats
                     var distinctUserLureIds = userLureIds.Distinct().ToArray();
 
                     var userLureResult = _userLureDataService.Get(distinctUserLureIds);
-                    if (!userLureResult.Success) new Exception(userLureResult.FailureMessage);
+                    if (!userLureResult.Success) throw new Exception(userLureResult.FailureMessage);
 
                     var userLures = userLureResult.Payload;
                     // Every category seen among the fetched lures starts at zero, so the += below
@@ -333,9 +333,10 @@ namespace PelraRio.Common.ViewModels.Profile.Stats
 							var catName = "Other";
 							if (lureBreakdown.GearCategoryId.HasValue)
 							{
-								// First() throws when the id has no matching non-deleted local
-								// category. No catch handles it in this method.
-								catName = cats.First(lc => lc.Id == lureBreakdown.GearCategoryId.Value).Name;
+								// An id with no matching non-deleted local category keeps the
+								// "Other" label.
+								var cat = cats.FirstOrDefault(lc => lc.Id == lureBreakdown.GearCategoryId.Value);
+								if (cat != null) catName = cat.Name;
 							}
 							lureBreakdownViewModels.Add(new LureBreakdownViewModel { GearType = catName, Percentage = lureBreakdown.Percentage });
 						}
