@@ -281,8 +281,8 @@ namespace PelraRio.Common.ViewModels.Settings
                 {
                     var selection = await ShowPrompt("Apple ID In Use", "This Apple ID is already being used with another ZALDEVAN account. Remove this Apple ID from that account and link it with this account?", "Yes", "No");
 
-                    // Only an explicit "No" cancels. Any other result goes on to the forced link.
-                    if (selection == "No")
+                    // Only an explicit "Yes" goes on to the forced link. Any other result cancels.
+                    if (selection != "Yes")
                     {
                         InvokeHideProgress();
                         return;
