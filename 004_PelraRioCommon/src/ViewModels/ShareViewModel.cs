@@ -197,9 +197,12 @@ namespace PelraRio.Common.ViewModels
             {
                 InvokeShowProgress("Sharing...", null);
 
-                // The returned ApiServiceResult is not inspected; only a thrown exception counts
-                // as a failure here.
-                await _shareToFriendsFunc.Invoke(selectedFriends.Select(f => f.UserId)).ConfigureAwait(true);
+                // A failed ApiServiceResult is treated the same as a thrown exception.
+                var shareResult = await _shareToFriendsFunc.Invoke(selectedFriends.Select(f => f.UserId)).ConfigureAwait(true);
+                if (shareResult.Failure)
+                {
+                    throw new ShareException(shareResult.FailureMessage);
+                }
 
                 InvokeHideProgress();
                 await ShowAcknowledgement("Shared", "Shared successfully.");
