@@ -51,11 +51,11 @@ namespace PelraRio.Common.ViewModels
             new StatisticItemViewModel("Species", count.ToString(), "profile_mycatches", false);
 
         /// <summary>
-        /// Only the Hours component is shown, so days are dropped: 1 day 2 h 5 min gives "2 hrs 5
+        /// Whole days are counted into the hours: 1 day 2 h 5 min gives "26 hrs 5
         /// mins". Null gives "0 hrs 0 mins".
         /// </summary>
         public static StatisticItemViewModel TimeItem(TimeSpan? time) =>
-            new StatisticItemViewModel("Time", $"{(time?.Hours ?? 0)} hrs {(time?.Minutes ?? 0)} mins", "stopwatch", true);
+            new StatisticItemViewModel("Time", $"{(int)(time?.TotalHours ?? 0)} hrs {(time?.Minutes ?? 0)} mins", "stopwatch", true);
 
         /// <summary>
         /// Rounded to whole miles with banker's rounding by default: 2.5 gives "2", 3.5 gives "4";
