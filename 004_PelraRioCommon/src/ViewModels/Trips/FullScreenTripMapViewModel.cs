@@ -58,6 +58,7 @@ namespace PelraRio.Common.ViewModels.Trips
         private MvxObservableCollection<TripPhotoItemViewModel> _photoViewModels = new MvxObservableCollection<TripPhotoItemViewModel>();
 
         private bool _isPlayingFrame;
+        private int _replayGeneration;
         private bool _mapFailedToLoad;
         private bool _showAddWaypointPrompt;
         private bool _addWaypointPromptShown;
@@ -185,7 +186,10 @@ namespace PelraRio.Common.ViewModels.Trips
 
             // Unsubscribes so the navigation service does not keep this view model alive or call
             // into it after it is destroyed.
-            NavigationService.DidClose -= NavigationServiceAfterCloseHandler;
+            if (viewFinishing)
+            {
+                NavigationService.DidClose -= NavigationServiceAfterCloseHandler;
+            }
 
             base.ViewDestroy(viewFinishing);
         }
@@ -290,6 +294,7 @@ namespace PelraRio.Common.ViewModels.Trips
                 return;
             }
 
+            _replayGeneration++;
             MapService.SetUserLocationEnabled(false);
             MapService.ClearTripPath();
             MapService.ClearTripWaypoints();
@@ -318,6 +323,7 @@ namespace PelraRio.Common.ViewModels.Trips
             }
 
             _isPlayingFrame = true;
+            var frameGeneration = _replayGeneration;
 
             var pathPointsToDraw = TripPathPoints
                 .Skip(_currentPathPointDrawCount)
@@ -330,7 +336,7 @@ namespace PelraRio.Common.ViewModels.Trips
             {
                 LoggingService.LogEvent("Trip Replay Stop - played through",
                     properties: GetReplayEventProperties());
-                await StopReplay();
+                await RunOnUIThread(() => StopReplay());
                 return;
             }
 
@@ -373,6 +379,10 @@ namespace PelraRio.Common.ViewModels.Trips
             foreach (var waypoint in waypointsToDraw)
             {
                 await MapService.DrawTripWaypoint(waypoint);
+                if (frameGeneration != _replayGeneration)
+                {
+                    return;
+                }
 
                 // When a photo item is drawn, a row is added to a list view to show the thumbnail image
                 if (!string.IsNullOrWhiteSpace(waypoint.PhotoFileName)
@@ -381,6 +391,10 @@ namespace PelraRio.Common.ViewModels.Trips
                     // Need to invoke on main method because updating ui element
                     await RunOnUIThread(() =>
                     {
+                        if (frameGeneration != _replayGeneration)
+                        {
+                            return;
+                        }
                         PhotoViewModels.Add(new TripPhotoItemViewModel(
                             waypoint.Id.Value,
                             System.IO.Path.Combine(FileManager.GetUserDataPath(), waypoint.PhotoFileName),
@@ -393,6 +407,10 @@ namespace PelraRio.Common.ViewModels.Trips
                     // seen. The busy flag stays set meanwhile, so timer ticks in that second are
                     // dropped.
                     await Task.Delay(1000);
+                    if (frameGeneration != _replayGeneration)
+                    {
+                        return;
+                    }
                 }
             }
 
