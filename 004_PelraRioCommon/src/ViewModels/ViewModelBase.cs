@@ -200,7 +200,7 @@ namespace PelraRio.Common.ViewModels
                             // MustUpgrade is static, so one version result applies to every screen
                             // until the next check; a false result never triggers logout.
                             MustUpgrade = DeviceSpecific.Version < result.Payload;
-                            this.HandleMustUpgrade();
+                            await this.RunOnUIThread(() => this.HandleMustUpgrade());
                         }
                     }
                     catch (OperationCanceledException)
