@@ -21,7 +21,7 @@ namespace PelraRio.Forms.Controls.Feed
                 // Other platforms keep the XAML layout height.
                 if (DeviceInfo.Platform == DevicePlatform.iOS)
                 {
-                    HeightRequest = DeviceDisplay.MainDisplayInfo.Height;
+                    HeightRequest = DeviceDisplay.MainDisplayInfo.Height / DeviceDisplay.MainDisplayInfo.Density;
                 }
             });
         }
