@@ -59,9 +59,9 @@ namespace PelraRio.Forms.Controls.Profile.Feed
 			// height is pinned to the display height, and only when it differs.
 			Device.BeginInvokeOnMainThread(() =>
 				{
-					if (DeviceInfo.Platform == DevicePlatform.iOS && HeightRequest != DeviceDisplay.MainDisplayInfo.Height)
+					if (DeviceInfo.Platform == DevicePlatform.iOS && HeightRequest != DeviceDisplay.MainDisplayInfo.Height / DeviceDisplay.MainDisplayInfo.Density)
 					{
-						HeightRequest = DeviceDisplay.MainDisplayInfo.Height;
+						HeightRequest = DeviceDisplay.MainDisplayInfo.Height / DeviceDisplay.MainDisplayInfo.Density;
 					}
 				});
 
