@@ -11,10 +11,8 @@ namespace PelraRio.Forms.Converters
         {
             if(value is byte[] bytes)
             {
-                // The stream is created once and captured, so the factory hands out the same
-                // stream each time it is called.
-                var stream = new MemoryStream(bytes);
-                return ImageSource.FromStream(() => stream);
+                // The factory creates a new stream over the bytes each time it is called.
+                return ImageSource.FromStream(() => new MemoryStream(bytes));
             }
 
             // Anything that is not a byte array, including null, shows the bundled placeholder
