@@ -121,8 +121,8 @@ namespace PelraRio.LocalStorage.Repository.Gear.UserGear
 
         public ServiceResult<bool> UserHasItem(long gearFamilyId)
         {
-            // Soft-deleted rows also count here, since Deleted is not checked.
-            return Check((db) => db.Table<Models.UserGear.UserGear>().Any(ug => ug.GearFamilyId == gearFamilyId));
+            // Soft-deleted rows do not count here, since Deleted must be null.
+            return Check((db) => db.Table<Models.UserGear.UserGear>().Any(ug => ug.Deleted == null && ug.GearFamilyId == gearFamilyId));
         }
 
         public ServiceResult<Models.UserGear.UserGear[]> GetForGearFamilies(long[] gearFamilyIds)
