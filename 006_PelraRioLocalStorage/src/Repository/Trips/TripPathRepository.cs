@@ -9,9 +9,9 @@ namespace PelraRio.LocalStorage.Repository.Trips
     {
         public ServiceResult<TripItemsSyncStatus> ItemsSyncStatusForTrip(int tripId)
         {
-            // Uses the default includeDeleted false, so soft-deleted points waiting to sync are
-            // not weighed in this status.
-            var points = GetPathForTrip(tripId);
+            // Uses includeDeleted true, so soft-deleted points waiting to sync are
+            // weighed in this status.
+            var points = GetPathForTrip(tripId, includeDeleted: true);
             if (points.Failure)
             {
                 return ServiceResult<TripItemsSyncStatus>.IsFailure(points.FailureMessage);
