@@ -242,11 +242,11 @@ namespace PelraRio.LocalStorage.Repository.Trips
 				}
 			}
 
-			// The LEFT JOIN on TripMethods gives one row per method, so without a method filter a
-			// trip with several methods can show up more than once and shift the paging. LIMIT
+			// The LEFT JOIN on TripMethods gives one row per method, so rows are grouped by trip
+			// id to return each trip once. LIMIT
 			// takes "offset, count", and skip counts pages: skip 2 with pageSize 20 returns rows
 			// 40 to 59.
-			var query = $"SELECT {_tripForLogbookColumns} FROM Trips LEFT JOIN TripMethods on Trips.Id = TripMethods.TripId WHERE Trips.Deleted IS NULL {whereClause} ORDER BY TripStart DESC LIMIT {skip * pageSize}, {pageSize}";
+			var query = $"SELECT {_tripForLogbookColumns} FROM Trips LEFT JOIN TripMethods on Trips.Id = TripMethods.TripId WHERE Trips.Deleted IS NULL {whereClause} GROUP BY Trips.Id ORDER BY TripStart DESC LIMIT {skip * pageSize}, {pageSize}";
 
 			var getTripResults = Query(db =>
 			{
@@ -336,10 +336,10 @@ namespace PelraRio.LocalStorage.Repository.Trips
 									waypoint.Deleted = nowOffset.Ticks;
 									waypoint.DeletedDto = nowOffsetDto;
 
-									// A waypoint already on the server is only marked deleted
-									// locally and is not queued. One that never reached the server
+									// A waypoint that never reached the server is only marked deleted
+									// locally and is not queued. One already on the server
 									// gets a fresh LastUpdated and is queued for sync.
-									if (waypoint.ServerId != null)
+									if (waypoint.ServerId == null)
 									{
 										waypoint.ShouldSync = false;
 									}
