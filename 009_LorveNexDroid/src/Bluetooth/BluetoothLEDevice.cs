@@ -30,8 +30,8 @@ namespace LorveNex.Droid.Bluetooth
         private TaskCompletionSource<bool> _connectTcs;
         /// <summary>
         /// Cancelled when the link drops, and linked into every pending wait so those waits end
-        /// instead of hanging. Created only by ConnectAsync, so any other operation called before a
-        /// first connect fails on a null token source.
+        /// instead of hanging. Created only by ConnectAsync, so any other operation except
+        /// DisconnectAsync called before a first connect fails on a null token source.
         /// </summary>
         private CancellationTokenSource _disconnectedCts;
         private TaskCompletionSource<bool> _disconnectTcs;
@@ -142,7 +142,7 @@ namespace LorveNex.Droid.Bluetooth
         {
             // The link to _disconnectedCts makes this wait end once the link drops, even if that
             // happens while still waiting for the lock.
-            var linkedTcs = CancellationTokenSource.CreateLinkedTokenSource(_disconnectedCts.Token, cancelToken);
+            var linkedTcs = CancellationTokenSource.CreateLinkedTokenSource(_disconnectedCts?.Token ?? CancellationToken.None, cancelToken);
 
             using (await _disconnectLock.LockAsync(linkedTcs.Token))
             {
