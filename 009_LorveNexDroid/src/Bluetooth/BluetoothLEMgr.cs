@@ -42,6 +42,8 @@ namespace LorveNex.Droid.Bluetooth
         {
             // A second call while scanning is ignored, even if it passes different UUIDs.
             if (_isScanning) return;            
+            var scanner = _scanner;
+            if (scanner == null) return;
             _isScanning = true;
             _discoveredDevices.Clear();
 
@@ -49,9 +51,9 @@ namespace LorveNex.Droid.Bluetooth
             // With no UUIDs the list is empty and all devices are reported.
             List<ScanFilter> scanFilters = serviceUuids.Select(f => new ScanFilter.Builder().SetServiceUuid(f).Build()).ToList();
 
-            // When the adapter or scanner is unavailable, nothing starts, yet _isScanning is still
-            // left true.
-            _scanner?.StartScan(scanFilters, _scanSettings, this);
+            // When the adapter or scanner is unavailable, nothing starts and _isScanning stays
+            // false.
+            scanner.StartScan(scanFilters, _scanSettings, this);
         }
 
         public override void OnScanResult([GeneratedEnum] ScanCallbackType callbackType, ScanResult result)
