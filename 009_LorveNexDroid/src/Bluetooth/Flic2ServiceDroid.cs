@@ -157,7 +157,7 @@ namespace LorveNex.Droid.Bluetooth
             {
                 if (!lastQueued) return;
 
-                var diff = timestamp - button.ReadyTimestamp;
+                var diff = button.ReadyTimestamp - timestamp;
                 if (diff > 10000) return;
             }
 
