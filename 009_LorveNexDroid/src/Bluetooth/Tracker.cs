@@ -67,11 +67,11 @@ namespace LorveNex.Droid.Bluetooth
             // pairing.
             if (IsBonded()) await Unbond(cancelToken);
 
-            // Bond failures are swallowed and retried with no delay. The loop ends only once the
-            // device reports bonded, or when a cancelled Bond call leaves the loop spinning until
-            // then.
+            // Bond failures are swallowed and retried with no delay. The loop ends once the
+            // device reports bonded, or when the token is cancelled.
             while (!IsBonded())
             {
+                cancelToken.ThrowIfCancellationRequested();
                 try
                 {
                     await Bond(cancelToken);
@@ -113,6 +113,7 @@ namespace LorveNex.Droid.Bluetooth
         public Task<bool> StartTrip(long tripId, CancellationToken cancelToken)
         {
             var payload = BuildStartTripMessage(tripId);
+            CurrentTripId = tripId;
 
             return WriteCharacteristic(AnglrService,
                                        TripControlCharacteristic,
