@@ -24,7 +24,10 @@ namespace LorveNex.Droid.Mapping.GMaps
                 // A marker is created only when both a map and a position exist. Otherwise any
                 // existing marker is removed.
                 if (value != null && Position != null)
+                {
+                    _marker?.Remove();
                     _marker = value.AddMarker(_markerOptions);
+                }
                 else
                 {
                     _marker?.Remove();
