@@ -103,9 +103,15 @@ namespace LorveNex.Droid.Mapping.GMaps
                 }
                 else
                 {
-                    // Copied to a list because DrawWaypoint adds id-less waypoints to
-                    // _waypointsWithoutIds while it is being enumerated.
-                    foreach (var waypoint in _waypointsById.Values.Concat(_waypointsWithoutIds).ToList())
+                    foreach (var marker in _allMarkers)
+                        marker.Remove();
+                    _markersById.Clear();
+                    _markersWithoutIds.Clear();
+                    // Copied to a list because _waypointsWithoutIds is cleared here and
+                    // DrawWaypoint adds the id-less waypoints back to it.
+                    var waypoints = _waypointsById.Values.Concat(_waypointsWithoutIds).ToList();
+                    _waypointsWithoutIds.Clear();
+                    foreach (var waypoint in waypoints)
                         DrawWaypoint(waypoint);
                 }
             }
