@@ -34,7 +34,7 @@ namespace LorveNex.Droid.UI.Adapter.Gear
         #region Fields
 
         /// <summary>
-        /// Divided by screen density in CalculateSpeedPerPixel, e.g. density 2.0 gives 50 ms per
+        /// Divided by screen dots per inch in CalculateSpeedPerPixel, e.g. 400 dpi gives 0.25 ms per
         /// pixel.
         /// </summary>
         private const float MILLISECONDS_PER_INCH = 100f;
@@ -75,7 +75,7 @@ namespace LorveNex.Droid.UI.Adapter.Gear
             }
         }
 
-        protected override float CalculateSpeedPerPixel(DisplayMetrics displayMetrics) => MILLISECONDS_PER_INCH / displayMetrics.Density;
+        protected override float CalculateSpeedPerPixel(DisplayMetrics displayMetrics) => MILLISECONDS_PER_INCH / (float)displayMetrics.DensityDpi;
 
         #endregion
     }
@@ -184,7 +184,7 @@ namespace LorveNex.Droid.UI.Adapter.Gear
             InitializeItemDimensionIfNeeded(layoutManager);
             // Runs an unbounded fling from the origin only to read its projected end point.
             // Horizontal velocity takes precedence over vertical.
-            _scroller.Fling(0, 0, velocityX, velocityY, Int32.MaxValue, Int32.MinValue, Int32.MinValue, Int32.MaxValue);
+            _scroller.Fling(0, 0, velocityX, velocityY, Int32.MinValue, Int32.MaxValue, Int32.MinValue, Int32.MaxValue);
             if (velocityX != 0)
             {
                 return _layoutDirectionHelper.GetPositionsToMove(linearLayoutManager, _scroller.FinalX, _itemDimension);
@@ -317,8 +317,8 @@ namespace LorveNex.Droid.UI.Adapter.Gear
         #region Helper Class
 
         /// <summary>
-        /// Holds int copies of the block values taken when it is built. They do not follow later
-        /// changes in the snap helper.
+        /// Holds int copies of the block values taken when it is built. The distance and fling
+        /// math reads the snap helper's current values, so it follows later changes.
         /// </summary>
         private class LayoutDirectionHelper
         {
@@ -365,12 +365,12 @@ namespace LorveNex.Droid.UI.Adapter.Gear
                         if (_isRTL)
                         {
                             var lastView = layoutManager.FindViewByPosition(layoutManager.FindLastVisibleItemPosition());
-                            retVal[0] = _orientationHelper.GetDecoratedEnd(lastView) + (firstVisiblePos - targetPos) * _itemDimension;
+                            retVal[0] = _orientationHelper.GetDecoratedEnd(lastView) + (firstVisiblePos - targetPos) * _snapHelper._itemDimension;
                         }
                         else
                         {
                             var firstView = layoutManager.FindViewByPosition(firstVisiblePos);
-                            retVal[0] = _orientationHelper.GetDecoratedStart(firstView) - (firstVisiblePos - targetPos) * _itemDimension;
+                            retVal[0] = _orientationHelper.GetDecoratedStart(firstView) - (firstVisiblePos - targetPos) * _snapHelper._itemDimension;
                         }
                     }
                 }
@@ -379,7 +379,7 @@ namespace LorveNex.Droid.UI.Adapter.Gear
                     if (targetPos <= firstVisiblePos)
                     {
                         var firstView = layoutManager.FindViewByPosition(firstVisiblePos);
-                        retVal[1] = firstView.Top - (firstVisiblePos - targetPos) * _itemDimension;
+                        retVal[1] = firstView.Top - (firstVisiblePos - targetPos) * _snapHelper._itemDimension;
                     }
                 }
                 return retVal;
@@ -394,15 +394,15 @@ namespace LorveNex.Droid.UI.Adapter.Gear
             public int GetPositionsToMove(LinearLayoutManager layoutManager, int scroll, int itemSize)
             {
                 var positionsToMove = _snapHelper.RoundUpToBlockSize(System.Math.Abs(scroll) / itemSize);
-                if (positionsToMove < _blockSize)
+                if (positionsToMove < _snapHelper._blockSize)
                 {
                     // Make sure it scrolls by a minimum number of views
-                    positionsToMove = _blockSize;
+                    positionsToMove = _snapHelper._blockSize;
                 }
-                else if (positionsToMove > _maxPositionsToMove)
+                else if (positionsToMove > _snapHelper._maxPositionsToMove)
                 {
                     //Cap the maximum number of views it can scroll by
-                    positionsToMove = _maxPositionsToMove;
+                    positionsToMove = _snapHelper._maxPositionsToMove;
                 }
                 if (scroll < 0)
                 {
