@@ -100,11 +100,18 @@ namespace LorveNex.Droid.UI.Adapter.Gear.ViewHolders
 
         /// <summary>
         /// Only OldItems and NewItems are applied: removed views are looked up by id, new ones are
-        /// appended at the end whatever their index. A Reset carries neither list, so clearing the
-        /// collection leaves the old views on screen.
+        /// appended at the end. A Reset, or new items placed anywhere but the end, redraws the
+        /// whole list instead.
         /// </summary>
         void ItemsCollectionChanged(object sender, NotifyCollectionChangedEventArgs e)
         {
+            if (e.Action == NotifyCollectionChangedAction.Reset
+                || (e.NewItems != null && e.NewStartingIndex != _items.Count - e.NewItems.Count))
+            {
+                DrawItems();
+                return;
+            }
+
             if (e.OldItems != null)
             {
                 foreach (UserGearTackleItemViewModel item in e.OldItems)
