@@ -45,15 +45,21 @@ namespace LorveNex.Droid.UI.Adapter
 
             var pickerHolder = holder as PickerItemViewHolder;
             pickerHolder.SetText(_displayNameFunc(item));
-            // A handler is added on every bind and never removed, so a recycled row raises
-            // ItemClick once per time it was bound.
-            pickerHolder.ItemView.Click += (sender, e) => ItemClick?.Invoke(this, item);
+            // The click handler is attached once per holder in OnCreateViewHolder and raises
+            // ItemClick with the item bound here.
+            pickerHolder.Item = item;
         }
 
         public override RecyclerView.ViewHolder OnCreateViewHolder(ViewGroup parent, int viewType)
         {
             var view = LayoutInflater.From(parent.Context).Inflate(Resource.Layout.listitem_picker, parent, false);
-            return new PickerItemViewHolder(view);
+            var pickerHolder = new PickerItemViewHolder(view);
+            pickerHolder.ItemView.Click += (sender, e) =>
+            {
+                if (pickerHolder.Item is TModel item)
+                    ItemClick?.Invoke(this, item);
+            };
+            return pickerHolder;
         }
     }
 }

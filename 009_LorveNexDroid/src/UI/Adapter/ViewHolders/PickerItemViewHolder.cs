@@ -18,5 +18,10 @@ namespace LorveNex.Droid.UI.Adapter.ViewHolders
         }
 
         public void SetText(string text) => _textView.Text = text;
+
+        /// <summary>
+        /// The model this row was last bound to; null for the "Other" row.
+        /// </summary>
+        public object Item { get; set; }
     }
 }
