@@ -47,6 +47,8 @@ namespace LorveNex.Droid.UI.Adapter
             if (position == 0)
             {
                 pickerHolder.SetText("Other");
+                pickerHolder.Item = null;
+                pickerHolder.ItemView.Click -= HandleCustomOptionClicked;
                 pickerHolder.ItemView.Click += HandleCustomOptionClicked;
             }
             else
