@@ -20,6 +20,7 @@ namespace LorveNex.Droid.UI.Adapter.Settings.ViewHolders
         private Context _context = null;
         private string _imageName = null;
         private string _subtitle = null;
+        private Typeface _subtitleTypeface = null;
 
         /// <summary>
         /// Settings row with a title, an optional drawable icon and a subtitle.
@@ -32,6 +33,7 @@ namespace LorveNex.Droid.UI.Adapter.Settings.ViewHolders
             _iconImageView = itemView.FindViewById<ImageView>(Resource.Id.iconImageView);
             _titleTextView = itemView.FindViewById<TextView>(Resource.Id.titleTextView);
             _subtitleTextView = itemView.FindViewById<TextView>(Resource.Id.subtitleTextView);
+            _subtitleTypeface = _subtitleTextView.Typeface;
 
             this.DelayBind(() =>
             {
@@ -83,9 +85,13 @@ namespace LorveNex.Droid.UI.Adapter.Settings.ViewHolders
                 {
                     _subtitleTextView.Typeface = Typeface.CreateFromAsset(Android.App.Application.Context.Assets, "MegaAwesomeFont5.otf");
                 }
+                else
+                {
+                    _subtitleTextView.Typeface = _subtitleTypeface;
+                }
 
-                // The typeface set above is not reset for other values, so a recycled row can keep
-                // the icon font.
+                // Other values restore the layout's original typeface, so a recycled row does not
+                // keep the icon font.
                 _subtitleTextView.Text = value;
             }
         }
