@@ -541,8 +541,11 @@ namespace LorveNex.Droid.UI.AnglrVision
         {
             var progressPercentage = (int)Math.Min(100, Math.Round(percent * 100, 0));
 
-            _progressBar.Progress = progressPercentage;
-            _progressTextView.Text = $"{progressPercentage}%";
+            RunOnUiThread(() =>
+            {
+                _progressBar.Progress = progressPercentage;
+                _progressTextView.Text = $"{progressPercentage}%";
+            });
         }
 
         public DateTimeOffset LastScanDate
