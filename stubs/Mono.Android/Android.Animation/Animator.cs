@@ -24,6 +24,10 @@ namespace Android.Animation
         public virtual void Start ()
         {
         }
+
+        public virtual void Cancel ()
+        {
+        }
     }
 
     [Register ("android/animation/ValueAnimator", DoNotGenerateAcw = true)]

@@ -13,14 +13,33 @@ namespace LorveNex.Droid.UI.ProductOnboarding.Bullseye
     {
         protected override int WaypointResourceId => Resource.Drawable.bullseye_waypoint;
 
+        private ObjectAnimator _pulseAnimator;
+        private int _pulseGeneration;
+
         public override async void OnStart()
         {
             base.OnStart();
+            var generation = ++_pulseGeneration;
 
             // After the 250 ms wait the first pulse starts with no delay of its own. Because the
             // method is async void, this wait does not hold up OnStart.
             await Task.Delay(250);
+            if (generation != _pulseGeneration)
+                return;
             AnimateWaypoint(0);
+        }
+
+        public override void OnStop()
+        {
+            _pulseGeneration++;
+            if (_pulseAnimator != null)
+            {
+                _pulseAnimator.AnimationEnd -= ScaleAnim_AnimationEnd;
+                _pulseAnimator.Cancel();
+                _pulseAnimator = null;
+            }
+
+            base.OnStop();
         }
 
         protected override bool SetupModelBindings()
@@ -45,10 +64,11 @@ namespace LorveNex.Droid.UI.ProductOnboarding.Bullseye
             scaleDown.RepeatMode = ValueAnimatorRepeatMode.Reverse;
             scaleDown.StartDelay = delay;
 
-            // Each ending starts a new animator after a 2 s delay, so the pulse repeats without
-            // end; every call to OnStart begins another such chain.
+            // Each ending starts a new animator after a 2 s delay, so the pulse repeats until
+            // OnStop cancels the chain; the next OnStart begins it again.
             scaleDown.AnimationEnd += ScaleAnim_AnimationEnd;
 
+            _pulseAnimator = scaleDown;
             scaleDown.Start();
         }
 
