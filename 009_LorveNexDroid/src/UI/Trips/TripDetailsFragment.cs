@@ -108,6 +108,10 @@ namespace LorveNex.Droid.UI.Trips
             _waypointsContainer = view.FindViewById<RelativeLayout>(Resource.Id.waypointsContainer);
             _waypointsRecyclerView = view.FindViewById<MvxRecyclerView>(Resource.Id.waypointsRecyclerView);
             _gearContainer = view.FindViewById<RelativeLayout>(Resource.Id.gearContainer);
+            (_photosEmptyStateView.Parent as ViewGroup)?.RemoveView(_photosEmptyStateView);
+            (_gearEmptyStateView.Parent as ViewGroup)?.RemoveView(_gearEmptyStateView);
+            (_photosLoadingView.Parent as ViewGroup)?.RemoveView(_photosLoadingView);
+            (_gearLoadingView.Parent as ViewGroup)?.RemoveView(_gearLoadingView);
             _gearRecyclerView = view.FindViewById<MvxRecyclerView>(Resource.Id.gearRecyclerView);
             _shareTextView = view.FindViewById<TextView>(Resource.Id.shareTextView);
             _headerView = view.FindViewById<TripDetailsHeaderView>(Resource.Id.headerView);
