@@ -30,8 +30,8 @@ namespace LorveNex.Droid.Views
     public class ActivityHelper
     {
         /// <summary>
-        /// Holds only the most recent spinner. A second ShowProgressView overwrites this reference,
-        /// so HideProgressView dismisses only the newest one.
+        /// Holds only the most recent spinner. A second ShowProgressView dismisses the previous
+        /// spinner before replacing this reference.
         /// </summary>
         ProgressDialog _progressDialog;
         /// <summary>
@@ -60,6 +60,7 @@ namespace LorveNex.Droid.Views
             {
                 try
                 {
+                    _progressDialog?.Dismiss();
                     _progressDialog = new ProgressDialog(Activity, Resource.Style.LorveNexProgressDialogTheme);
                     _progressDialog.Indeterminate = true;
                     _progressDialog.SetIndeterminateDrawable(Activity.Resources.GetDrawable(Resource.Drawable.spinner));
