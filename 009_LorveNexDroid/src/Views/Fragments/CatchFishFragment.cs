@@ -16,6 +16,7 @@ using MvvmCross.Platforms.Android.Binding.BindingContext;
 using MvvmCross.Platforms.Android.Presenters.Attributes;
 using MvvmCross.ViewModels;
 using System;
+using System.Globalization;
 
 namespace LorveNex.Droid.Views.Fragments
 {
@@ -243,11 +244,13 @@ namespace LorveNex.Droid.Views.Fragments
 
         /// <summary>
         /// Empty or unparsable text yields 0, since TryParse leaves the out value at its default on
-        /// failure; parsing uses the current culture, so "2,5" and "2.5" may differ by locale.
+        /// failure; a point is always read as the decimal separator, and other text falls back to
+        /// the current culture.
         /// </summary>
         private decimal ParseDecimalValue(String text)
         {
-            Decimal.TryParse(text, out decimal value);
+            if (!Decimal.TryParse(text, NumberStyles.Float, CultureInfo.InvariantCulture, out decimal value))
+                Decimal.TryParse(text, out value);
             return value;
         }
 
