@@ -16,6 +16,8 @@ namespace Android.Graphics.Drawables
         public virtual void SetTint (int tintColor) => Tint = tintColor;
 
         internal int? Tint { get; private set; }
+
+        public virtual Drawable Mutate () => this;
     }
 
     [Register ("android/graphics/drawable/ColorDrawable", DoNotGenerateAcw = true)]

@@ -208,19 +208,19 @@ namespace LorveNex.Droid.Views.Fragments.Challenges
             // The accept and share backgrounds get their colour once, at set-up, from the current
             // palette. Only the challenge-friend button has a bound Color, so later palette
             // changes reach only that button's background.
-            var challengeFriendButtonLayoutRoundedRectangle = (Context.GetDrawable(Resource.Drawable.rounded_rectangle) as GradientDrawable);
+            var challengeFriendButtonLayoutRoundedRectangle = (Context.GetDrawable(Resource.Drawable.rounded_rectangle).Mutate() as GradientDrawable);
             // Fails with a null reference if the drawable is not a GradientDrawable, because the
             // as-cast result is used directly.
             challengeFriendButtonLayoutRoundedRectangle.SetColor(ViewModel.ColorPalette.PrimaryButtonPalette.BackgroundColor.ToNative());
             bindingSet.Bind(_challengeDetailsChallengeFriendButton).For("Color").To(vm => vm.ColorPalette.PrimaryButtonPalette.BackgroundColor).WithConversion("NativeColor", null);
             _challengeDetailsChallengeFriendButton.Background = challengeFriendButtonLayoutRoundedRectangle;
             bindingSet.Bind(_acceptButton).For("TextColor").To(vm => vm.ColorPalette.PrimaryTextPalette.InvertedColor).WithConversion("NativeColor", null);
-            var acceptButtonLayoutRoundedRectangle = (Context.GetDrawable(Resource.Drawable.rounded_rectangle) as GradientDrawable);
+            var acceptButtonLayoutRoundedRectangle = (Context.GetDrawable(Resource.Drawable.rounded_rectangle).Mutate() as GradientDrawable);
             acceptButtonLayoutRoundedRectangle.SetColor(ViewModel.ColorPalette.PrimaryButtonPalette.BackgroundColor.ToNative());
             _acceptButton.Background = acceptButtonLayoutRoundedRectangle;
 
             bindingSet.Bind(_shareButton).For("TextColor").To(vm => vm.ColorPalette.PrimaryTextPalette.Color).WithConversion("NativeColor", null);
-            var shareButtonLayoutRoundedRectangle = (Context.GetDrawable(Resource.Drawable.rounded_rectangle) as GradientDrawable);
+            var shareButtonLayoutRoundedRectangle = (Context.GetDrawable(Resource.Drawable.rounded_rectangle).Mutate() as GradientDrawable);
             // The share button uses the secondary button colour, so it reads as less prominent
             // than accept.
             shareButtonLayoutRoundedRectangle.SetColor(ViewModel.ColorPalette.SecondaryButtonPalette.BackgroundColor.ToNative());
