@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using Android.OS;
 using AndroidX.Fragment.App;
 using Android.Views;
@@ -21,6 +22,10 @@ namespace LorveNex.Droid.Views.Fragments.SelectSpecies
 
         public List<SpeciesListItem> FreshWaterGroupedList = new List<SpeciesListItem>();
 
+        public FreshCatch()
+        {
+        }
+
         /// <summary>
         /// The parent fragment must be set before OnCreate, which reads its ViewModel.
         /// </summary>
@@ -32,6 +37,8 @@ namespace LorveNex.Droid.Views.Fragments.SelectSpecies
         public override void OnCreate(Bundle savedInstanceState)
         {
             base.OnCreate(savedInstanceState);
+            if (_fragmentRef == null)
+                _fragmentRef = FragmentManager.Fragments.OfType<SelectSpeciesFragment>().FirstOrDefault();
             // The adapter is built in OnCreate, not OnCreateView, so search results pushed in
             // before the view exists are kept for the list.
             fishAdapter = new SpeciesAdapter(this, FreshWaterGroupedList, _fragmentRef);
