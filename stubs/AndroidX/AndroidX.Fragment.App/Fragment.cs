@@ -37,7 +37,7 @@ namespace AndroidX.Fragment.App
 
         internal int Id { get; set; }
 
-        internal bool IsAdded => FragmentManager != null;
+        public bool IsAdded => FragmentManager != null;
 
         public bool IsVisible => IsAdded && View != null && View.Visibility == ViewStates.Visible;
 

@@ -1,6 +1,7 @@
 // Stand-in for AndroidX.Fragment.App.FragmentManager and FragmentTransaction (AndroidX Fragment). Plain
 // bookkeeping as the code relies on it: a manager keeps the fragments added to it (with their container
-// id and tag) and counts the committed transactions that asked to go on the back stack. A fragment is
+// id and tag) and counts the committed transactions that asked to go on the back stack, raising
+// BackStackChanged after each has run. A fragment is
 // attached and created when added, and gets a view when its host activity (or parent fragment) has a view
 // for its container id; a fragment replaced or removed is taken down, and keeps its host until then. As on
 // Android, where they run on the main thread, transactions run one at a time: one committed while another
@@ -38,6 +39,8 @@ namespace AndroidX.Fragment.App
 
         public int BackStackEntryCount => backStackEntryCount;
 
+        public event EventHandler BackStackChanged;
+
         public virtual FragmentTransaction BeginTransaction () => new FragmentTransaction (this);
 
         /// <summary>The transactions waiting for the main thread; running, while one runs.</summary>
@@ -51,7 +54,9 @@ namespace AndroidX.Fragment.App
             lock (pending) {
                 if (transaction.AddedToBackStack)
                     backStackEntryCount++;
-                pending.Enqueue (transaction.Apply);
+                pending.Enqueue (transaction.AddedToBackStack
+                    ? () => { transaction.Apply (); BackStackChanged?.Invoke (this, EventArgs.Empty); }
+                    : (Action) transaction.Apply);
                 if (running)
                     return;
                 running = true;

@@ -55,7 +55,7 @@ namespace LorveNex.Droid.Views.Fragments.StartTrip
             base.OnCreate(savedInstanceState);
 
             // Both child lists are built once per fragment instance and reused across view
-            // recreation, so their grouped lists keep items added earlier.
+            // recreation, so their grouped lists are cleared before being filled again.
             freshCatchFragment = new FreshCatch(this);
             saltCatchFragment = new SaltCatch(this);
         }
@@ -80,6 +80,7 @@ namespace LorveNex.Droid.Views.Fragments.StartTrip
             ShowFreshWater();
             saltWaterBtn.Click += HandleSaltButton;
             freshWaterBtn.Click += HandleFreshButton;
+            FragmentManager.BackStackChanged += HandleBackStackChanged;
 
             searchView = view.FindViewById<SearchView>(Resource.Id.species_search_view);
             // The SearchView's inner EditText is found by its framework resource name, because the
@@ -91,7 +92,9 @@ namespace LorveNex.Droid.Views.Fragments.StartTrip
             searchTextView.AfterTextChanged += (sender, args) =>
             {
                 var freshWaterlistItems = new List<SpeciesListItem>();
-                // Throws if the initial load failed and subspeciesList was never set.
+                // Nothing to filter if the initial load failed and subspeciesList was never set.
+                if (subspeciesList == null)
+                    return;
                 var freshWaterSubspecies = subspeciesList.Where(s => s.WaterType == WaterType.FreshWater).ToList();
                 // Matching is case-insensitive and uses the subspecies name, but grouping uses the
                 // parent species name; typing "rain" keeps only the subspecies whose names contain
@@ -175,19 +178,35 @@ namespace LorveNex.Droid.Views.Fragments.StartTrip
             // runs.
             saltWaterBtn.Click -= HandleSaltButton;
             freshWaterBtn.Click -= HandleFreshButton;
+            FragmentManager.BackStackChanged -= HandleBackStackChanged;
 
             base.OnDestroyView();
         }
 
+        private void HandleBackStackChanged(object sender, EventArgs e)
+        {
+            if (freshCatchFragment.IsAdded == _ShowingFreshWater || !(freshCatchFragment.IsAdded || saltCatchFragment.IsAdded))
+                return;
+            _ShowingFreshWater = freshCatchFragment.IsAdded;
+            var active = _ShowingFreshWater ? freshWaterBtn : saltWaterBtn;
+            var inactive = _ShowingFreshWater ? saltWaterBtn : freshWaterBtn;
+            active.SetBackgroundColor(_blackColor);
+            active.SetTextColor(_whiteColor);
+            inactive.SetBackgroundColor(_whiteColor);
+            inactive.SetTextColor(_blackColor);
+        }
+
         /// <summary>
-        /// Appends to the existing grouped lists without clearing them first, so calling it again
-        /// on the same children repeats every entry.
+        /// Clears the existing grouped lists before filling them, so calling it again on the same
+        /// children does not repeat entries.
         /// </summary>
         void ProcessFishComplete(IEnumerable<SubSpecies> species)
         {
             Activity.RunOnUiThread(() =>
             {
                 subspeciesList = species.ToList();
+                freshCatchFragment.FreshWaterGroupedList.Clear();
+                saltCatchFragment.SaltWaterGroupedList.Clear();
                 // Sorting before grouping keeps the groups in alphabetical species order, because
                 // GroupBy keeps groups in the order their keys first appear.
                 var freshWater = subspeciesList.Where(s => s.WaterType == WaterType.FreshWater)
@@ -249,9 +268,8 @@ namespace LorveNex.Droid.Views.Fragments.StartTrip
             saltWaterBtn.SetBackgroundColor(_whiteColor);
             saltWaterBtn.SetTextColor(_blackColor);
 
-            // Removing the other list first means only one child list sits in the container at a
-            // time.
-            FragmentManager.BeginTransaction().Remove(saltCatchFragment).Commit();
+            // AddFragment replaces the other list in the same transaction, so only one child list
+            // sits in the container at a time.
             AddFragment(freshCatchFragment);
 
             _ShowingFreshWater = true;
@@ -264,7 +282,6 @@ namespace LorveNex.Droid.Views.Fragments.StartTrip
             freshWaterBtn.SetBackgroundColor(_whiteColor);
             freshWaterBtn.SetTextColor(_blackColor);
 
-            FragmentManager.BeginTransaction().Remove(freshCatchFragment).Commit();
             AddFragment(saltCatchFragment);
 
             _ShowingFreshWater = false;
@@ -275,7 +292,7 @@ namespace LorveNex.Droid.Views.Fragments.StartTrip
             var freshWaterFragment = FragmentManager.BeginTransaction();
             // Both lists are added under the same tag, so a tag lookup cannot tell which tab is
             // showing.
-            freshWaterFragment.Add(Resource.Id.subspecies_list_fragment, fragmentToAdd, "SpeciesFreshWater");
+            freshWaterFragment.Replace(Resource.Id.subspecies_list_fragment, fragmentToAdd, "SpeciesFreshWater");
             // Every tab switch adds a back-stack entry, so Back first steps through earlier tab
             // switches.
             freshWaterFragment.AddToBackStack(null);
