@@ -167,8 +167,13 @@ namespace LorveNex.Droid.Views
             ShowKeyboard(activity, input);
 
             // The dialog is not cancelable only by default. Back or an outside tap closes it
-            // without calling cancelAction.
-            alert.Show();
+            // and calls cancelAction.
+            var dialog = alert.Show();
+            dialog.CancelEvent += (s, e) =>
+            {
+                HideKeyboard(activity, input);
+                cancelAction?.Invoke();
+            };
         }
 
         /// <summary>
