@@ -42,6 +42,13 @@ namespace LorveNex.Droid.Views.Subviews
             _layoutInflater = (LayoutInflater) Context.GetSystemService(Context.LayoutInflaterService);
         }
 
+        protected override void OnAttachedToWindow()
+        {
+            base.OnAttachedToWindow();
+            CheckedChange -= CheckChanged;
+            CheckedChange += CheckChanged;
+        }
+
         protected override void OnDetachedFromWindow()
         {
             base.OnDetachedFromWindow();
@@ -131,7 +138,15 @@ namespace LorveNex.Droid.Views.Subviews
 
         private void CollectionChanged(object sender, global::System.Collections.Specialized.NotifyCollectionChangedEventArgs e)
         {
-            // Added items are appended as new segments after those already drawn.
+            // Added items are appended as new segments after those already drawn; any other
+            // change redraws every segment.
+            if (e.Action != global::System.Collections.Specialized.NotifyCollectionChangedAction.Add)
+            {
+                ClearItems();
+                DrawItems();
+                return;
+            }
+
             if (e.NewItems != null)
             {
                 foreach (var item in e.NewItems)
