@@ -107,6 +107,19 @@ namespace LorveNex.Droid.Views.Subviews
             _backgroundDrawable.SetColor(_viewModel.IsSelected ? _selectedColor : _unselectedColor);
         }
 
+        protected override void OnAttachedToWindow()
+        {
+            base.OnAttachedToWindow();
+
+            if (_viewModel != null)
+            {
+                _viewModel.PropertyChanged -= ViewModelProperyChanged;
+                _viewModel.PropertyChanged += ViewModelProperyChanged;
+                Text = _viewModel.Name;
+                SetColor();
+            }
+        }
+
         protected override void OnDetachedFromWindow()
         {
             base.OnDetachedFromWindow();
