@@ -164,6 +164,11 @@ namespace Android.Widget
             : base (context, attrs, defStyleAttr)
         {
         }
+
+        public EditText (Context context, IAttributeSet attrs, int defStyleAttr, int defStyleRes)
+            : base (context, attrs, defStyleAttr, defStyleRes)
+        {
+        }
     }
 
     [Register ("android/widget/Button", DoNotGenerateAcw = true)]

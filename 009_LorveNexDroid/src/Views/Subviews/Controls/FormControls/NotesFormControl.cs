@@ -109,12 +109,13 @@ namespace LorveNex.Droid.Views.Subviews.Controls.FormControls
             // This rule only applies inside a RelativeLayout; IsRequired adds the marker to the
             // outer LinearLayout, where it is stacked vertically instead.
             requiredTextViewParams.AddRule(LayoutRules.RightOf, _labelTextView.Id);
+            IsRequired = _isRequired;
 
             var layoutParameters = new RelativeLayout.LayoutParams(LayoutParams.MatchParent, LayoutParams.MatchParent);
 
-            // The style resource is passed as the default style attribute of the three-argument
+            // The style resource is passed as the default style resource of the four-argument
             // EditText constructor.
-            EditText = new EditText(Context, null, Resource.Style.NotesFormControlEditTextStyle)
+            EditText = new EditText(Context, null, 0, Resource.Style.NotesFormControlEditTextStyle)
             {
                 LayoutParameters = layoutParameters,
                 ImeOptions = ImeAction.Done,
