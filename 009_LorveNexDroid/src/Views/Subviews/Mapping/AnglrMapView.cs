@@ -103,7 +103,7 @@ namespace LorveNex.Droid.Views.Subviews.Mapping
             if (_initialized && _enabledSdk == mapSdk)
                 return;
 
-            if (_initialized)
+            if (_initialized && _enabledMapView != null)
             {
                 // Reset first, so camera and viewpoint calls that arrive during the switch wait
                 // for the new engine and never reach the one being torn down.
