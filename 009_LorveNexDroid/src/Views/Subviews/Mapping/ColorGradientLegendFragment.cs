@@ -68,8 +68,10 @@ namespace LorveNex.Droid.Views.Subviews.Mapping
 
             // Stops are spread evenly from left to right in the order entries were added, not by
             // any data value.
+            var colors = legendValueData.Values.ToArray();
+            if (colors.Length == 1) colors = new[] { colors[0], colors[0] };
             var gradientDrawable = new GradientDrawable(GradientDrawable.Orientation.LeftRight,
-                legendValueData.Values.ToArray());
+                colors.Length > 1 ? colors : null);
 
             _gradientView.Background = gradientDrawable;
             ContentContainer.AddView(_gradientView);
