@@ -25,6 +25,19 @@ namespace LorveNex.Droid.Views.Subviews
 
         public StrokeTextView(Context context, IAttributeSet attrs) : base(context, attrs)
         {
+            if (attrs != null)
+            {
+                TypedArray a = context.ObtainStyledAttributes(attrs, Resource.Styleable.StrokedTextAttrs);
+                _strokeColor = a.GetColor(Resource.Styleable.StrokedTextAttrs_strokeColor, CurrentTextColor);
+                _strokeWidth = a.GetFloat(Resource.Styleable.StrokedTextAttrs_strokeWidthSP, DEFAULT_STROKE_WIDTH);
+                a.Recycle();
+            }
+            else
+            {
+                _strokeColor = CurrentTextColor;
+                _strokeWidth = DEFAULT_STROKE_WIDTH;
+            }
+            SetStrokeWidth(_strokeWidth);
         }
 
         public StrokeTextView(Context context, IAttributeSet attrs, int defStyleAttr) : base(context, attrs, defStyleAttr)
@@ -32,7 +45,7 @@ namespace LorveNex.Droid.Views.Subviews
         }
 
         /// <summary>
-        /// Only this constructor reads the stroke attributes. The others leave the width at 0, so
+        /// This constructor and the two-argument one read the stroke attributes. The others leave the width at 0, so
         /// no outline is drawn until SetStrokeWidth is called.
         /// </summary>
         public StrokeTextView(Context context, IAttributeSet attrs, int defStyleAttr, int defStyleRes) : base(context, attrs, defStyleAttr, defStyleRes)
