@@ -163,9 +163,19 @@ namespace LorveNex.Droid.Views.Subviews.Trips
             Invalidate();
         }
 
+        protected override void OnAttachedToWindow()
+        {
+            base.OnAttachedToWindow();
+
+            if (_editTextView != null)
+            {
+                _editTextView.Click -= EditClicked;
+                _editTextView.Click += EditClicked;
+            }
+        }
+
         /// <summary>
-        /// Unhooks the click handler; it is only attached in Initialize, so a view re-attached
-        /// after this no longer responds to taps.
+        /// Unhooks the click handler; it is hooked again when the view is re-attached.
         /// </summary>
         protected override void OnDetachedFromWindow()
         {
