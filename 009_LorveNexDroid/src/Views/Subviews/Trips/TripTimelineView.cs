@@ -55,8 +55,8 @@ namespace LorveNex.Droid.Views.Subviews.Trips
             CreateLinePaint();
             CreateTextPaint();
 
-            _startWaypointBitmap = BitmapFactory.DecodeResource(Context.Resources, Resource.Drawable.timeline_line_end);
-            _endWaypointBitmap = BitmapFactory.DecodeResource(Context.Resources, Resource.Drawable.timeline_line_start);
+            _startWaypointBitmap = BitmapFactory.DecodeResource(Context.Resources, Resource.Drawable.timeline_line_start);
+            _endWaypointBitmap = BitmapFactory.DecodeResource(Context.Resources, Resource.Drawable.timeline_line_end);
         }
 
         private void CreateLinePaint()
