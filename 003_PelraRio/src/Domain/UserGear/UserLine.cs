@@ -8,7 +8,7 @@ namespace PelraRio.Domain.UserGear
     {
         public override GearType GearType => GearType.Line;
 
-        public Line Line => GearFamily as Line ?? new Line(GearFamily);
+        public Line Line => GearFamily == null ? null : GearFamily as Line ?? new Line(GearFamily);
 
         public Color Color { get; set; }
         public string CustomLine { get; set; }
