@@ -155,7 +155,7 @@ namespace PelraRio.Common.Services.Sync
             }
             else
             {
-                _localDataService.SaveSetting(SettingsKeys.LastPulse, lastPulse.ToString());
+                _localDataService.SaveSetting(SettingsKeys.LastPulse, lastPulse.ToString(CultureInfo.InvariantCulture));
             }
 
             DateTimeOffset thisPulse = DateTimeOffset.Now;
