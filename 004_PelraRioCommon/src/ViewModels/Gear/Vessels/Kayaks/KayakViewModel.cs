@@ -112,7 +112,7 @@ namespace PelraRio.Common.ViewModels.Gear.Vessels.Kayaks
 
             // Only the first returned gear is used, and it is cast to UserVessel; any other
             // UserGear type would throw here.
-            if (result.Any())
+            if (result?.Any() == true)
             {
                 var userVessel = (UserVessel)result.First();
 
