@@ -283,6 +283,11 @@ namespace PelraRio.Common.ViewModels.Gear.RodCombos
             set
             {
                 SetProperty(ref _selectedLineBrand, value);
+                if (_selectedLineBrand != null)
+                {
+                    UserDefinedLineBrand = null;
+                }
+
                 SelectedLineBrandName = _selectedLineBrand?.Name;
                 LoadModelsForBrand();
                 ResetFieldAvailability();

@@ -350,6 +350,9 @@ namespace PelraRio.Common.ViewModels.Gear.RodCombos
             set
             {
                 SetProperty(ref _selectedBrand, value);
+                // A picked brand replaces any typed brand. The field is cleared directly, because
+                // the UserDefinedBrand setter would clear SelectedBrand again.
+                if (_selectedBrand != null) SetProperty(ref _userDefinedBrand, null, nameof(UserDefinedBrand));
                 SelectedBrandName = _selectedBrand?.Name;
                 LoadRodModels();
                 ResetFieldAvailability();

@@ -234,6 +234,11 @@ namespace PelraRio.Common.ViewModels.Gear.Tackle
 			set
 			{
 				SetProperty(ref _selectedColorItem, value);
+				if (_selectedColorItem != null)
+				{
+					// A picked colour replaces any typed colour.
+					UserDefinedColorName = null;
+				}
 
 				// Choosing a maker colour also fills in the primary and secondary colours,
 				// overwriting any values picked by hand. Setting it to null clears both.
