@@ -121,9 +121,13 @@ namespace PelraRio.Common.ViewModels.ProductOnboarding.Wilderness
                     HandleGearLoadingError();
                 }
             }
-            catch (OperationCanceledException) { }
+            catch (OperationCanceledException)
+            {
+                InvokeHideProgress();
+            }
             catch (Exception e)
             {
+                InvokeHideProgress();
                 LoggingService.LogException(e);
                 HandleGearLoadingError();
             }
