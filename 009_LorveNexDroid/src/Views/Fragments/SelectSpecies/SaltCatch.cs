@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using Android.OS;
 using AndroidX.Fragment.App;
 using Android.Views;
@@ -19,6 +20,10 @@ namespace LorveNex.Droid.Views.Fragments.SelectSpecies
         SelectSpeciesFragment _fragmentRef;
 
         public List<SpeciesListItem> SaltWaterGroupedList = new List<SpeciesListItem>();
+        public SaltCatch()
+        {
+        }
+
         public SaltCatch(SelectSpeciesFragment fragmentRef)
         {
             _fragmentRef = fragmentRef;
@@ -27,6 +32,8 @@ namespace LorveNex.Droid.Views.Fragments.SelectSpecies
         public override void OnCreate(Bundle savedInstanceState)
         {
             base.OnCreate(savedInstanceState);
+            if (_fragmentRef == null)
+                _fragmentRef = FragmentManager.Fragments.OfType<SelectSpeciesFragment>().FirstOrDefault();
             // Created in OnCreate so searches that arrive before the view exists still reach the
             // adapter.
             fishAdapter = new SpeciesAdapter(this, SaltWaterGroupedList, _fragmentRef);
