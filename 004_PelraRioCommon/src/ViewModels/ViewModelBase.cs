@@ -169,8 +169,8 @@ namespace PelraRio.Common.ViewModels
         public override void ViewDestroy(bool viewFinishing = true)
         {
             // Cancels pending work that uses this token, such as the minimum-version request,
-            // before teardown.
-            this.ViewDestroyedCancellationTokenSource?.Cancel();
+            // before teardown; a view model that outlives its view keeps the token.
+            if (viewFinishing) this.ViewDestroyedCancellationTokenSource?.Cancel();
             AppColorPaletteExtensions.ColorPaletteChanged -= AppPaletteChanged;
             base.ViewDestroy(viewFinishing);
         }

@@ -102,9 +102,9 @@ namespace PelraRio.Common.ViewModels.BottomNavBar
         {
             base.ViewDestroy(viewFinishing);
 
-            BottomItems.ForEach(bi => bi.ViewDestroy());
+            BottomItems.ForEach(bi => bi.ViewDestroy(viewFinishing));
 
-            MessagingCenter.Unsubscribe<ViewModelBase>(this, "TripEnded");
+            if (viewFinishing) MessagingCenter.Unsubscribe<ViewModelBase>(this, "TripEnded");
         }
 
         public int SelectedTabIndex

@@ -57,7 +57,7 @@ namespace PelraRio.Common.ViewModels.BottomNavBar
             base.ViewDestroy(viewFinishing);
             // The MessagingCenter subscription is not removed here; only the notification listener
             // is.
-            _notificationsMessageListener.Unsubscribe();
+            if (viewFinishing) _notificationsMessageListener.Unsubscribe();
         }
     }
 }

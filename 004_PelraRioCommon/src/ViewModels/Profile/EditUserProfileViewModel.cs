@@ -199,7 +199,7 @@ namespace PelraRio.Common.ViewModels.Profile
         {
             // Unsubscribes with the same message name used in the constructor so the
             // MessagingCenter callback stops reaching this instance once the view is gone.
-            MessagingCenter.Unsubscribe<ImageViewModelBase>(this, "ImageHasChanged");
+            if (viewFinishing) MessagingCenter.Unsubscribe<ImageViewModelBase>(this, "ImageHasChanged");
             base.ViewDestroy(viewFinishing);
         }
 

@@ -702,7 +702,7 @@ namespace PelraRio.Common.ViewModels.Trips
 
         public override void ViewDestroy(bool viewFinishing = true)
         {
-            _tripsFullySyncedListener.Unsubscribe();
+            if (viewFinishing) _tripsFullySyncedListener.Unsubscribe();
 
             //If this view model is closing and the final response hasn't been set yet, set it
             if (viewFinishing && CloseCompletionSource != null && !CloseCompletionSource.Task.IsCompleted && !CloseCompletionSource.Task.IsFaulted)
@@ -711,7 +711,7 @@ namespace PelraRio.Common.ViewModels.Trips
             }
 
             //Unsubscribe the NavigationService WillClose handler
-            NavigationService.WillClose -= NavigationServiceBeforeCloseHandler;
+            if (viewFinishing) NavigationService.WillClose -= NavigationServiceBeforeCloseHandler;
             
             base.ViewDestroy(viewFinishing);
         }
