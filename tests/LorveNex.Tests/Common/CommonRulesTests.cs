@@ -1,5 +1,8 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Threading;
+using System.Threading.Tasks;
 using JalvoTro.Shared.Badges;
 using JalvoTro.Web.Api.Models.UserGear.Shared;
 using PelraRio.Common;
@@ -16,9 +19,17 @@ using Phase = PelraRio.Common.MoonPhaseCalculator.MoonPhase;
 
 namespace LorveNex.Tests.Common
 {
-    /// <summary>Rules of part 004 that need no platform: search, moon, units, maps and badges.</summary>
+    /// <summary>Rules of part 004 that need no platform: search, moon, units, maps, badges and the keyed lock.</summary>
     public class CommonRulesTests
     {
+        [Fact]
+        public async Task AsyncLocker_ACancelledWaitLeavesTheLockFree()
+        {
+            var locker = new AsyncLocker<int>();
+            await Assert.ThrowsAnyAsync<OperationCanceledException>(() => locker.LockAsync(1, new CancellationToken(true)));
+            await locker.LockAsync(2).WaitAsync(TimeSpan.FromSeconds(30));
+        }
+
         [Fact]
         public void GearSearch_FindsKeysContainingTheQuery_FromTheMinimumLength()
         {

@@ -68,6 +68,7 @@ namespace LorveNex.Tests.LocalStorage
             var friend = Guid.NewGuid();
             Ok(new TripParticipantRepository().Insert(new TripParticipant { TripId = paddle, UserId = friend.ToString() }));
             Ok(new TripMethodRepository().Insert(new TripMethod { TripId = paddle, MethodId = 3, Timestamp = Start.Ticks }));
+            Ok(new TripMethodRepository().Insert(new TripMethod { TripId = paddle, MethodId = 4, Timestamp = Start.Ticks }));
 
             var saved = Ok(trips.GetTrip(paddle));
             Assert.Equal(("Lake loop", Permissions.FriendsOnly, 7), (saved.Name, saved.Permissions, saved.BodyOfWaterId));
@@ -78,6 +79,7 @@ namespace LorveNex.Tests.LocalStorage
             Assert.Equal(new[] { paddle }, Ok(trips.GetTrips(10, 0, null, Permissions.FriendsOnly, new Method { Id = 3 }, new[] { friend })).Select(t => t.Id));
             Assert.Equal(new[] { paddle }, Ok(trips.GetTrips(10, 0, null, null, null, null, new BodyOfWaterFilter { BodyOfWaterId = 7 })).Select(t => t.Id));
             Assert.Equal(new[] { motor }, Ok(trips.GetTrips(10, 0, TripMode.Motor, null)).Select(t => t.Id));
+            Assert.Equal(new[] { paddle, running }, Ok(trips.GetTrips(10, 0, TripMode.Paddle, null)).Select(t => t.Id).OrderBy(i => i));
             Assert.Equal(new[] { friend.ToString() }, Ok(new TripParticipantRepository().GetParticipants(paddle)).Select(p => p.UserId));
             Assert.Equal(new[] { paddle, motor, running }.OrderBy(i => i), Ok(trips.GetTripsToSync()).Select(t => t.Id).OrderBy(i => i));
             Assert.Equal(new[] { motor, paddle }, Ok(trips.FilterOutIncompleteTrips(new[] { running, motor, paddle })).OrderByDescending(i => i));
@@ -103,8 +105,13 @@ namespace LorveNex.Tests.LocalStorage
             Assert.Equal(Start.AddMinutes(20).Ticks, Ok(waypoints.GetWaypoint(hole)).Timestamp);
             Assert.False(Ok(waypoints.ItemsSyncStatusForTrip(trip)).AllItemsSynced);
 
+            var uploaded = Ok(waypoints.GetWaypoint(hole));
+            uploaded.ServerId = 5;
+            Ok(waypoints.Update(uploaded));
             Ok(new TripRepository().MarkTripDependenciesDeleted(trip));
             Assert.Empty(Ok(waypoints.GetWaypointForDrawing(trip)));
+            // Only the deletion of a waypoint the server knows is sent.
+            Assert.Equal(new[] { hole }, Ok(waypoints.GetWaypointsToSync()).Where(w => w.TripId == trip).Select(w => w.Id));
             Assert.Empty(Ok(catches.GetCatches(trip)));
         }
 

@@ -58,6 +58,9 @@ namespace LorveNex.Tests.Shared
             Assert.True(MappingUtilities.HasGap(P(0, 0), P(0.1m, 1)));
             Assert.True(MappingUtilities.HasGap(P(0, 0), P(0.001m, 16 * 60)));
             Assert.False(MappingUtilities.HasGap(P(0, 0), P(0.00001m, 1)));
+            // Points so close that rounding takes the cosine past 1: no gap.
+            var near = new PathPoint { Latitude = 46.24446m, Longitude = -93.25m, Timestamp = t };
+            Assert.False(MappingUtilities.HasGap(near, new PathPoint { Latitude = 46.24446m, Longitude = -93.250001m, Timestamp = t.AddSeconds(60) }));
         }
 
         [Fact]
