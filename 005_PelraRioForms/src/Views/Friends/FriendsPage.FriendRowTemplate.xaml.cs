@@ -8,7 +8,7 @@ namespace PelraRio.Forms.Views.Friends
 {
     public partial class FriendsPage : ContentPageBase<FriendsViewModel>
     {
-        private sealed partial class r
+        private sealed partial class FriendRowTemplate
         {
             /// <summary>
             /// Builds the visual tree for one friend row. Every binding path is resolved against

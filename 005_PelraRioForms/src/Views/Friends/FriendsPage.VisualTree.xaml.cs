@@ -116,7 +116,7 @@ if (Xamarin.Forms.Xaml.Internals.XamlLoader.XamlFileProvider != null && Xamarin.
                 },
                 Margin = Device.RuntimePlatform == Device.iOS ? new Thickness(0, 5, 0, 0) : new Thickness(0)
             };
-            searchGrid.SetBinding(VisualElement.IsVisibleProperty, "IsSearchFiterOptionVisible");
+            searchGrid.SetBinding(VisualElement.IsVisibleProperty, "IsSearchFilterOptionVisible");
 
             var searchBar = new SearchBar
             {
@@ -169,7 +169,7 @@ if (Xamarin.Forms.Xaml.Internals.XamlLoader.XamlFileProvider != null && Xamarin.
                 VerticalOptions = LayoutOptions.FillAndExpand,
                 Footer = "",
                 ItemsLayout = new LinearItemsLayout(ItemsLayoutOrientation.Vertical) { ItemSpacing = 3d },
-                ItemTemplate = new DataTemplate(new r().LoadDataTemplate)
+                ItemTemplate = new DataTemplate(new FriendRowTemplate().LoadDataTemplate)
             };
             friendsCollection.SetBinding(ItemsView.ItemsSourceProperty, "SortedFriends");
             friendsCollection.SetBinding(VisualElement.HeightRequestProperty, new Binding("Height", source: this));
