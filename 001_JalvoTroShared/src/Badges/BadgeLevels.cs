@@ -178,7 +178,7 @@ namespace JalvoTro.Shared.Badges
                 return
                     badgeType switch
                     {
-                        /* Issue-764: 
+                        /*
                          * these CAN be null if server database schema has not been 
                          * properly updated - handle it.
                          */

@@ -23,7 +23,7 @@ namespace PelraRio.LocalStorage.Models.Gear
         public int GearTypeId { get; set; }
         public int? GearCategoryId { get; set; }
         
-        // ABT-895. This groups all gear families into a single group. 
+        // This groups all gear families into a single group. 
         // Currently used by Nautis 3 and Nautis 7
         public ConnectedDeviceTypeEnum? ConnectedDeviceType { get; set; }
     }

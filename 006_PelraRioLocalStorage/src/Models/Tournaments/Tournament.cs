@@ -32,7 +32,7 @@ namespace PelraRio.LocalStorage.Models.Tournaments
         public long Start { get; set; }
         public string EndDto { get; set; }
         public long End { get; set; }
-        // ABT-387 This number should just be how many participants have completed the challenge.
+        // This number should just be how many participants have completed the challenge.
         public int Participants { get; set; }
         public int TargetCatchCount { get; set; }
         public bool IsActive { get; set; }

@@ -63,7 +63,7 @@ namespace PelraRio.LocalStorage.Models.Trips
         public bool? LocationAlwaysAllowed { get; set; }
 
         /// <summary>
-        /// ABT-773 Helper to determine whether trip catch, cast, method, path, or time tracking items are currently stuck
+        /// Helper to determine whether trip catch, cast, method, path, or time tracking items are currently stuck
         /// </summary>
         public bool? HasStuckItems { get; set; }
 
