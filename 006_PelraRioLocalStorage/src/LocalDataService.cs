@@ -124,7 +124,7 @@ namespace PelraRio.LocalStorage
             }
         }
 
-        public static void Vaccuum()
+        public static void Vacuum()
         {
             try
             {
@@ -197,7 +197,7 @@ namespace PelraRio.LocalStorage
                                 // A trip without an end keeps both TripEnd and TripEndDto null.
                                 DateTime? tripEnd = trip.TripEnd == null ? (DateTime?)null : DateTime.FromBinary(trip.TripEnd.Value);
                                 trip.TripEnd = tripEnd?.Ticks;
-                                trip.TripEndDto = tripEnd == null ? (string)null : DateTimeOffset.FromFileTime(tripEnd.Value.ToFileTime()).ToString(CultureInfo.InvariantCulture);
+                                trip.TripEndDto = tripEnd == null ? null : DateTimeOffset.FromFileTime(tripEnd.Value.ToFileTime()).ToString(CultureInfo.InvariantCulture);
 
                                 trip.LastUpdated = now.Ticks;
                                 trip.LastUpdatedDto = now.ToStringWithMs();
@@ -257,8 +257,8 @@ namespace PelraRio.LocalStorage
 
                     db.UpdateAll(tripPathPoints);
 
-                    var tripToods = db.Table<TripCast>().ToArray();
-                    foreach (var casting in tripToods)
+                    var tripCasts = db.Table<TripCast>().ToArray();
+                    foreach (var casting in tripCasts)
                     {
                         var d = DateTime.FromBinary(casting.Timestamp);
                         casting.TimestampDto = DateTimeOffset.FromFileTime(d.ToFileTime()).ToString(CultureInfo.InvariantCulture);
@@ -267,7 +267,7 @@ namespace PelraRio.LocalStorage
                         casting.LastUpdatedDto = now.ToStringWithMs();
                     }
 
-                    db.UpdateAll(tripToods);
+                    db.UpdateAll(tripCasts);
 
                     var tripMethods = db.Table<TripMethod>().ToArray();
                     foreach (var method in tripMethods)
@@ -307,7 +307,7 @@ namespace PelraRio.LocalStorage
         {
             try
             {
-                using (var stopwatch = new LoggingStopwatch("LocalDataService.GetUnsyncedEntities", TimeSpan.FromMilliseconds(50)))
+                using (var stopwatch = new LoggingStopwatch("LocalDataService.GetUnsyncedEntities", _maxAllowedTime))
                 {
                     using (AccessLock.Lock())
                     {
@@ -352,7 +352,7 @@ namespace PelraRio.LocalStorage
                 // exception to the caller.
                 if (string.IsNullOrWhiteSpace(key)) throw new ArgumentException("key must not be empty", nameof(key));
 
-                using (var stopwatch = new LoggingStopwatch("LocalDataService.SaveSetting", TimeSpan.FromMilliseconds(50)))
+                using (var stopwatch = new LoggingStopwatch("LocalDataService.SaveSetting", _maxAllowedTime))
                 {
                     using (AccessLock.Lock())
                     {
@@ -393,7 +393,7 @@ namespace PelraRio.LocalStorage
             {
                 if (string.IsNullOrWhiteSpace(key)) throw new ArgumentException("key must not be empty", nameof(key));
 
-                using (var stopwatch = new LoggingStopwatch("LocalDataService.GetSetting", TimeSpan.FromMilliseconds(50)))
+                using (var stopwatch = new LoggingStopwatch("LocalDataService.GetSetting", _maxAllowedTime))
                 {
                     using (AccessLock.Lock())
                     {
@@ -458,9 +458,9 @@ namespace PelraRio.LocalStorage
             // The first failure or false is returned. An empty key list reports true.
             foreach (var key in GearSyncKeys.Value)
             {
-                var promResult = InitialSyncCompleted(key);
-                if (promResult.Failure || promResult.Payload == false)
-                    return promResult;
+                var result = InitialSyncCompleted(key);
+                if (result.Failure || result.Payload == false)
+                    return result;
             }
 
             return ServiceResult<bool>.IsSuccess(true);

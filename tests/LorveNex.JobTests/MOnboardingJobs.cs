@@ -45,7 +45,7 @@ namespace LorveNex.JobTests
                 {
                     // Past its video (which can't play here), its carousel's two pages lead to the reward.
                     await WaitFor<PelraRio.Common.ViewModels.ProductOnboarding.VibeKayak.VibeKayakCarouselViewModel>();
-                    await Do("tap ContinueCommnad", "tap ContinueCommnad");
+                    await Do("tap ContinueCommand", "tap ContinueCommand");
                     await WaitFor<PelraRio.Common.ViewModels.ProductOnboarding.VibeKayak.VibeKayakRedeemRewardsViewModel>();
                 }
                 await LeaveFlow(flow);

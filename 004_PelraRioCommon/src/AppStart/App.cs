@@ -285,7 +285,7 @@ namespace PelraRio.Common.AppStart
 
                     LocalDataService.RepairBrokenWeatherTimestampsIfNeeded();
 
-                    LocalDataService.Vaccuum();
+                    LocalDataService.Vacuum();
                 }
             }
             catch (Exception ex)

@@ -9,14 +9,14 @@ namespace PelraRio.Common.Models.Messages
     /// </summary>
     public class NotificationsMessage : MvxMessage
     {
-        public HeartbeatResponseModel HeartbeatPluseInfo { get; }
+        public HeartbeatResponseModel HeartbeatPulseInfo { get; }
 
         /// <summary>
         /// The whole heartbeat response is passed on for the notification screen to read.
         /// </summary>
         public NotificationsMessage(object sender, HeartbeatResponseModel heartbeatResponse): base(sender)
         {
-            this.HeartbeatPluseInfo = heartbeatResponse;
+            this.HeartbeatPulseInfo = heartbeatResponse;
         }
     }
 }

@@ -60,7 +60,7 @@ namespace PelraRio.Common.ViewModels.Common
         private void OnNotificationsMessage(NotificationsMessage msg)
         {
             // Only the All feed reacts to the heartbeat; Friends and Profile never set HasNewFeed.
-            HeartbeatResponseModel.FeedUpdatesModel feedUpdates = msg.HeartbeatPluseInfo.FeedUpdates;
+            HeartbeatResponseModel.FeedUpdatesModel feedUpdates = msg.HeartbeatPulseInfo.FeedUpdates;
 
             switch (_feedType)
             {

@@ -55,7 +55,7 @@ namespace PelraRio.Common.ViewModels.Feed
 
         private void OnNotificationsMessage(NotificationsMessage msg)
         {
-            HeartbeatResponseModel.FeedUpdatesModel feedUpdate = msg.HeartbeatPluseInfo.FeedUpdates;
+            HeartbeatResponseModel.FeedUpdatesModel feedUpdate = msg.HeartbeatPulseInfo.FeedUpdates;
 
             // Only public and friends ribbons react; before any LoadData the feed type is its
             // default value and no refresh runs unless that value is one of the two.

@@ -28,7 +28,7 @@ namespace PelraRio.Common.ViewModels.Trips
         public TaskCompletionSource<object> CloseCompletionSource { get; set; }
         public IMvxInteraction WillReturnToTripDetailsInteraction => _willReturnToTripDetailsInteraction;
         public IMvxInteraction<uint> PhotoAddedInteraction => _photoAddedInteraction;
-        public IMvxInteraction<MvxCoordinates> MoveCameraInteracion => _moveCameraInteraction;
+        public IMvxInteraction<MvxCoordinates> MoveCameraInteraction => _moveCameraInteraction;
 
         private readonly MvxInteraction _willReturnToTripDetailsInteraction = new MvxInteraction();
         private readonly MvxInteraction<uint> _photoAddedInteraction = new MvxInteraction<uint>();
@@ -363,8 +363,8 @@ namespace PelraRio.Common.ViewModels.Trips
 
                 var lastLocation = new MvxCoordinates
                 {
-                    Latitude = (double)(double)_lastPathpoint.Latitude,
-                    Longitude = (double)(double)_lastPathpoint.Longitude
+                    Latitude = (double)_lastPathpoint.Latitude,
+                    Longitude = (double)_lastPathpoint.Longitude
                 };
 
                 _moveCameraInteraction.Raise(lastLocation);

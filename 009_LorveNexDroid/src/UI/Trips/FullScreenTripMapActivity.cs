@@ -44,7 +44,7 @@ namespace LorveNex.Droid.UI.Trips
         bool _isReplaying;
 
         MvxInteractionHelper _willReturnToTripDetailsInteraction;
-        MvxInteractionHelper<MvxCoordinates> _moveCameraInteracion;
+        MvxInteractionHelper<MvxCoordinates> _moveCameraInteraction;
 
         public bool IsReplaying
         {
@@ -143,9 +143,7 @@ namespace LorveNex.Droid.UI.Trips
 
             // Set up bindings for this view
             BindingSet.Bind(this).For(v => v.IsReplaying).To(vm => vm.IsReplaying);
-            // The view model property name is spelled MoveCameraInteracion and must match it
-            // exactly for the binding to resolve.
-            BindingSet.Bind(this).For(v => v.MoveCameraInteraction).To(vm => vm.MoveCameraInteracion);
+            BindingSet.Bind(this).For(v => v.MoveCameraInteraction).To(vm => vm.MoveCameraInteraction);
 
             // Set up the photo adapter bindings
             BindingSet.Bind(_photoRecyclerAdapter).For(v => v.ItemsSource).To(vm => vm.PhotoViewModels);
@@ -238,8 +236,8 @@ namespace LorveNex.Droid.UI.Trips
 
         public IMvxInteraction<MvxCoordinates> MoveCameraInteraction
         {
-            get => _moveCameraInteracion?.Interaction;
-            set => _moveCameraInteracion = new MvxInteractionHelper<MvxCoordinates>(value, MoveCameraRequested);
+            get => _moveCameraInteraction?.Interaction;
+            set => _moveCameraInteraction = new MvxInteractionHelper<MvxCoordinates>(value, MoveCameraRequested);
         }
 
         public override void OnBackPressed()

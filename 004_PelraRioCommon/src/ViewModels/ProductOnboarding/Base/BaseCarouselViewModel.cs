@@ -68,7 +68,7 @@ namespace PelraRio.Common.ViewModels.ProductOnboarding.Base
             }
         }
 
-        public IMvxAsyncCommand ContinueCommnad => new MvxAsyncCommand(() =>
+        public IMvxAsyncCommand ContinueCommand => new MvxAsyncCommand(() =>
         {
             // Example: with 3 pages, only page index 2 leaves the carousel; pages 0 and 1 ask the
             // view to show the next item.

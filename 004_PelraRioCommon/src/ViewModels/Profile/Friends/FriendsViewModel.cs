@@ -36,7 +36,7 @@ namespace PelraRio.Common.ViewModels.Profile.Friends
         private string _title;
         private bool _allowSelection;
 
-        private bool _isSearchFiterOptionVisible = true;
+        private bool _isSearchFilterOptionVisible = true;
 
         private FriendItemViewModel[] _friends;
 
@@ -167,12 +167,12 @@ namespace PelraRio.Common.ViewModels.Profile.Friends
 
         private bool ShowStats { get; set; }
 
-        public bool IsSearchFiterOptionVisible
+        public bool IsSearchFilterOptionVisible
         {
-            get => _isSearchFiterOptionVisible;
+            get => _isSearchFilterOptionVisible;
             set
             {
-                SetProperty(ref _isSearchFiterOptionVisible, value);
+                SetProperty(ref _isSearchFilterOptionVisible, value);
                 NotifyAll();
             }
         }
@@ -304,7 +304,7 @@ namespace PelraRio.Common.ViewModels.Profile.Friends
             IsFishingWith = prepare.IsFishingWith;
             DisplayName = prepare.OtherUser?.DisplayName;
             IsFriend = prepare.OtherUser?.IsFriend;
-            IsSearchFiterOptionVisible = prepare.AllowSearch;
+            IsSearchFilterOptionVisible = prepare.AllowSearch;
             ShowStats = prepare.ShowStats;
             Title = prepare.Title;
             PreviouslySelectedFriends = prepare.SelectedFriends;

@@ -62,7 +62,7 @@ namespace LorveNex.Droid.UI.ProductOnboarding.Base
             BindingSet.Bind(_viewPager).For(v => v.SelectionChangedCommand).To(vm => vm.CurrentCarouselItemChanged);
 
             // Next button
-            BindingSet.Bind(_nextButton).To(vm => vm.ContinueCommnad);
+            BindingSet.Bind(_nextButton).To(vm => vm.ContinueCommand);
             // Text color goes through a property on the fragment because the button has no
             // bindable text color target here.
             BindingSet.Bind(this).For(v => v.NextButtonTextColor).To(vm => vm.NextCommandTextColor);

@@ -67,13 +67,13 @@ namespace PelraRio.Common.ViewModels.Gear.Vessels.Kayaks
         public IMvxInteraction<TextInputAction> RequestYearInteraction => _requestYearInteraction;
 
         private readonly MvxInteraction<TextInputAction> _requestPaddlesTextInteraction = new MvxInteraction<TextInputAction>();
-        public IMvxInteraction<TextInputAction> RequestPaddlesInteracion => _requestPaddlesTextInteraction;
+        public IMvxInteraction<TextInputAction> RequestPaddlesInteraction => _requestPaddlesTextInteraction;
 
         private readonly MvxInteraction<TextInputAction> _requestPFDTextInteraction = new MvxInteraction<TextInputAction>();
-        public IMvxInteraction<TextInputAction> RequestPFDTextInteration => _requestPFDTextInteraction;
+        public IMvxInteraction<TextInputAction> RequestPFDTextInteraction => _requestPFDTextInteraction;
 
         private readonly MvxInteraction<TextInputAction> _requestUserDefinedVesselInteraction = new MvxInteraction<TextInputAction>();
-        public IMvxInteraction<TextInputAction> RequestUserDefinedVesselInteracion => _requestUserDefinedVesselInteraction;
+        public IMvxInteraction<TextInputAction> RequestUserDefinedVesselInteraction => _requestUserDefinedVesselInteraction;
 
         private readonly MvxInteraction<TextInputAction> _requestUserDefinedManufacturer = new MvxInteraction<TextInputAction>();
         public IMvxInteraction<TextInputAction> RequestUserDefinedManufacturer => _requestUserDefinedManufacturer;

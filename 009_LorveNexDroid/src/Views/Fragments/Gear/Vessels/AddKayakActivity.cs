@@ -36,11 +36,11 @@ namespace LorveNex.Droid.Views.Fragments.Gear.Vessels
         /// it stays null until binding assigns the matching property.
         /// </summary>
         private MvxInteractionHelper<TextInputAction> _requestPaddlesInteraction = null;
-        private MvxInteractionHelper<TextInputAction> _requestPFDInteracion = null;
-        private MvxInteractionHelper<TextInputAction> _requestUserDefinedManufacturerInteracion = null;
+        private MvxInteractionHelper<TextInputAction> _requestPFDInteraction = null;
+        private MvxInteractionHelper<TextInputAction> _requestUserDefinedManufacturerInteraction = null;
         private MvxInteractionHelper<TextInputAction> _requestUserDefinedVesselInteraction = null;
         private MvxInteractionHelper<TextInputAction> _requestYearInteraction = null;
-        private MvxInteractionHelper<TextInputAction> _requestHinInteraciont = null;
+        private MvxInteractionHelper<TextInputAction> _requestHinInteraction = null;
         private MvxInteractionHelper<TextInputAction> _requestUserDefinedManufacturerColor  = null;
 
         /// <summary>
@@ -108,7 +108,7 @@ namespace LorveNex.Droid.Views.Fragments.Gear.Vessels
 
             // Binding to the activity itself hands the view-model interaction to the property
             // setter, which wraps it so text prompts reach OnTextRequested.
-            BindingSet.Bind(this).For(v => v.RequestUserDefinedManufacturerInteracion).To(vm => vm.RequestUserDefinedManufacturer);
+            BindingSet.Bind(this).For(v => v.RequestUserDefinedManufacturerInteraction).To(vm => vm.RequestUserDefinedManufacturer);
 
             BindingSet.Bind(_brandPickerControl).For(v => v.ValueText).To(vm => vm.SelectedManufacturerName);
             BindingSet.Bind(_brandPickerControl).For(v => v.ClearCommand).To(vm => vm.ClearManufacturerCommand);
@@ -118,9 +118,7 @@ namespace LorveNex.Droid.Views.Fragments.Gear.Vessels
             BindingSet.Bind(_modelPickerControl).For(nameof(_modelPickerControl.SelectedItem)).To(vm => vm.SelectedKayak);
             BindingSet.Bind(_modelPickerControl).For(v => v.CustomInputSelectedCommand).To(vm => vm.InputUserDefinedVesselCommand);
 
-            // The view model's property name is spelled "Interacion"; the binding must use that
-            // spelling.
-            BindingSet.Bind(this).For(v => v.RequestUserDefinedVesselInteraction).To(vm => vm.RequestUserDefinedVesselInteracion);
+            BindingSet.Bind(this).For(v => v.RequestUserDefinedVesselInteraction).To(vm => vm.RequestUserDefinedVesselInteraction);
 
             BindingSet.Bind(_modelPickerControl).For(v => v.ValueText).To(vm => vm.SelectedKayakName);
             // The model picker can be disabled by the view model, so it only becomes usable when
@@ -158,17 +156,13 @@ namespace LorveNex.Droid.Views.Fragments.Gear.Vessels
             BindingSet.Bind(_paddlesTextControl).For("Click").To(vm => vm.PaddlesSelectedCommand);
             BindingSet.Bind(_paddlesTextControl).For(v => v.ValueText).To(vm => vm.Paddles);
 
-            // The view's property and the view model's property are both spelled "Interacion"
-            // here, and bindings resolve them by exact name.
-            BindingSet.Bind(this).For(v => v.RequestPaddlesInteracion).To(vm => vm.RequestPaddlesInteracion);
+            BindingSet.Bind(this).For(v => v.RequestPaddlesInteraction).To(vm => vm.RequestPaddlesInteraction);
 
             //pfd
             BindingSet.Bind(_pfdTextControl).For("Click").To(vm => vm.PFDSelectedCommand);
             BindingSet.Bind(_pfdTextControl).For(v => v.ValueText).To(vm => vm.PFD);
 
-            // The view-model side is named RequestPFDTextInteration; a rename there breaks this
-            // binding silently at run time.
-            BindingSet.Bind(this).For(v => v.RequestPFDInteraction).To(vm => vm.RequestPFDTextInteration);
+            BindingSet.Bind(this).For(v => v.RequestPFDInteraction).To(vm => vm.RequestPFDTextInteraction);
 
             //savebutton
             var saveButtonBinding = BindingSet.Bind(_saveButton);
@@ -183,7 +177,7 @@ namespace LorveNex.Droid.Views.Fragments.Gear.Vessels
         /// Every setter wraps the new interaction in a fresh helper bound to OnTextRequested, so
         /// all seven prompts share one handler and differ only in the TextInputAction they carry.
         /// </summary>
-        public IMvxInteraction<TextInputAction> RequestPaddlesInteracion
+        public IMvxInteraction<TextInputAction> RequestPaddlesInteraction
         {
             // Before binding has assigned a value, the getter returns null.
             get => _requestPaddlesInteraction?.Interaction;
@@ -192,14 +186,14 @@ namespace LorveNex.Droid.Views.Fragments.Gear.Vessels
 
         public IMvxInteraction<TextInputAction> RequestPFDInteraction
         {
-            get => _requestPFDInteracion?.Interaction;
-            set => _requestPFDInteracion = new MvxInteractionHelper<TextInputAction>(value, OnTextRequested);
+            get => _requestPFDInteraction?.Interaction;
+            set => _requestPFDInteraction = new MvxInteractionHelper<TextInputAction>(value, OnTextRequested);
         }
 
-        public IMvxInteraction<TextInputAction> RequestUserDefinedManufacturerInteracion
+        public IMvxInteraction<TextInputAction> RequestUserDefinedManufacturerInteraction
         {
-            get => _requestUserDefinedManufacturerInteracion?.Interaction;
-            set => _requestUserDefinedManufacturerInteracion = new MvxInteractionHelper<TextInputAction>(value, OnTextRequested);
+            get => _requestUserDefinedManufacturerInteraction?.Interaction;
+            set => _requestUserDefinedManufacturerInteraction = new MvxInteractionHelper<TextInputAction>(value, OnTextRequested);
         }
 
         public IMvxInteraction<TextInputAction> RequestUserDefinedVesselInteraction
@@ -216,8 +210,8 @@ namespace LorveNex.Droid.Views.Fragments.Gear.Vessels
 
         public IMvxInteraction<TextInputAction> RequestHinInteraction
         {
-            get => _requestHinInteraciont?.Interaction;
-            set => _requestHinInteraciont = new MvxInteractionHelper<TextInputAction>(value, OnTextRequested);
+            get => _requestHinInteraction?.Interaction;
+            set => _requestHinInteraction = new MvxInteractionHelper<TextInputAction>(value, OnTextRequested);
         }
 
         public IMvxInteraction<TextInputAction> RequestUserDefinedManufacturerColor
