@@ -10,7 +10,7 @@ namespace JalvoTro.Shared
         { 
           // The product is taken in long so it cannot overflow int; a zero denominator throws
           // DivideByZeroException, and a result past int range wraps on the cast.
-          return (int) ((((long)multiplicand * (long)numerator) + (denominator>>1)) / denominator);
+          return (int) ((((long)multiplicand * numerator) + (denominator>>1)) / denominator);
         }
     }
 }

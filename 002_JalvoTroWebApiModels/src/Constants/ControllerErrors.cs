@@ -13,7 +13,7 @@ namespace JalvoTro.Web.Api.Models.Constants
             public const string MalformedPayload = "000.000|There is an error in the Json or XML object.";
             public const string ValueIsRequired = "000.001|Value is required.";
             public const string EmailInvalid = "000.002|Email address entered is not a valid email.";
-            public const string DateFormatInvlalid = "000.004|The date value provided is invalid.";
+            public const string DateFormatInvalid = "000.004|The date value provided is invalid.";
             public const string MaxLengthError = "000.005|The value is too long for this field";
             public const string UsStateNotFound = "000.400|US State not found.";
             public const string NullRequest = "000.402|Request is Null";

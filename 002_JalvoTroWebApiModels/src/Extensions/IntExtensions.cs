@@ -13,9 +13,7 @@ namespace JalvoTro.Web.Api.Models.Extensions
         /// </summary>
         public static int GetBoundedValue(this int value, int min, int max)
         {
-            var boundedValue = Math.Min(Math.Max(value, min), max);
-
-            return boundedValue;
+            return Math.Min(Math.Max(value, min), max);
         }
 
         /// <summary>
@@ -25,9 +23,7 @@ namespace JalvoTro.Web.Api.Models.Extensions
         public static int GetBoundedValue(this int? value, int defaultValue, int min)
         {
             var val = value ?? defaultValue;
-            var boundedValue = Math.Max(val, min);
-
-            return boundedValue;
+            return Math.Max(val, min);
         }
 
         /// <summary>
@@ -37,9 +33,7 @@ namespace JalvoTro.Web.Api.Models.Extensions
         public static int GetBoundedValue(this int? value, int defaultValue, int min, int max)
         {
             var val = value ?? defaultValue;
-            var boundedValue = val.GetBoundedValue(min, max);
-
-            return boundedValue;
+            return val.GetBoundedValue(min, max);
         }
     }
 }

@@ -125,9 +125,7 @@ namespace PelraRio.LocalStorage.Repository
         {
             var query = $"SELECT count(*) FROM Waypoints WHERE Deleted IS NULL AND WaypointTypeId={_catchType}";
 
-            var count = Count(db => db.ExecuteScalar<int>(query));
-
-            return count;
+            return Count(db => db.ExecuteScalar<int>(query));
         }
 
         /// <summary>

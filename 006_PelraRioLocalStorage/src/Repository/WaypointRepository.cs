@@ -103,8 +103,7 @@ namespace PelraRio.LocalStorage.Repository
             // touching the database.
             if (!filter.Any())
             {
-                IWaypointForDrawing[] ary = Array.Empty<Waypoint>();
-                return ServiceResult<IWaypointForDrawing[]>.IsSuccess(ary);
+                return ServiceResult<IWaypointForDrawing[]>.IsSuccess(Array.Empty<Waypoint>());
             }
 
             var serviceResult =
@@ -144,13 +143,12 @@ namespace PelraRio.LocalStorage.Repository
 
         public ServiceResult<Waypoint[]> GetWaypointsByType(WaypointType type)
         {
-            var serviceResult =
+            return
                 Query(db =>
                       {
                           var query = $@"SELECT * FROM Waypoints WHERE Deleted IS NULL and WaypointTypeId={(int)type}";
                           return db.Query<Waypoint>(query).SafeToArray();
                       });
-            return serviceResult;
         }
 
         public ServiceResult<TripItemsSyncStatus> ItemsSyncStatusForTrip(int tripId)

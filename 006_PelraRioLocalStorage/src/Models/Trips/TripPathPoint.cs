@@ -36,7 +36,7 @@ namespace PelraRio.LocalStorage.Models.Trips
 
         public override string ToString()
         {
-            return $"{"TripPathPoint"} | {LastUpdatedDto} | {PointType}";
+            return $"{nameof(TripPathPoint)} | {LastUpdatedDto} | {PointType}";
         }
     }
 }

@@ -121,9 +121,7 @@ namespace PelraRio.LocalStorage.Repository.Trips
 		{
 			var query = "SELECT count(1) FROM Trips WHERE CustomBodyOfWater = ? AND Deleted IS NULL AND TripEnd IS NOT NULL";
 
-			var count = Count(db => db.ExecuteScalar<int>(query, customBodyOfWaterName));
-
-			return count;
+			return Count(db => db.ExecuteScalar<int>(query, customBodyOfWaterName));
 		}
 
 		public ServiceResult<int> GetTripCatchCountForBodyOfWater(string customBodyOfWaterName)
@@ -132,9 +130,7 @@ namespace PelraRio.LocalStorage.Repository.Trips
 			// the waypoint nor its trip is deleted.
 			var query = "SELECT count(1) FROM Waypoints INNER JOIN Trips ON Waypoints.TripId = Trips.Id WHERE Waypoints.WaypointTypeId = 5 AND Waypoints.Deleted IS NULL AND Trips.CustomBodyOfWater = ? AND Trips.Deleted IS NULL AND TripEnd IS NOT NULL";
 
-			var count = Count(db => db.ExecuteScalar<int>(query, customBodyOfWaterName));
-
-			return count;
+			return Count(db => db.ExecuteScalar<int>(query, customBodyOfWaterName));
 		}
 
 		public ServiceResult<int[]> GetBodyOfWaterIds()
@@ -161,18 +157,14 @@ namespace PelraRio.LocalStorage.Repository.Trips
 			// The id is an int, so putting it straight into the SQL cannot break the statement.
 			var query = $"SELECT count(1) FROM Trips WHERE {nameof(Trip.BodyOfWaterId)} = {bodyOfWaterId} AND Deleted IS NULL AND TripEnd IS NOT NULL";
 
-			var count = Count(db => db.ExecuteScalar<int>(query));
-
-			return count;
+			return Count(db => db.ExecuteScalar<int>(query));
 		}
 
 		public ServiceResult<int> GetTripCatchCountForBodyOfWater(int bodyOfWaterId)
 		{
 			var query = $"SELECT count(1) FROM Waypoints INNER JOIN Trips ON Waypoints.TripId = Trips.Id WHERE Waypoints.WaypointTypeId = 5 AND Waypoints.Deleted IS NULL AND Trips.{nameof(Trip.BodyOfWaterId)} = {bodyOfWaterId} AND Trips.Deleted IS NULL AND TripEnd IS NOT NULL";
 
-			var count = Count(db => db.ExecuteScalar<int>(query));
-
-			return count;
+			return Count(db => db.ExecuteScalar<int>(query));
 		}
 
 		public ServiceResult<ITripForLogbook[]> GetTrips(int pageSize, int skip, TripMode? tripMode, Permissions? permissions, Method method = null, Guid[] participants = null, BodyOfWaterFilter bodyOfWaterFilter = null)
@@ -197,12 +189,12 @@ namespace PelraRio.LocalStorage.Repository.Trips
 			if (participants.Any())
 			{
 				var numParticipants = participants.Length;
-				var singeQuery = $"TripParticipants.UserId = '{participants.First()}'";
+				var participantCondition = $"TripParticipants.UserId = '{participants.First()}'";
 				foreach (var participant in participants.Skip(1))
 				{
 					// Each extra id is prefixed with "or" and no space. The closing quote of the
 					// previous id still separates the terms, so the SQL parses.
-					singeQuery += $"or TripParticipants.UserId = '{participant}'";
+					participantCondition += $"or TripParticipants.UserId = '{participant}'";
 				}
 
 				var trips = Query(db =>
@@ -211,7 +203,7 @@ namespace PelraRio.LocalStorage.Repository.Trips
 					// HAVING count(*) = {numParticipants} keeps trips that include all of them.
 					// Passing the same user twice raises the required count, and such trips then
 					// no longer match.
-					var resultTrips = db.Query<Trip>($"SELECT Trips.Id FROM Trips LEFT JOIN TripParticipants on Trips.Id = TripParticipants.TripId WHERE {singeQuery} GROUP BY Trips.Id HAVING count(*) = {numParticipants}");
+					var resultTrips = db.Query<Trip>($"SELECT Trips.Id FROM Trips LEFT JOIN TripParticipants on Trips.Id = TripParticipants.TripId WHERE {participantCondition} GROUP BY Trips.Id HAVING count(*) = {numParticipants}");
 					return resultTrips.ToArray();
 				});
 
