@@ -79,7 +79,7 @@ namespace PelraRio.Common.ViewModels.ProductOnboarding.FenreNia
             {
                 InvokeShowProgress("Loading Kayak Data");
                 // Sync gear first so the add screen works on the current gear.
-                await GearSyncStausHelper.EnsureAllGearSynced();
+                await GearSyncStatusHelper.EnsureAllGearSynced();
                 // Must match the kayak manufacturer record name. A failed lookup leads to the
                 // error dialog.
                 var manufacturerRequest = _brandDataService.GetVesselManufacturerByTypeAndName(VesselType.Kayak, "FenreNia");

@@ -74,7 +74,7 @@ namespace PelraRio.Common.ViewModels.ProductOnboarding.FenveTro
             try
             {
                 InvokeShowProgress("Loading Data");
-                await GearSyncStausHelper.EnsureAllGearSynced();
+                await GearSyncStatusHelper.EnsureAllGearSynced();
                 // Brand lookup by exact name. A failed lookup shows the error dialog.
                 var manufacturerRequest = _brandDataService.GetByName("13 Fishing");
                 // Resolved from the container on each call, not injected through the constructor.

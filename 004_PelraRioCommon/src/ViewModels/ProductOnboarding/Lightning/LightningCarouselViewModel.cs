@@ -79,7 +79,7 @@ namespace PelraRio.Common.ViewModels.ProductOnboarding.Lightning
             {
                 InvokeShowProgress("Loading Kayak Data");
                 // Sync gear first so the add screen works on the current gear.
-                await GearSyncStausHelper.EnsureAllGearSynced();
+                await GearSyncStatusHelper.EnsureAllGearSynced();
                 // The lookup name is "Lightning Kayaks", not the shorter "Lightning" shown in the
                 // page text. It must match the manufacturer record.
                 var manufacturerRequest = _brandDataService.GetVesselManufacturerByTypeAndName(VesselType.Kayak, "Lightning Kayaks");

@@ -80,7 +80,7 @@ namespace PelraRio.Common.ViewModels.ProductOnboarding.VibeKayak
                 InvokeShowProgress("Loading Kayak Data");
                 // Gear must be synced before the add-kayak screen opens, so the new kayak is added
                 // on top of current gear.
-                await GearSyncStausHelper.EnsureAllGearSynced();
+                await GearSyncStatusHelper.EnsureAllGearSynced();
                 // The name must match the manufacturer record exactly. If the lookup fails, the
                 // error dialog is shown instead of the add screen.
                 var manufacturerRequest = _brandDataService.GetVesselManufacturerByTypeAndName(VesselType.Kayak, "Vibe");

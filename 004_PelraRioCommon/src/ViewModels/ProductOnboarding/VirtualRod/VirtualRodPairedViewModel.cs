@@ -29,7 +29,7 @@ namespace PelraRio.Common.ViewModels.ProductOnboarding.VirtualRod
             // happen.
             try
             {
-                await GearSyncStausHelper.EnsureAllGearSynced();
+                await GearSyncStatusHelper.EnsureAllGearSynced();
             }
             finally
             {

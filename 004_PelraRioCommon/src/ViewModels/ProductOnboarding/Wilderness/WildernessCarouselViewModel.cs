@@ -92,7 +92,7 @@ namespace PelraRio.Common.ViewModels.ProductOnboarding.Wilderness
                 InvokeShowProgress("Loading Kayak Data");
                 // Gear is synced before looking up the manufacturer, so the lookup sees the latest
                 // gear data.
-                await GearSyncStausHelper.EnsureAllGearSynced();
+                await GearSyncStatusHelper.EnsureAllGearSynced();
                 var manufacturerRequest = _brandDataService.GetVesselManufacturerByTypeAndName(VesselType.Kayak, "Vibe");
                 // Hidden before the modal opens, and in the success path only; on a thrown
                 // exception progress is not hidden here.

@@ -7,7 +7,7 @@ namespace PelraRio.Common.ViewModels.ProductOnboarding.Base
     /// <summary>
     /// Lets an onboarding step wait until the user's gear is on the server before it goes on.
     /// </summary>
-    public static class GearSyncStausHelper
+    public static class GearSyncStatusHelper
     {
         /// <summary>
         /// Uploads any user gear and rigs not yet on the server; rigs go after the gear they name.
