@@ -101,10 +101,10 @@ namespace PelraRio.Common
             var tsDays = (dtCurrentDate - iStartDate).TotalDays;
             var uint16Date = Convert.ToUInt16(tsDays);
 
-            var daysBytes = BitConverter.GetBytes(uint32Date);
-            var secsBytes = BitConverter.GetBytes(uint16Date);
+            var secondsBytes = BitConverter.GetBytes(uint32Date);
+            var daysBytes = BitConverter.GetBytes(uint16Date);
 
-            var returnBytes = valueBytes.Concat(messageType).Concat(daysBytes).Concat(secsBytes);
+            var returnBytes = valueBytes.Concat(messageType).Concat(secondsBytes).Concat(daysBytes);
 
             return returnBytes.ToArray();
         }
@@ -128,10 +128,10 @@ namespace PelraRio.Common
             var tsDays = (dtCurrentDate - iStartDate).TotalDays;
             var uint16Date = Convert.ToUInt16(tsDays);
 
-            var daysBytes = BitConverter.GetBytes(uint32Date);
-            var secsBytes = BitConverter.GetBytes(uint16Date);
+            var secondsBytes = BitConverter.GetBytes(uint32Date);
+            var daysBytes = BitConverter.GetBytes(uint16Date);
 
-            var returnBytes = valueBytes.Concat(messageType).Concat(daysBytes).Concat(secsBytes).ToArray();
+            var returnBytes = valueBytes.Concat(messageType).Concat(secondsBytes).Concat(daysBytes).ToArray();
 
             return returnBytes;
         }

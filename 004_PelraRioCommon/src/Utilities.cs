@@ -11,9 +11,9 @@ namespace PelraRio.Common
     {
         public static string DegreesToCardinal(double degrees)
         {
-            string[] caridnals = new[] { "N", "NE", "E", "SE", "S", "SW", "W", "NW", "N" };
+            string[] cardinals = new[] { "N", "NE", "E", "SE", "S", "SW", "W", "NW", "N" };
 
-            return caridnals[(int)Math.Round((degrees % 360) / 45)];
+            return cardinals[(int)Math.Round((degrees % 360) / 45)];
         }
 
         /// <summary>

@@ -208,9 +208,9 @@ namespace PelraRio.Common.Adapters
                 // user has a lightning kayak, show onboarding if first lightning kayak...
                 var userVesselDataService = Mvx.IoCProvider.Resolve<UserVesselDataService>();
 
-                var userHasVibeKayakRequest = userVesselDataService.CountForBrand(lightningKayakManufacturerServerId);
+                var userHasLightningKayakRequest = userVesselDataService.CountForBrand(lightningKayakManufacturerServerId);
 
-                if (userHasVibeKayakRequest.Success && userHasVibeKayakRequest.Payload <= 1)
+                if (userHasLightningKayakRequest.Success && userHasLightningKayakRequest.Payload <= 1)
                 {
                     await _brandedOnboardingNavigationAdapter.StartOnboardingNavigation<Models.Domain.ThemedExperiences.LightningThemedExperienceData>(Models.Domain.ThemedExperiences.ThemedExperienceNavigationSource.ItemAdded, senderType);
                     return true;
@@ -225,20 +225,20 @@ namespace PelraRio.Common.Adapters
         /// check". The failure is logged but never thrown, so a missing brand doesn't block adding
         /// gear.
         /// </summary>
-        private static long GetIdForManufacturer(string lightningName)
+        private static long GetIdForManufacturer(string manufacturerName)
         {
             var brandDataService = Mvx.IoCProvider.Resolve<BrandDataService>();
 
-            var brandRequest = brandDataService.GetByName(lightningName);
+            var brandRequest = brandDataService.GetByName(manufacturerName);
             if (brandRequest.Failure)
             {
-                LoggingService.LogException(new ApplicationException($"Can't find manufacturer for {lightningName}"));
+                LoggingService.LogException(new ApplicationException($"Can't find manufacturer for {manufacturerName}"));
                 return -1;
             }
 
-            var lightningKayakManufacturerServerId = brandRequest.Payload.Id;
+            var manufacturerServerId = brandRequest.Payload.Id;
 
-            return lightningKayakManufacturerServerId;
+            return manufacturerServerId;
         }
 
         private async Task<bool> FenreNiaOnboardingShown(IEnumerable<UserGear> forGearAdd, Type senderType)
@@ -252,9 +252,9 @@ namespace PelraRio.Common.Adapters
                 // user has a FenreNia kayak, show onboarding if first FenreNia kayak...
                 var userVesselDataService = Mvx.IoCProvider.Resolve<UserVesselDataService>();
 
-                var userHasVibeKayakRequest = userVesselDataService.CountForBrand(fenreNiaKayakManufacturerServerId);
+                var userHasFenreNiaKayakRequest = userVesselDataService.CountForBrand(fenreNiaKayakManufacturerServerId);
 
-                if (userHasVibeKayakRequest.Success && userHasVibeKayakRequest.Payload <= 1)
+                if (userHasFenreNiaKayakRequest.Success && userHasFenreNiaKayakRequest.Payload <= 1)
                 {
                     await _brandedOnboardingNavigationAdapter.StartOnboardingNavigation<Models.Domain.ThemedExperiences.FenreNiaThemedExperienceData>(Models.Domain.ThemedExperiences.ThemedExperienceNavigationSource.ItemAdded, senderType);
                     return true;
@@ -321,9 +321,9 @@ namespace PelraRio.Common.Adapters
             var userHasAnyBrandedLures = currentUserGear.Any(g => g is UserLure l && l.Lure?.Brand?.Name?.Contains("13 Fishing", StringComparison.InvariantCultureIgnoreCase) == true);
             if (userHasAnyBrandedLures)
             {
-                var userLurDataService = Mvx.IoCProvider.Resolve<UserLureDataService>();
+                var userLureDataService = Mvx.IoCProvider.Resolve<UserLureDataService>();
 
-                var userHasThirteenProduct = userLurDataService.CountForBrand(fenveTroManufacturerServerId);
+                var userHasThirteenProduct = userLureDataService.CountForBrand(fenveTroManufacturerServerId);
 
                 if (userHasThirteenProduct.Success && userHasThirteenProduct.Payload <= 1)
                 {
@@ -352,9 +352,9 @@ namespace PelraRio.Common.Adapters
             var userHasAnyBrandedLures = currentUserGear.Any(g => g is UserLure l && l.Lure?.Brand?.Name?.Contains("Alrevia", StringComparison.InvariantCultureIgnoreCase) == true);
             if (userHasAnyBrandedLures)
             {
-                var userLurDataService = Mvx.IoCProvider.Resolve<UserLureDataService>();
+                var userLureDataService = Mvx.IoCProvider.Resolve<UserLureDataService>();
 
-                var userHasProduct = userLurDataService.CountForBrand(manufacturerServerId);
+                var userHasProduct = userLureDataService.CountForBrand(manufacturerServerId);
 
                 if (userHasProduct.Success && userHasProduct.Payload <= 1)
                 {

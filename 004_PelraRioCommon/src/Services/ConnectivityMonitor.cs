@@ -97,7 +97,7 @@ namespace PelraRio.Common.Services
 
         private void LogTripTimeTrackingEvent(bool isConnected,string connectionType)
         {
-            TripTimeTrack temp = new TripTimeTrack
+            TripTimeTrack tripTimeTrack = new TripTimeTrack
             {
                 TripEventType = CONNECTIONCHANGE,
                 ConnectionType = connectionType,
@@ -105,7 +105,7 @@ namespace PelraRio.Common.Services
                 TripId = _tripService.TripId.GetValueOrDefault(),
                 EventTime = System.DateTimeOffset.Now
             };
-            _tripDataService.SaveTripTimeTrack(temp);
+            _tripDataService.SaveTripTimeTrack(tripTimeTrack);
         }
 
         private bool GotDuplicateEvent(bool isConnected, string connectionType)

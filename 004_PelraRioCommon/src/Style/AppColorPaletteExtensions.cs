@@ -71,9 +71,9 @@ namespace PelraRio.Common.Style
         {
             IPreferencesProvider prefs = Mvx.IoCProvider.Resolve<IPreferencesProvider>();
             prefs.RemovePreference(_savedPalettePreferenceKey);
-            var systemPalete = SystemPaletteProvider.GetPaletteRequestedByDeviceOS();
+            var systemPalette = SystemPaletteProvider.GetPaletteRequestedByDeviceOS();
 
-            ColorPaletteChanged?.Invoke(prefs, systemPalete.GetType());
+            ColorPaletteChanged?.Invoke(prefs, systemPalette.GetType());
         }
 
         public static IAppColorPalette GetPreferred()

@@ -10,7 +10,7 @@ namespace PelraRio.Common.Style
         public IChartColors ChartColors => new ChartColors();
         public static Color AnglrLightGray => Color.FromArgb(112, 112, 112);
         public static Color AnglrDarkerBlue => Color.FromArgb(37, 102, 240);
-        public static Color AnglLighterBlue => Color.FromArgb(146, 178, 246);
+        public static Color AnglrLighterBlue => Color.FromArgb(146, 178, 246);
         public static Color LighterBackgroundColor => Color.FromArgb(225, 225, 225);
     }
 
@@ -46,7 +46,7 @@ namespace PelraRio.Common.Style
             public Color PrimaryColor => AnglrBlue;
             public Color SecondaryColor => AnglrLightGray;
             public Color LinkTextColor => AnglrBlue;
-            public Color LighterPrimaryColor => AnglLighterBlue;
+            public Color LighterPrimaryColor => AnglrLighterBlue;
             public Color DarkerPrimaryColor => AnglrDarkerBlue;
             
             public ITextColorPalette PrimaryTextPalette => DarkBlueColorPalette.PrimaryTextPalette.Instance;

@@ -26,7 +26,7 @@ namespace PelraRio.Common.Style
             public Color PrimaryColor             => AnglrBlue;
             public Color SecondaryColor           => CommonPalette.AnglrLightGray;
             public Color LinkTextColor            => AnglrBlue;
-            public Color LighterPrimaryColor      => CommonPalette.AnglLighterBlue;
+            public Color LighterPrimaryColor      => CommonPalette.AnglrLighterBlue;
 
             public ITextColorPalette   PrimaryTextPalette    => LightBluePalette.PrimaryTextPalette.Instance;
             public ITextColorPalette   SecondaryTextPalette  => LightBluePalette.SecondaryTextPalette.Instance;

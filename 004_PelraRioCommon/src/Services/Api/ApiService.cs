@@ -382,14 +382,14 @@ using UserGearReference = JalvoTro.Web.Api.Models.UserGear.UserGearReference;
 
                     public struct Feed
                     {
-                        private const string ProfilePrefix = Prefix + "Feed/";
+                        private const string FeedPrefix = Prefix + "Feed/";
 
-                        public const string GetProfileFeedItems = ProfilePrefix + "GetFeedItems/{0}";
-                        public const string GetFeedItem = ProfilePrefix + "GetFeedItem";
-                        public const string GetFeedItems = ProfilePrefix + "GetFeedItems";
-                        public const string GetFeedItemPhotos = ProfilePrefix + "GetFeedItemPhotos";
-                        public const string BumpFeedItem = ProfilePrefix + "BumpFeedItem";
-                        public const string CommentOnFeedItem = ProfilePrefix + "CommentOnFeedItem";
+                        public const string GetProfileFeedItems = FeedPrefix + "GetFeedItems/{0}";
+                        public const string GetFeedItem = FeedPrefix + "GetFeedItem";
+                        public const string GetFeedItems = FeedPrefix + "GetFeedItems";
+                        public const string GetFeedItemPhotos = FeedPrefix + "GetFeedItemPhotos";
+                        public const string BumpFeedItem = FeedPrefix + "BumpFeedItem";
+                        public const string CommentOnFeedItem = FeedPrefix + "CommentOnFeedItem";
                     }
 
                     public struct Friends
@@ -707,7 +707,7 @@ using UserGearReference = JalvoTro.Web.Api.Models.UserGear.UserGearReference;
         /// </summary>
         public async Task<ApiServiceResult> UploadUserDatabaseFile(string pathToFile, CancellationToken cancelToken = default)
         {
-            var url = $"{_appConfig.ServerUrlApiV1}/api/v1/images/UploadUserMedia";
+            var url = $"{_appConfig.ServerUrlApiV1}{Urls.Api.V1.Images.UploadUserMediaModel}";
 
             // Read the file and form the necessary data
 
@@ -736,7 +736,7 @@ using UserGearReference = JalvoTro.Web.Api.Models.UserGear.UserGearReference;
         /// </summary>
         public async Task<ApiServiceResult<byte[]>> DownloadUserMediaFile(string fileName, CancellationToken cancelToken = default)
         {
-            var url = $"{_appConfig.ServerUrlApiV1}/api/v1/images/DownloadUserFile?filename={fileName}";
+            var url = $"{_appConfig.ServerUrlApiV1}{Urls.Api.V1.Images.DownloadUserMedia}?filename={fileName}";
 
             var result = await GetContent(url, cancelToken);
             if (result.Failure) return ApiServiceResult<byte[]>.IsFailure(result);
@@ -836,7 +836,7 @@ using UserGearReference = JalvoTro.Web.Api.Models.UserGear.UserGearReference;
         {            
             try
             {
-                var url = $"{_appConfig.ServerUrlApiV1}/api/v1/images/UploadUserMedia";
+                var url = $"{_appConfig.ServerUrlApiV1}{Urls.Api.V1.Images.UploadUserMediaModel}";
 
                 string appDataDir = FileManager.GetUserDataPath();
                 string pathToFile = Path.Combine(appDataDir, fileName);
@@ -1013,8 +1013,8 @@ using UserGearReference = JalvoTro.Web.Api.Models.UserGear.UserGearReference;
 
             if (!tripService.TripRunning)
             {
-                var headbeatService = Mvx.IoCProvider.Resolve<HeartbeatService>();
-                headbeatService.StopService();
+                var heartbeatService = Mvx.IoCProvider.Resolve<HeartbeatService>();
+                heartbeatService.StopService();
 
                 LoginManager.Logout();
                 ViewModels.BottomNavBar.BottomNavBarViewModel.ResetTabs();
@@ -1876,27 +1876,27 @@ using UserGearReference = JalvoTro.Web.Api.Models.UserGear.UserGearReference;
             var result = await GetContent(url, cancelToken);
             if (result.Failure) return ApiServiceResult<List<TripModel>>.IsFailure(result);
 
-            using (var request = result.Payload)
+            using (var response = result.Payload)
             {
-                if (request.IsSuccessStatusCode) 
+                if (response.IsSuccessStatusCode) 
                 {
                     try
                     {
-                        var content = await request.Content.ReadAsStringAsync();
+                        var content = await response.Content.ReadAsStringAsync();
                         var tripModels = JsonConvert.DeserializeObject<List<TripModel>>(content);
-                        return ApiServiceResult<List<TripModel>>.IsSuccess(tripModels, request.StatusCode);
+                        return ApiServiceResult<List<TripModel>>.IsSuccess(tripModels, response.StatusCode);
                     }
                     catch (Exception ex)
                     {
                         return ApiServiceResult<List<TripModel>>.IsFailure(ex.Message);
                     }
                 }
-                else if (request.StatusCode == HttpStatusCode.RequestTimeout)
+                else if (response.StatusCode == HttpStatusCode.RequestTimeout)
                 {
-                    return ApiServiceResult<List<TripModel>>.IsFailure(EnumServerResult.TimedOut.ToString(), request.StatusCode);
+                    return ApiServiceResult<List<TripModel>>.IsFailure(EnumServerResult.TimedOut.ToString(), response.StatusCode);
                 }
 
-                return ApiServiceResult<List<TripModel>>.IsFailure(EnumServerResult.Error.ToString(), request.StatusCode);
+                return ApiServiceResult<List<TripModel>>.IsFailure(EnumServerResult.Error.ToString(), response.StatusCode);
             }
         }                
 
@@ -2525,8 +2525,8 @@ using UserGearReference = JalvoTro.Web.Api.Models.UserGear.UserGearReference;
                 var sharedUserGearModelResult = await ResponseHelper<SharedUserGearModel>.ProcessResult(response);
                 if (sharedUserGearModelResult.Failure) return sharedUserGearModelResult;
                 
-                GearType invalidGearType = sharedUserGearModelResult.Payload.GearType;
-                return invalidGearType switch
+                GearType gearType = sharedUserGearModelResult.Payload.GearType;
+                return gearType switch
                 {
                     GearType.Vessel => ApiServiceResult<SharedUserGearModel>.From<SharedUserGearModel, SharedUserGearModel>(await ResponseHelper<SharedUserGearModel>.ProcessResult(response)),
                     GearType.Lure => ApiServiceResult<SharedUserGearModel>.From<SharedUserGearModel, SharedUserGearModel>(await ResponseHelper<SharedUserGearModel>.ProcessResult(response)),
@@ -2536,7 +2536,7 @@ using UserGearReference = JalvoTro.Web.Api.Models.UserGear.UserGearReference;
                     GearType.Rig => ApiServiceResult<SharedUserGearModel>.From<SharedUserRigModel, SharedUserGearModel>(await ResponseHelper<SharedUserRigModel>.ProcessResult(response)),
                     GearType.Line => ApiServiceResult<SharedUserGearModel>.From<SharedUserGearModel, SharedUserGearModel>(await ResponseHelper<SharedUserGearModel>.ProcessResult(response)),
                     GearType.Fly => ApiServiceResult<SharedUserGearModel>.From<SharedUserGearModel, SharedUserGearModel>(await ResponseHelper<SharedUserGearModel>.ProcessResult(response)),
-                    _ => ApiServiceResult<SharedUserGearModel>.IsFailure($"Invalid GearType {invalidGearType}"),
+                    _ => ApiServiceResult<SharedUserGearModel>.IsFailure($"Invalid GearType {gearType}"),
                 };
             }
         }

@@ -296,7 +296,7 @@ namespace PelraRio.Common.Services.Badges
 
                     // Built from the waypoint cache, so touching this also forces the waypoint
                     // load. Keys are the same brand Ids.
-                    var waypointsByTripByBrand = new Lazy<Dictionary<long, IEnumerable<Trip>>>(() =>
+                    var tripsByBrand = new Lazy<Dictionary<long, IEnumerable<Trip>>>(() =>
                     {
                         var val = new Dictionary<long, IEnumerable<Trip>>();
                         foreach (var kvp in waypointsByBrand.Value)
@@ -353,7 +353,7 @@ namespace PelraRio.Common.Services.Badges
                                     badgeCheckResults = wayPointCheck.CheckForBadges(levels.ToList(), brandsToCheck, ZaldevanBrand, waypointsByBrand.Value, currentBadges);
                                     break;
                                 case IBadgeCheckByTrip tripCheck:
-                                    badgeCheckResults = tripCheck.CheckForBadges(levels.ToList(), brandsToCheck, ZaldevanBrand, waypointsByTripByBrand.Value, currentBadges);
+                                    badgeCheckResults = tripCheck.CheckForBadges(levels.ToList(), brandsToCheck, ZaldevanBrand, tripsByBrand.Value, currentBadges);
                                     break;
                                 case IBadgeCheckByShares sharesCheck:
                                     badgeCheckResults = sharesCheck.CheckForBadges(levels.ToList(), brandsToCheck, ZaldevanBrand, await getShareStatisticsTask, currentBadges);
@@ -456,11 +456,9 @@ namespace PelraRio.Common.Services.Badges
         /// </summary>
         private IEnumerable<Trip> GetFinishedTripsForWaypoints(IEnumerable<Waypoint> waypoints)
         {
-            var tripList = waypoints;
+            if (!waypoints.Any()) return Enumerable.Empty<Trip>();
 
-            if (!tripList.Any()) return Enumerable.Empty<Trip>();
-
-            var tripIds = tripList.Where(w => w.TripId != null).Select(w => w.TripId.Value).Distinct();
+            var tripIds = waypoints.Where(w => w.TripId != null).Select(w => w.TripId.Value).Distinct();
             var trips = _tripDataService.GetTrips(tripIds);
             if (trips.Failure)
             {

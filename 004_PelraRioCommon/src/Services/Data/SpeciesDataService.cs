@@ -22,7 +22,7 @@ namespace PelraRio.Common.Services.Data
     {
 		private readonly SpeciesRepository _speciesRepository;
 		private readonly SubSpeciesRepository _subSpeciesRepository;
-        private readonly ICatchRepository _catchRespository;
+        private readonly ICatchRepository _catchRepository;
 
 		/// <summary>
 		/// Fails on construction if any repository cannot be resolved.
@@ -31,7 +31,7 @@ namespace PelraRio.Common.Services.Data
 		{
 			_speciesRepository = Mvx.IoCProvider.Resolve<SpeciesRepository>() ?? throw new ArgumentNullException("SpeciesRepository");
 			_subSpeciesRepository = Mvx.IoCProvider.Resolve<SubSpeciesRepository>() ?? throw new ArgumentNullException("SubSpeciesRepository");
-			_catchRespository = Mvx.IoCProvider.Resolve<ICatchRepository>() ?? throw new ArgumentNullException("ICatchRepository");
+			_catchRepository = Mvx.IoCProvider.Resolve<ICatchRepository>() ?? throw new ArgumentNullException("ICatchRepository");
 		}
 
         public ServiceResult<SubSpecies> GetSubSpecies (int subSpeciesId)
@@ -81,7 +81,7 @@ namespace PelraRio.Common.Services.Data
             cancellationToken.ThrowIfCancellationRequested();
             // The repository takes an int, so a tripId beyond the int range would overflow in the
             // cast.
-            var getCatchesServiceResult = _catchRespository.GetCatches((int)tripId);
+            var getCatchesServiceResult = _catchRepository.GetCatches((int)tripId);
 
             if (getCatchesServiceResult.Failure)
                 return ServiceResult<int>.IsFailure(getCatchesServiceResult.FailureMessage);
@@ -100,7 +100,7 @@ namespace PelraRio.Common.Services.Data
         /// </summary>
         public ServiceResult<int> GetSpeciesCount()
         {
-            var speciesResults = _catchRespository.GetCatchesWithSpecies();
+            var speciesResults = _catchRepository.GetCatchesWithSpecies();
 
             if (speciesResults.Failure)
                 return ServiceResult<int>.IsFailure(speciesResults.FailureMessage);

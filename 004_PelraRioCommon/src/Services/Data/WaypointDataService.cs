@@ -775,7 +775,7 @@ namespace PelraRio.Common.Services.Data
             }
         }
 
-        public ServiceResult<UserGearReference[]> GetLastUserGearReferenceForConnectedDevice(long tripId, string deviceId, long? waypointIdToExlcude = null)
+        public ServiceResult<UserGearReference[]> GetLastUserGearReferenceForConnectedDevice(long tripId, string deviceId, long? waypointIdToExclude = null)
         {
             var waypointResult = _waypointRepository.GetWaypoints(tripId);
 
@@ -788,7 +788,7 @@ namespace PelraRio.Common.Services.Data
             if (waypoints != null && waypoints.Any())
             {
                 //If waypointId is passed in, avoid this waypoint because when saving, it's possible that we pick up this waypoint.
-                var filteredWaypoints = waypoints.Where(w => w.Id != waypointIdToExlcude);
+                var filteredWaypoints = waypoints.Where(w => w.Id != waypointIdToExclude);
                 if(filteredWaypoints.Any())
                 {
                     // Latest by Timestamp among this device's waypoints on the trip.

@@ -54,7 +54,7 @@ namespace PelraRio.Common.Services.Esri
 		private BaseMap _currentMapStyle;
 		private Map _map;
 
-		private const int UserLocationSymbolSize = 20;
+		private const int MaxEnvelopeRetries = 20;
 
 		private readonly Color _pathColor = Color.FromArgb(255, 38, 168, 224);
 		private readonly Color _dashedColor = Color.FromArgb(255, 135, 197, 224);
@@ -427,7 +427,7 @@ namespace PelraRio.Common.Services.Esri
 			var retries = 0;
 
 			// If envelope is not drawn yet give a little delay before checking again (max 1 second)
-			while (envelope?.XMin == envelope?.XMax && envelope?.YMin == envelope?.YMax && retries++ < UserLocationSymbolSize)
+			while (envelope?.XMin == envelope?.XMax && envelope?.YMin == envelope?.YMax && retries++ < MaxEnvelopeRetries)
 			{
 				// .05 seconds
 				await Task.Delay(50);

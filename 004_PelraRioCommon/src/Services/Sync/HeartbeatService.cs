@@ -75,7 +75,7 @@ namespace PelraRio.Common.Services.Sync
         private readonly SyncTournaments _syncTournaments = Mvx.IoCProvider.Resolve<SyncTournaments>();
         private readonly SyncParticipants _syncParticipants = Mvx.IoCProvider.Resolve<SyncParticipants>();
         private readonly SyncPacks _syncPacks = Mvx.IoCProvider.Resolve<SyncPacks>();
-        private static SemaphoreSlim _syncSempahore = new SemaphoreSlim(1, 1);
+        private static SemaphoreSlim _syncSemaphore = new SemaphoreSlim(1, 1);
 
         /// <summary>
         /// Construction fails quickly if any required service is not registered in the container.
@@ -277,10 +277,10 @@ namespace PelraRio.Common.Services.Sync
 
             // If another sync holds the semaphore, this pulse skips the sync instead of queueing
             // behind it. The semaphore is static, so only one sync runs across all instances.
-            if (_syncSempahore.CurrentCount == 0)
+            if (_syncSemaphore.CurrentCount == 0)
                 return false;
 
-            await _syncSempahore.WaitAsync();
+            await _syncSemaphore.WaitAsync();
 
             try
             {
@@ -404,7 +404,7 @@ namespace PelraRio.Common.Services.Sync
             }
             finally
             {
-                _syncSempahore.Release();
+                _syncSemaphore.Release();
             }
         }
 

@@ -58,7 +58,7 @@ namespace PelraRio.Common.Services.Trips
         private readonly ICatchDataService _catchDataService;
         private readonly CurrentGearService _currentGearService;
         private readonly IBadgesService _badgesService;
-        private static readonly SemaphoreSlim _weatherSempahore = new SemaphoreSlim(1, 1);
+        private static readonly SemaphoreSlim _weatherSemaphore = new SemaphoreSlim(1, 1);
         private readonly Timer _weatherTimer;
         private readonly MessageListener<LocationMessage> _listenerLocationMessage = new MessageListener<LocationMessage>();
         private readonly MessageListener<DeviceStatusMessage> _deviceStatusMessageListener = new MessageListener<DeviceStatusMessage>();
@@ -519,9 +519,9 @@ namespace PelraRio.Common.Services.Trips
             // CurrentCount is checked before waiting so a timer tick that lands while a weather
             // update is still running is dropped instead of queued; the semaphore is static, so
             // this gate spans every TripService instance.
-            if (_weatherSempahore.CurrentCount == 0)
+            if (_weatherSemaphore.CurrentCount == 0)
                 return;
-            await _weatherSempahore.WaitAsync();
+            await _weatherSemaphore.WaitAsync();
             try
             {
                 await _weatherDataService.UpdateWeatherData(Trip, _usgsGageService.CurrentGageNumber);
@@ -545,7 +545,7 @@ namespace PelraRio.Common.Services.Trips
             }
             finally
             {
-                _weatherSempahore.Release();
+                _weatherSemaphore.Release();
             }
         }
 

@@ -23,16 +23,16 @@ namespace PelraRio.Common.Services.Data.Gear
 
             Gear.Fly domain = new Gear.Fly();
 
-            Gear.GearCategory bcon = null;
+            Gear.GearCategory flyCategory = null;
             if (flyGearFamily.GearCategoryId.HasValue)
             {
                 // First throws if the family's category id is not in the list, so the caller must
                 // pass every category that may be referenced.
-                bcon = flyCategories.First(b => b.Id == flyGearFamily.GearCategoryId);
+                flyCategory = flyCategories.First(b => b.Id == flyGearFamily.GearCategoryId);
             }
             // The null argument leaves whatever that parameter of CopyCommonFields covers unset
             // for flies.
-            GearFamilyExtensions.CopyCommonFields(flyGearFamily, domain, null, domainGearType, bcon);
+            GearFamilyExtensions.CopyCommonFields(flyGearFamily, domain, null, domainGearType, flyCategory);
 
             return domain;
         }

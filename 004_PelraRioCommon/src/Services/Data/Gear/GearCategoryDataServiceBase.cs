@@ -22,14 +22,14 @@ namespace PelraRio.Common.Services.Data.Gear
         /// </summary>
         public ServiceResult<Domain.Gear.GearCategory[]> GetAllNotDeleted(GearType gearType)
         {
-            var bConRes = _repository.GetCategoriesForTypeNotDeleted((long)gearType);
-            if (bConRes.Failure)
+            var categoriesResult = _repository.GetCategoriesForTypeNotDeleted((long)gearType);
+            if (categoriesResult.Failure)
             {
-                return ServiceResult<Domain.Gear.GearCategory[]>.IsFailure(bConRes.FailureMessage);
+                return ServiceResult<Domain.Gear.GearCategory[]>.IsFailure(categoriesResult.FailureMessage);
             }
 
             // A repository failure returns only its message.
-            return ServiceResult<Domain.Gear.GearCategory[]>.IsSuccess(bConRes.Payload.Select(bc => bc.ToDomain()).ToArray());
+            return ServiceResult<Domain.Gear.GearCategory[]>.IsSuccess(categoriesResult.Payload.Select(bc => bc.ToDomain()).ToArray());
         }
     }
 }

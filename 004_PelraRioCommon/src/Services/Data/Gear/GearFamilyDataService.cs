@@ -58,18 +58,18 @@ namespace PelraRio.Common.Services.Data.Gear
 		/// </summary>
 		protected ServiceResult<GearCategory> GetGearCategory(int? categoryId)
 		{
-			GearCategory domainLineCategory = null;
+			GearCategory domainGearCategory = null;
 			if (categoryId.HasValue)
 			{
-				var lineCategoryResult = _gearCategoryRepository.Get(categoryId.Value);
-				if (lineCategoryResult.Failure)
+				var gearCategoryResult = _gearCategoryRepository.Get(categoryId.Value);
+				if (gearCategoryResult.Failure)
 				{
-					return ServiceResult<GearCategory>.IsFailure(lineCategoryResult);
+					return ServiceResult<GearCategory>.IsFailure(gearCategoryResult);
 				}
-				domainLineCategory = lineCategoryResult.Payload.ToDomain();
+				domainGearCategory = gearCategoryResult.Payload.ToDomain();
 			}
 
-			return ServiceResult<GearCategory>.IsSuccess(domainLineCategory);
+			return ServiceResult<GearCategory>.IsSuccess(domainGearCategory);
 		}
 		/// <summary>
 		/// Unlike brand and category, a gear type is required, so the id is not nullable.
@@ -135,10 +135,10 @@ namespace PelraRio.Common.Services.Data.Gear
 			if (dataBrandsResult.Failure) return ServiceResult<Domain.Gear.GearFamily[]>.IsFailure(dataBrandsResult);
 			var domainBrands = dataBrandsResult.Payload.Select(m => m.ToDomain());
 
-			var dataGearLineCategoryResult = _gearCategoryRepository.Get(
+			var dataGearCategoriesResult = _gearCategoryRepository.Get(
 				dataGearFamilies.Where(t => t.GearCategoryId.HasValue).Select(t => t.GearCategoryId.Value).ToArray());
-			if (dataGearLineCategoryResult.Failure) return ServiceResult<Domain.Gear.GearFamily[]>.IsFailure(dataGearLineCategoryResult);
-			var domainGearCategories = dataGearLineCategoryResult.Payload.Select(c => c.ToDomain());
+			if (dataGearCategoriesResult.Failure) return ServiceResult<Domain.Gear.GearFamily[]>.IsFailure(dataGearCategoriesResult);
+			var domainGearCategories = dataGearCategoriesResult.Payload.Select(c => c.ToDomain());
 
 			var dataGearTypesResult = _gearTypeRepository.Get(dataGearFamilies.Select(r => r.GearTypeId).Distinct()
 				.ToArray());

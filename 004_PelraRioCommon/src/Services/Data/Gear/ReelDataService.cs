@@ -33,11 +33,11 @@ namespace PelraRio.Common.Services.Data.Gear
         {
             // Gear type id 5 is used for every reel query in this class. A null brand or category
             // is passed on as a null id.
-            var reelsRequest = _gearFamilyRepository.GetAllItemsForBrandAndCategory(5, brand?.Id, gearCategory?.Id);
+            var reelsRequest = _gearFamilyRepository.GetAllItemsForBrandAndCategory((long)JalvoTro.Shared.Enums.GearType.Reel, brand?.Id, gearCategory?.Id);
             if (reelsRequest.Failure)
                 return ServiceResult<Reel[]>.IsFailure(reelsRequest);
 
-            var gearTypeRequest = GetGearType(5);
+            var gearTypeRequest = GetGearType((int)JalvoTro.Shared.Enums.GearType.Reel);
             if (gearTypeRequest.Failure)
                 return ServiceResult<Reel[]>.IsFailure(gearTypeRequest);
 
@@ -51,7 +51,7 @@ namespace PelraRio.Common.Services.Data.Gear
         /// </summary>
         public ServiceResult<Reel[]> GetAllGoodItemsForBrand(Brand brand)
         {
-            var gearFamiliesRequest = _gearFamilyRepository.GetAllGoodItemsForBrand(5, brand.Id);
+            var gearFamiliesRequest = _gearFamilyRepository.GetAllGoodItemsForBrand((long)JalvoTro.Shared.Enums.GearType.Reel, brand.Id);
             if (gearFamiliesRequest.Failure)
                 return ServiceResult<Reel[]>.IsFailure(gearFamiliesRequest);
 
@@ -67,7 +67,7 @@ namespace PelraRio.Common.Services.Data.Gear
             if (categoryRequest.Failure)
                 return ServiceResult<Reel[]>.IsFailure(categoryRequest);
 
-            var gearTypeRequest = GetGearType(5);
+            var gearTypeRequest = GetGearType((int)JalvoTro.Shared.Enums.GearType.Reel);
             if (gearTypeRequest.Failure)
                 return ServiceResult<Reel[]>.IsFailure(gearTypeRequest);
 
@@ -92,7 +92,7 @@ namespace PelraRio.Common.Services.Data.Gear
 
         public ServiceResult<IEnumerable<SearchableProduct>> GetAllForSearch()
         {
-            var reelsRequest = _gearFamilyRepository.GetAllForSearch(5);
+            var reelsRequest = _gearFamilyRepository.GetAllForSearch((long)JalvoTro.Shared.Enums.GearType.Reel);
             if (reelsRequest.Failure)
                 return ServiceResult<IEnumerable<SearchableProduct>>.IsFailure(reelsRequest);
 
@@ -142,7 +142,7 @@ namespace PelraRio.Common.Services.Data.Gear
             if (gearCategoryRequest.Failure)
                 return ServiceResult<Reel>.IsFailure(gearCategoryRequest);
 
-            var gearTypeRequest = GetGearType(5);
+            var gearTypeRequest = GetGearType((int)JalvoTro.Shared.Enums.GearType.Reel);
             if (gearTypeRequest.Failure)
                 return ServiceResult<Reel>.IsFailure(gearTypeRequest);
 

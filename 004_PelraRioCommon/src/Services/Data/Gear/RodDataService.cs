@@ -18,7 +18,7 @@ namespace PelraRio.Common.Services.Data.Gear
         {
             // Gear type id 7 is used for the rod queries. A null rod type or brand is passed on as
             // a null id.
-            var gearFamilyRequest = _gearFamilyRepository.GetAllItemsForBrandAndCategory(7, brand?.Id, rodType?.Id);
+            var gearFamilyRequest = _gearFamilyRepository.GetAllItemsForBrandAndCategory((long)JalvoTro.Shared.Enums.GearType.Rod, brand?.Id, rodType?.Id);
             if (gearFamilyRequest.Failure)
                 return ServiceResult<Rod[]>.IsFailure(gearFamilyRequest);
 
@@ -32,7 +32,7 @@ namespace PelraRio.Common.Services.Data.Gear
         public ServiceResult<Rod[]> GetAllGoodItemsForBrand(Brand brand)
         {
             // Dereferences brand.Id, so a null brand throws rather than returning a failure.
-            var rodsRequest = _gearFamilyRepository.GetAllGoodItemsForBrand(7, brand.Id);
+            var rodsRequest = _gearFamilyRepository.GetAllGoodItemsForBrand((long)JalvoTro.Shared.Enums.GearType.Rod, brand.Id);
             if (rodsRequest.Failure)
                 return ServiceResult<Rod[]>.IsFailure(rodsRequest);
 
@@ -199,7 +199,7 @@ namespace PelraRio.Common.Services.Data.Gear
         /// </summary>
         public ServiceResult<IEnumerable<SearchableProduct>> GetAllForSearch()
         {
-            var rodsRequest = _gearFamilyRepository.GetAllForSearch(7);
+            var rodsRequest = _gearFamilyRepository.GetAllForSearch((long)JalvoTro.Shared.Enums.GearType.Rod);
             if (rodsRequest.Failure)
                 return ServiceResult<IEnumerable<SearchableProduct>>.IsFailure(rodsRequest.FailureMessage);
 

@@ -51,19 +51,19 @@ namespace PelraRio.Common.Services.Data.Gear.UserGear
                 : ServiceResult<TDomain[]>.IsSuccess(serviceResultUserGear.Payload.Select(l => ExpandUserGear(l)).Where(i => i.Success).Select(i => i.Payload).ToArray());
         }
 
-        protected virtual ServiceResult<TDomain[]> ExpandUserGear(IEnumerable<LocalStorage.Models.UserGear.UserGear> dataUserRod)
+        protected virtual ServiceResult<TDomain[]> ExpandUserGear(IEnumerable<LocalStorage.Models.UserGear.UserGear> dataUserGears)
         {
             // Like the brand list, this drops failed items and always reports success.
-            return ServiceResult<TDomain[]>.IsSuccess(dataUserRod
+            return ServiceResult<TDomain[]>.IsSuccess(dataUserGears
                 .Select(r => ExpandUserGear(r))
                 .Where(a => a.Success)
                 .Select(a => a.Payload)
                 .ToArray());
         }
 
-        protected virtual ServiceResult<TDomain> ExpandUserGear(LocalStorage.Models.UserGear.UserGear dataUserRod)
+        protected virtual ServiceResult<TDomain> ExpandUserGear(LocalStorage.Models.UserGear.UserGear dataUserGear)
         {
-            ServiceResult<UserGearPropertyValue[]> propRequest = _userGearPropertyRepository.GetPropertiesForUserGear(dataUserRod.Id);
+            ServiceResult<UserGearPropertyValue[]> propRequest = _userGearPropertyRepository.GetPropertiesForUserGear(dataUserGear.Id);
             if (propRequest.Failure)
             {
                 return ServiceResult<TDomain>.IsFailure(propRequest);
@@ -71,7 +71,7 @@ namespace PelraRio.Common.Services.Data.Gear.UserGear
 
             UserGearPropertyValue[] propertyValues = propRequest.Payload;
 
-            return ExpandUserGear(dataUserRod, propertyValues);
+            return ExpandUserGear(dataUserGear, propertyValues);
         }
 
         protected abstract ServiceResult<TDomain> ExpandUserGear(LocalStorage.Models.UserGear.UserGear userGear,
@@ -83,14 +83,14 @@ namespace PelraRio.Common.Services.Data.Gear.UserGear
         {
             try
             {
-                ServiceResult<LocalStorage.Models.UserGear.UserGear> userReelRequestResult = _userGearRepository.Get(userGearId);
+                ServiceResult<LocalStorage.Models.UserGear.UserGear> userGearRequest = _userGearRepository.Get(userGearId);
 
-                if (userReelRequestResult.Failure)
+                if (userGearRequest.Failure)
                 {
-                    return ServiceResult<TDomain>.IsFailure(userReelRequestResult);
+                    return ServiceResult<TDomain>.IsFailure(userGearRequest);
                 }
 
-                return ExpandUserGear(userReelRequestResult.Payload);
+                return ExpandUserGear(userGearRequest.Payload);
             }
             catch (Exception e)
             {
@@ -104,14 +104,14 @@ namespace PelraRio.Common.Services.Data.Gear.UserGear
         {
             try
             {
-                ServiceResult<LocalStorage.Models.UserGear.UserGear[]> dataUserRods = _userGearRepository.Get(userGearIds);
+                ServiceResult<LocalStorage.Models.UserGear.UserGear[]> dataUserGears = _userGearRepository.Get(userGearIds);
 
-                if (dataUserRods.Failure)
+                if (dataUserGears.Failure)
                 {
-                    return ServiceResult<TDomain[]>.IsFailure(dataUserRods);
+                    return ServiceResult<TDomain[]>.IsFailure(dataUserGears);
                 }
 
-                return ExpandUserGear(dataUserRods.Payload);
+                return ExpandUserGear(dataUserGears.Payload);
             }
             catch (Exception e)
             {
@@ -280,24 +280,24 @@ namespace PelraRio.Common.Services.Data.Gear.UserGear
         /// </summary>
         public ServiceResult<int> CountForBrand(long brandId)
         {
-            var userBaitRequest = _userGearRepository.GetAll((long)GearType);
-            if (userBaitRequest.Failure)
+            var userGearsRequest = _userGearRepository.GetAll((long)GearType);
+            if (userGearsRequest.Failure)
             {
-                return ServiceResult<int>.IsFailure(userBaitRequest);
+                return ServiceResult<int>.IsFailure(userGearsRequest);
             }
 
             int count = 0;
-            foreach (var ub in userBaitRequest.Payload)
+            foreach (var userGear in userGearsRequest.Payload)
             {
-                var baitFamilyRequest = _gearFamilyRepository.Get(ub.GearFamilyId);
-                if (baitFamilyRequest.Failure)
+                var gearFamilyRequest = _gearFamilyRepository.Get(userGear.GearFamilyId);
+                if (gearFamilyRequest.Failure)
                 {
-                    return ServiceResult<int>.IsFailure(baitFamilyRequest);
+                    return ServiceResult<int>.IsFailure(gearFamilyRequest);
                 }
 
                 // A family with no brand never matches. A null payload here would throw, and that
                 // is not caught.
-                if (baitFamilyRequest.Payload.BrandId == brandId)
+                if (gearFamilyRequest.Payload.BrandId == brandId)
                 {
                     count += 1;
                 }

@@ -25,12 +25,12 @@ namespace PelraRio.Common.Services.Data.Gear.UserGear
         /// A null row returns null, but the overload above reads GearFamilyId before reaching this
         /// check.
         /// </summary>
-        public static UserReel ToDomain(this LocalStorage.Models.UserGear.UserGear dataUserReel, IEnumerable<UserGearPropertyValue> propertyValues, Reel romainReel)
+        public static UserReel ToDomain(this LocalStorage.Models.UserGear.UserGear dataUserReel, IEnumerable<UserGearPropertyValue> propertyValues, Reel domainReel)
         {
             if (dataUserReel is null) return null;
 
             var userReel = new UserReel();
-            dataUserReel.CopyCommonValues(userReel, romainReel);
+            dataUserReel.CopyCommonValues(userReel, domainReel);
 
             userReel.ModelNumber = propertyValues.ToArray().PropVal("Reel.ModelNumber");
             // The gear ratio is read with PropValAsDecimal, unlike the other reel properties,

@@ -184,14 +184,13 @@ namespace PelraRio.Common.Services.Data.Gear.UserGear
 
             var id = domainUserRod.Id.Value;
 
-            // Null values are written as null. The variable name says power, but this step stores
-            // the fly rod weight.
-            var powerResult = _userGearPropertyRepository.SetPropertyForUserGear(id, "Rod.Fly.Weight",
+            // Null values are written as null.
+            var flyWeightResult = _userGearPropertyRepository.SetPropertyForUserGear(id, "Rod.Fly.Weight",
                                                                                  domainUserRod.FlyRodWeight
                                                                                               ?.ToString());
-            if (powerResult.Failure)
+            if (flyWeightResult.Failure)
             {
-                return ServiceResult.IsFailure(powerResult);
+                return ServiceResult.IsFailure(flyWeightResult);
             }
             var lengthResult = _userGearPropertyRepository.SetPropertyForUserGear(id, "Rod.LengthInches", domainUserRod.LengthInches?.ToString());
             if (lengthResult.Failure)
@@ -209,15 +208,15 @@ namespace PelraRio.Common.Services.Data.Gear.UserGear
             }
             
             
-            var powerResult1 =
+            var powerResult =
                 _userGearPropertyRepository.SetPropertyForUserGear(id, "Rod.Power",
                                                                    ((int?)domainUserRod.Power).ToString());
-            if (powerResult1.Failure)
+            if (powerResult.Failure)
             {
-                return ServiceResult.IsFailure(powerResult1);
+                return ServiceResult.IsFailure(powerResult);
             }
 
-            var customModelResult = _userGearPropertyRepository.SetPropertyForUserGear((long)id,
+            var customModelResult = _userGearPropertyRepository.SetPropertyForUserGear(id,
                                                                                        "Common.CustomModel",
                                                                                        domainUserRod.CustomRod);
             if (customModelResult.Failure)
@@ -225,7 +224,7 @@ namespace PelraRio.Common.Services.Data.Gear.UserGear
                 return ServiceResult.IsFailure(customModelResult);
             }
             
-            var customBrand = _userGearPropertyRepository.SetPropertyForUserGear((long)id,
+            var customBrand = _userGearPropertyRepository.SetPropertyForUserGear(id,
                                                                                  "Common.CustomBrand",
                                                                                  domainUserRod.CustomBrand);
             if (customBrand.Failure)

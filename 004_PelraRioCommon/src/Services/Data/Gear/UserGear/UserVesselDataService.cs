@@ -202,7 +202,7 @@ namespace PelraRio.Common.Services.Data.Gear.UserGear
 
             // A null ModelYear is written as null. Otherwise the year is written as text, for
             // example 2019 becomes "2019".
-            var dataModelYear = _userGearPropertyRepository.SetPropertyForUserGear((long)id, "Vessel.ModelYear",
+            var dataModelYear = _userGearPropertyRepository.SetPropertyForUserGear(id, "Vessel.ModelYear",
                                                                                    domainUserVessel.ModelYear?
                                                                                                    .ToString());
             if (dataModelYear.Failure)
@@ -210,7 +210,7 @@ namespace PelraRio.Common.Services.Data.Gear.UserGear
                 return ServiceResult.IsFailure(dataModelYear);
             }
 
-            var hinProp = _userGearPropertyRepository.SetPropertyForUserGear((long)id,
+            var hinProp = _userGearPropertyRepository.SetPropertyForUserGear(id,
                                                                              "Vessel.Hin",
                                                                              domainUserVessel.Hin);
             if (hinProp.Failure)
@@ -218,28 +218,28 @@ namespace PelraRio.Common.Services.Data.Gear.UserGear
                 return ServiceResult.IsFailure(hinProp);
             }
 
-            var customPfd = _userGearPropertyRepository.SetPropertyForUserGear((long)id, "Vessel.CustomPfd",
+            var customPfd = _userGearPropertyRepository.SetPropertyForUserGear(id, "Vessel.CustomPfd",
                                                                                domainUserVessel.CustomPfd);
             if (customPfd.Failure)
             {
                 return ServiceResult.IsFailure(customPfd);
             }
 
-            var customPaddle = _userGearPropertyRepository.SetPropertyForUserGear((long)id, "Vessel.CustomPaddle",
+            var customPaddle = _userGearPropertyRepository.SetPropertyForUserGear(id, "Vessel.CustomPaddle",
                                                                                   domainUserVessel.CustomPaddles);
             if (customPaddle.Failure)
             {
                 return ServiceResult.IsFailure(customPaddle);
             }
 
-            var vesselMods = _userGearPropertyRepository.SetPropertyForUserGear((long)id, "Vessel.Mods",
+            var vesselMods = _userGearPropertyRepository.SetPropertyForUserGear(id, "Vessel.Mods",
                                                                                 domainUserVessel.Mods);
             if (vesselMods.Failure)
             {
                 return ServiceResult.IsFailure(vesselMods);
             }
 
-            var customModelResult = _userGearPropertyRepository.SetPropertyForUserGear((long)id,
+            var customModelResult = _userGearPropertyRepository.SetPropertyForUserGear(id,
                                                                                        "Common.CustomModel",
                                                                                        domainUserVessel.CustomModel);
             if (customModelResult.Failure)
@@ -247,7 +247,7 @@ namespace PelraRio.Common.Services.Data.Gear.UserGear
                 return ServiceResult.IsFailure(customModelResult);
             }
             
-            var customBrand = _userGearPropertyRepository.SetPropertyForUserGear((long)id,
+            var customBrand = _userGearPropertyRepository.SetPropertyForUserGear(id,
                                                                                  "Common.CustomBrand",
                                                                                  domainUserVessel.CustomBrand);
             if (customBrand.Failure)
@@ -255,7 +255,7 @@ namespace PelraRio.Common.Services.Data.Gear.UserGear
                 return ServiceResult.IsFailure(customBrand);
             }
 
-            var customColor = _userGearPropertyRepository.SetPropertyForUserGear((long)id,
+            var customColor = _userGearPropertyRepository.SetPropertyForUserGear(id,
                                                                                  "Common.CustomColor",
                                                                                  domainUserVessel.CustomColor);
             if (customColor.Failure)
