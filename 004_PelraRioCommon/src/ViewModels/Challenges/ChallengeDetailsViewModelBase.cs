@@ -11,6 +11,6 @@ protected ChallengeDetailsViewModelBase(IAppConfig appConfig){_appConfig=appConf
 /// </summary>
 protected async Task Share()
 {if(Challenge!=null)
-{try{string deepLink=string.Format("http://{0}/challenge/{1}",(object)_appConfig.ShareAppDomain,(object)Challenge.Id);string title=string.Concat(this.GetUserDisplayName()," has challenged you on ANGLR!");string description=this.GetUserDisplayName()+" has invited you to take on the "+Challenge.Name+". Do you accept? "+deepLink;var shareParams=new ShareParams(title,description,deepLink,async friends=>{LoggingService.LogEvent("SharedChallengeToFriends");return await ApiService.ShareChallengeToFriends(Challenge.Id,friends);});await ShowViewModelAsync<ShareViewModel,ShareParams>(shareParams);LoggingService.LogChallengeShared(Challenge);}
+{try{string deepLink=string.Format("http://{0}/challenge/{1}",_appConfig.ShareAppDomain,Challenge.Id);string title=string.Concat(this.GetUserDisplayName()," has challenged you on ANGLR!");string description=this.GetUserDisplayName()+" has invited you to take on the "+Challenge.Name+". Do you accept? "+deepLink;var shareParams=new ShareParams(title,description,deepLink,async friends=>{LoggingService.LogEvent("SharedChallengeToFriends");return await ApiService.ShareChallengeToFriends(Challenge.Id,friends);});await ShowViewModelAsync<ShareViewModel,ShareParams>(shareParams);LoggingService.LogChallengeShared(Challenge);}
 catch(Exception ex)
 {LoggingService.LogException(ex,$"Failed to share challenge with id {Challenge?.Id}");}}}}}

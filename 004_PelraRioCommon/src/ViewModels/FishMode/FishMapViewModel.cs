@@ -394,7 +394,7 @@ namespace PelraRio.Common.ViewModels.FishMode
             base.ViewCreated();
 
 
-            _messageListenerLocation = CreateListenerAndSubscribe<LocationMessage>(HandleMesssage_CurrentPositionChange);
+            _messageListenerLocation = CreateListenerAndSubscribe<LocationMessage>(HandleMessage_CurrentPositionChange);
             _messageListenerTripStarted =
                 CreateListenerAndSubscribe<TripStartedMessage>(HandleMessage_TripStarted);
             _messageListenerDeviceStatusMessage =
@@ -698,7 +698,7 @@ namespace PelraRio.Common.ViewModels.FishMode
             PositionObserved = LocationService.LastObservedLocation;
         }
 
-        private void HandleMesssage_CurrentPositionChange(LocationMessage message)
+        private void HandleMessage_CurrentPositionChange(LocationMessage message)
         {
             PositionEstimated = message.LocationEstimated;
             PositionObserved = message.LocationObserved;
@@ -1551,7 +1551,7 @@ namespace PelraRio.Common.ViewModels.FishMode
             {
 
                 var waypointResult =
-                    TripService.MarkWaypoint((decimal)latitude, (decimal)longitude, result.WaypointType, result.Notes, source: JalvoTro.Shared.WaypointSource.Mobile, currentGear: await _currentGearService.GetCurrentGear());
+                    TripService.MarkWaypoint(latitude, longitude, result.WaypointType, result.Notes, source: JalvoTro.Shared.WaypointSource.Mobile, currentGear: await _currentGearService.GetCurrentGear());
 
                 if (waypointResult.Failure)
                 {

@@ -100,9 +100,9 @@ namespace PelraRio.Common.ViewModels.FishMode
 		/// </summary>
 		public List<ToolkitItem> ToolkitItems => new List<ToolkitItem>()
 		{
-			new ToolkitItem { Name = WaterText, FontAwsomeIconCode = '\uf043', Command = new MvxAsyncCommand(OnWaterSelected) },
-			new ToolkitItem { Name = WeatherText, FontAwsomeIconCode = '\uf0c2', Command = new MvxAsyncCommand(OnWeatherSelected) },
-			new ToolkitItem(_devicesService.DeviceIsConnected ? OldPalette.BluetoothDeviceConnected : Color.Black) { Name = Devices, FontType = ToolkitItem.FontTypes.Brands, FontAwsomeIconCode = '\uf293', Command = new MvxAsyncCommand(OnConnectedDevicesSelected) },
+			new ToolkitItem { Name = WaterText, FontAwesomeIconCode = '\uf043', Command = new MvxAsyncCommand(OnWaterSelected) },
+			new ToolkitItem { Name = WeatherText, FontAwesomeIconCode = '\uf0c2', Command = new MvxAsyncCommand(OnWeatherSelected) },
+			new ToolkitItem(_devicesService.DeviceIsConnected ? OldPalette.BluetoothDeviceConnected : Color.Black) { Name = Devices, FontType = ToolkitItem.FontTypes.Brands, FontAwesomeIconCode = '\uf293', Command = new MvxAsyncCommand(OnConnectedDevicesSelected) },
 		};
 
 		private void TimerElapsed(object sender, EventArgs e)

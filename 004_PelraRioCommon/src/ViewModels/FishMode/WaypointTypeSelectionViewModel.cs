@@ -79,8 +79,7 @@ namespace PelraRio.Common.ViewModels.FishMode
                     filteredWaypointTypes.Add(waypointType);
                 }
 
-                var results = filteredWaypointTypes.OrderBy(l => l.GetDescription()).ToList();
-                return results;
+                return filteredWaypointTypes.OrderBy(l => l.GetDescription()).ToList();
             }
         }
 

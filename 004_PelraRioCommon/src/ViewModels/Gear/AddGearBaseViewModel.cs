@@ -340,7 +340,7 @@ namespace PelraRio.Common.ViewModels.Gear
         
         /// <summary>
         /// Passes the image data to the media service to store it -- if the image wasn't edited in any way
-        /// then the ExisitingGear.ImageUrl is returned.
+        /// then the ExistingGear.ImageUrl is returned.
         /// 
         /// If the user edits the photo and it existed previously, that file is deleted and the new one is returned
         /// If the user edits the photo and it's new, the file is just added 

@@ -428,8 +428,8 @@ namespace PelraRio.Common.ViewModels.Login
 						return;
 					}
 
-					// The Account is passed in but not used by TryExternialLogin.
-					TryExternialLogin(accountToUse, isGoogleLogin ? Google : Facebook, isGoogleLogin, _googleUser, _facebookUser);
+					// The Account is passed in but not used by TryExternalLogin.
+					TryExternalLogin(accountToUse, isGoogleLogin ? Google : Facebook, isGoogleLogin, _googleUser, _facebookUser);
 				}
 				else {
 					InvokeHideProgress();
@@ -472,7 +472,7 @@ namespace PelraRio.Common.ViewModels.Login
 				_googleUser = null;
 				_currentToken = user?.id;
 				_generatedPassword = Utilities.GenerateToken(8);
-				TryExternialLogin(null, Facebook, false, null, user);
+				TryExternalLogin(null, Facebook, false, null, user);
 			}
 			catch (Exception e) {
 				if (!(e is OperationCanceledException))
@@ -484,7 +484,7 @@ namespace PelraRio.Common.ViewModels.Login
 
 		#endregion
 
-		private async void TryExternialLogin(Account account, string providerType, bool isGoogleLogin, GoogleUserObject googleUserObject, FacebookUserObject facebookUserObject)
+		private async void TryExternalLogin(Account account, string providerType, bool isGoogleLogin, GoogleUserObject googleUserObject, FacebookUserObject facebookUserObject)
 		{
 			var props = new Dictionary<string, string> {
 				{"provider", providerType},

@@ -28,7 +28,7 @@ namespace PelraRio.Common.ViewModels.Palettes
         string DeviceToastBackground { get; }
         string ErrorToastBackground { get; }
         string ToastText { get; }
-        string TableSeperatorColor { get; }
+        string TableSeparatorColor { get; }
         string SeparatorColor { get; }
         string StatsHeaderBackGroundColor { get; }
         string StatsHeaderTextColor { get; }

@@ -10,7 +10,7 @@ namespace PelraRio.Common.ViewModels.Palettes
         public string StartTripBackground => "#17AA25";
         public string StopTripBackground => "#D72C21";
         public string StartStopTripForeground => "#ffffff";
-        public string TableSeperatorColor => "#d3d3d3";
+        public string TableSeparatorColor => "#d3d3d3";
         public string HeaderAltColor => "#F6B419";
         public string ClearTackleBackground => "#000000";
         /// <summary>

@@ -368,9 +368,9 @@ namespace PelraRio.Common.ViewModels.Profile
                 throw new Exception(catchCountResult.FailureMessage);
             cancelToken.ThrowIfCancellationRequested();
 
-            var recentCatchedByMonth = WaypointDataService.GetCatchCountForLastTwelveMonths();
-            if (recentCatchedByMonth.Failure)
-                throw new Exception(recentCatchedByMonth.FailureMessage);
+            var recentCatchesByMonth = WaypointDataService.GetCatchCountForLastTwelveMonths();
+            if (recentCatchesByMonth.Failure)
+                throw new Exception(recentCatchesByMonth.FailureMessage);
             cancelToken.ThrowIfCancellationRequested();
 
             var distanceResult = TripDataService.GetAllTripsDistance();
@@ -402,7 +402,7 @@ namespace PelraRio.Common.ViewModels.Profile
                                                                 recentTripsByMonth.Payload,
                                                                 ActionSheetInteraction),
                 RecentCatchesByMonth = new MonthlyHistoryViewModel("Catch History",
-                                                                   recentCatchedByMonth.Payload,
+                                                                   recentCatchesByMonth.Payload,
                                                                    ActionSheetInteraction),
                 Trips = tripCountResult.Payload,
                 Catches = catchCountResult.Payload,

@@ -47,11 +47,11 @@ namespace PelraRio.Common.ViewModels.Profile
 
         public IMvxAsyncCommand<NotificationItemViewModel> SharedCompleteTripViewCommand => new MvxAsyncCommand<NotificationItemViewModel>(async showtrip =>
         {
-            await ShowCompleteorSharedTrips(showtrip);
+            await ShowCompleteOrSharedTrips(showtrip);
         });
 
         // Method to Handle display trip video event   
-        private async Task ShowCompleteorSharedTrips(NotificationItemViewModel showtrip)
+        private async Task ShowCompleteOrSharedTrips(NotificationItemViewModel showtrip)
         {
             await OpenTripView(showtrip.TripReplayUrl);
         }

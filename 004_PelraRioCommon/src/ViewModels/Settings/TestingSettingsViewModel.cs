@@ -36,7 +36,7 @@ namespace PelraRio.Common.ViewModels.Settings
         private SettingsItemViewModel _tfOnboardingItem;
         private SettingsItemViewModel _alreviaOnboardingItem;
         private SettingsItemViewModel _lightningOnboardingItem;
-        private SettingsItemViewModel _vronboardingviewmodel;
+        private SettingsItemViewModel _vrOnboardingItem;
         private SettingsItemViewModel _bullseyeOnboardingViewModel;
         private SettingsItemViewModel _randomBadgeItem;
         private SettingsItemViewModel _clearBadgeItem;
@@ -91,7 +91,7 @@ namespace PelraRio.Common.ViewModels.Settings
              _fenreniaOnboardingItem = new SettingsItemViewModel(
                     "FenreNia", "(deep link)",
                     ProductOnboardingDemoCommand<FenreNiaThemedExperienceData>(ThemedExperienceNavigationSource.DeepLink));
-            _vronboardingviewmodel = new SettingsItemViewModel(
+            _vrOnboardingItem = new SettingsItemViewModel(
                     "VR", "(add)",
                 ProductOnboardingDemoCommand<VirtualRodThemedExperienceData>(ThemedExperienceNavigationSource.ItemAdded));
             
@@ -156,7 +156,7 @@ namespace PelraRio.Common.ViewModels.Settings
                     new SettingsItemViewModel("Log Exception", "chevron-right", TestLogCommand),
                     new SettingsItemViewModel("Crash", "chevron-right", CrashAppCommand),
                     _vibeOnboardingItem,
-                    _vronboardingviewmodel,
+                    _vrOnboardingItem,
                     _bullseyeOnboardingViewModel,
                     _fenreniaOnboardingItem,
                     _tfOnboardingItem,
@@ -175,7 +175,7 @@ namespace PelraRio.Common.ViewModels.Settings
                 ItemViewModels = new MvxObservableCollection<SettingsItemViewModel>(new List<SettingsItemViewModel>()
                 {
                     _vibeOnboardingItem,
-                    _vronboardingviewmodel,
+                    _vrOnboardingItem,
                     _bullseyeOnboardingViewModel,
                     _fenreniaOnboardingItem,
                     _tfOnboardingItem,

@@ -212,7 +212,7 @@ namespace PelraRio.Common.ViewModels.Trips
             }
 
             // Only latitude is bounded here; longitude is not checked.
-            if (Math.Abs(latitude) > (decimal) MapService.MaxLatitude)
+            if (Math.Abs(latitude) > MapService.MaxLatitude)
                 return null;
 
             // Handle Cancel
@@ -227,7 +227,7 @@ namespace PelraRio.Common.ViewModels.Trips
                 Latitude = latitude,
                 Longitude = longitude,
                 Timestamp = GetAssumedTimestampForNewWaypoint((double)latitude, (double)longitude),
-                WaypointSource = 2,
+                WaypointSource = (int)WaypointSource.InApp,
                 OwnerId = LoginManager.UserId,
                 WaypointType = result.WaypointType,
                 LastUpdated = DateTimeOffset.Now,

@@ -19,7 +19,7 @@ namespace PelraRio.Common.ViewModels.Trips
         private MapInit _mapInit;
 
         private string _tripName;
-        private string _locatioName;
+        private string _locationName;
 
         protected static BaseMap _defaultMapStyle;
 
@@ -59,8 +59,8 @@ namespace PelraRio.Common.ViewModels.Trips
 
         public string LocationName
         {
-            get => _locatioName;
-            set => SetProperty(ref _locatioName, value);
+            get => _locationName;
+            set => SetProperty(ref _locationName, value);
         }
 
         private AsyncLock _loadMapLock = new AsyncLock();

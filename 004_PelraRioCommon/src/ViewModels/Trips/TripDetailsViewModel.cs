@@ -1039,12 +1039,12 @@ namespace PelraRio.Common.ViewModels.Trips
 
         private Waypoint GetStartTripWaypoint()
         {
-            var stuff = Waypoints.FirstOrDefault(w => w.WaypointType == WaypointType.StartTrip)?.Id;
+            var startTripWaypointId = Waypoints.FirstOrDefault(w => w.WaypointType == WaypointType.StartTrip)?.Id;
 
-            if (stuff is null)
+            if (startTripWaypointId is null)
                 return null;
 
-            var result = WaypointDataService.GetWaypoint(stuff.Value);
+            var result = WaypointDataService.GetWaypoint(startTripWaypointId.Value);
 
             if (result.Failure)
                 return null;

@@ -360,8 +360,7 @@ namespace PelraRio.Common.ViewModels.FishMode.CatchFish
                 SelectedSpecies = new List<SubSpecies>()
             };
             // The species screen takes its start-up bundle as JSON inside a shim.
-            var bundlString = bundle.Serialize();
-            await ShowViewModelAsync<SelectSpeciesViewModel, InitBundleShim>(new InitBundleShim { Json = bundlString });
+            await ShowViewModelAsync<SelectSpeciesViewModel, InitBundleShim>(new InitBundleShim { Json = bundle.Serialize() });
         });
 
         private IMvxCommand RecordWeight => new MvxCommand(() =>

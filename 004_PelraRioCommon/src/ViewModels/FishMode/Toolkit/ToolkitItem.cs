@@ -6,7 +6,7 @@ namespace PelraRio.Common.ViewModels.FishMode.Toolkit
     public class ToolkitItem
     {
         public string? Name { get; set; }
-        public char FontAwsomeIconCode { get; set; }
+        public char FontAwesomeIconCode { get; set; }
         /// <summary>
         /// The same chevron glyph is used on every item. It is a public field, not a property.
         /// </summary>

@@ -60,14 +60,14 @@ namespace PelraRio.Common.ViewModels.FishMode.Toolkit
             {
                 // This token is canceled when the view is destroyed. The resulting
                 // OperationCanceledException is caught below and leaves the screen unchanged.
-                var forcastResult = await _apiService.GetForecast(location.Coordinates, ViewDestroyedCancellationTokenSource.Token);
+                var forecastResult = await _apiService.GetForecast(location.Coordinates, ViewDestroyedCancellationTokenSource.Token);
 
-                if (forcastResult.Failure)
+                if (forecastResult.Failure)
                 {
                     await RunOnUIThread(() => InvokeShowMessage("Server Error", "Failed to download forecast.  Please try again later."));
                     return;
                 }
-                _forecast = forcastResult.Payload;
+                _forecast = forecastResult.Payload;
                 CurrentWeatherViewModel = new CurrentWeatherViewModel(_forecast);
                 // Only hours later than now are listed. A null Hourly list becomes an empty array.
                 Hourly = _forecast.Hourly.SafeToArray().Where(h => h.Time > DateTimeOffset.Now).Select(h => new DataPointViewModel(_forecast, h)).ToArray();

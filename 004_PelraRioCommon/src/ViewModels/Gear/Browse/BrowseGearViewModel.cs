@@ -136,11 +136,11 @@ namespace PelraRio.Common.ViewModels.Gear.Browse
             var actionSheetItems = new List<ActionSheetItem>
             {
                 new ActionSheetItem("All", false, () => SetFilter(null)),
-                new ActionSheetItem("Kayaks", false, () => SetFilter(new GearType { Id = 8 })),
-                new ActionSheetItem("Lures", false, () => SetFilter(new GearType { Id = 4 })),
-                new ActionSheetItem("Rods", false, () => SetFilter(new GearType { Id = 7 })),
-                new ActionSheetItem("Reels", false, () => SetFilter(new GearType { Id = 5 })),
-                new ActionSheetItem("Lines", false, () => SetFilter(new GearType { Id = 3 }))
+                new ActionSheetItem("Kayaks", false, () => SetFilter(new GearType { Id = (int)JalvoTro.Shared.Enums.GearType.Vessel })),
+                new ActionSheetItem("Lures", false, () => SetFilter(new GearType { Id = (int)JalvoTro.Shared.Enums.GearType.Lure })),
+                new ActionSheetItem("Rods", false, () => SetFilter(new GearType { Id = (int)JalvoTro.Shared.Enums.GearType.Rod })),
+                new ActionSheetItem("Reels", false, () => SetFilter(new GearType { Id = (int)JalvoTro.Shared.Enums.GearType.Reel })),
+                new ActionSheetItem("Lines", false, () => SetFilter(new GearType { Id = (int)JalvoTro.Shared.Enums.GearType.Line }))
             };
 
             var actionSheetAction = new ActionSheetAction("Filter by Type", string.Empty, null,

@@ -23,13 +23,13 @@ namespace PelraRio.Common.ViewModels.Gear.RodCombos
         private readonly MvxInteraction<TextInputAction> _requestUserDefinedLineBrandInteraction =
             new MvxInteraction<TextInputAction>();
 
-        private readonly MvxInteraction<TextInputAction> _requestUserDefinedLineInteracion =
+        private readonly MvxInteraction<TextInputAction> _requestUserDefinedLineInteraction =
             new MvxInteraction<TextInputAction>();
 
         private readonly MvxInteraction<TextInputAction> _requestLineTestInteraction =
             new MvxInteraction<TextInputAction>();
 
-        private readonly LineDataService _lineDataSerivce = Mvx.IoCProvider.Resolve<LineDataService>();
+        private readonly LineDataService _lineDataService = Mvx.IoCProvider.Resolve<LineDataService>();
 
         private readonly LineCategoryDataService _lineCategoryDataService =
             Mvx.IoCProvider.Resolve<LineCategoryDataService>();
@@ -78,7 +78,7 @@ namespace PelraRio.Common.ViewModels.Gear.RodCombos
             _requestUserDefinedLineBrandInteraction;
 
         public IMvxInteraction<TextInputAction> RequestUserDefinedLineInteraction =>
-            _requestUserDefinedLineInteracion;
+            _requestUserDefinedLineInteraction;
 
         public IMvxInteraction<TextInputAction> RequestLineTestInteraction =>
             _requestLineTestInteraction;
@@ -162,7 +162,7 @@ namespace PelraRio.Common.ViewModels.Gear.RodCombos
 
             if (SelectedLineCategory == null) return;
 
-            var lineBrands = _lineDataSerivce.GetLineBrandsForCategory(SelectedLineCategory);
+            var lineBrands = _lineDataService.GetLineBrandsForCategory(SelectedLineCategory);
             if (lineBrands.Success)
             {
                 var sortedLineBrands = lineBrands.Payload;
@@ -187,7 +187,7 @@ namespace PelraRio.Common.ViewModels.Gear.RodCombos
 
             SelectedLine = null;
 
-            var lines = _lineDataSerivce.GetAllForCategoryAndBrand(SelectedLineCategory, SelectedLineBrand);
+            var lines = _lineDataService.GetAllForCategoryAndBrand(SelectedLineCategory, SelectedLineBrand);
             if (lines.Success) 
             {    
                 var sortedLines = lines.Payload;
@@ -424,7 +424,7 @@ namespace PelraRio.Common.ViewModels.Gear.RodCombos
                     {
                         if (!string.IsNullOrWhiteSpace(text))
                         {
-                            var lines = _lineDataSerivce.GetAllForCategoryAndBrand(SelectedLineCategory, SelectedLineBrand);
+                            var lines = _lineDataService.GetAllForCategoryAndBrand(SelectedLineCategory, SelectedLineBrand);
                             if (lines.Success)
                             {
                                 SelectedLine = lines.Payload.FirstOrDefault(l => string.IsNullOrWhiteSpace(l.Name));
@@ -434,7 +434,7 @@ namespace PelraRio.Common.ViewModels.Gear.RodCombos
                     }
                 };
 
-                _requestUserDefinedLineInteracion.Raise(inputAction);
+                _requestUserDefinedLineInteraction.Raise(inputAction);
             });
 
         public IMvxCommand LineTestSelectedCommand =>

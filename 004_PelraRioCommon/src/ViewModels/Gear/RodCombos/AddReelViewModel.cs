@@ -37,7 +37,7 @@ namespace PelraRio.Common.ViewModels.Gear.RodCombos
         private Brand _selectedBrand;
         private MvxObservableCollection<Brand> _brands = new MvxObservableCollection<Brand>();
 
-        private GearCategory _selectedReelCatgegory;
+        private GearCategory _selectedReelCategory;
         private string _selectedReelCategoryName;
         private MvxObservableCollection<GearCategory> _reelCategories = new MvxObservableCollection<GearCategory>();
 
@@ -305,11 +305,11 @@ namespace PelraRio.Common.ViewModels.Gear.RodCombos
 
         public GearCategory SelectedReelCategory
         {
-            get => _selectedReelCatgegory;
+            get => _selectedReelCategory;
             set
             {
-                SetProperty(ref _selectedReelCatgegory, value);
-                SelectedReelCategoryName = _selectedReelCatgegory?.Name;
+                SetProperty(ref _selectedReelCategory, value);
+                SelectedReelCategoryName = _selectedReelCategory?.Name;
                 LoadMBrands();
             }
         }

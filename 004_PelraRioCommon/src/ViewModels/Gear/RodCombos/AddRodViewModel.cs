@@ -49,7 +49,7 @@ namespace PelraRio.Common.ViewModels.Gear.RodCombos
             _requestLengthInchesInteraction;
 
         private readonly RodCategoryDataService _rodTypeDataService = Mvx.IoCProvider.Resolve<RodCategoryDataService>();
-        private readonly RodDataService _rodDataSerivce = Mvx.IoCProvider.Resolve<RodDataService>();
+        private readonly RodDataService _rodDataService = Mvx.IoCProvider.Resolve<RodDataService>();
         private readonly UserRodDataService _userRodDataService = Mvx.IoCProvider.Resolve<UserRodDataService>();
         private MvxObservableCollection<GearCategory> _rodCategories = new MvxObservableCollection<GearCategory>();
         private MvxObservableCollection<Brand> _Brands = new MvxObservableCollection<Brand>();
@@ -78,7 +78,7 @@ namespace PelraRio.Common.ViewModels.Gear.RodCombos
         protected override string AnglrImageForGear => SelectedRod?.ImageUrl;
 
         private string _selectedRodCategoryName;
-        private GearCategory _selectedRodCatgegory;
+        private GearCategory _selectedRodCategory;
 
         private string _userDefinedBrand;
         private string _selectedBrandName;
@@ -228,7 +228,7 @@ namespace PelraRio.Common.ViewModels.Gear.RodCombos
                 return;
             }
 
-            var response = _rodDataSerivce.GetRodBrandsForCategory(SelectedRodCategory);
+            var response = _rodDataService.GetRodBrandsForCategory(SelectedRodCategory);
             if (response.Success)
             {
                 var brandsForCategory = response.Payload;
@@ -263,7 +263,7 @@ namespace PelraRio.Common.ViewModels.Gear.RodCombos
                 return;
             }
 
-            var response = _rodDataSerivce.GetAllForTypeAndBrand(SelectedRodCategory, SelectedBrand);
+            var response = _rodDataService.GetAllForTypeAndBrand(SelectedRodCategory, SelectedBrand);
             if (response.Success)
             {
                 var giantRodList =response.Payload.Where(r => r.ConnectedDeviceType == null).ToArray(); //Filter out Connected Devices
@@ -310,11 +310,11 @@ namespace PelraRio.Common.ViewModels.Gear.RodCombos
 
         public GearCategory SelectedRodCategory
         {
-            get => _selectedRodCatgegory;
+            get => _selectedRodCategory;
             set
             {
-                SetProperty(ref _selectedRodCatgegory, value);
-                SelectedRodCategoryName = _selectedRodCatgegory?.Name;
+                SetProperty(ref _selectedRodCategory, value);
+                SelectedRodCategoryName = _selectedRodCategory?.Name;
                 // Every category change reloads brands, which clears SelectedBrand and, in turn,
                 // the rod list selection.
                 LoadBrands();

@@ -8,17 +8,17 @@ namespace PelraRio.Common.ViewModels.Profile.Stats
     public class PublicLogbookStatisticsViewModel : MvxViewModel
     {
         private double _distanceMiles;
-        private MvxObservableCollection<DataCell> _datarowdataCells = new MvxObservableCollection<DataCell>();
-        private MvxObservableCollection<DataCell> _seconddataCells = new MvxObservableCollection<DataCell>();
+        private MvxObservableCollection<DataCell> _firstRowDataCells = new MvxObservableCollection<DataCell>();
+        private MvxObservableCollection<DataCell> _secondRowDataCells = new MvxObservableCollection<DataCell>();
         public MvxObservableCollection<DataCell> FirstRowDataCells
         {
-            get => _datarowdataCells;
-            set => SetProperty(ref _datarowdataCells, value);
+            get => _firstRowDataCells;
+            set => SetProperty(ref _firstRowDataCells, value);
         }
         public MvxObservableCollection<DataCell> SecondRowDataCells
         {
-            get => _seconddataCells;
-            set => SetProperty(ref _seconddataCells, value);
+            get => _secondRowDataCells;
+            set => SetProperty(ref _secondRowDataCells, value);
         }
 
         public MonthlyHistoryViewModel RecentCatchesByMonth { get; set; }

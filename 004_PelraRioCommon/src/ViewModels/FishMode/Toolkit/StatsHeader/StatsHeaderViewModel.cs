@@ -160,8 +160,7 @@ namespace PelraRio.Common.ViewModels.FishMode.Toolkit.StatsHeader
             var time = tripTime ?? TimeSpan.Zero;
             // Only the hours component is shown, so whole days are dropped. For example, 26h 5m
             // shows as "2hr 5m 0s".
-            string retval = $"{time.Hours}hr {time.Minutes}m {time.Seconds}s";
-            return retval;
+            return $"{time.Hours}hr {time.Minutes}m {time.Seconds}s";
         }
 
         /// <summary>
@@ -238,8 +237,8 @@ namespace PelraRio.Common.ViewModels.FishMode.Toolkit.StatsHeader
             var excludedWaypointTypes = new List<WaypointType>();
             // Types in the exclusion list are left out and the catch count is subtracted, so the
             // result can be below zero.
-            var waypointComensationCount = waypoints.Count(c => !excludedWaypointTypes.Contains(c.WaypointType)) - catches.Length; ;
-            WaypointsValue = waypointComensationCount.ToString();
+            var waypointCompensationCount = waypoints.Count(c => !excludedWaypointTypes.Contains(c.WaypointType)) - catches.Length; ;
+            WaypointsValue = waypointCompensationCount.ToString();
 
             // Depth is refreshed only while the device is connected. Otherwise the last depth
             // stays and only the color turns grey.
