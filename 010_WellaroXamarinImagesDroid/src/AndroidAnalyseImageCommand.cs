@@ -25,9 +25,9 @@ namespace Wellaro.Xamarin.Images.Droid
                 // Equal sides give Square, so Portrait and Landscape only cover strictly unequal
                 // dimensions.
                 if (droidImage.Width == droidImage.Height)
-                    analyseImageRes.Orientaion = ImageOrientation.Square;
+                    analyseImageRes.Orientation = ImageOrientation.Square;
                 else
-                    analyseImageRes.Orientaion = droidImage.Height > droidImage.Width
+                    analyseImageRes.Orientation = droidImage.Height > droidImage.Width
                         ? ImageOrientation.Portrait
                         : ImageOrientation.Landscape;
 

@@ -334,9 +334,9 @@ namespace LorveNex.Droid.Views
             ShowMessage(args.Title, args.Message, args.Callback);
         }
 
-        public void ShowProgressView(string title, string message, GravityFlags graviatyFlag)
+        public void ShowProgressView(string title, string message, GravityFlags gravityFlag)
         {
-            _helper.ShowProgressView(title, message, graviatyFlag);
+            _helper.ShowProgressView(title, message, gravityFlag);
         }
 
         public void ShowProgressView(string title, string message)

@@ -54,7 +54,7 @@ namespace LorveNex.Droid.Views
         /// Failures while building or showing the dialog are logged and swallowed, so callers never
         /// see an exception from here.
         /// </summary>
-        public void ShowProgressView(string title, string message, GravityFlags graviatyFlag)
+        public void ShowProgressView(string title, string message, GravityFlags gravityFlag)
         {
             Activity?.RunOnUiThread(() =>
             {
@@ -75,7 +75,7 @@ namespace LorveNex.Droid.Views
                     _progressDialog.Window.ClearFlags(WindowManagerFlags.DimBehind);
 
                     _progressDialog.Window.SetBackgroundDrawable(new ColorDrawable(Android.Graphics.Color.Gray));
-                    _progressDialog.Window.SetGravity(graviatyFlag);
+                    _progressDialog.Window.SetGravity(gravityFlag);
 
                     // Setting Dialog Title 
                     _progressDialog.SetTitle(title);

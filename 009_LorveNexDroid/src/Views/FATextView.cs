@@ -16,9 +16,9 @@ namespace LorveNex.Droid.Views
         {
             // The font is loaded from assets on every construction. A missing asset file throws
             // from every constructor.
-            Typeface oof = Typeface.CreateFromAsset(Application.Context.Assets, "MegaAwesomeFont5.otf");
+            Typeface typeface = Typeface.CreateFromAsset(Application.Context.Assets, "MegaAwesomeFont5.otf");
 
-            SetTypeface(oof, Android.Graphics.TypefaceStyle.Normal);
+            SetTypeface(typeface, Android.Graphics.TypefaceStyle.Normal);
         }
 
         public FATextView(Context context)

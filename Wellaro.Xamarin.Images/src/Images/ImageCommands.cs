@@ -97,6 +97,6 @@ namespace Wellaro.Xamarin.Images
 
         public double SizeInKB { get; set; }
 
-        public ImageOrientation Orientaion { get; set; }
+        public ImageOrientation Orientation { get; set; }
     }
 }

@@ -29,7 +29,7 @@ namespace LorveNex.Droid.UI.AnglrVision
         private TextView _titleTextView;
         private TextView _optionsTextView;
         private TextView _tripNameTextView;
-        private TextView _tripLocationGlypthTextView;
+        private TextView _tripLocationGlyphTextView;
         private TextView _tripLocationTextView;
         private AnglrMapView _mapView;
         private MvxRecyclerView _recyclerView;
@@ -50,7 +50,7 @@ namespace LorveNex.Droid.UI.AnglrVision
             _titleTextView = view.FindViewById<TextView>(Resource.Id.edit_zaldevan_vision_trip_title_textview);
             _optionsTextView = view.FindViewById<TextView>(Resource.Id.edit_zaldevan_vision_trip_options_textview);
             _tripNameTextView = view.FindViewById<TextView>(Resource.Id.edit_zaldevan_vision_trip_trip_name_textview);
-            _tripLocationGlypthTextView = view.FindViewById<TextView>(Resource.Id.edit_zaldevan_vision_trip_location_glyph_textview);
+            _tripLocationGlyphTextView = view.FindViewById<TextView>(Resource.Id.edit_zaldevan_vision_trip_location_glyph_textview);
             _tripLocationTextView = view.FindViewById<TextView>(Resource.Id.edit_zaldevan_vision_trip_location_name_textview);
             _mapView = view.FindViewById<AnglrMapView>(Resource.Id.edit_zaldevan_vision_trip_mapview);
             _recyclerView = view.FindViewById<MvxRecyclerView>(Resource.Id.edit_zaldevan_vision_trip_photo_recyclerview);
@@ -62,7 +62,7 @@ namespace LorveNex.Droid.UI.AnglrVision
             _recyclerView.SetLayoutManager(new ZaldevanLinearLayoutManager(Context, LinearLayoutManager.Horizontal, false));
             // These TextViews show FontAwesome glyphs rather than words, so they need the icon
             // typeface.
-            _tripLocationGlypthTextView.Typeface = FontAwesome;
+            _tripLocationGlyphTextView.Typeface = FontAwesome;
             _optionsTextView.Typeface = FontAwesome;
             _backButton.Click += async (sender, e) => await GoBack();
 

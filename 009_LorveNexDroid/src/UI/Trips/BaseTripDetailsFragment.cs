@@ -29,7 +29,7 @@ namespace LorveNex.Droid.UI.Trips
 		#region Parameters
 
 		MvxInteractionHelper _mapLoadedInteraction;
-		MvxInteractionHelper<TextInputAction> _requestNewTripNameInteracion;
+		MvxInteractionHelper<TextInputAction> _requestNewTripNameInteraction;
 
 		// The MapLoadedInteraction must be called after the View has been created
 		// so that the map pin can get its parent
@@ -43,8 +43,8 @@ namespace LorveNex.Droid.UI.Trips
 
 		public IMvxInteraction<TextInputAction> RequestNewTripNameInteraction
 		{
-			get => _requestNewTripNameInteracion?.Interaction;
-			set => _requestNewTripNameInteracion = new MvxInteractionHelper<TextInputAction>(value, OnTripNameChangeRequested);
+			get => _requestNewTripNameInteraction?.Interaction;
+			set => _requestNewTripNameInteraction = new MvxInteractionHelper<TextInputAction>(value, OnTripNameChangeRequested);
 		}
 
 		#endregion

@@ -9,7 +9,7 @@ namespace LorveNex.Droid.Views.Subviews
 {
     /// <summary>
     /// A recycler view with a letter index down its right edge. The letters are the keys of the
-    /// adapter's GetMapIndex; touching one scrolls to its position. AlphIndexedItemDecoration
+    /// adapter's GetMapIndex; touching one scrolls to its position. AlphaIndexedItemDecoration
     /// draws the index from the sizes and state kept here.
     /// </summary>
     public class AlphaIndexedRecyclerView : MvxRecyclerView

@@ -59,7 +59,7 @@ namespace LorveNex.Droid.Views.Subviews
             // Unhook the previous item first, so a reused button stops reacting to an item it no
             // longer shows.
             if (_viewModel != null)
-                _viewModel.PropertyChanged -= ViewModelProperyChanged;
+                _viewModel.PropertyChanged -= ViewModelPropertyChanged;
 
             _viewModel = item;
             // With a null item, the text and colour stay as they were, but the corner radii below
@@ -68,7 +68,7 @@ namespace LorveNex.Droid.Views.Subviews
             {
                 Text = _viewModel.Name;
                 SetColor();
-                _viewModel.PropertyChanged += ViewModelProperyChanged;
+                _viewModel.PropertyChanged += ViewModelPropertyChanged;
             }
 
             // Radii come in (x, y) pairs, clockwise from top-left: top-left, top-right,
@@ -113,8 +113,8 @@ namespace LorveNex.Droid.Views.Subviews
 
             if (_viewModel != null)
             {
-                _viewModel.PropertyChanged -= ViewModelProperyChanged;
-                _viewModel.PropertyChanged += ViewModelProperyChanged;
+                _viewModel.PropertyChanged -= ViewModelPropertyChanged;
+                _viewModel.PropertyChanged += ViewModelPropertyChanged;
                 Text = _viewModel.Name;
                 SetColor();
             }
@@ -128,14 +128,14 @@ namespace LorveNex.Droid.Views.Subviews
             // off screen.
             if (_viewModel != null)
             {
-                _viewModel.PropertyChanged -= ViewModelProperyChanged;
+                _viewModel.PropertyChanged -= ViewModelPropertyChanged;
             }
         }
 
         /// <summary>
         /// Only Name and IsSelected are watched. Other property changes are ignored.
         /// </summary>
-        private void ViewModelProperyChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e)
+        private void ViewModelPropertyChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e)
         {
             if (e.PropertyName == nameof(SegmentedControlItemViewModel.Name))
             {

@@ -155,18 +155,18 @@ namespace LorveNex.Droid.UI.Adapter.Gear
         /// </summary>
         public override int[] CalculateDistanceToFinalSnap(RecyclerView.LayoutManager layoutManager, View targetView)
         {
-            var framgmentCount = new int[2];
+            var snapDistances = new int[2];
             if (layoutManager.CanScrollHorizontally())
             {
-                framgmentCount[0] = _layoutDirectionHelper.GetScrollToAlignView(targetView);
+                snapDistances[0] = _layoutDirectionHelper.GetScrollToAlignView(targetView);
             }
             if (layoutManager.CanScrollVertically())
             {
-                framgmentCount[1] = _layoutDirectionHelper.GetScrollToAlignView(targetView);
+                snapDistances[1] = _layoutDirectionHelper.GetScrollToAlignView(targetView);
             }
             if (_snapBlockCallback != null)
             {
-                if (framgmentCount[0] == 0 && framgmentCount[1] == 0)
+                if (snapDistances[0] == 0 && snapDistances[1] == 0)
                 {
                     _snapBlockCallback.OnBlockSnapped(layoutManager.GetPosition(targetView));
                 }
@@ -175,7 +175,7 @@ namespace LorveNex.Droid.UI.Adapter.Gear
                     _snapBlockCallback.OnBlockSnap(layoutManager.GetPosition(targetView));
                 }
             }
-            return framgmentCount;
+            return snapDistances;
         }
 
         public override int FindTargetSnapPosition(RecyclerView.LayoutManager layoutManager, int velocityX, int velocityY)
@@ -200,8 +200,7 @@ namespace LorveNex.Droid.UI.Adapter.Gear
         public override View FindSnapView(RecyclerView.LayoutManager layoutManager)
         {
             int targetPos = CalculateTargetPosition((LinearLayoutManager)layoutManager);
-            var retVal = targetPos == NoPosition ? null : layoutManager.FindViewByPosition(targetPos);
-            return retVal;
+            return targetPos == NoPosition ? null : layoutManager.FindViewByPosition(targetPos);
         }
 
         #endregion

@@ -16,7 +16,7 @@ namespace LorveNex.Droid.Views.FormsFragments.Profile
         {
             // Set before base.OnCreate so the page, created when OnCreate runs, already sees the
             // height. The value is in pixels, and is -1 when the platform resource is absent.
-            ViewModel.StatusBarHeight = (double)GetHeight();
+            ViewModel.StatusBarHeight = GetHeight();
             base.OnCreate(savedInstanceState);
         }
         public int GetHeight()

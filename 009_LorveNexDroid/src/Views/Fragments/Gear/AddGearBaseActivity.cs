@@ -41,9 +41,9 @@ namespace LorveNex.Droid.Views.Fragments.Gear
         protected abstract NotesFormControl FormNotesFormControl { get; }
         protected abstract AddPhotoControl FormPhotoControl { get; }
 
-        private void OnGearLoadError(AcknowledgeAction acktion)
+        private void OnGearLoadError(AcknowledgeAction action)
         {
-            ShowMessage(acktion.Title, acktion.Message, acktion.Callback);
+            ShowMessage(action.Title, action.Message, action.Callback);
         }
 
         protected override bool SetupModelBindings()

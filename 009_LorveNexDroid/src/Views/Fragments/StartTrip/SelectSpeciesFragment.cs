@@ -159,8 +159,8 @@ namespace LorveNex.Droid.Views.Fragments.StartTrip
         private void SearchKeyListener(object sender, EventArgs e)
         {
             searchView.SetQuery("", false);
-            var inputMethodm = (InputMethodManager)Activity.GetSystemService(Android.Content.Context.InputMethodService);
-            inputMethodm.ShowSoftInput(searchView, ShowFlags.Implicit);
+            var inputMethodManager = (InputMethodManager)Activity.GetSystemService(Android.Content.Context.InputMethodService);
+            inputMethodManager.ShowSoftInput(searchView, ShowFlags.Implicit);
         }
 
         private void ChangeIconImageViewColor(string id)

@@ -145,7 +145,7 @@ namespace LorveNex.Droid.Views.Subviews.Badges
 		{
 			// The radius is taken from the width alone and assumes a square view. For example, a
 			// width of 200 gives 100 - 14 = 86.
-			int radius = (int)(canvas.Width / 2 - _borderSize);
+			int radius = canvas.Width / 2 - _borderSize;
 
 			var borderPaint = new Paint
 			{

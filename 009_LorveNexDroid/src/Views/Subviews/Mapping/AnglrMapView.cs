@@ -73,7 +73,7 @@ namespace LorveNex.Droid.Views.Subviews.Mapping
         }
         #endregion
 
-        #region contructors
+        #region constructors
         public AnglrMapView(Context context) : base(context) { }
 
         public AnglrMapView(Context context, IAttributeSet attrs) : base(context, attrs)

@@ -50,7 +50,7 @@ namespace LorveNex.Droid.Views.Subviews.Mapping
 
         private void Initialize()
         {
-            SetuptimeExtentTextView();
+            SetupTimeExtentTextView();
             SetupViewPager();
 
             ResetPagerAdapter();
@@ -85,7 +85,7 @@ namespace LorveNex.Droid.Views.Subviews.Mapping
             }
         }
 
-        private void SetuptimeExtentTextView()
+        private void SetupTimeExtentTextView()
         {
             var layoutParams = new RelativeLayout.LayoutParams(LayoutParams.WrapContent, LayoutParams.WrapContent);
             layoutParams.SetMargins((int)Context.PixelsFromDP(15), (int)Context.PixelsFromDP(5), 0, 0);

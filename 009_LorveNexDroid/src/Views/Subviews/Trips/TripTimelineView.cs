@@ -177,10 +177,10 @@ namespace LorveNex.Droid.Views.Subviews.Trips
                 {
                     if (item.XPosition <= touchX + touchThreshold && item.XPosition >= touchX - touchThreshold)
                     {
-                        var paramter = new WaypointDetailsCommandParameter(item.WaypointId, item.WaypointType, new MvxGeoLocation { Coordinates = item.WaypointCoordinates });
-                        if (WaypointTappedCommand?.CanExecute(paramter) ?? false)
+                        var parameter = new WaypointDetailsCommandParameter(item.WaypointId, item.WaypointType, new MvxGeoLocation { Coordinates = item.WaypointCoordinates });
+                        if (WaypointTappedCommand?.CanExecute(parameter) ?? false)
                         {
-                            WaypointTappedCommand.Execute(paramter);
+                            WaypointTappedCommand.Execute(parameter);
                             return true;
                         }
                     }

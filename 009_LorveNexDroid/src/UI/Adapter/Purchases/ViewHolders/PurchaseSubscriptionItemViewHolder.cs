@@ -112,11 +112,11 @@ namespace LorveNex.Droid.UI.Adapter.Purchases.ViewHolders
 
                     // Searches for a second '*' after the first, e.g. in "$5.00/month*\n*Billed
                     // Annually" the footnote from the second '*' gets the 10sp size.
-                    var asterikIndex = input.IndexOf('*', input.IndexOf('*') + 1);
+                    var asteriskIndex = input.IndexOf('*', input.IndexOf('*') + 1);
 
-                    if (asterikIndex > -1)
+                    if (asteriskIndex > -1)
                     {
-                        spannable.SetSpan(new AbsoluteSizeSpan(10, true), asterikIndex, input.Length, SpanTypes.ExclusiveExclusive);
+                        spannable.SetSpan(new AbsoluteSizeSpan(10, true), asteriskIndex, input.Length, SpanTypes.ExclusiveExclusive);
                     }
 
                     return spannable;

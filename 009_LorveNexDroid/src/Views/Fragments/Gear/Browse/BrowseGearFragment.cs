@@ -93,7 +93,7 @@ namespace LorveNex.Droid.Views.Fragments.Gear.Browse
             _recyclerView.Adapter = _dataAdapter;
 
             // The decoration is added to the alpha-indexed list.
-            var itemDecoration = new AlphIndexedItemDecoration(this.Context);
+            var itemDecoration = new AlphaIndexedItemDecoration(this.Context);
             _recyclerView.AddItemDecoration(itemDecoration);
 
             return view;

@@ -42,7 +42,7 @@ namespace LorveNex.Droid.Views.Fragments.Gear.Details
         ViewPager _viewPager;
 
         protected MvxRecyclerView AttributesRecyclerView { get; private set; }
-        protected MvxRecyclerView StatsRecyclyerView { get; private set; }
+        protected MvxRecyclerView StatsRecyclerView { get; private set; }
 
         protected GearDetailsRecyclerAdapter<TGear, TDataService, TEditGearViewModel> GearDetailsRecyclerAdapter { get; private set; }
         protected AnglrRecyclerAdapter StatsRecyclerAdapter { get; private set; }
@@ -80,7 +80,7 @@ namespace LorveNex.Droid.Views.Fragments.Gear.Details
             // Set before the adapter is attached, so rows inflate with the chosen template, which
             // a subclass may override.
             AttributesRecyclerView.ItemTemplateId = RecyclerItemTemplateId;
-            StatsRecyclyerView = view.FindViewById<MvxRecyclerView>(Resource.Id.GearDetailsStatsRecyclerView);
+            StatsRecyclerView = view.FindViewById<MvxRecyclerView>(Resource.Id.GearDetailsStatsRecyclerView);
 
             _closeTextView.Typeface = FontAwesome;
             _shareTextView.Typeface = FontAwesome;
@@ -92,7 +92,7 @@ namespace LorveNex.Droid.Views.Fragments.Gear.Details
 
             // bind recyclers
             AttributesRecyclerView.Adapter = GearDetailsRecyclerAdapter;
-            StatsRecyclyerView.Adapter = StatsRecyclerAdapter;
+            StatsRecyclerView.Adapter = StatsRecyclerAdapter;
 
             // bind view pager
             _viewPager.OffscreenPageLimit = 2;

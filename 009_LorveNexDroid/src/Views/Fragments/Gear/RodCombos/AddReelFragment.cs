@@ -41,7 +41,7 @@ namespace LorveNex.Droid.Views.Fragments.Gear.RodCombos
         protected override NotesFormControl FormNotesFormControl => _notesFormControl;
         protected override AddPhotoControl FormPhotoControl => _photoFormControl;
 
-        private MvxInteractionHelper<TextInputAction> _requestReelModelNameInteraction;
+        private MvxInteractionHelper<TextInputAction> _requestReelModelNumberInteraction;
         private MvxInteractionHelper<TextInputAction> _requestUserDefinedReelManufacturerInteraction;
         private MvxInteractionHelper<TextInputAction> _requestReelGearRatioInteraction;
         private MvxInteractionHelper<TextInputAction> _requestUserDefinedModelInteraction;
@@ -135,14 +135,13 @@ namespace LorveNex.Droid.Views.Fragments.Gear.RodCombos
         }
 
         /// <summary>
-        /// The backing field is named after model name but serves the model-number request; the
-        /// getter and setter must keep pointing at the same field.
+        /// The getter and setter must keep pointing at the same field.
         /// </summary>
         public IMvxInteraction<TextInputAction> RequestReelModelNumberInteraction
         {
-            get => _requestReelModelNameInteraction?.Interaction;
+            get => _requestReelModelNumberInteraction?.Interaction;
             set =>
-                _requestReelModelNameInteraction = new MvxInteractionHelper<TextInputAction>(value, OnTextRequested);
+                _requestReelModelNumberInteraction = new MvxInteractionHelper<TextInputAction>(value, OnTextRequested);
         }
 
         /// <summary>

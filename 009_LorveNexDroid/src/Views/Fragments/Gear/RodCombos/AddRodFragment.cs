@@ -189,12 +189,12 @@ namespace LorveNex.Droid.Views.Fragments.Gear.RodCombos
             set => _requestUserDefinedRodInteraction = new MvxInteractionHelper<TextInputAction>(value, OnTextRequested);
         }
 
-        private MvxInteractionHelper<TextInputAction> _requestLengthFeetInteracion;
+        private MvxInteractionHelper<TextInputAction> _requestLengthFeetInteraction;
 
         public IMvxInteraction<TextInputAction> RequestLengthFeetInteraction
         {
-            get => _requestLengthFeetInteracion?.Interaction;
-            set => _requestLengthFeetInteracion = new MvxInteractionHelper<TextInputAction>(value, OnTextRequested);
+            get => _requestLengthFeetInteraction?.Interaction;
+            set => _requestLengthFeetInteraction = new MvxInteractionHelper<TextInputAction>(value, OnTextRequested);
         }
 
         private MvxInteractionHelper<TextInputAction> _requestLengthInchesInteraction;

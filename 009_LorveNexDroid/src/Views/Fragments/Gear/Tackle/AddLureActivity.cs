@@ -32,7 +32,7 @@ namespace LorveNex.Droid.Views.Fragments.Gear.Tackle
 
         private MvxInteractionHelper<TextInputAction> _requestSizeTextInteraction;
         private MvxInteractionHelper<TextInputAction> _requestUserDefinedManufacturer;
-        private MvxInteractionHelper<TextInputAction> _requesetUserDefinedLureInteraction;
+        private MvxInteractionHelper<TextInputAction> _requestUserDefinedLureInteraction;
         private MvxInteractionHelper<TextInputAction> _requestUserDefinedManufacturerColor;
 
 
@@ -306,8 +306,8 @@ namespace LorveNex.Droid.Views.Fragments.Gear.Tackle
 
         public IMvxInteraction<TextInputAction> RequestUserDefinedLureInteraction
         {
-            get => _requesetUserDefinedLureInteraction?.Interaction;
-            set => _requesetUserDefinedLureInteraction = new MvxInteractionHelper<TextInputAction>(value, OnTextRequested);
+            get => _requestUserDefinedLureInteraction?.Interaction;
+            set => _requestUserDefinedLureInteraction = new MvxInteractionHelper<TextInputAction>(value, OnTextRequested);
         }
 
         public IMvxInteraction<TextInputAction> RequestUserDefinedManufacturerColor

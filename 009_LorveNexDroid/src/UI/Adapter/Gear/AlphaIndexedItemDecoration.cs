@@ -12,7 +12,7 @@ namespace LorveNex.Droid.UI.Adapter.Gear
     /// Draws the side letter index over the list. The parent must be an AlphaIndexedRecyclerView,
     /// since every size, position and letter is read from it by cast.
     /// </summary>
-    public class AlphIndexedItemDecoration : RecyclerView.ItemDecoration
+    public class AlphaIndexedItemDecoration : RecyclerView.ItemDecoration
     {
         #region Fields
 
@@ -22,7 +22,7 @@ namespace LorveNex.Droid.UI.Adapter.Gear
 
         #region Constructor
 
-        public AlphIndexedItemDecoration(Context context) => _context = context;
+        public AlphaIndexedItemDecoration(Context context) => _context = context;
 
         #endregion
 
