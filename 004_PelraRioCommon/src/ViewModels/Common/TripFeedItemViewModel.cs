@@ -68,11 +68,10 @@ namespace PelraRio.Common.ViewModels.Common
             ReplayUrl = tripFeedItemModel.ReplayUrl;
             TotalPhotos = tripFeedItemModel.TotalPhotos;
 
-            // Only the Hours and Minutes components are used, so a trip of a day or more shows no
-            // day part; 1h 5m gives "1hr5m".
-            if (tripFeedItemModel.Duration.Hours > 0)
+            // Whole days are counted into the hours; 1h 5m gives "1hr5m", 26h 5m gives "26hr5m".
+            if ((int)tripFeedItemModel.Duration.TotalHours > 0)
             {
-                Duration += $"{tripFeedItemModel.Duration.Hours}hr";
+                Duration += $"{(int)tripFeedItemModel.Duration.TotalHours}hr";
             }
             if (tripFeedItemModel.Duration.Minutes > 0)
             {

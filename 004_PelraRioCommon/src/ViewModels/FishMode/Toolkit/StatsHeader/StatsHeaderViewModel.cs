@@ -158,9 +158,8 @@ namespace PelraRio.Common.ViewModels.FishMode.Toolkit.StatsHeader
         private string FormatTripTime(TimeSpan? tripTime)
         {
             var time = tripTime ?? TimeSpan.Zero;
-            // Only the hours component is shown, so whole days are dropped. For example, 26h 5m
-            // shows as "2hr 5m 0s".
-            return $"{time.Hours}hr {time.Minutes}m {time.Seconds}s";
+            // Whole days are counted into the hours. For example, 26h 5m shows as "26hr 5m 0s".
+            return $"{(int)time.TotalHours}hr {time.Minutes}m {time.Seconds}s";
         }
 
         /// <summary>
