@@ -53,9 +53,7 @@ namespace PelraRio.Common
                     }
                 }
 
-                if (nextTask != null)
-                    nextTask.TrySetResult(true);
-                else
+                if (nextTask == null)
                     _queues.Remove(key);
             }
         }

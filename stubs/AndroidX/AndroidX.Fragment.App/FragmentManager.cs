@@ -1,12 +1,11 @@
 // Stand-in for AndroidX.Fragment.App.FragmentManager and FragmentTransaction (AndroidX Fragment). Plain
-// bookkeeping as the code relies on it: a manager keeps the fragments added to it (with their container
-// id and tag) and counts the committed transactions that asked to go on the back stack, raising
-// BackStackChanged after each has run. A fragment is
-// attached and created when added, and gets a view when its host activity (or parent fragment) has a view
-// for its container id; a fragment replaced or removed is taken down, and keeps its host until then. As on
-// Android, where they run on the main thread, transactions run one at a time: one committed while another
-// runs (from a fragment's lifecycle code, or on another thread) runs after it. Nothing is drawn and no
-// animation runs.
+// bookkeeping as the code relies on it: a manager keeps the fragments added to it (with their container id
+// and tag) and counts the committed transactions that asked to go on the back stack, raising
+// BackStackChanged after each has run. A fragment is attached and created when added, and gets a view when
+// its host activity (or parent fragment) has a view for its container id; a fragment replaced or removed is
+// taken down, and keeps its host until then. As on Android, where they run on the main thread, transactions
+// run one at a time: one committed while another runs (from a fragment's lifecycle code, or on another
+// thread) runs after it. Nothing is drawn and no animation runs.
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -25,19 +25,7 @@ namespace LorveNex.Droid.Views.Subviews
 
         public StrokeTextView(Context context, IAttributeSet attrs) : base(context, attrs)
         {
-            if (attrs != null)
-            {
-                TypedArray a = context.ObtainStyledAttributes(attrs, Resource.Styleable.StrokedTextAttrs);
-                _strokeColor = a.GetColor(Resource.Styleable.StrokedTextAttrs_strokeColor, CurrentTextColor);
-                _strokeWidth = a.GetFloat(Resource.Styleable.StrokedTextAttrs_strokeWidthSP, DEFAULT_STROKE_WIDTH);
-                a.Recycle();
-            }
-            else
-            {
-                _strokeColor = CurrentTextColor;
-                _strokeWidth = DEFAULT_STROKE_WIDTH;
-            }
-            SetStrokeWidth(_strokeWidth);
+            ReadStrokeAttributes(context, attrs);
         }
 
         public StrokeTextView(Context context, IAttributeSet attrs, int defStyleAttr) : base(context, attrs, defStyleAttr)
@@ -49,6 +37,11 @@ namespace LorveNex.Droid.Views.Subviews
         /// no outline is drawn until SetStrokeWidth is called.
         /// </summary>
         public StrokeTextView(Context context, IAttributeSet attrs, int defStyleAttr, int defStyleRes) : base(context, attrs, defStyleAttr, defStyleRes)
+        {
+            ReadStrokeAttributes(context, attrs);
+        }
+
+        private void ReadStrokeAttributes(Context context, IAttributeSet attrs)
         {
             if (attrs != null)
             {

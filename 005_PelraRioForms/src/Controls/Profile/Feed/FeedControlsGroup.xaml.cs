@@ -59,9 +59,10 @@ namespace PelraRio.Forms.Controls.Profile.Feed
 			// height is pinned to the display height, and only when it differs.
 			Device.BeginInvokeOnMainThread(() =>
 				{
-					if (DeviceInfo.Platform == DevicePlatform.iOS && HeightRequest != DeviceDisplay.MainDisplayInfo.Height / DeviceDisplay.MainDisplayInfo.Density)
+					var displayHeight = DeviceDisplay.MainDisplayInfo.Height / DeviceDisplay.MainDisplayInfo.Density;
+					if (DeviceInfo.Platform == DevicePlatform.iOS && HeightRequest != displayHeight)
 					{
-						HeightRequest = DeviceDisplay.MainDisplayInfo.Height / DeviceDisplay.MainDisplayInfo.Density;
+						HeightRequest = displayHeight;
 					}
 				});
 
