@@ -281,6 +281,20 @@ namespace LorveNex.JobTests
             await Do($"gallery {TestPhotos.Write("trout", 64, 48, 1, new DateTime(2024, 5, 4, 7, 30, 0), new[] { 35.05, -85.31 })} Fish Trout",
                 $"gallery {TestPhotos.Write("bass", 64, 48, 6, new DateTime(2024, 6, 1, 8, 0, 0), new[] { 35.2, -85.31 })} Fish",
                 $"gallery {TestPhotos.Write("dog", 64, 48, 1, new DateTime(2024, 5, 4, 9, 0, 0), new[] { 35.06, -85.31 })} Dog");
+            // The photos' copies can't be stored (a file stands where the temp folder goes): the scan ends saying it found none.
+            var temp = FileManager.GetTempDataPath();
+            Directory.Delete(temp, true);
+            File.WriteAllText(temp, string.Empty);
+            try
+            {
+                await Do("tap LogbookViewModel.BackTrackCommand", "tap GetStartedCommand");
+                await WaitFor(() => App.Screen().Contains("\"Hmm...\""), "the message that no photos were found");
+                await Do("answer OK");
+            }
+            finally
+            {
+                File.Delete(temp);
+            }
             await Do("tap LogbookViewModel.BackTrackCommand", "tap GetStartedCommand");
             await WaitFor<AnglrVisionDetectedTripsViewModel>();
             Assert.Equal(2, Current<AnglrVisionDetectedTripsViewModel>().TripItemViewModels.Count);

@@ -174,13 +174,14 @@ namespace PelraRio.Common.ViewModels.AnglrVision
                             
                             try
                             {
-                                // A failed store is logged and leaves photoPath null, which still
-                                // reaches Path.Combine below.
+                                // A failed store is logged and the photo is left out of the
+                                // catches.
                                 photoPath = _mediaService.StoreTempPhoto(photoAsBytes);
                             }
                             catch (Exception e)
                             {
                                 LoggingService.LogException(e, "Failed to store temp photo in BackTrack");
+                                return null;
                             }
                         }
                     }
@@ -193,7 +194,7 @@ namespace PelraRio.Common.ViewModels.AnglrVision
                 }).ToList();
 
                 // WhenAll keeps the order of FishPhotos in the resulting catches.
-                var visionCatches = (await Task.WhenAll(visionCatchTasks)).AsEnumerable();
+                var visionCatches = (await Task.WhenAll(visionCatchTasks)).Where(c => c != null);
                 if (!visionCatches.Any())
                 {
                     await AlertNoPhotosFound();
