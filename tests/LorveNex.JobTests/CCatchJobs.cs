@@ -185,6 +185,7 @@ namespace LorveNex.JobTests
             await Do("tap ShowCatchFishCommand", "tap SaveCatchCommand");
             await CloseBadge();
             var waypoint = Assert.Single(TripWaypoints(WaypointType.Catch));
+            Assert.True(string.IsNullOrEmpty(waypoint.Notes)); // none typed: the notes row's dash is no note
             // The map renderer reports a tap on the catch's marker.
             Current<FishMapViewModel>().WaypointDetailsCommand.Execute(new WaypointDetailsCommandParameter(waypoint.Id.Value, WaypointType.Catch,
                 new MvxGeoLocation { Coordinates = new MvxCoordinates { Latitude = 35.05, Longitude = -85.31 } }));

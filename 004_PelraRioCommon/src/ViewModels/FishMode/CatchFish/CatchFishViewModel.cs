@@ -136,7 +136,7 @@ namespace PelraRio.Common.ViewModels.FishMode.CatchFish
             // Save Catch
             if (Catch?.Id != null)
             {
-                var saveResult = TripService.UpdateCatch((int) Catch.Id, _notesItem?.FieldValue, _weightItem?.FieldValue, _lengthItem?.FieldValue, Catch.SubSpeciesId, CatchPhoto, CatchWaypoint.GearSnapshot);
+                var saveResult = TripService.UpdateCatch((int) Catch.Id, CatchWaypoint.Notes, _weightItem?.FieldValue, _lengthItem?.FieldValue, Catch.SubSpeciesId, CatchPhoto, CatchWaypoint.GearSnapshot);
 
                 if (saveResult.Failure)
                 {
@@ -148,7 +148,7 @@ namespace PelraRio.Common.ViewModels.FishMode.CatchFish
             {
                 // Latitude and longitude are converted from double to decimal for the trip
                 // service.
-                var newCatchResult = TripService.RecordCatch((decimal?) _catchLocation?.Coordinates.Latitude, (decimal?) _catchLocation?.Coordinates.Longitude, _notesItem?.FieldValue, _weightItem?.FieldValue, _lengthItem?.FieldValue, _catchTime, Catch.SubSpeciesId, _catchPhoto, WaypointSource.MapTap, gearSnapshot: CatchWaypoint.GearSnapshot);
+                var newCatchResult = TripService.RecordCatch((decimal?) _catchLocation?.Coordinates.Latitude, (decimal?) _catchLocation?.Coordinates.Longitude, CatchWaypoint.Notes, _weightItem?.FieldValue, _lengthItem?.FieldValue, _catchTime, Catch.SubSpeciesId, _catchPhoto, WaypointSource.MapTap, gearSnapshot: CatchWaypoint.GearSnapshot);
 
                 if (newCatchResult.Failure)
                 {
