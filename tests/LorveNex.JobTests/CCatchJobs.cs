@@ -203,6 +203,24 @@ namespace LorveNex.JobTests
             // Its date, then its time, through the head's picker dialogs.
             await Do("tap EditWaypointCommand", "answer 1", "answer 2024-05-04", "answer 6:45");
             Assert.Equal(new DateTime(2024, 5, 4, 6, 45, 0), Mvx.IoCProvider.Resolve<WaypointDataService>().GetWaypoint(waypoint.Id.Value).Payload.Timestamp.DateTime);
+
+            // Its weight, then the catch edited again on a phone whose decimal separator is a comma: the stored 2.5 reads and stays 2.5.
+            await Do("tap EditWaypointCommand", "answer 3");
+            await Do($"tap {Row("Weight:")}.SelectItemCommand", "answer 2.5", "tap SaveCatchCommand");
+            var culture = System.Globalization.CultureInfo.CurrentCulture;
+            System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+            try
+            {
+                await Do("tap EditWaypointCommand", "answer 3");
+                Assert.Equal(2.5m, Current<CatchFishViewModel>().Items.OfType<CatchFishWeightItem>().Single().FieldValue);
+                await Do("tap SaveCatchCommand");
+            }
+            finally
+            {
+                System.Globalization.CultureInfo.CurrentCulture = culture;
+            }
+            Assert.Equal("2.5", Assert.Single(Mvx.IoCProvider.Resolve<ICatchDataService>().GetCatches(TripId).Payload).Weight);
+            Assert.True(string.IsNullOrEmpty(Mvx.IoCProvider.Resolve<WaypointDataService>().GetWaypoint(waypoint.Id.Value).Payload.Notes));
         }
 
         [Fact]

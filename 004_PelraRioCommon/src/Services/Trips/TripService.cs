@@ -747,8 +747,8 @@ namespace PelraRio.Common.Services.Trips
                 }
                 waypoint.PhotoFileName = photoFileName;
                 // Missing weight or length is stored as an empty string, not null.
-                theCatch.Weight = weight != null ? weight.ToString() : string.Empty;
-                theCatch.Length = length != null ? length.ToString() : string.Empty;
+                theCatch.Weight = weight != null ? weight.Value.ToString(CultureInfo.InvariantCulture) : string.Empty;
+                theCatch.Length = length != null ? length.Value.ToString(CultureInfo.InvariantCulture) : string.Empty;
                 var saveResult = _catchDataService.SaveCatch(theCatch, waypoint);
                 if (saveResult.Failure) return saveResult;
                 LogUpdateCatchEvent(theCatch);
@@ -812,8 +812,8 @@ namespace PelraRio.Common.Services.Trips
                 var theCatch = new Catch
                 {
                     SubSpeciesId = subSpeciesId,
-                    Weight = weight != null ? weight.ToString() : string.Empty,
-                    Length = length != null ? length.ToString() : string.Empty
+                    Weight = weight != null ? weight.Value.ToString(CultureInfo.InvariantCulture) : string.Empty,
+                    Length = length != null ? length.Value.ToString(CultureInfo.InvariantCulture) : string.Empty
                 };
                 LogFishCaughtEvent(source, latitude.Value, longitude.Value, theCatch);
 

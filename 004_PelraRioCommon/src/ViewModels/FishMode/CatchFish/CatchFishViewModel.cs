@@ -297,12 +297,13 @@ namespace PelraRio.Common.ViewModels.FishMode.CatchFish
             var theNotes = string.IsNullOrWhiteSpace(CatchWaypoint.Notes) ? "—" : CatchWaypoint.Notes;
             _notesItem = new CatchFishItem<string>("Notes:", theNotes, RecordNotes, null);
 
-            // A missing or unparsable stored weight leaves the field empty instead of showing
-            // zero.
-            var success = decimal.TryParse(Catch.Weight, out var weight);
+            // Values are stored with the invariant culture; one stored with the device's culture
+            // is still read. A missing or unparsable stored weight leaves the field empty instead
+            // of showing zero.
+            var success = decimal.TryParse(Catch.Weight, NumberStyles.Float, CultureInfo.InvariantCulture, out var weight) || decimal.TryParse(Catch.Weight, out weight);
             _weightItem = new CatchFishWeightItem(success ? weight : (decimal?) null, RecordWeight);
 
-            success = decimal.TryParse(Catch.Length, out var length);
+            success = decimal.TryParse(Catch.Length, NumberStyles.Float, CultureInfo.InvariantCulture, out var length) || decimal.TryParse(Catch.Length, out length);
             _lengthItem = new CatchFishLengthItem(success ? length : (decimal?) null, RecordLength);
 
             // An edited catch shows the gear saved with it. A new catch shows the gear currently
