@@ -8,7 +8,7 @@ namespace PelraRio.Common.AppStart.Config
     /// </summary>
     public class DevTestAppConfig : CommonConfig, IAppConfig
     {
-        public string ServerUrlApiV1 => "https://api.fishlog.example";
+        public string ServerUrlApiV1 => "https://devtestapi.fishlog.example";
 
         public string ProfileBaseUrl => "https://webdev.fishlog.example";
 
