@@ -63,13 +63,14 @@ namespace PelraRio.Common.ViewModels.FishMode.StartTrip
 
                     try
                     {
-                        // ImageData is set without change notification, so a view that has already
-                        // read it will not pick up the downloaded picture.
+                        // The download ends after the view has bound, so the change is raised for
+                        // the view to pick up the picture.
                         var imageDataRequest = await _mediaService.GetAnglrPhotoData(imageUrl, JalvoTro.Shared.Enums.ZaldevanMediaType.Unknown, _imageDownloadCts.Token);
 
                         if (imageDataRequest.Success)
                         {
                             ImageData = imageDataRequest.Payload;
+                            await RaisePropertyChanged(nameof(ImageData));
                         }
                     }
                     catch (OperationCanceledException) { }
