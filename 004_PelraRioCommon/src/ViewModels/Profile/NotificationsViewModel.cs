@@ -144,15 +144,15 @@ namespace PelraRio.Common.ViewModels.Profile
                     {
                         return;
                     }
-                    // Skip advances before the request, so a failed page is not retried and its
-                    // range is skipped later.
                     int skip = Skip;
-                    Skip += Take;
                     ApiServiceResult<NotificationModel[]> result = await _apiService.GetNotifications(skip, Take);
                     if (result.Failure)
                     {
                         return;
                     }
+                    // Skip only advances after a successful page, so a failed page is retried from
+                    // the same offset.
+                    Skip += Take;
                     NotificationModel[] notifications = result.Payload;
                     // A short page, empty ones included, marks the end: with Take 20, 13 items
                     // stops further calls.
