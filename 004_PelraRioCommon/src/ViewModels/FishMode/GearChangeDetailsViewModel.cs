@@ -185,11 +185,12 @@ namespace PelraRio.Common.ViewModels.FishMode
                     AllGear = newGearReferences
                 };
 
-                // A failed save is only logged; the screen already shows the new gear and the
-                // badge is still awarded.
+                // A failed save is told to the user, and no badge is awarded for it.
                 var saveWaypointRequest = WaypointDataService.SaveWaypoint (Waypoint);
                 if (saveWaypointRequest.Failure) {
                     LoggingService.LogServiceResult (saveWaypointRequest, $"Error updating GearSnapshot for Waypoint {Waypoint.Id}");
+                    InvokeShowMessage ("Failed to save waypoint", saveWaypointRequest.FailureMessage);
+                    return;
                 }
 
                 if (storeInCurrentGearService) {
