@@ -349,7 +349,7 @@ namespace PelraRio.Common.Services.Media
     /// </summary>
     public void DeleteExistingPhoto(string path)
     {
-      var photoPath = System.IO.Path.Combine(FileManager.GetUserDataPath(), path);
+      var photoPath = System.IO.Path.Combine(FileManager.GetUserDataPath(), path ?? string.Empty);
 
       if (false == string.IsNullOrWhiteSpace(path)
         && File.Exists(photoPath))
@@ -360,7 +360,7 @@ namespace PelraRio.Common.Services.Media
 
     public void DeleteTempPhoto(string filename)
     {
-      var photoPath = System.IO.Path.Combine(FileManager.GetTempDataPath(), filename);
+      var photoPath = System.IO.Path.Combine(FileManager.GetTempDataPath(), filename ?? string.Empty);
 
       if (false == string.IsNullOrWhiteSpace(filename)
         && File.Exists(photoPath))
