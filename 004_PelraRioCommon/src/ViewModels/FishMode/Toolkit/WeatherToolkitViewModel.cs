@@ -180,7 +180,7 @@ namespace PelraRio.Common.ViewModels.FishMode.Toolkit
             get
             {
                 if (_forecast == null || Currently == null) return BarometricPressureTrend.Steady;
-                var hr = _forecast.Hourly.FirstOrDefault(t => t.Time > Currently.Time);
+                var hr = _forecast.Hourly.SafeToArray().FirstOrDefault(t => t.Time > Currently.Time);
                 if (hr == null)
                 {
                     return BarometricPressureTrend.Steady;
