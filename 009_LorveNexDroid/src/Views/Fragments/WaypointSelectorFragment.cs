@@ -38,7 +38,14 @@ namespace LorveNex.Droid.Views.Fragments
             get => _interactionHelperWaypointName?.Interaction;
             // The name request is shown through InteractionHelper, not the activity's
             // ShowTextInput that the base TextInputInteraction uses.
-            set => _interactionHelperWaypointName = new MvxInteractionHelper<TextInputAction> (value, OnNameWaypointRequested);
+            set
+            {
+                // The earlier helper is detached first, so when the binding sets a new interaction
+                // or null, only the new one (if any) still reaches this fragment.
+                if (_interactionHelperWaypointName?.Interaction != null)
+                    _interactionHelperWaypointName.Interaction = null;
+                _interactionHelperWaypointName = new MvxInteractionHelper<TextInputAction> (value, OnNameWaypointRequested);
+            }
         }
         
         public override View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState)
