@@ -85,8 +85,7 @@ namespace PelraRio.LocalStorage
                         using (stopwatch.WorkingTime)
                         {
                             // this is a preemptive check from problems later on.
-                            db.CreateCommand("PRAGMA integrity_check").ExecuteScalar<string>();
-                            return false;
+                            return db.CreateCommand("PRAGMA integrity_check").ExecuteScalar<string>() != "ok";
                         }
                     }
                 }

@@ -40,6 +40,18 @@ namespace LorveNex.Tests.LocalStorage
             Assert.Equal(new[] { "kept" }, All<Trip>().Select(t => t.Name));
             Assert.False(LocalDataService.IsDatabaseCorrupt());
 
+            // A row that no longer matches its index entry: the check reports it as a row, not an error.
+            using (var db = RepositoryBase.ZaldevanSQLiteConnection)
+            {
+                db.Execute("CREATE TABLE Probe (Name TEXT)");
+                db.Execute("CREATE INDEX ProbeName ON Probe (Name)");
+                db.Execute("INSERT INTO Probe (Name) VALUES (?)", "probe-row");
+            }
+            var damaged = File.ReadAllBytes(RepositoryBase.DatabaseFilePath);
+            damaged[Encoding.ASCII.GetString(damaged).IndexOf("probe-row", StringComparison.Ordinal)] = (byte)'P';
+            Assert.True(store.ReplaceLocalDatabase(damaged).Success);
+            Assert.True(LocalDataService.IsDatabaseCorrupt());
+
             Assert.True(store.ReplaceLocalDatabase(Encoding.ASCII.GetBytes(new string('x', 8192))).Success);
             Assert.True(LocalDataService.IsDatabaseCorrupt());
 
