@@ -49,6 +49,9 @@ namespace PelraRio.Domain.Gear
         //Used for making derived objects (i.e. GearItem => Combo)
         public GearItem(GearItem gearItem)
         {
+            Id = gearItem.Id;
+            LastUpdated = gearItem.LastUpdated;
+            Deleted = gearItem.Deleted;
             Upc = gearItem.Upc;
             ColorName = gearItem.ColorName;
             PrimaryColor = gearItem.PrimaryColor;
