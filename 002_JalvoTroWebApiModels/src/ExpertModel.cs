@@ -18,11 +18,10 @@ namespace JalvoTro.Web.Api.Models
         public virtual string UserId { get; set; }        
 
         /// <summary>
-        /// Range(1, 5) sits on an object here, unlike the int ExpertTypeId on the create form.
+        /// Range(1, 5) sits on the type's Id, as on the int ExpertTypeId of the create form.
         /// </summary>
         [Editable(true)]
         [Required(ErrorMessage = "000.001|Value is required.")]
-        [Range(1, 5)]
         public virtual ExpertTypeModel ExpertType { get; set; }
 
         /// <summary>

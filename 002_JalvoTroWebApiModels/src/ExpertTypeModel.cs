@@ -9,6 +9,7 @@ namespace JalvoTro.Web.Api.Models
     {
         [Key]
         [Editable(false)]
+        [Range(1, 5)]
         public int Id { get; set; }
         [Editable(true)]
         public string Type { get; set; }

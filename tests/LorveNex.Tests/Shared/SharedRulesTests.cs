@@ -1,4 +1,5 @@
 using System;
+using System.ComponentModel.DataAnnotations;
 using System.Linq;
 using JalvoTro.Shared;
 using JalvoTro.Shared.Badges;
@@ -38,6 +39,15 @@ namespace LorveNex.Tests.Shared
             Assert.Equal(12.345678901, c.Latitude);
             Assert.Throws<ArgumentOutOfRangeException>(() => new GeoCoordinate(90.1, 0));
             Assert.Throws<ArgumentOutOfRangeException>(() => new GeoCoordinate(0, 180.1));
+        }
+
+        [Fact]
+        public void ExpertModel_ValidatesWithAnExpertTypeWhoseIdIsOneToFive()
+        {
+            var expert = new ExpertModel { UserId = "u", ExpertType = new ExpertTypeModel { Id = 2 } };
+            var unknownType = new ExpertTypeModel { Id = 6 };
+            Assert.True(Validator.TryValidateObject(expert, new ValidationContext(expert), null, true));
+            Assert.False(Validator.TryValidateObject(unknownType, new ValidationContext(unknownType), null, true));
         }
 
         [Fact]
