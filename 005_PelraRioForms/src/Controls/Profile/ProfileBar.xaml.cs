@@ -7,6 +7,7 @@ using Xamarin.Forms.Xaml;
 
 namespace PelraRio.Forms.Controls.Profile
 {
+    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class ProfileBar : ContentView
     {
         /// <summary>
