@@ -1,3 +1,4 @@
+using MvvmCross.Forms.Presenters.Attributes;
 using PelraRio.Common.ViewModels;
 using PelraRio.Common.ViewModels.Profile;
 using Xamarin.Forms;
@@ -7,6 +8,7 @@ using Xamarin.Forms.Xaml;
 
 namespace PelraRio.Forms.Views.Profile
 {
+    [MvxContentPagePresentation()]
     public partial class ChangePasswordPage : ContentPageBase<ChangePasswordViewModel>
     {
         public ChangePasswordPage()
